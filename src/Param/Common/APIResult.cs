@@ -1,0 +1,10 @@
+namespace Param.Common{
+	///
+	/// Result
+	///
+	public class APIResult : JsonParamBase
+	{
+		public int api_result;
+	}
+
+}

@@ -1,0 +1,10 @@
+namespace Param.ExCode
+{
+	///
+	/// Result
+	///
+	public class Result : JsonParamBase
+	{
+		public int api_result;
+	}
+}
