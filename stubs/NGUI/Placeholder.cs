@@ -1,0 +1,1 @@
+// NGUI stand-in
