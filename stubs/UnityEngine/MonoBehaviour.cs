@@ -1,0 +1,155 @@
+// Stand-in for the Unity engine: MonoBehaviour (messages by name, coroutines) and the yield instructions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public partial class MonoBehaviour : Behaviour
+	{
+		internal bool m_awoken;
+		internal bool m_started;
+
+		// Calls a message method found by name on this component's type (any access level, most derived first).
+		internal bool CallMessage(string methodName)
+		{
+			return CallMessage(methodName, null, false);
+		}
+
+		internal bool CallMessage(string methodName, object value, bool hasValue)
+		{
+			MethodInfo m = EngineHost.FindMessage(GetType(), methodName, value, hasValue);
+			if (m == null) return false;
+			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
+			object result;
+			try
+			{
+				result = m.Invoke(this, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				EngineHost.LogException(e.InnerException ?? e);
+				return true;
+			}
+			catch (ArgumentException e)
+			{
+				EngineHost.LogException(e);
+				return true;
+			}
+			IEnumerator routine = result as IEnumerator;
+			if (routine != null) StartCoroutine(routine);
+			return true;
+		}
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return EngineHost.StartCoroutine(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine_Auto(IEnumerator routine)
+		{
+			return StartCoroutine(routine);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null, false);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			return StartCoroutine(methodName, value, true);
+		}
+
+		Coroutine StartCoroutine(string methodName, object value, bool hasValue)
+		{
+			MethodInfo m = EngineHost.FindMessage(GetType(), methodName, value, hasValue);
+			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
+			IEnumerator routine;
+			try
+			{
+				routine = (IEnumerator)m.Invoke(this, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				EngineHost.LogException(e.InnerException ?? e);
+				return null;
+			}
+			return EngineHost.StartCoroutine(this, routine, methodName);
+		}
+
+		// Stops the coroutines of this behaviour that were started by that name.
+		public void StopCoroutine(string methodName)
+		{
+			EngineHost.StopCoroutines(this, methodName);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			EngineHost.StopCoroutine(this, routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null) EngineHost.StopCoroutine(this, routine.m_routine);
+		}
+
+		public void StopAllCoroutines()
+		{
+			EngineHost.StopCoroutines(this, null);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+
+	public partial class YieldInstruction
+	{
+	}
+
+	// Returned by StartCoroutine; yielding it waits until that coroutine ends.
+	public sealed partial class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour m_owner;
+		internal IEnumerator m_routine;
+		internal string m_methodName;
+		internal bool m_done;
+		internal bool m_stopped;
+		internal int m_wait;		// WaitFrame, WaitSeconds, WaitEndOfFrame or WaitCoroutine
+		internal int m_readyFrame;
+		internal double m_until;
+		internal List<Coroutine> m_waiters;
+
+		internal const int WaitFrame = 0, WaitSeconds = 1, WaitEndOfFrame = 2, WaitCoroutine = 3;
+
+		internal Coroutine() { }
+	}
+
+	public sealed partial class WaitForSeconds : YieldInstruction
+	{
+		internal float m_seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			m_seconds = seconds;
+		}
+	}
+
+	public sealed partial class WaitForEndOfFrame : YieldInstruction
+	{
+		public WaitForEndOfFrame() { }
+	}
+
+	public sealed partial class WaitForFixedUpdate : YieldInstruction
+	{
+		public WaitForFixedUpdate() { }
+	}
+}

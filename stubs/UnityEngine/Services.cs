@@ -1,0 +1,222 @@
+// Stand-in for the Unity engine: static services (Time, Screen, Application, SystemInfo, Debug, Input, Physics, Gizmos, Android bridge).
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	// Fixed frames of 1/30 s; EngineHost.Frame advances them.
+	public static partial class Time
+	{
+		public static float time { get { return (float)EngineHost.s_time; } }
+		public static float deltaTime { get { return EngineHost.s_deltaTime; } }
+		public static float unscaledDeltaTime { get { return EngineHost.FrameSeconds; } }
+		public static float fixedDeltaTime { get { return EngineHost.FrameSeconds; } }
+		public static float realtimeSinceStartup { get { return (float)EngineHost.s_realtime; } }
+		public static float timeSinceLevelLoad { get { return (float)EngineHost.s_time; } }
+		public static int frameCount { get { return EngineHost.s_frame; } }
+
+		public static float timeScale
+		{
+			get { return EngineHost.s_timeScale; }
+			set { EngineHost.s_timeScale = value < 0 ? 0 : value; }
+		}
+	}
+
+	// A phone-sized portrait screen.
+	public static partial class Screen
+	{
+		public static int width { get { return 640; } }
+		public static int height { get { return 960; } }
+		public static bool fullScreen { get; set; }
+		public static int sleepTimeout { get; set; }
+	}
+
+	public static partial class Application
+	{
+		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static string dataPath { get { return EngineHost.DataPath; } }
+		public static string persistentDataPath { get { return EngineHost.DataPath; } }
+		public static string temporaryCachePath { get { return EngineHost.DataPath; } }
+		public static int targetFrameRate { get; set; }
+		public static bool runInBackground { get; set; }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+		public static void OpenURL(string url)
+		{
+			Console.Out.WriteLine("Application.OpenURL: " + url);
+		}
+
+		public static void Quit()
+		{
+			EngineHost.QuitRequested = true;
+		}
+	}
+
+	public static partial class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get { return EngineHost.DeviceId; } }
+		public static string deviceModel { get { return "Desktop Player"; } }
+		public static string deviceName { get { return "Desktop"; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static int systemMemorySize { get { return 2048; } }
+	}
+
+	// One line per call on standard output.
+	public sealed partial class Debug
+	{
+		public static bool isDebugBuild { get { return false; } }
+
+		static void Write(string kind, object message)
+		{
+			Console.Out.WriteLine(kind + EngineHost.OneLine(message == null ? "Null" : message.ToString()));
+		}
+
+		public static void Log(object message) { Write("Log: ", message); }
+		public static void Log(object message, Object context) { Write("Log: ", message); }
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogException(Exception exception) { EngineHost.LogException(exception); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void Break() { }
+	}
+
+	// Fed by the host through EngineHost.SetMouse/PressKey/TouchCount.
+	public static partial class Input
+	{
+		public static bool multiTouchEnabled { get; set; }
+		public static Vector3 mousePosition { get { return EngineHost.s_mousePosition; } }
+		public static int touchCount { get { return EngineHost.TouchCount; } }
+		public static bool anyKeyDown { get { return EngineHost.s_keysDown.Count > 0 || EngineHost.s_mouseDown; } }
+
+		public static bool GetMouseButton(int button) { return button == 0 && EngineHost.s_mouseHeld; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.s_mouseDown; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.s_mouseUp; }
+		public static bool GetKeyDown(KeyCode key) { return EngineHost.s_keysDown.Contains(key); }
+		public static bool GetKey(KeyCode key) { return EngineHost.s_keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+	}
+
+	// Rays are tested against the enabled box colliders of active objects (world-space boxes).
+	public static partial class Physics
+	{
+		public const int DefaultRaycastLayers = -5;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool found = false;
+			float best = distance;
+			foreach (GameObject go in EngineHost.SceneObjects())
+			{
+				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+				foreach (Component c in go.m_components)
+				{
+					Collider col = c as Collider;
+					if (col == null || col.m_destroyed || !col.enabled) continue;
+					float d;
+					if (col.bounds.IntersectRay(ray, out d) && d <= best)
+					{
+						best = d;
+						found = true;
+						hitInfo.m_collider = col;
+						hitInfo.m_distance = d;
+						hitInfo.m_point = ray.GetPoint(d);
+					}
+				}
+			}
+			return found;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
+		{
+			RaycastHit hit;
+			return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers);
+		}
+	}
+
+	public static partial class Gizmos
+	{
+		public static Color color { get; set; }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+	}
+
+	public partial class TouchScreenKeyboard
+	{
+		public string text { get; set; }
+		public bool active { get; set; }
+		public bool done { get; set; }
+		public bool wasCanceled { get; set; }
+
+		// The desktop player has no on-screen keyboard: it opens with the text, done at once.
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline)
+		{
+			TouchScreenKeyboard k = new TouchScreenKeyboard();
+			k.text = text;
+			k.active = false;
+			k.done = true;
+			return k;
+		}
+
+		public static TouchScreenKeyboard Open(string text)
+		{
+			return Open(text, TouchScreenKeyboardType.Default, true, false);
+		}
+	}
+
+	// The Android SDKs aren't here: every call is logged and answers the default value.
+	public partial class AndroidJavaObject : IDisposable
+	{
+		internal string m_className;
+
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			m_className = className;
+			Log("new", args);
+		}
+
+		internal void Log(string method, object[] args)
+		{
+			StringBuilder sb = new StringBuilder();
+			if (args != null)
+			{
+				foreach (object a in args)
+				{
+					if (sb.Length > 0) sb.Append(", ");
+					sb.Append(a == null ? "null" : a.ToString());
+				}
+			}
+			Console.Out.WriteLine("AndroidJava " + m_className + "." + method + "(" + EngineHost.OneLine(sb.ToString()) + ")");
+		}
+
+		public void Call(string methodName, params object[] args) { Log(methodName, args); }
+		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+		public T Get<T>(string fieldName) { Log(fieldName, null); return default(T); }
+		public T GetStatic<T>(string fieldName) { Log(fieldName, null); return default(T); }
+		public void Dispose() { }
+	}
+
+	public partial class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
