@@ -152,7 +152,7 @@ namespace UnityEngine
 		public Type m_Type0;
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public sealed partial class HideInInspector : Attribute
 	{
 	}
