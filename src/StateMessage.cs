@@ -1,0 +1,7 @@
+/// <summary>
+/// A message passed between running states (StateSystem.sendMessage fills in the sender).
+/// </summary>
+public class StateMessage
+{
+	public StateBase srcState;
+}
