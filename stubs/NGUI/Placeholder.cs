@@ -1,1 +1,0 @@
-// NGUI stand-in

@@ -1,1 +1,0 @@
-// plug-in stand-ins
