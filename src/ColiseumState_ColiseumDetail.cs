@@ -1,4 +1,4 @@
-using Libs;
+using static Libs;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Libs;
+using static Libs;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Param;
-using Libs;
+using static Libs;
 
 public class Menu_ExCodeItemTop : MonoBehaviour {
 	public enum eBtn {

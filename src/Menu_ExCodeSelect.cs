@@ -1,6 +1,6 @@
 using UnityEngine;
 using Param;
-using Libs;
+using static Libs;
 
 public class Menu_ExCodeSelect : MonoBehaviour {
 	public enum eBtn {

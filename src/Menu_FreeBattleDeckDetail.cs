@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Param;
-using Libs;
+using static Libs;
 
 public class Menu_FreeBattleDeckDetail : MonoBehaviour {
 

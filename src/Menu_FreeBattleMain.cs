@@ -1,4 +1,4 @@
-using Libs;
+using static Libs;
 using Param;
 using System.Collections;
 using System.Collections.Generic;
