@@ -278,16 +278,21 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		static readonly Dictionary<string, MethodInfo[]> s_methodCache = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_methodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		// Methods of that name on the type, most derived first, any access level, up to MonoBehaviour.
 		static MethodInfo[] MethodsNamed(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			Dictionary<string, MethodInfo[]> byName;
 			MethodInfo[] found;
 			lock (s_methodCache)
 			{
-				if (s_methodCache.TryGetValue(key, out found)) return found;
+				if (!s_methodCache.TryGetValue(type, out byName))
+				{
+					byName = new Dictionary<string, MethodInfo[]>();
+					s_methodCache[type] = byName;
+				}
+				if (byName.TryGetValue(name, out found)) return found;
 			}
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -300,7 +305,7 @@ namespace UnityEngine
 			found = list.ToArray();
 			lock (s_methodCache)
 			{
-				s_methodCache[key] = found;
+				byName[name] = found;
 			}
 			return found;
 		}
