@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Param;
+using RaidBoss = Param.RaidBoss;
 
 /// <summary>
 /// Main state of the result screen. It shows the rewards, then waits in routine_Wait for OK, Retry
@@ -124,7 +125,7 @@ public class BattleResultState_Main : StateBase
 
 		if (GP.Instance.BattleResult.is_exists_send_present) {
 			yield return null;
-			yield return StartCoroutine(Singleton<StaticUI>.Instance.openCommonDialog(StaticUI.eCommonDialogType.Check, Param.GP.getMsg(308), Param.GP.getMsg(1310025), Param.GP.getMsg(300), string.Empty));
+			yield return StartCoroutine(Singleton<StaticUI>.Instance.openCommonDialog(StaticUI.eCommonDialogType.Check, GP.getMsg(308), GP.getMsg(1310025), GP.getMsg(300), string.Empty));
 		}
 
         if (BattleManager.IsLastBattleRaidboss && BattleManager.BattleSetupParam.raidboss_info != null)
@@ -247,7 +248,7 @@ public class BattleResultState_Main : StateBase
     {
         Singleton<StaticUI>.Instance.openCardBigMenu();
         // The card is built from default values for card_id, not from the player's owned card.
-        Param.User.UserCard card = Param.GP.Instance.createDefaultUserCard(last_select_card_.card_id);
+        Param.User.UserCard card = GP.Instance.createDefaultUserCard(last_select_card_.card_id);
         yield return StartCoroutine(
             Singleton<StaticUI>.Instance.CardBig.play_pattern1(card)
             );
@@ -369,7 +370,7 @@ public class BattleResultState_Main : StateBase
                 {
                     UserCtrlCodeStore.Instance.setUserCtrlCode(0, 1);
                     UserCtrlCodeStore.Instance.setUserCtrlCode(1, que.use_cost);
-					yield return StartCoroutine(Singleton<StaticUI>.Instance.openCommonDialog(StaticUI.eCommonDialogType.Choice, Param.GP.getMsg(1800023), Param.GP.getMsg(1800022), Param.GP.getMsg(300), Param.GP.getMsg(301)));
+					yield return StartCoroutine(Singleton<StaticUI>.Instance.openCommonDialog(StaticUI.eCommonDialogType.Choice, GP.getMsg(1800023), GP.getMsg(1800022), GP.getMsg(300), GP.getMsg(301)));
 					if (Singleton<StaticUI>.Instance.DialogResult == StaticUI.eDialogResultType.OK) {
 						yield return StartCoroutine(Singleton<Main>.Instance.playMPRecovery());
 						if( Main.IsLastNetworkError ) {

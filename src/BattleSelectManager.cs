@@ -55,7 +55,7 @@ public class BattleSelectManager : SceneManagerBase<BattleSelectManager>
         {
             // Coliseum types 1 to 4. Duplicate ids are skipped, so a bundle shared by several
             // types is handled once.
-            Param.Coliseum.ColiseumData colData = Param.GP.Instance.getColiseumData((Param.Common.eColiseumType)i);
+            Param.Coliseum.ColiseumData colData = GP.Instance.getColiseumData((Param.Common.eColiseumType)i);
             if (colData != null && !load_asb_ids.Contains(colData.assetbundle_id))
             {
                 load_asb_ids.Add(colData.assetbundle_id);
@@ -65,7 +65,7 @@ public class BattleSelectManager : SceneManagerBase<BattleSelectManager>
         //開放
         foreach (var id in load_asb_ids)
         {
-            yield return StartCoroutine(Param.GP.Instance.clearStreamAsset(id));
+            yield return StartCoroutine(GP.Instance.clearStreamAsset(id));
         }
     }
 
@@ -87,7 +87,7 @@ public class BattleSelectManager : SceneManagerBase<BattleSelectManager>
         for (int i = 1; i <= 4; i++)
         {
             // Same id collection as in clearStreamAssets; keep both in step.
-            Param.Coliseum.ColiseumData colData = Param.GP.Instance.getColiseumData((Param.Common.eColiseumType)i);
+            Param.Coliseum.ColiseumData colData = GP.Instance.getColiseumData((Param.Common.eColiseumType)i);
             if (colData != null && !load_asb_ids.Contains(colData.assetbundle_id))
             {
                 load_asb_ids.Add(colData.assetbundle_id);
@@ -97,7 +97,7 @@ public class BattleSelectManager : SceneManagerBase<BattleSelectManager>
         //ロード
         foreach (var id in load_asb_ids)
         {
-            yield return StartCoroutine(Param.GP.Instance.loadingStreamAssets(id, typeof(GameObject)));
+            yield return StartCoroutine(GP.Instance.loadingStreamAssets(id, typeof(GameObject)));
         }
     }
 

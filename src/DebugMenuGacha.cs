@@ -1,4 +1,5 @@
 using Param;
+using Common = Param.Common;
 using Param.Card;
 using Param.Gacha;
 using System.Collections;

@@ -1,5 +1,7 @@
 using UnityEngine;
 using Param;
+using Day = Param.Day;
+using Common = Param.Common;
 /// <summary>
 /// Shows the daily bonus text, or hides the whole object when there is no effect.
 /// </summary>

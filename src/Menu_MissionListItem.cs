@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using Param;
+using Mission = Param.Mission;
+using Common = Param.Common;
 
 public class Menu_MissionListItem
 {
@@ -134,7 +136,7 @@ public class Menu_MissionListItem
 			case Common.eMissionType.AreaPointClear :
 				int areaPointRelease_max = 1;
 				int areaPointRelease_progress = 0;
-				Quest.AreaData areaData = null;
+				Param.Quest.AreaData areaData = null;
 				GP.Instance.getAreaData( MissionDrawTarget, out areaData );
 				if( areaData != null )
 				{
@@ -212,7 +214,7 @@ public class Menu_MissionListItem
 		{
 			if ( bonus_data.present_type == 1 )
 			{
-				Card.CardData card;
+				Param.Card.CardData card;
 				GP.Instance.getCardData( bonus_data.present_value, out card );
 				if ( card != null )
 				{
@@ -252,7 +254,7 @@ public class Menu_MissionListItem
 			
 			case Common.eMissionType.AreaPointRelease :
 			case Common.eMissionType.AreaPointClear :
-				Quest.AreaData areaData = null;
+				Param.Quest.AreaData areaData = null;
 				GP.Instance.getAreaData( MissionDrawTarget, out areaData );
 				if( areaData != null )
 				{

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Param;
+using Mission = Param.Mission;
 
 /// <summary>
 /// This shows the mission list in an in-progress tab and an achieved tab, 20 missions per page,

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ResourcesPath;
+using static ResourcesPath;
 using Param.Common;
 using Param.User;
 using Present_Item;

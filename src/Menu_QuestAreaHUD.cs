@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ResourcesPath;
+using static ResourcesPath;
 using Param.Quest;
 using Param.User;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CardMenu;
-using ResourcesPath;
+using static ResourcesPath;
 using Param.User;
 
 /// <summary>

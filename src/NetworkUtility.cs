@@ -131,7 +131,7 @@ public class NetworkUtility
 
         yield return new WaitForSeconds(0.2f);
 
-        WWW2 www = WWW2.create(Param.URL.GET_SERVER_URL,"fs548gh298f");
+        WWW2 www = WWW2.create(URL.GET_SERVER_URL,"fs548gh298f");
         Debug.Log("[get server url] start");
         yield return null;
         
@@ -166,7 +166,7 @@ public class NetworkUtility
 
         // The base is cleared first, so an empty base afterwards means no matching line was found.
         // The retry loop in getAccessToken depends on this.
-        Param.URL.API_ADDR_BASE = string.Empty;
+        URL.API_ADDR_BASE = string.Empty;
 
         if (data != null)
         {
@@ -187,7 +187,7 @@ public class NetworkUtility
                         url = url.Replace("\n", string.Empty);
                         url = url.Replace("\r", string.Empty);
 
-                        Param.URL.API_ADDR_BASE = url;
+                        URL.API_ADDR_BASE = url;
 
                         break;
                     }
@@ -197,7 +197,7 @@ public class NetworkUtility
 
         Debug.LogWarning(string.Format("[get server url] end "));
 
-        if (Param.URL.API_ADDR_BASE == string.Empty)
+        if (URL.API_ADDR_BASE == string.Empty)
         {
             Debug.LogWarning(string.Format("[get server url] not url "));
             Singleton<Main>.Instance.forceErrorGetURL();
@@ -216,7 +216,7 @@ public class NetworkUtility
 
         yield return null;
         Singleton<Main>.Instance.endGetURL();
-        Debug.Log(string.Format("[get server url] done : {0}", Param.URL.API_ADDR_BASE));
+        Debug.Log(string.Format("[get server url] done : {0}", URL.API_ADDR_BASE));
     }
 
     public static bool IsSuccessAccessToken
@@ -239,19 +239,19 @@ public class NetworkUtility
     {
         IsSuccessAccessToken = false;
 
-        switch (Param.URLObject.Instance.build_type_)
+        switch (URLObject.Instance.build_type_)
         {
-            case Param.URLObject.eBuildType.RELEASE1:
-            case Param.URLObject.eBuildType.RELEASE2:
-            case Param.URLObject.eBuildType.RELEASE3:
+            case URLObject.eBuildType.RELEASE1:
+            case URLObject.eBuildType.RELEASE2:
+            case URLObject.eBuildType.RELEASE3:
                 {
                     // Release builds keep fetching the URL until a base is found, with no limit on
                     // the number of tries.
-                    while (Param.URL.API_ADDR_BASE == string.Empty) 
+                    while (URL.API_ADDR_BASE == string.Empty) 
                     {
                         yield return Singleton<CoroutinePlayer>.Instance.StartCoroutine(NetworkUtility.getURL());
 
-                        if (Param.URL.API_ADDR_BASE != string.Empty)
+                        if (URL.API_ADDR_BASE != string.Empty)
                         {
                             break;
                         }
@@ -284,7 +284,7 @@ public class NetworkUtility
             mng.addPostParameter("device_model", SystemInfo.deviceModel);
         }
 
-        mng.sendRequest(Param.URL.ACCESS_TOKEN);
+        mng.sendRequest(URL.ACCESS_TOKEN);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -309,7 +309,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.USER_DATA);
+        mng.sendRequest(URL.USER_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -329,7 +329,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.GET_USER_DECK);
+        mng.sendRequest(URL.GET_USER_DECK);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -352,7 +352,7 @@ public class NetworkUtility
         
         mng.addPostParameter("user_id", GP.Instance.PlayerData.user_id.ToString());
         
-        mng.sendRequest(Param.URL.DELETE_USER_DATA);
+        mng.sendRequest(URL.DELETE_USER_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -380,7 +380,7 @@ public class NetworkUtility
             
             mng.addPostParameter("user_id", i.ToString());
             
-            mng.sendRequest(Param.URL.DELETE_USER_DATA);
+            mng.sendRequest(URL.DELETE_USER_DATA);
             
             while (Main.IsDoneNetwork == false)
             {
@@ -407,7 +407,7 @@ public class NetworkUtility
 
         mng.addPostParameter("user_name", GP.Instance.PlayerData.user_name);
 
-        mng.sendRequest(Param.URL.INIT_USER_DATA);
+        mng.sendRequest(URL.INIT_USER_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -433,7 +433,7 @@ public class NetworkUtility
 
         mng.addPostParameter("user_info", user_id);
 
-        mng.sendRequest(Param.URL.USER_INFO_DATA);
+        mng.sendRequest(URL.USER_INFO_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -472,7 +472,7 @@ public class NetworkUtility
 
         mng.addPostParameter("user_comment", comment);
 
-        mng.sendRequest(Param.URL.USER_COMMENT);
+        mng.sendRequest(URL.USER_COMMENT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -490,7 +490,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.MP_RECOVERY);
+        mng.sendRequest(URL.MP_RECOVERY);
         while (Main.IsDoneNetwork == false)
         {
             yield return null;
@@ -515,7 +515,7 @@ public class NetworkUtility
         string param = red.ToString() + "|" + blue.ToString() + "|" + green.ToString();
         mng.addPostParameter("complete_card", param);
 
-        mng.sendRequest(Param.URL.SET_COMPLETE_CARD);
+        mng.sendRequest(URL.SET_COMPLETE_CARD);
         while (Main.IsDoneNetwork == false) { yield return null; }
     }
 
@@ -532,7 +532,7 @@ public class NetworkUtility
         mng.addPostParameter("is_tutorial_clear", is_tutorial_step.ToString());
         mng.addPostParameter("tutorial_step", tutorial_step.ToString());
         
-        mng.sendRequest(Param.URL.SET_TUTORIAL_INFO);
+        mng.sendRequest(URL.SET_TUTORIAL_INFO);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -549,7 +549,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         
-        mng.sendRequest(Param.URL.GET_TUTORIAL_INFO);
+        mng.sendRequest(URL.GET_TUTORIAL_INFO);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -571,7 +571,7 @@ public class NetworkUtility
         mng.addPostParameter("is_tutorial_clear", is_tutorial_step.ToString());
         mng.addPostParameter("tutorial_step", tutorial_step.ToString());
 
-        mng.sendRequest(Param.URL.SET_FACTION);
+        mng.sendRequest(URL.SET_FACTION);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -587,7 +587,7 @@ public class NetworkUtility
         mng.initRequest();
         mng.addPostParameter("user_name", user_name);
         mng.addPostParameter("mac_address", Main.getDeviceID());
-        mng.sendRequest(Param.URL.USER_ENTRY);
+        mng.sendRequest(URL.USER_ENTRY);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -613,7 +613,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.GET_USER_ENTRY);
+        mng.sendRequest(URL.GET_USER_ENTRY);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -637,7 +637,7 @@ public class NetworkUtility
         mng.addPostParameter("user_name", user_name);
         mng.addPostParameter("move_pass", code);
 
-        mng.sendRequest(Param.URL.MOVE_DEVICE);
+        mng.sendRequest(URL.MOVE_DEVICE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -671,7 +671,7 @@ public class NetworkUtility
         // below.
         mng.addPostParameter("is_get_present",      is_get_present ? "1" : "0");
         mng.addPostParameter("is_get_user_mission", is_get_mission ? "1" : "0");
-        mng.sendRequest(Param.URL.GET_PRESENT_MISSION);
+        mng.sendRequest(URL.GET_PRESENT_MISSION);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -708,7 +708,7 @@ public class NetworkUtility
             mng.addPostParameter("days", GP.Debug_ForceLoginBonusDay.ToString());
         }
 
-        mng.sendRequest(Param.URL.GAME_START);
+        mng.sendRequest(URL.GAME_START);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -740,7 +740,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.GET_BANNER_DATA);
+        mng.sendRequest(URL.GET_BANNER_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -780,7 +780,7 @@ public class NetworkUtility
             mng.addPostParameter("days", GP.Debug_ForceLoginBonusDay.ToString());
         }
 
-        mng.sendRequest(Param.URL.GET_LOGIN_BONUS_LIST);
+        mng.sendRequest(URL.GET_LOGIN_BONUS_LIST);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -803,7 +803,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.GET_DAY_EFFECT);
+        mng.sendRequest(URL.GET_DAY_EFFECT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -824,7 +824,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.GET_GACHA_DATA);
+        mng.sendRequest(URL.GET_GACHA_DATA);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -861,7 +861,7 @@ public class NetworkUtility
             mng.addPostParameter("tutorial_step", next_tutorial_step.ToString());
         }
 
-        mng.sendRequest(Param.URL.BUY_GACHA);
+        mng.sendRequest(URL.BUY_GACHA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -887,7 +887,7 @@ public class NetworkUtility
 
         mng.addPostParameter("buy_gacha_data", gacha_id + "," + num.ToString());
 
-        mng.sendRequest(Param.URL.BUY_GACHA);
+        mng.sendRequest(URL.BUY_GACHA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -922,7 +922,7 @@ public class NetworkUtility
 
         mng.addPostParameter("gacha_id", gacha_id.ToString());
 
-        mng.sendRequest(Param.URL.RESET_BOX_GACHA);
+        mng.sendRequest(URL.RESET_BOX_GACHA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -945,7 +945,7 @@ public class NetworkUtility
 
         mng.addPostParameter("gacha_id", gacha_id.ToString());
 
-        mng.sendRequest(Param.URL.GET_BOX_GACHA_DATA);
+        mng.sendRequest(URL.GET_BOX_GACHA_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -998,7 +998,7 @@ public class NetworkUtility
 
         mng.addPostParameter("total_growth_point", total_use_point.ToString());
 
-        mng.sendRequest(Param.URL.GROW_USER_CARD);
+        mng.sendRequest(URL.GROW_USER_CARD);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -1033,7 +1033,7 @@ public class NetworkUtility
         arg = arg.Substring(0, arg.Length - 1);
         mng.addPostParameter("grow_user_card", arg);
         
-        mng.sendRequest(Param.URL.GROW_USER_CARD);
+        mng.sendRequest(URL.GROW_USER_CARD);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1069,7 +1069,7 @@ public class NetworkUtility
         mng.addPostParameter("set_user_card_favorite", getUserCardFavoritePacket(favorite_card_user));
 
 
-        mng.sendRequest(Param.URL.SELL_USER_CARD);
+        mng.sendRequest(URL.SELL_USER_CARD);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1111,7 +1111,7 @@ public class NetworkUtility
 
         mng.addPostParameter("day", day_arg);
 
-        mng.sendRequest(Param.URL.LEVEL_OVER_LIMIT_USER_CARD);
+        mng.sendRequest(URL.LEVEL_OVER_LIMIT_USER_CARD);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1243,7 +1243,7 @@ public class NetworkUtility
 
         mng.addPostParameter("set_user_card_favorite", packets);
 
-        mng.sendRequest(Param.URL.SET_USER_DECK);
+        mng.sendRequest(URL.SET_USER_DECK);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1297,7 +1297,7 @@ public class NetworkUtility
             mng.addPostParameter("tutorial_step", step.ToString());
         }
 
-        mng.sendRequest(Param.URL.SET_USER_DECK);
+        mng.sendRequest(URL.SET_USER_DECK);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -1326,7 +1326,7 @@ public class NetworkUtility
         
         mng.addPostParameter("delete_deck_id", deck_id.ToString());
         
-        mng.sendRequest(Param.URL.SET_USER_DECK);
+        mng.sendRequest(URL.SET_USER_DECK);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1349,7 +1349,7 @@ public class NetworkUtility
         // false skips saveHeader, so only the changed or cleared blocks are sent.
         checkSendAllBynarySaveBlock(false);
         
-        mng.sendRequest(Param.URL.SET_USER_SAVE);
+        mng.sendRequest(URL.SET_USER_SAVE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1376,7 +1376,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         mng.addPostParameter("inheritance_user_card_id", instructer_id + "," + student_id);
-        mng.sendRequest(Param.URL.LEADER_SKILL_INHERITANCE);
+        mng.sendRequest(URL.LEADER_SKILL_INHERITANCE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -1409,21 +1409,21 @@ public class NetworkUtility
         {
             case eMatchingType.Coliseum:
             {
-                url       = Param.URL.COLISEUM_MATCHING;
+                url       = URL.COLISEUM_MATCHING;
                 packetKey = "coliseum_";
             }
             break;
             
             case eMatchingType.FreeBattle:
             {
-                url       = Param.URL.FREE_MATCHING;
+                url       = URL.FREE_MATCHING;
                 packetKey = "free_";
             }
             break;
             
             case eMatchingType.FriendBattle:
             {
-                url       = Param.URL.FRIEND_MATCHING;
+                url       = URL.FRIEND_MATCHING;
                 packetKey = "friend_";
             }
             break;
@@ -1666,7 +1666,7 @@ public class NetworkUtility
             }
         }
 
-        mng.sendRequest(Param.URL.QUEST_START);
+        mng.sendRequest(URL.QUEST_START);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1716,7 +1716,7 @@ public class NetworkUtility
         mng.addPostParameter("quest_id", "10");
         mng.addPostParameter("result_id", "1");
 
-        mng.sendRequest(Param.URL.QUEST_RESULT);
+        mng.sendRequest(URL.QUEST_RESULT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1841,7 +1841,7 @@ public class NetworkUtility
             mng.addPostParameter("tutorial_step", dat.next_tutorial_step.ToString());
         }
 
-        mng.sendRequest(Param.URL.QUEST_RESULT);
+        mng.sendRequest(URL.QUEST_RESULT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1866,7 +1866,7 @@ public class NetworkUtility
         int dat = is_continue ? 1 : 0;
         mng.addPostParameter("is_continue", dat.ToString());
 
-        mng.sendRequest(Param.URL.QUEST_CONTINUE);
+        mng.sendRequest(URL.QUEST_CONTINUE);
 
         // This call waits on the manager itself and treats a negative error code as failure,
         // instead of using the Main network flags.
@@ -1924,7 +1924,7 @@ public class NetworkUtility
     {
         WWWManager.Instance.initRequest();
         
-        WWWManager.Instance.sendRequest(Param.URL.GET_COLISEUM_LIST, true);
+        WWWManager.Instance.sendRequest(URL.GET_COLISEUM_LIST, true);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -1949,7 +1949,7 @@ public class NetworkUtility
 
         WWWManager.Instance.addPostParameter("coliseum_battle_result", arg);
         
-        WWWManager.Instance.sendRequest(Param.URL.COLISEUM_RESULT, true);
+        WWWManager.Instance.sendRequest(URL.COLISEUM_RESULT, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -1973,7 +1973,7 @@ public class NetworkUtility
 
         WWWManager.Instance.addPostParameter("free_battle_result", arg);
         
-        WWWManager.Instance.sendRequest(Param.URL.FREE_RESULT, true);
+        WWWManager.Instance.sendRequest(URL.FREE_RESULT, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -1995,7 +1995,7 @@ public class NetworkUtility
         
         WWWManager.Instance.addPostParameter("friend_battle_result", arg);
         
-        WWWManager.Instance.sendRequest(Param.URL.FRIEND_RESULT, true);
+        WWWManager.Instance.sendRequest(URL.FRIEND_RESULT, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2015,7 +2015,7 @@ public class NetworkUtility
         
         WWWManager.Instance.addPostParameter("result_friend_id", arg);
         
-        WWWManager.Instance.sendRequest(Param.URL.FRIEND_ONE_SIDE_RESULT, true);
+        WWWManager.Instance.sendRequest(URL.FRIEND_ONE_SIDE_RESULT, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2032,7 +2032,7 @@ public class NetworkUtility
         WWWManager.Instance.addPostParameter("start_pos", start_idx.ToString());
         WWWManager.Instance.addPostParameter("count", count.ToString());
         
-        WWWManager.Instance.sendRequest(Param.URL.FRIEND_LIST, true);
+        WWWManager.Instance.sendRequest(URL.FRIEND_LIST, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2047,7 +2047,7 @@ public class NetworkUtility
         WWWManager.Instance.initRequest();
         WWWManager.Instance.addPostParameter("friend_id", friend_user_id.ToString());
         
-        WWWManager.Instance.sendRequest(Param.URL.FRIEND_ADD, true);
+        WWWManager.Instance.sendRequest(URL.FRIEND_ADD, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2060,7 +2060,7 @@ public class NetworkUtility
         WWWManager.Instance.initRequest();
         WWWManager.Instance.addPostParameter("friend_id", friend_user_id.ToString());
         
-        WWWManager.Instance.sendRequest(Param.URL.FRIEND_REMOVE, true);
+        WWWManager.Instance.sendRequest(URL.FRIEND_REMOVE, true);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2097,11 +2097,11 @@ public class NetworkUtility
         
         if (is_follower)
         {
-            WWWManager.Instance.sendRequest(Param.URL.FRIEND_FOLLOWER_SEARCH, true);
+            WWWManager.Instance.sendRequest(URL.FRIEND_FOLLOWER_SEARCH, true);
         }
         else
         {
-            WWWManager.Instance.sendRequest(Param.URL.FRIEND_SEARCH, true);
+            WWWManager.Instance.sendRequest(URL.FRIEND_SEARCH, true);
         }
         
         while (Main.IsDoneNetwork == false)
@@ -2121,7 +2121,7 @@ public class NetworkUtility
         mng.addPostParameter("get_card_list", "0,0");
         mng.addPostParameter("get_pocket_card", "0");
 
-        mng.sendRequest(Param.URL.CARD_LIST_DATA);
+        mng.sendRequest(URL.CARD_LIST_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2145,7 +2145,7 @@ public class NetworkUtility
         mng.addPostParameter("get_card_list", start_card_id.ToString() + "," + card_num.ToString());
         mng.addPostParameter("get_pocket_card", "1");
 
-        mng.sendRequest(Param.URL.CARD_LIST_DATA);
+        mng.sendRequest(URL.CARD_LIST_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2181,7 +2181,7 @@ public class NetworkUtility
             mng.addPostParameter("set_user_card_favorite", getUserCardFavoritePacket(favorite_card_user));
         }
         
-        mng.sendRequest(Param.URL.CARD_POCKET_DATA);
+        mng.sendRequest(URL.CARD_POCKET_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2210,7 +2210,7 @@ public class NetworkUtility
         
         mng.addPostParameter("re_summon", user_card_id.ToString());
         
-        mng.sendRequest(Param.URL.CARD_POCKET_DATA);
+        mng.sendRequest(URL.CARD_POCKET_DATA);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2237,7 +2237,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.USER_MISSION_DATA);
+        mng.sendRequest(URL.USER_MISSION_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2257,7 +2257,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.MISSION_DATA);
+        mng.sendRequest(URL.MISSION_DATA);
         while (Main.IsDoneNetwork == false)
         {
             yield return null;
@@ -2295,7 +2295,7 @@ public class NetworkUtility
         }
 
         mng.addPostParameter("mission_id", id_list);
-        mng.sendRequest(Param.URL.MISSION_BONUS);
+        mng.sendRequest(URL.MISSION_BONUS);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2317,7 +2317,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.GET_PRESENT_DATA);
+        mng.sendRequest(URL.GET_PRESENT_DATA);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2349,7 +2349,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         mng.addPostParameter("present_id", arg);
-        mng.sendRequest(Param.URL.RECEIVE_PRESENT);
+        mng.sendRequest(URL.RECEIVE_PRESENT);
         while (Main.IsDoneNetwork == false)
         {
             yield return null;
@@ -2380,7 +2380,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.CRYSTAL_SHOP);
+        mng.sendRequest(URL.CRYSTAL_SHOP);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2403,7 +2403,7 @@ public class NetworkUtility
 
         mng.addPostParameter("shop_list_id", shop_id.ToString());
 
-        mng.sendRequest(Param.URL.BUY_CRYSTAL_SHOP);
+        mng.sendRequest(URL.BUY_CRYSTAL_SHOP);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2424,7 +2424,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.BILLING_SHOP);
+        mng.sendRequest(URL.BILLING_SHOP);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2446,7 +2446,7 @@ public class NetworkUtility
         mng.initRequest();
 
         mng.addPostParameter("product_id", product_id);
-        mng.sendRequest(Param.URL.BILLING_PURCHASE);
+        mng.sendRequest(URL.BILLING_PURCHASE);
         while (Main.IsDoneNetwork == false)
         {
             yield return null;
@@ -2466,7 +2466,7 @@ public class NetworkUtility
 
         mng.addPostParameter("receipt", receipt);
 
-        mng.sendRequest(Param.URL.SEND_RECEIPT);
+        mng.sendRequest(URL.SEND_RECEIPT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2493,7 +2493,7 @@ public class NetworkUtility
         mng.addPostParameter("receipt", receipt);
         mng.addPostParameter("signature", signature);
 
-        mng.sendRequest(Param.URL.SEND_RECEIPT);
+        mng.sendRequest(URL.SEND_RECEIPT);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2519,7 +2519,7 @@ public class NetworkUtility
         mng.initRequest();
         
         mng.addPostParameter("friend_code", firend_id);
-        mng.sendRequest(Param.URL.INPUT_INVITE);
+        mng.sendRequest(URL.INPUT_INVITE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2546,7 +2546,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         
-        mng.sendRequest(Param.URL.GET_INVITE_INFO);
+        mng.sendRequest(URL.GET_INVITE_INFO);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2571,7 +2571,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         
-        mng.sendRequest(Param.URL.CHECK_INVITE_GIFT);
+        mng.sendRequest(URL.CHECK_INVITE_GIFT);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2588,7 +2588,7 @@ public class NetworkUtility
         mng.addPostParameter("item_code", item_code);
         mng.addPostParameter("item_code_id", item_code_id.ToString());
         
-        mng.sendRequest(Param.URL.INPUT_ITEM_CODE);
+        mng.sendRequest(URL.INPUT_ITEM_CODE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2634,7 +2634,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
 
-        mng.sendRequest(Param.URL.GET_ITEM_CODE_LIST);
+        mng.sendRequest(URL.GET_ITEM_CODE_LIST);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2857,7 +2857,7 @@ public class NetworkUtility
         
         mng.addPostParameter("add_crystal", crystal.ToString());
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2874,7 +2874,7 @@ public class NetworkUtility
         
         mng.addPostParameter("faction", faction.ToString());
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2891,7 +2891,7 @@ public class NetworkUtility
 
         mng.addPostParameter("add_user_card", card_id.ToString());
 
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2908,7 +2908,7 @@ public class NetworkUtility
         
         mng.addPostParameter("add_growth_point", growth_point.ToString());
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2925,7 +2925,7 @@ public class NetworkUtility
 
         mng.addPostParameter("add_jewel", jewel.ToString());
 
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -2941,7 +2941,7 @@ public class NetworkUtility
         
         mng.addPostParameter("add_jewel", jewel.ToString());
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2956,7 +2956,7 @@ public class NetworkUtility
         
         mng.addPostParameter("recovery_mp", "null");
 
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2973,7 +2973,7 @@ public class NetworkUtility
         
         mng.addPostParameter("recovery_mp", "null");
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -2988,7 +2988,7 @@ public class NetworkUtility
         
         mng.addPostParameter("add_ticket", type + "," + num);
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -3009,7 +3009,7 @@ public class NetworkUtility
                              present_text_type  + "," + 
                              present_text_value);
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -3028,7 +3028,7 @@ public class NetworkUtility
                              coliseum_id       + "," +
                              coliseum_type     + "," + 
                              middle_prize_state);
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         while (Main.IsDoneNetwork == false) { yield return null; }
 
         yield return Singleton<CoroutinePlayer>.Instance.StartCoroutine(NetworkUtility.sendGetColiseumInfo());
@@ -3046,7 +3046,7 @@ public class NetworkUtility
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
         mng.addPostParameter("add_user_card", arg_str);
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3073,7 +3073,7 @@ public class NetworkUtility
         mng.addPostParameter("set_limit_level", user_card_id + "," + lv);
         mng.addPostParameter("set_card_exp", user_card_id + 
                              "," + target_exp);
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3093,7 +3093,7 @@ public class NetworkUtility
 
         mng.addPostParameter("set_debug_user_mp", mp.ToString());
 
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3110,7 +3110,7 @@ public class NetworkUtility
 
         mng.addPostParameter("add_debug_user_exp", exp.ToString());
 
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3127,7 +3127,7 @@ public class NetworkUtility
         
         mng.addPostParameter("set_debug_user_level", lv.ToString());
         
-        mng.sendRequest(Param.URL.DEBUG_UPDATE);
+        mng.sendRequest(URL.DEBUG_UPDATE);
         
         while (Main.IsDoneNetwork == false)
         {
@@ -3144,7 +3144,7 @@ public class NetworkUtility
     public static IEnumerator sendGetRaidbossEventData()
     {
         WWWManager.Instance.initRequest();
-        WWWManager.Instance.sendRequest(Param.URL.RAID_EVENT_DATA);
+        WWWManager.Instance.sendRequest(URL.RAID_EVENT_DATA);
         while (Main.IsDoneNetwork == false) { yield return null; }
 
         if (Main.IsLastNetworkError) { Debug.LogWarning("[error] sendGetRaidbossUserInfo"); yield break; }
@@ -3155,7 +3155,7 @@ public class NetworkUtility
     public static IEnumerator sendGetRaidbossUserInfo()
     {
         WWWManager.Instance.initRequest();
-        WWWManager.Instance.sendRequest(Param.URL.RAID_RESCUE_NUM);
+        WWWManager.Instance.sendRequest(URL.RAID_RESCUE_NUM);
         while (Main.IsDoneNetwork == false) { yield return null; }
 
         if (Main.IsLastNetworkError) { Debug.LogWarning("[error] sendGetRaidbossUserInfo"); yield break; }
@@ -3167,7 +3167,7 @@ public class NetworkUtility
     {
         WWWManager mng = WWWManager.Instance;
         mng.initRequest();
-        mng.sendRequest(Param.URL.RAID_RESCUE_LIST);
+        mng.sendRequest(URL.RAID_RESCUE_LIST);
 
         while (Main.IsDoneNetwork == false) { yield return null; }
 
@@ -3181,7 +3181,7 @@ public class NetworkUtility
     {
         WWWManager.Instance.initRequest();
         WWWManager.Instance.addPostParameter("raid_boss_unique_id", raidboss_id.ToString());
-        WWWManager.Instance.sendRequest(Param.URL.RAID_RESCUE_DETAIL);
+        WWWManager.Instance.sendRequest(URL.RAID_RESCUE_DETAIL);
 
         while (Main.IsDoneNetwork == false) { yield return null; }
 
@@ -3208,7 +3208,7 @@ public class NetworkUtility
         WWWManager.Instance.addPostParameter("now_log",                 indat.now_log.ToString());
         WWWManager.Instance.addPostParameter("sheld_numbers",           indat.sheld_numbers.ToString());
 
-        WWWManager.Instance.sendRequest(Param.URL.RAID_BOSS_QUEST_RESULT);
+        WWWManager.Instance.sendRequest(URL.RAID_BOSS_QUEST_RESULT);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3235,7 +3235,7 @@ public class NetworkUtility
         WWWManager.Instance.addPostParameter("raid_boss_unique_id", raid_boss_unique_id.ToString());
         WWWManager.Instance.addPostParameter("quest_id", raid_boss_type.ToString());
 
-        WWWManager.Instance.sendRequest(Param.URL.RAID_BOSS_QUEST_START);
+        WWWManager.Instance.sendRequest(URL.RAID_BOSS_QUEST_START);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3260,7 +3260,7 @@ public class NetworkUtility
         mng.initRequest();
         mng.addPostParameter("raid_boss_unique_id", raidBossUniqueId.ToString());
 
-        mng.sendRequest(Param.URL.RAID_GET_BONUS);
+        mng.sendRequest(URL.RAID_GET_BONUS);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3284,7 +3284,7 @@ public class NetworkUtility
         mng.initRequest();
         mng.addPostParameter("quest_id", quest_id.ToString());
 
-        mng.sendRequest(Param.URL.RAID_NORMAL_QUEST_START);
+        mng.sendRequest(URL.RAID_NORMAL_QUEST_START);
 
         while (Main.IsDoneNetwork == false)
         {
@@ -3313,7 +3313,7 @@ public class NetworkUtility
             yield break;
         }
 
-        mng.sendRequest(Param.URL.RAID_NORMAL_QUEST_RESULT);
+        mng.sendRequest(URL.RAID_NORMAL_QUEST_RESULT);
 
         while (Main.IsDoneNetwork == false)
         {

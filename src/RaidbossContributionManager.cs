@@ -1,5 +1,6 @@
 using UnityEngine;
 using Param;
+using RaidBoss = Param.RaidBoss;
 using System.Collections.Generic;
 
 /// <summary>
@@ -14,7 +15,7 @@ public class RaidbossContributionManager : MonoBehaviour
 		public int now_battle_count; // 何回挑戦したか
 		public bool is_dead_boss; // ボスを倒した
 		public RaidBoss.RaidBossData raidboss_data;
-		public Quest.QuestNPC raidboss_npc;
+		public Param.Quest.QuestNPC raidboss_npc;
 	}
 
 	public class OutData

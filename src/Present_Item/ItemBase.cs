@@ -2,7 +2,7 @@ using Param;
 using Param.Common;
 using Param.Shop;
 using Param.User;
-using ResourcesPath;
+using static ResourcesPath;
 using UnityEngine;
 
 namespace Present_Item
