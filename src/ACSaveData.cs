@@ -135,11 +135,16 @@ public class ACSaveData {
             Show,
             Clear,
             MAX,
+            // UNKNOWN is never stored: setAreaState drops the record. UNLOCK_HIDDEN is the cleared state.
+            UNKNOWN = -1,
+            UNLOCK_HIDDEN = Clear,
         }
         public enum ePointState {
             Hidden,
             Show,
             Clear,
+            // Older names some callers still use for the values above.
+            CLEAR = Clear,
         }
 
         public enum eQuestState {
@@ -147,6 +152,11 @@ public class ACSaveData {
             New,
             Show,
             Clear,
+            // Older names: a fresh quest is Hidden until tried, then Show (read).
+            UNKNWON = Hidden,
+            READ = Show,
+            Lock = Hidden,
+            CLEAR = Clear,
         }
 
         public int area_state;

@@ -16,7 +16,9 @@ public class BattleManager : SceneManagerBase<BattleManager>
 		FriendBattleGhost,
 		Raidboss_Quest,
 
-		MAX
+		MAX,
+		// The quest battle, the one mode that offers a continue.
+		Normal = VS_Quest,
 	}
 
 	public static bool IsLastClearArea;
@@ -1197,7 +1199,7 @@ public class BattleManager : SceneManagerBase<BattleManager>
 				else
 				{
 					ACSaveData.Area.Quest save = ACSaveDataUtil.getQuest(area_id,point.quest_id);
-					if (save == null || save.state == ACSaveData.Area.eQuestState.Show || save.state == ACSaveData.Area.eQuestState.Lock)
+					if (save == null || save.state == (int)ACSaveData.Area.eQuestState.Show || save.state == (int)ACSaveData.Area.eQuestState.Lock)
 					{
 						ACSaveDataUtil.setQuestState(area_id,point.quest_id,ACSaveData.Area.eQuestState.Show);
 					}
@@ -1518,7 +1520,12 @@ public class BattleManager : SceneManagerBase<BattleManager>
 		Num_Advice,
 		RaidBossComboProd,
 
-		MAX
+		MAX,
+		// Older names some callers still use for the values above.
+		ContinueDialog = Continue,
+		Lose = LoseProd,
+		PlayHitA2Bs = HitAndBlow_Player,
+		PlayE_HitA2Bs = HitAndBlow_Enemy,
 	}
 
 	public enum eDropType
@@ -1541,7 +1548,10 @@ public class BattleManager : SceneManagerBase<BattleManager>
 		Win,
 		Lose,
 		Result,
-		MAX
+		MAX,
+		// Older names some callers still use for the values above.
+		ResultWin = Win,
+		ResultLose = Lose,
 	}
 	
 	public enum eContinueResult
@@ -1555,7 +1565,9 @@ public class BattleManager : SceneManagerBase<BattleManager>
 	{
 		First = 0,
 		Later,
-		MAX
+		MAX,
+		// Older names some callers still use for the values above.
+		Second = Later,
 	}
 
 	public enum eEndCode
@@ -1563,6 +1575,8 @@ public class BattleManager : SceneManagerBase<BattleManager>
 		Idle = 0,
 		Win,
 		Lose,
+		// Older names some callers still use for the values above.
+		None = Idle,
 	}
 
 	public enum eUser

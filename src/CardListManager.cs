@@ -18,7 +18,10 @@ public class CardListManager : SceneManagerBase<CardListManager>
 		DetailPocketPopup,
 		UnitSelect,
 
-		MAX
+		MAX,
+		// Older names some callers still use for the values above.
+		UserPlate = Back,
+		LastMenu = Top,
 	}
 	
 	public enum eState

@@ -16,6 +16,8 @@ public class ColiseumManager : SceneManagerBase<ColiseumManager> {
 		Normal,
 		Result,
 		MAX,
+		// Entered from a list: the coliseum info is fetched again.
+		List,
 	};
 	
 	public static SetupParam	NowSetupParam;

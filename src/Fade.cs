@@ -6,6 +6,8 @@ public class Fade : MonoBehaviour {
 		Non,
 		FadeIn,
 		FadeOut,
+		// Older names some callers still use for the values above.
+		None = Non,
 	}
 
 	[HideInInspector]

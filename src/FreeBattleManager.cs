@@ -61,7 +61,9 @@ public class FreeBattleManager : SceneManagerBase<FreeBattleManager>
 		Back,
 		LevelUp,
         Result,
-        MAX
+        MAX,
+        // Older names some callers still use for the values above.
+        LevelUP = LevelUp,
 	}
 
     public Menu_Matching_Connecting Menu_Matching { get; private set; }

@@ -72,6 +72,8 @@ public class Menu_Main : MonoBehaviour {
         RaidBoss_GotoArea,
         RaidBoss_GotoWorld,
         MAX,
+        // The back button, under the name some callers use.
+        lobby = Next,
     }
     private enum eGauge {
         exp,

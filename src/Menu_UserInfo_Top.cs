@@ -20,6 +20,8 @@ public class Menu_UserInfo_Top : MonoBehaviour
         Friend,
 
         MAX,
+        // Older names some callers still use for the values above.
+        EditFreeMessage = Message,
     };
 
 	enum eLabel

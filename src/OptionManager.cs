@@ -12,6 +12,8 @@ public class OptionManager : SceneManagerBase<OptionManager>
 		Top,
 
 		MAX,
+		// Scene_Option loads the option panel under this name.
+		Back = Top,
 	};
 
 	public enum eState

@@ -27,6 +27,13 @@ public class QuestManager : SceneManagerBase<QuestManager>
 		Raidboss_CardDetail,
 		Raidboss_Start,
 		MAX,
+		// Older names some callers still use for the values above.
+		World = WorldHUD,
+		Area = AreaHUD,
+		Login = LoginBonus,
+		RaidbossStart = Raidboss_Start,
+		RaidbossItemDetail = Raidboss_ItemDetail,
+		RaidbossCardDetail = Raidboss_CardDetail,
 	}
 
 	public class SetupParam

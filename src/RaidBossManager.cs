@@ -29,6 +29,9 @@ public class RaidBossManager : SceneManagerBase<RaidBossManager>
 		QuestInfo,
 		
 		MAX,
+		// Older names some callers still use for the values above.
+		RequestList = ResqueList,
+		RequestDetail = ResqueDetail,
 	}
 	
 	/// <summary>

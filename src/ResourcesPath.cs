@@ -22,7 +22,9 @@ public class ResourcesPath
 		Small,
 		Middle,
 		Large,
-		Cutin
+		Cutin,
+		// The shared atlas texture; Card.setTexture then reads the card UV rect.
+		COMMON,
 	}
 
 

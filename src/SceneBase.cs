@@ -35,6 +35,8 @@ public abstract class SceneBase : LoadObjectsHolder
 		RaidBoss,
 		
 		MAX,
+		// No scene chosen yet: next_ starts at MAX.
+		None = MAX,
 	}
 	
 	public enum eRootAnim
@@ -53,6 +55,13 @@ public abstract class SceneBase : LoadObjectsHolder
 		Battle_battle_prod_first,
 		Quest_prod_first,
 		MAX,
+		// The player-damage shakes as Menu_BattleMain names them: skill damage, and the plain ones (_Dim).
+		Battle_damage_s = Battle_battle_enemyskilldamageS,
+		Battle_damage_m = Battle_battle_enemyskilldamageM,
+		Battle_damage_l = Battle_battle_enemyskilldamageL,
+		Battle_damage_s_Dim = Battle_battle_damage_playerS,
+		Battle_damage_m__Dim = Battle_battle_damage_playerM,
+		Battle_damage_l_Dim = Battle_battle_damage_playerL,
 	}
 	
 	public enum WinAnimType

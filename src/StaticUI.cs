@@ -108,6 +108,8 @@ public class StaticUI : Singleton<StaticUI> {
 		Other_Credit		= 15,
 		Other_Help			= 16,
 		MAX,
+		// The last card popup button, which QuestMap loops up to.
+		Card_BarracksExtend = Card_SkillInheritance,
 	}
 
 	public enum ePopupMenu

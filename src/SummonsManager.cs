@@ -31,7 +31,13 @@ public class SummonsManager : SceneManagerBase<SummonsManager>
 		/// <summary>
 		/// MAX sizes the panel table in setupBase, so new panels must be added above it.
 		/// </summary>
-		MAX
+		MAX,
+		// Older names some callers still use for the values above.
+		GachaTop = SummonButtons,
+		SelectMenu = MoveSelect,
+		Effect_Nomal = Product_Rare,
+		Effect_Rare = Product_HRare,
+		Effect_Srare = Product_SRare,
 	}
 
 	/// <summary>
@@ -47,7 +53,10 @@ public class SummonsManager : SceneManagerBase<SummonsManager>
 		/// MAX sizes the state table. Each value below it needs a matching setStateType call in
 		/// Awake.
 		/// </summary>
-		MAX
+		MAX,
+		// Older names: a bought draw plays its product, a chosen gacha shows its detail.
+		Request = Product,
+		Gacha = Detail,
 	}
 
 	/// <summary>

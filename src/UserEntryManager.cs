@@ -22,6 +22,8 @@ public class UserEntryManager : SceneManagerBase<UserEntryManager>
 		EntryFaction,
 		Transfer,
 		MAX,
+		// Older names some callers still use for the values above.
+		Multi_UI = Transfer,
 	};
 
 	//--------------------------------.
@@ -37,6 +39,8 @@ public class UserEntryManager : SceneManagerBase<UserEntryManager>
 		EntryFaction,
 		Transfer,
 		MAX,
+		// Back from the transfer screen goes to the name entry, where the transfer is offered.
+		EntryChoice = EntryName,
 	};
 
 	//--------------------------------.
