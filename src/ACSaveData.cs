@@ -7,6 +7,12 @@ using UnityEngine;
 public class ACSaveData {
     public const int DATA_VERSION = 2;
 
+    // Key offsets of the blocks: the user block sits at key 0, each area at 10000 plus its id.
+    public enum eKeyOffset {
+        USER = 0,
+        AREA = 10000,
+    }
+
     public Dictionary<long, DataBlockBase> Datas;
     public List<long> ClearBuffers;
 

@@ -254,7 +254,7 @@ public class ASB_Gacha_OpenGachaDetail : GachaPartsBase
 			if (Tutorial.TutorialManager.getNowMainPhase() == Tutorial.eMainPhase.Phase5)
 			{
 				// 交換所チュートリアルだったらガチャ画面へは遷移させない
-				if (Data == null || Data.gacha_type != (int)Param.Gacha.eGachaType.BoxGacha) return;
+				if (Data == null || Data.gacha_type != (int)Param.Common.eGachaType.PayBox) return;
 				Tutorial.TutorialManager.clearTutorialMenu();
 			}
 			

@@ -21,6 +21,9 @@ public class AppliConstants {
     /// <summary>hit field表示数</summary>
     public const int BATTLE_SETTING_HIT_FIELD_POINT_MAX = 3;
 
+    /// <summary>Digits of a hit-and-blow number: three hits open all of them</summary>
+    public const int BATTLE_NUMBER_DIGIT_NUM = 3;
+
     /// <summary>ログの最大表示数</summary>
     public const int BATTLE_LOG_NUM_MAX = 10;
 

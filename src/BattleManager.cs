@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using static SceneBase;
 
-public class BattleManager : SceneManagerBase<BattleManager>
+public partial class BattleManager : SceneManagerBase<BattleManager>
 {
 	public enum eMode
 	{

@@ -22,6 +22,14 @@ public class BattleSelectManager : SceneManagerBase<BattleSelectManager>
 		MAX
 	};
 
+	/// <summary>
+	/// Older panel names, passed to setPanel and setActivePanel as ints.
+	/// </summary>
+	public static class ePanelType {
+		public const int Menu = (int)ePanel.Top;
+		public const int Back = (int)ePanel.Back;
+	}
+
     public Menu_BattleSelectTop     Menu_Top        { get; private set; }
 
     void Awake () {

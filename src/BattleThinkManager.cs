@@ -34,7 +34,7 @@ public class BattleThinkManager
 		inputData.attacker_handcard = attacker.Chara.Deck.now_hand_card;
 		inputData.attacker_junkyard = attacker.Chara.Deck.junk_yard;
 		{
-			Param.User.UserDeckCardData userDeckCard = attacker.Chara.Deck.org_deck;
+			Param.User.UserDeck userDeckCard = attacker.Chara.Deck.org_deck;
 			inputData.attacker_leader_card = new BattleCard.Info
 				( attacker.Chara.OrgParam.getCard( userDeckCard.user_deck_leader_card_id )
 				, userDeckCard.user_deck_leader_card_id
@@ -51,7 +51,7 @@ public class BattleThinkManager
 		// --- 防御側.
 		setCharaRecode(ref inputData.recever_action_recode, recever.Chara.Recode, true);
 		{
-			Param.User.UserDeckCardData userDeckCard = recever.Chara.Deck.org_deck;
+			Param.User.UserDeck userDeckCard = recever.Chara.Deck.org_deck;
 			inputData.recever_leader_card = new BattleCard.Info
 				 ( recever.Chara.OrgParam.getCard( userDeckCard.user_deck_leader_card_id )
 				 , userDeckCard.user_deck_leader_card_id

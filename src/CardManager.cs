@@ -7,7 +7,7 @@ using UnityEngine;
 //=== CardManager(カード管理スクリプト) 
 //===
 //=========================================================================================
-public class CardManager : SceneManagerBase<CardManager>
+public partial class CardManager : SceneManagerBase<CardManager>
 {
 	/// <summary>
 	/// Parameters set by the caller before the card scene opens; prev_scene MAX means no return

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Param.Common;
+using Param.User;
 
 /**
  * @file CardState_Copy.cs

@@ -41,6 +41,15 @@ public class FadeSystem : MonoBehaviour
         MAX,
     }
 
+    /// <summary>
+    /// Message ids for setFadeConnectingText. The id for a power-up is not named anywhere; it
+    /// shows the plain "communicating" message.
+    /// </summary>
+    public static class eConnectingType
+    {
+        public const int Evolution = 500;
+    }
+
     //-------------------------------------------------------------
     /** 
         @brief  静的インスタンス

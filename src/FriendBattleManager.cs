@@ -129,7 +129,7 @@ public class FriendBattleManager : SceneManagerBase<FriendBattleManager>
 		BattleManager.BattleSetupParam.user_deck_type = 4;
 		// 相手のステータスで相互かそうで無いかをチェックし、
 		// 相互だった場合は、他箇所で２つの山のうちの１つを使うようにする
-		bool is_mutual = (friend.status == (int)(Param.User.eFriendStatus.MUTUAL));
+		bool is_mutual = (friend.status == (int)(Param.Common.eFriendStatus.Mutual));
 		BattleManager.BattleSetupParam.is_last_friend_battle_oneside = ( is_mutual == false );
 	}
 }

@@ -513,7 +513,7 @@ public class FriendState_Top : StateBase
 		if( is_friend )
 		{
 			// 相互かどうか
-			bool is_mutual = (friend.status == (int)Param.User.eFriendStatus.MUTUAL);
+			bool is_mutual = (friend.status == (int)Param.Common.eFriendStatus.Mutual);
 			// Replaced on each tap so that no mode or friend from an earlier battle carries over.
 			// The FriendBattle scene reads it.
 			FriendBattleManager.NowSetupParam = new FriendBattleManager.SetupParam();

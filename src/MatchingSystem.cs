@@ -39,6 +39,15 @@ public class MatchingSystem : Singleton<MatchingSystem>
         Error,
     };
 
+    /// <summary>
+    /// Slot of GP's battle update arrays that carries the opponent's turn; BattleCtrl_NetworkPlayer
+    /// waits on IsBattleUpdate[1] before BattleManager reads it.
+    /// </summary>
+    public enum ePlayerID
+    {
+        Ally = 1,
+    }
+
     public class ResponseResult
     {
         public eReturnType returnType;

@@ -150,7 +150,7 @@ public class QuestManager : SceneManagerBase<QuestManager>
 
 			GameObject go = new GameObject("CrossFadePlane");
 			CrossFadePlane = go.attachComponent<UITexture>();
-			Libs.bindTransform(MenuRoot.transform, go.transform);
+			Libs.bindTransform(SceneBase.MenuRoot.transform, go.transform);
 			Libs.SetActive(CrossFadePlane.gameObject, false);
 			CrossFadePlane.shader = Shader.Find("Custom/GUI/Blend");
 		}

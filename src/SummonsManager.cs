@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Scene controller for summoning. Panels are indexed by ePanel and states by eState, and both
 /// arrays are sized from their MAX entries in Awake.
 /// </summary>
-public class SummonsManager : SceneManagerBase<SummonsManager>
+public partial class SummonsManager : SceneManagerBase<SummonsManager>
 {
 	/// <summary>
 	/// パネル管理用Enum

@@ -11,6 +11,10 @@ namespace Tutorial {
 		/// </summary>
 		public const string	BTNName_Skip			= "BTN_skip";
 		public const string	BTNName_NonSkip			= "BTN_tutorial";
+		/// <summary>
+		/// Navi event played on the summon detail during the tutorial; the name is the event id.
+		/// </summary>
+		public const int	TUTORIAL_7620			= 7620;
 
 		public static int  SubStep{get;private set;}
 		/// <summary>
