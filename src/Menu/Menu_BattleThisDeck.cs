@@ -1,0 +1,201 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's hand in battle: one point per hand slot ("card_000", "card_001"...), each with a
+/// stick point the drawn card rests on.
+/// </summary>
+public class Menu_BattleThisDeck : MonoBehaviour {
+
+	public class CardPoint
+	{
+		public int index;
+		public Transform point;
+		public UIDragObjectStickPoint stick;
+		public BattleCard card;
+		public BattleCardDrag card_drag;
+		public UIDragObject drag;
+		public UIButtonScale scale;
+		public Behaviour bind;
+		public bool is_drawing_card;
+	}
+
+	private List<CardPoint> cards_ = new List<CardPoint>();
+	public List<CardPoint> Cards
+	{
+		get{ return cards_; }
+	}
+
+	/// <summary>
+	/// The point filled by the last drawCard; null when the hand was full.
+	/// </summary>
+	public CardPoint LastDrawCard { get; private set; }
+
+	public bool IsSorting { get; private set; }
+
+	public void setup(List<GameObject> points)
+	{
+		cards_ = new List<CardPoint>();
+		for(int i = 0;i < points.Count;i++)
+		{
+			CardPoint point = new CardPoint();
+			point.index = i;
+			point.point = points[i].transform;
+			point.stick = Libs.attachComponent<UIDragObjectStickPoint>(Libs.getChildGameObject(point.point, "stick"));
+			point.stick.Targets.Clear();
+			cards_.Add(point);
+		}
+		LastDrawCard = null;
+		IsSorting = false;
+	}
+
+	public CardPoint getPoint(int index)
+	{
+		foreach(CardPoint itr in cards_)
+		{
+			if(itr.index == index)
+			{
+				return itr;
+			}
+		}
+		return null;
+	}
+
+	public CardPoint getPoint(BattleCard.Info info)
+	{
+		foreach(CardPoint itr in cards_)
+		{
+			if(itr.card != null && itr.card.NowInfo == info)
+			{
+				return itr;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Puts a new card for info on the first free point. LastDrawCard is set before the first
+	/// yield, so a caller starting this coroutine can read it at once.
+	/// </summary>
+	public IEnumerator drawCard(BattleCard.Info info, float time, bool is_slidein, bool is_play_se)
+	{
+		CardPoint point = null;
+		foreach(CardPoint itr in cards_)
+		{
+			if(itr.card == null)
+			{
+				point = itr;
+				break;
+			}
+		}
+		LastDrawCard = point;
+		if(point == null)
+		{
+			yield break;
+		}
+
+		BattleCard card = createCard(info, point.point);
+		point.card = card;
+		point.is_drawing_card = true;
+		point.card_drag = Libs.attachComponent<BattleCardDrag>(card.gameObject);
+		point.card_drag.rocater = card.Rocater;
+		point.card_drag.scale_rocater = card.Rocater;
+		point.drag = Libs.attachComponent<UIDragObject>(card.gameObject);
+		point.scale = card.GetComponent<UIButtonScale>();
+
+		foreach(CardPoint itr in cards_)
+		{
+			itr.stick.Targets.Add(card.gameObject);
+		}
+
+		if(is_play_se)
+		{
+			Sound.Instance.playSE(Sound.eSERoot.SE029);
+		}
+
+		if(is_slidein)
+		{
+			float anim_time = card.playAnim(true, BattleCard.eAnim.Draw);
+			yield return new WaitForSeconds(Mathf.Max(anim_time, time));
+		}
+		point.is_drawing_card = false;
+	}
+
+	/// <summary>
+	/// Packs the remaining cards onto the lowest points, keeping their order.
+	/// </summary>
+	public IEnumerator sortCard()
+	{
+		IsSorting = true;
+		List<BattleCard> cards = new List<BattleCard>();
+		List<CardPoint> moved = new List<CardPoint>();
+		foreach(CardPoint itr in cards_)
+		{
+			if(itr.card != null)
+			{
+				cards.Add(itr.card);
+			}
+		}
+		for(int i = 0;i < cards_.Count;i++)
+		{
+			CardPoint point = cards_[i];
+			BattleCard card = i < cards.Count ? cards[i] : null;
+			if(point.card == card)
+			{
+				continue;
+			}
+			point.card = card;
+			point.card_drag = card != null ? card.GetComponent<BattleCardDrag>() : null;
+			point.drag = card != null ? card.GetComponent<UIDragObject>() : null;
+			point.scale = card != null ? card.GetComponent<UIButtonScale>() : null;
+			point.is_drawing_card = false;
+			if(card != null)
+			{
+				Libs.bindTransform(point.point, card.transform);
+				moved.Add(point);
+			}
+		}
+		foreach(CardPoint itr in moved)
+		{
+			yield return StartCoroutine(itr.stick.stick(itr.card.gameObject, itr.stick.MoveTime));
+		}
+		IsSorting = false;
+	}
+
+	public void deleteCardInstance(BattleCard.Info info)
+	{
+		CardPoint point = getPoint(info);
+		if(point == null)
+		{
+			return;
+		}
+		GameObject obj = point.card.gameObject;
+		foreach(CardPoint itr in cards_)
+		{
+			itr.stick.Targets.Remove(obj);
+		}
+		Destroy(obj);
+		point.card = null;
+		point.card_drag = null;
+		point.drag = null;
+		point.scale = null;
+		point.is_drawing_card = false;
+	}
+
+	private BattleCard createCard(BattleCard.Info info, Transform parent)
+	{
+		BattleCard card;
+		Texture tex;
+		if(Singleton<BattleManager>.Instance.CardTextures != null && Singleton<BattleManager>.Instance.CardTextures.TryGetValue(info.card_id, out tex))
+		{
+			card = Card.create<BattleCard>(info.card_id, parent, tex, ResourcesPath.eCardTexType.Small);
+		}
+		else
+		{
+			card = Card.create<BattleCard>(info.card_id, parent, ResourcesPath.eCardTexType.Small);
+		}
+		card.setInfo(info);
+		return card;
+	}
+}
