@@ -1,0 +1,505 @@
+// Stand-in for the game server: the endpoints of src/URL.cs, routed by the last path segment.
+using System.Text.Json.Nodes;
+
+namespace Server
+{
+	public partial class Api
+	{
+		Dictionary<string, Handler> makeHandlers()
+		{
+			return new Dictionary<string, Handler>
+			{
+				["download_list"] = downloadList,
+				["get_signed_url"] = getSignedUrl,
+				["game_start"] = gameStart,
+				["check_login_bonus"] = checkLoginBonus,
+				["user_data"] = (p, post, resp) => userBlocks(p, resp),
+				["get_user_deck"] = (p, post, resp) => userBlocks(p, resp),
+				["get_present"] = (p, post, resp) => userBlocks(p, resp),
+				["get_tutorial_info"] = (p, post, resp) => userBlocks(p, resp),
+				["init_user_data"] = initUserData,
+				["delete_user_data"] = deleteUserData,
+				["set_user_save"] = setUserSave,
+				["get_user_entry"] = getUserEntry,
+				["user_entry"] = userEntry,
+				["set_faction"] = setFaction,
+				["set_complete_card"] = setCompleteCard,
+				["move_device_user"] = moveDeviceUser,
+				["get_user_info"] = getUserInfo,
+				["set_user_comment"] = (p, post, resp) => { p.user_comment = post.GetValueOrDefault("user_comment", ""); },
+				["quest_start"] = questStart,
+				["quest_result"] = questResult,
+				["quest_continue"] = questContinue,
+				["get_day_effect"] = (p, post, resp) => dayEffectBlock(resp),
+				["get_event_banner"] = (p, post, resp) => block(resp, Blk.Banner, new object[0]),
+				["get_present_mission"] = getPresentMission,
+				["mp_recover"] = mpRecover,
+				["receive_present"] = receivePresent,
+				["set_tutorial_info"] = setTutorialInfo,
+				["set_user_deck_card"] = setUserDeckCard,
+				["grow_user_card"] = growUserCard,
+				["level_over_limit_user_card"] = levelOverLimitUserCard,
+				["sell_user_card"] = sellUserCard,
+				["leader_skill_inheritance"] = leaderSkillInheritance,
+				["get_gacha_data"] = (p, post, resp) => gachaListBlock(p, resp),
+				["buy_gacha"] = buyGacha,
+				["get_user_box_gacha"] = getUserBoxGacha,
+				["reset_user_box_gacha"] = resetUserBoxGacha,
+				["crystal_shop"] = (p, post, resp) => block(resp, Blk.CrystalShop, Catalog.CrystalShop),
+				["crystal_shop_buy_item"] = crystalShopBuyItem,
+				["billing_shop"] = (p, post, resp) => block(resp, Blk.JewelShop, Catalog.JewelShop),
+				["billing_purchase"] = billingPurchase,
+				["send_receipt"] = sendReceipt,
+				["get_user_data_for_mission"] = (p, post, resp) => missionBlocks(p, resp),
+				["get_mission_data"] = (p, post, resp) => missionBlocks(p, resp),
+				["receive_mission_bonus"] = receiveMissionBonus,
+				["get_card_list"] = getCardList,
+				["card_list_pocket"] = cardListPocket,
+				["get_coliseum_data"] = getColiseumData,
+				["coliseum_result"] = coliseumResult,
+				["free_result"] = freeResult,
+				["friend_result"] = friendResult,
+				["friend_one_side_result"] = friendResult,
+				["get_friend_list"] = getFriendList,
+				["friend_search"] = (p, post, resp) => friendSearch(p, post, resp, false),
+				["follower_search"] = (p, post, resp) => friendSearch(p, post, resp, true),
+				["add_friend"] = addFriend,
+				["remove_friend"] = (p, post, resp) => { p.friends.Remove(postInt(post, "friend_id")); },
+				["get_invite_info"] = getInviteInfo,
+				["input_invite_code"] = inputInviteCode,
+				["check_invite_gift"] = (p, post, resp) => userBlocks(p, resp),
+				["get_item_code_list"] = getItemCodeList,
+				["input_item_code"] = inputItemCode,
+				["debug_update"] = debugUpdate,
+			};
+		}
+
+		// ---- start ----
+
+		void downloadList(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			resp["data_version"] = 1;
+			block(resp, "download_list", new object[0]);
+			block(resp, "pack_list", new object[0]);
+		}
+
+		// Nothing is ever listed for download; a pack asked for anyway has no contents here.
+		void getSignedUrl(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			string name = post.GetValueOrDefault("resource_name", "");
+			block(resp, Blk.SignedUrl, new JsonObject { ["resource_name"] = name, ["signed_url"] = "" });
+		}
+
+		void gameStart(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			userBlocks(p, resp);
+			cardListBlock(p, resp);
+			block(resp, Blk.CrystalShop, Catalog.CrystalShop);
+			block(resp, Blk.JewelShop, Catalog.JewelShop);
+			missionBlocks(p, resp);
+			coliseumBlocks(p, resp);
+			gachaListBlock(p, resp);
+			block(resp, Blk.Extend, Catalog.ExtendData());
+			block(resp, Blk.Banner, new object[0]);
+			dayEffectBlock(resp);
+			hbTableBlock(resp);
+			raidUserBlocks(p, resp);
+		}
+
+		// Once a day (or every call with ignore=1 and days=N), the day's gift goes to the presents.
+		void checkLoginBonus(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			bool forced = post.GetValueOrDefault("ignore") == "1";
+			bool is_new = forced || p.last_login_day != today;
+			if (forced)
+			{
+				p.login_days = Math.Max(1, postInt(post, "days", p.login_days + 1));
+			}
+			else if (is_new)
+			{
+				p.login_days++;
+			}
+			p.last_login_day = today;
+			if (is_new)
+			{
+				var gift = Catalog.LoginBonus[(p.login_days - 1) % Catalog.LoginBonus.Length];
+				p.addPresent(gift.present_type, gift.value);
+			}
+			// api_result 0: a bonus was given now and the calendar is shown.
+			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
+			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
+			block(resp, Blk.Information, new JsonObject { ["url"] = "http://127.0.0.1/information" });
+			userBlocks(p, resp);
+		}
+
+		void dayEffectBlock(JsonObject resp)
+		{
+			block(resp, Blk.DayEffect, new object[0]);
+		}
+
+		// The hit-and-blow damage table: the shipped rows when the master data has them, else a plain
+		// table for the quest (800000), free battle (900000) and coliseum (1) ids.
+		void hbTableBlock(JsonObject resp)
+		{
+			List<JsonObject> rows = master.table("hit", "blow", "hit_facter", "blow_facter");
+			if (rows.Count > 0)
+			{
+				block(resp, Blk.HBTable, rows);
+				return;
+			}
+			List<object> made = new List<object>();
+			foreach (int id in new[] { 800000, 900000, 1 })
+			{
+				for (int hit = 0; hit <= 4; hit++)
+				{
+					for (int blow = 0; hit + blow <= 4; blow++)
+					{
+						made.Add(new JsonObject { ["id"] = id, ["hit"] = hit, ["blow"] = blow, ["hit_facter"] = 1.0 + 0.5 * hit, ["blow_facter"] = 1.0 + 0.25 * blow });
+					}
+				}
+			}
+			block(resp, Blk.HBTable, made);
+		}
+
+		// No raid boss event is on: area 0, no rescues.
+		void raidUserBlocks(Player p, JsonObject resp)
+		{
+			block(resp, Blk.RaidUser, new JsonObject
+			{
+				["now_point"] = 0, ["now_rank"] = 0, ["area_id"] = 0, ["combo_time"] = 0,
+				["start_time"] = "2000-01-01 00:00:00", ["end_time"] = "2000-01-01 00:00:00", ["raidboss_notifi_url"] = "",
+			});
+			block(resp, Blk.RaidRescueIds, new object[0]);
+		}
+
+		// ---- user ----
+
+		void initUserData(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			Player fresh = new Player();
+			fresh.device_id = p.device_id;
+			fresh.token = p.token;
+			fresh.user_id = p.user_id;
+			fresh.move_pass = p.move_pass;
+			fresh.friend_code = p.friend_code;
+			fresh.entry_time = p.entry_time;
+			fresh.user_name = post.GetValueOrDefault("user_name", p.user_name);
+			fresh.is_entried = p.is_entried;
+			fresh.tickets[1] = 5;
+			fresh.tickets[2] = 5;
+			giveStartingDeck(fresh);
+			replace(p, fresh);
+			userBlocks(fresh, resp);
+		}
+
+		void replace(Player old, Player now)
+		{
+			players[players.IndexOf(old)] = now;
+			by_device[now.device_id] = now;
+			if (now.token != null) by_token[now.token] = now;
+			if (last_player == old) last_player = now;
+		}
+
+		void deleteUserData(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			int user_id = postInt(post, "user_id", -1);
+			Player target = players.FirstOrDefault(x => x.user_id == user_id);
+			if (target == null) return;
+			players.Remove(target);
+			by_device.Remove(target.device_id);
+			if (target.token != null) by_token.Remove(target.token);
+			if (last_player == target) last_player = null;
+		}
+
+		void setUserSave(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			takeSaveData(p, post);
+			block(resp, "user_save_data", p.save_blocks.Select(s => new UserSaveData { user_id = p.user_id, save_index = s.Key, binary_data = s.Value }));
+		}
+
+		// The entry row only once a name was given; none for a new device.
+		void getUserEntry(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			if (!p.is_entried)
+			{
+				block(resp, "get_user_entry", new object[0]);
+				return;
+			}
+			block(resp, "get_user_entry", new JsonObject
+			{
+				["user_name"] = p.user_name, ["faction"] = p.user_faction, ["mac_address"] = p.device_id,
+				["friend_code"] = p.friend_code, ["move_pass"] = p.move_pass,
+			});
+		}
+
+		void userEntry(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			string name = post.GetValueOrDefault("user_name", "").Trim();
+			if (name.Length == 0)
+			{
+				block(resp, "user_entry", new JsonObject { ["api_result"] = 1, ["friend_code"] = "", ["move_pass"] = "" });
+				error(resp, BAD_REQUEST_ERROR_ID, "A name is needed.");
+				return;
+			}
+			p.user_name = name;
+			p.is_entried = true;
+			block(resp, "user_entry", new JsonObject { ["api_result"] = 0, ["friend_code"] = p.friend_code, ["move_pass"] = p.move_pass });
+			userBlocks(p, resp);
+		}
+
+		void setFaction(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			p.user_faction = postInt(post, "faction", p.user_faction);
+			takeTutorial(p, post);
+			userBlocks(p, resp);
+		}
+
+		// "complete_card" = "red|blue|green".
+		void setCompleteCard(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			int[] v = ints(post.GetValueOrDefault("complete_card", ""), '|');
+			if (v.Length >= 3)
+			{
+				p.complete_card_red = v[0];
+				p.complete_card_blue = v[1];
+				p.complete_card_green = v[2];
+			}
+		}
+
+		// The player of that name and pass moves to this device; the device's own player goes.
+		void moveDeviceUser(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			string name = post.GetValueOrDefault("user_name", "");
+			string pass = post.GetValueOrDefault("move_pass", "");
+			Player from = players.FirstOrDefault(x => x != p && x.is_entried && x.user_name == name && x.move_pass == pass);
+			if (from == null)
+			{
+				error(resp, TRANSFER_ERROR_ID, "No user has that name and transfer code.");
+				return;
+			}
+			players.Remove(p);
+			by_device.Remove(from.device_id);
+			if (from.token != null) by_token.Remove(from.token);
+			from.device_id = p.device_id;
+			from.token = p.token;
+			from.device_model = p.device_model;
+			from.move_pass = makeCode(8);
+			by_device[from.device_id] = from;
+			if (from.token != null) by_token[from.token] = from;
+			if (last_player == p) last_player = from;
+			userBlocks(from, resp);
+			block(resp, Blk.Banner, new object[0]);
+		}
+
+		void getUserInfo(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			int user_id = postInt(post, "user_info", p.user_id);
+			Player who = players.FirstOrDefault(x => x.user_id == user_id) ?? p;
+			who.record.TryGetValue("quest_count", out int quest_count);
+			who.record.TryGetValue("coliseum_count", out int coliseum_count);
+			who.record.TryGetValue("coliseum_special_count", out int coliseum_special_count);
+			block(resp, "user_info_data", new JsonObject
+			{
+				["user_id"] = who.user_id, ["entry_time"] = who.entry_time, ["login_bonus_days_total"] = who.login_days,
+				["user_name"] = who.user_name, ["faction"] = who.user_faction, ["user_level"] = who.user_level,
+				["user_hp_max"] = who.user_hp_max, ["user_invite_id"] = 0, ["user_exp"] = who.user_exp,
+				["total_growth_point"] = who.total_growth_point, ["user_comment"] = who.user_comment, ["quest_count"] = quest_count,
+				["friend_code"] = who.friend_code, ["coliseum_ranking"] = 0, ["coliseum_highest_ever_ranking"] = 0,
+				["coliseum_count"] = coliseum_count, ["coliseum_win_count"] = who.coliseum_win[0],
+				["coliseum_special_ranking"] = 0, ["coliseum_special_highest_ever_ranking"] = 0,
+				["coliseum_special_count"] = coliseum_special_count, ["coliseum_special_win_count"] = who.coliseum_win[1],
+				["clear_point_count"] = who.cleared_points.Count,
+			});
+			block(resp, "card_id_list", who.got_cards.OrderBy(x => x).Select(x => (object)new JsonObject { ["card_id"] = x }));
+		}
+
+		void mpRecover(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			if (p.jewel <= 0)
+			{
+				error(resp, NOT_ENOUGH_ERROR_ID, "Not enough jewels.");
+				return;
+			}
+			p.jewel--;
+			p.user_mp = p.max_mp;
+			userBlocks(p, resp);
+		}
+
+		// ---- quests ----
+
+		void questStart(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			int quest_id = postInt(post, "quest_id");
+			JsonObject quest = master.getQuest(quest_id);
+			int cost = Master.getInt(quest, "use_cost");
+			if (p.user_mp < cost)
+			{
+				error(resp, NOT_ENOUGH_ERROR_ID, "Not enough MP.");
+				return;
+			}
+			p.user_mp -= cost;
+			p.progress_quest_id = quest_id;
+			p.last_quest_id = quest_id;
+			p.quest_continue_count = 0;
+			takeTutorial(p, post);
+
+			// The bonus roulette's cards: a few shipped cards, picked from the quest id.
+			List<JsonObject> cards = master.Cards;
+			p.quest_bonus = new List<int>();
+			for (int i = 0; i < 3 && cards.Count > 0; i++)
+			{
+				p.quest_bonus.Add(Master.getInt(cards[(Math.Abs(quest_id) + i * 2) % cards.Count], "card_id"));
+			}
+			block(resp, Blk.QuestStart, new JsonObject
+			{
+				["quest_bonus_list"] = new JsonArray(p.quest_bonus.Select(c => (JsonNode)new JsonObject { ["card_id"] = c }).ToArray()),
+			});
+			dayEffectBlock(resp);
+			userBlocks(p, resp);
+		}
+
+		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
+		// area and point states and the save blocks are kept.
+		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			takeSaveData(p, post);
+			takeTutorial(p, post);
+			int quest_id = postInt(post, "quest_id", p.last_quest_id);
+			JsonObject quest = master.getQuest(quest_id);
+			int cost = Math.Max(1, Master.getInt(quest, "use_cost", 1));
+			int growth = 50 * cost;
+			int exp = 10 * cost;
+			p.growth_point += growth;
+			p.total_growth_point += growth;
+			p.addExp(exp);
+			p.count("quest_count");
+			p.progress_quest_id = -1;
+
+			int[] point = ints(post.GetValueOrDefault("point_state", ""), ',');
+			if (point.Length >= 2)
+			{
+				p.point_states[point[0]] = point[1];
+				if (point[1] >= 2) p.cleared_points.Add(point[0]);
+			}
+			int[] area = ints(post.GetValueOrDefault("area_state", ""), ',');
+			if (area.Length >= 2) p.area_states[area[0]] = area[1];
+			p.record["area_point_release"] = p.point_states.Count;
+			p.record["area_point_clear"] = p.cleared_points.Count;
+
+			List<object> drops = new List<object>();
+			foreach (int idx in ints(post.GetValueOrDefault("bonus_index_list", ""), '|'))
+			{
+				if (p.quest_bonus == null || idx < 0 || idx >= p.quest_bonus.Count) continue;
+				UserCard c = p.addCard(p.quest_bonus[idx]);
+				drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
+			}
+			int is_get_leader = 0;
+			int rate = postInt(post, "drop_leader_card_rate");
+			if (rate > 0 && random.Next(100) < rate)
+			{
+				int leader = Master.getInt(master.table("quest_id", "leader_card", "array_card_id").FirstOrDefault(r => Master.getInt(r, "quest_id") == quest_id), "leader_card");
+				if (leader > 0 && master.getCard(leader) != null)
+				{
+					UserCard c = p.addCard(leader);
+					drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
+					is_get_leader = 1;
+				}
+			}
+			block(resp, Blk.QuestResult, new JsonObject { ["growth_point"] = growth, ["user_exp"] = exp, ["is_get_leader_card"] = is_get_leader });
+			block(resp, Blk.QuestDrop, drops);
+			userBlocks(p, resp);
+		}
+
+		// A continue costs one jewel.
+		void questContinue(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			if (post.GetValueOrDefault("is_continue") == "1")
+			{
+				if (p.jewel <= 0)
+				{
+					error(resp, NOT_ENOUGH_ERROR_ID, "Not enough jewels.");
+					return;
+				}
+				p.jewel--;
+				p.quest_continue_count++;
+			}
+			userBlocks(p, resp);
+		}
+
+		// ---- presents, missions, tutorial ----
+
+		void getPresentMission(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			if (post.GetValueOrDefault("is_get_present") == "1") userBlocks(p, resp);
+			if (post.GetValueOrDefault("is_get_user_mission") == "1") missionBlocks(p, resp);
+		}
+
+		void receivePresent(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			List<UserPresent> got = new List<UserPresent>();
+			foreach (int id in ints(post.GetValueOrDefault("present_id", ""), '|'))
+			{
+				UserPresent present = p.presents.FirstOrDefault(x => x.present_id == id);
+				if (present == null) continue;
+				p.presents.Remove(present);
+				givePrize(p, present.present_type, present.present_value);
+				got.Add(present);
+			}
+			block(resp, "receive_present_list", got);
+			userBlocks(p, resp);
+		}
+
+		void setTutorialInfo(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			takeTutorial(p, post);
+			userBlocks(p, resp);
+			missionBlocks(p, resp);
+		}
+
+		// Missions with their state: 0 under way, 1 achieved, 2 bonus received.
+		void missionBlocks(Player p, JsonObject resp)
+		{
+			p.record["collect_card_cnt"] = p.got_cards.Count;
+			block(resp, Blk.Mission, Catalog.Missions);
+			block(resp, Blk.UserMission, Catalog.Missions.Select(m => (object)new JsonObject
+			{
+				["mission_id"] = m.mission_id,
+				["mission_clear_state"] = missionState(p, m),
+			}));
+			JsonObject record = new JsonObject();
+			foreach (string name in new[] { "is_tutorial_clear", "quest_count", "coliseum_count", "coliseum_special_count", "free_battle_count",
+				"friend_battle_count", "friend_battle_count2", "gacha_count", "grow_user_card_max_count", "grow_user_card_max_limit_level_count",
+				"level_over_limit_user_card_max_count", "sell_count", "skill_succession_count", "collect_card_cnt" })
+			{
+				record[name] = p.record.GetValueOrDefault(name);
+			}
+			block(resp, Blk.UserRecord, record);
+			block(resp, Blk.MissionList, p.cleared_missions.OrderBy(x => x).Select(x => (object)new JsonObject { ["mission_id"] = x }));
+		}
+
+		static int missionState(Player p, MissionData m)
+		{
+			if (p.cleared_missions.Contains(m.mission_id)) return 2;
+			string counter = m.mission_type >= 0 && m.mission_type < Catalog.MissionRecord.Length ? Catalog.MissionRecord[m.mission_type] : null;
+			return counter != null && p.record.GetValueOrDefault(counter) >= m.mission_value ? 1 : 0;
+		}
+
+		// Achieved missions of the list give their bonus as presents.
+		void receiveMissionBonus(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			foreach (int id in ints(post.GetValueOrDefault("mission_id", ""), '|'))
+			{
+				MissionData m = Catalog.Missions.FirstOrDefault(x => x.mission_id == id);
+				if (m == null || missionState(p, m) != 1) continue;
+				p.cleared_missions.Add(id);
+				foreach (MissionBonusData b in m.mission_bonus)
+				{
+					p.addPresent(b.present_type, b.present_value);
+				}
+			}
+			missionBlocks(p, resp);
+			userBlocks(p, resp);
+		}
+	}
+}
