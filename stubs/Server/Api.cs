@@ -28,7 +28,7 @@ namespace Server
 		public const string Extend = "extend_data";             // Param.Common.ExtendData
 		public const string Banner = "get_event_banner";        // Param.Common.BannerData
 		public const string DayEffect = "get_day_effect";       // Param.Day.DayEffect
-		public const string HBTable = "hb_damage_table";        // Param.Common.BattleHBDamageFacter
+		public const string HBTable = "battle_hb_damage_facter";     // Param.Common.BattleHBDamageFacter
 		public const string RaidUser = "raid_user_info";        // Param.RaidBoss.RaidBossUserInfo
 		public const string RaidRescueIds = "raid_rescue_id_list"; // Param.RaidBoss.RaidBossRescueIDList
 		public const string RaidInfo = "raid_boss_info";        // Param.RaidBoss.RaidBossInfo

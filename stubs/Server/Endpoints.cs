@@ -70,6 +70,18 @@ namespace Server
 				["check_invite_gift"] = (p, post, resp) => userBlocks(p, resp),
 				["get_item_code_list"] = getItemCodeList,
 				["input_item_code"] = inputItemCode,
+				["coliseum_matching"] = (p, post, resp) => matching(p, post, resp, "coliseum_"),
+				["free_matching"] = (p, post, resp) => matching(p, post, resp, "free_"),
+				["friend_matching"] = (p, post, resp) => matching(p, post, resp, "friend_"),
+				["raid_normal_quest_start"] = questStart,
+				["raid_normal_quest_result"] = raidNormalQuestResult,
+				["raid_rescue_num"] = (p, post, resp) => raidUserBlocks(p, resp),
+				["raid_get_data"] = (p, post, resp) => raidUserBlocks(p, resp),
+				["raid_rescue_list"] = (p, post, resp) => block(resp, Blk.RaidRescueList, new object[0]),
+				["raid_rescue_detail"] = (p, post, resp) => { block(resp, Blk.RaidInfo, new object[0]); block(resp, Blk.RaidRescueDetail, new object[0]); },
+				["raid_boss_quest_start"] = (p, post, resp) => block(resp, Blk.RaidInfo, new object[0]),
+				["raid_boss_quest_result"] = raidBossQuest,
+				["raid_get_bonus"] = (p, post, resp) => { },
 				["debug_update"] = debugUpdate,
 			};
 		}
