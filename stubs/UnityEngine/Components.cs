@@ -287,7 +287,7 @@ namespace UnityEngine
 	}
 
 	// Clips here are placeholders: a clip plays for its length in game time, and at least until the next frame.
-	public partial class Animation : Behaviour
+	public partial class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		readonly Dictionary<string, double> m_playingUntil = new Dictionary<string, double>();
@@ -399,6 +399,11 @@ namespace UnityEngine
 		}
 
 		public int GetClipCount() { return m_states.Count; }
+
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			return new List<AnimationState>(m_states.Values).GetEnumerator();
+		}
 	}
 
 	public partial class AudioClip : Object
