@@ -27,6 +27,13 @@ public class QuestManager : SceneManagerBase<QuestManager>
 		Raidboss_CardDetail,
 		Raidboss_Start,
 		MAX,
+		// Older names some callers still use for the values above.
+		World = WorldHUD,
+		Area = AreaHUD,
+		Login = LoginBonus,
+		RaidbossStart = Raidboss_Start,
+		RaidbossItemDetail = Raidboss_ItemDetail,
+		RaidbossCardDetail = Raidboss_CardDetail,
 	}
 
 	public class SetupParam
@@ -143,7 +150,7 @@ public class QuestManager : SceneManagerBase<QuestManager>
 
 			GameObject go = new GameObject("CrossFadePlane");
 			CrossFadePlane = go.attachComponent<UITexture>();
-			Libs.bindTransform(MenuRoot.transform, go.transform);
+			Libs.bindTransform(SceneBase.MenuRoot.transform, go.transform);
 			Libs.SetActive(CrossFadePlane.gameObject, false);
 			CrossFadePlane.shader = Shader.Find("Custom/GUI/Blend");
 		}
