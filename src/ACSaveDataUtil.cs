@@ -159,7 +159,7 @@ public class ACSaveDataUtil
 	 * バトルデータ(最初から所持してるカードだけのデータをセーブ
 	 * @param		save			バトルデータ
 	 */
-	public static void saveStartQuest( BattleManager.QuestFirstSaveData save )
+	public static void saveStartQuest( BattleManager.QuestFirstSaveData save = null )
 	{
 		GP.Instance.localSaveData.first_quest_save = save;
 		GP.Instance.localSave();

@@ -319,7 +319,7 @@ public abstract class BattleCharacterBase : MonoBehaviour
 	/// <summary>
 	/// 受入れ側（ ゲーム側 ）
 	/// </summary>
-	public virtual void setup(Param.User.User param, int deck_id )
+	public virtual void setup(Param.User.User param, int deck_id = 0 )
 	{
 		//battleのbaseをセットする
 		BattleManager.Instance.setNowCharacterSeed( this );
@@ -375,7 +375,7 @@ public abstract class BattleCharacterBase : MonoBehaviour
 	/// An offset of 0 gives the newest log and 1 the one before it. Returns null when there is no
 	/// record or the offset reaches past the oldest log.
 	/// </summary>
-	public BattleManager.BattleHitLog getLastLog( int offset )
+	public BattleManager.BattleHitLog getLastLog( int offset = 0 )
 	{
 		if (Recode == null)
 			return null;

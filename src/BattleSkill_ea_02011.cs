@@ -40,7 +40,7 @@ public class BattleSkill_ea_02011 : BattleSkillBase
 			for (int i = 0; i < infos.Count; ++i)
 			{
 				int card_id = infos[i].card_id;
-				BattleCard card = Card.create<BattleCard>(card_id, t, Singleton<BattleManager>.Instance.CardTextures[card_id], ResourcesPath.eCardTexType.Small);
+				BattleCard card = global::Card.create<BattleCard>(card_id, t, Singleton<BattleManager>.Instance.CardTextures[card_id], ResourcesPath.eCardTexType.Small);
 				card.setInfo(infos[i]);
 
 				// Each new enemy card reuses the parent transform of the card it replaces, by

@@ -37,7 +37,7 @@ public class FriendState_UserInfo : StateBase
 		// 文字列型してパース
 		string json_str = ( o as string);
 		Param.User.UserInfo[] outUsers = null;
-		NetworkUtility.parceUserInfoData(json_str, out outUsers);
+		NetworkUtility.parceUserInfoData(json_str, ref outUsers);
 
 		// The request is for one user id, so only the first parsed entry is kept. The result must
 		// hold at least one entry.

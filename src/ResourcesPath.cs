@@ -806,7 +806,7 @@ public class ResourcesPath
 		//--------------------------------------------------
 		// フォントプレハブ
 		//--------------------------------------------------
-		public static string FontPrefab(int number) {
+		public static string FontPrefab(int number = 0) {
 			// Example: number 3 gives "Font/font03", and 0 gives "Font/font00".
 			return "Font/font" + number.ToString("00");
 		}

@@ -1674,7 +1674,7 @@ NGUILibs.updateAllWidgetNGUI(transform);
 	}
 
 	/* ワールドマップへ遷移 */
-	public IEnumerator gotoWorldMapForce(bool is_fade)
+	public IEnumerator gotoWorldMapForce(bool is_fade = true)
 	{
 		// All running states are stopped before the forced jump to the world map.
 		StateSystem.Instance.stopStateAll();
