@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Ionic.Zlib;
 using System.Security.Cryptography;
 using System.Linq;
+using CardMenu;
 
 
 

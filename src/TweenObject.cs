@@ -7,7 +7,7 @@ public class TweenObject : MonoBehaviour {
 	public ValueToCB ValueCB;
 	public EndCB TweenEndCB;
 
-	public static IEnumerator tweenValueTo(GameObject target, ValueToCB cb, EndCB end_cb, float time, iTween.EaseType ease_type) {
+	public static IEnumerator tweenValueTo(GameObject target, ValueToCB cb, EndCB end_cb, float time, iTween.EaseType ease_type = iTween.EaseType.linear) {
 		var tween = target.AddComponent<TweenObject>();
 		tween.ValueCB = cb;
 		tween.TweenEndCB = end_cb;

@@ -4,7 +4,7 @@ namespace CardMenu
 	/// Editor-side wrapper for one card: its instance, its user card, deck slot and widget colours
 	/// used for fades.
 	/// </summary>
-	public class CardData {
+	public partial class CardData {
 		public enum eState
 		{
 			Idle,
