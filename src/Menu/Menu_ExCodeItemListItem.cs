@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// One present code campaign in the list: its title, its first gift (a card or items) and the
+/// entries left; the list registers its button ("BTN_Input").
+/// </summary>
+public class Menu_ExCodeItemListItem : MonoBehaviour {
+
+	/// <summary>
+	/// Doubles as the list's prefab index.
+	/// </summary>
+	public enum eType
+	{
+		Card,
+		Items,
+
+		MAX,
+	}
+
+	public UIButton Button { get; private set; }
+	public Param.ExCode.ItemCode ItemCodeData { get; private set; }
+
+	private BasicCard card_;
+
+	public void setup(Transform root, Param.ExCode.ItemCode item, int rest_num)
+	{
+		ItemCodeData = item;
+		Button = Libs.getChildComponent<UIButton>(root, "BTN_Input");
+		setLabel(root, "title", GP.getMsg(item.msg_title));
+		setLabel(root, "rest_num", rest_num.ToString());
+		if(item.item_list != null && item.item_list.Length > 0)
+		{
+			Param.ExCode.Item gift = item.item_list[0];
+			// present_type 1 is a card, as the list picks the layout.
+			if(gift.present_type == 1)
+			{
+				if(card_ != null)
+				{
+					Destroy(card_.gameObject);
+				}
+				card_ = Card.create<BasicCard>(gift.value, Libs.getChildGameObject(root, "card").transform, ResourcesPath.eCardTexType.Small);
+			}
+			else
+			{
+				setLabel(root, "item", GP.Instance.getPresentTextTypeString(gift.present_type, gift.value));
+			}
+		}
+		NGUILibs.updateAllWidgetNGUI(root);
+	}
+
+	private static void setLabel(Transform root, string name, string text)
+	{
+		UILabel label = Libs.getChildComponent<UILabel>(root, name);
+		if(label != null)
+		{
+			label.text = text;
+		}
+	}
+}
