@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Asset bundles the scenes load by id (quest map, gacha and coliseum art, sound packs). No bundle
+/// is shipped or downloaded here, so a bundle that can't be loaded is stood in for by blank
+/// placeholders (Resources.Load) under the names the scenes ask for.
+/// </summary>
+public partial class GP
+{
+	public const int QUEST_MAP_ASSET_ID = 20000;
+
+	private Dictionary<int, StreamAsset> stream_assets_ = new Dictionary<int, StreamAsset>();
+
+	/// <summary> The loaded bundle of the id, or null. </summary>
+	public StreamAsset getStreamAsset(int asset_id)
+	{
+		StreamAsset ret = null;
+		stream_assets_.TryGetValue(asset_id, out ret);
+		return ret;
+	}
+
+	/// <summary> Loads every asset of the type from the bundle of the id. </summary>
+	public IEnumerator loadingStreamAssets(int asset_id, Type load_type)
+	{
+		StreamAsset asset = getStreamAsset(asset_id);
+		if (asset == null)
+		{
+			asset = new StreamAsset();
+			asset.ID = asset_id;
+			stream_assets_.Add(asset_id, asset);
+		}
+		yield return StartCoroutine(asset.loadingAll(asset_id, load_type));
+
+		if (asset.Prefabs.Count == 0)
+		{
+			foreach (string name in getPlaceholderAssetNames(asset_id))
+			{
+				StreamAsset.Prefab prefab = new StreamAsset.Prefab();
+				prefab.name = name;
+				prefab.prefab = Resources.Load("ASB/" + name, load_type);
+				if (prefab.prefab != null)
+				{
+					prefab.prefab.name = name;
+					asset.Prefabs[name] = prefab;
+				}
+			}
+		}
+	}
+
+	public IEnumerator clearStreamAsset(int asset_id)
+	{
+		StreamAsset asset = getStreamAsset(asset_id);
+		if (asset != null)
+		{
+			asset.clear();
+			stream_assets_.Remove(asset_id);
+		}
+		yield return null;
+	}
+
+	/// <summary>
+	/// The asset names the scenes take from a bundle: the quest map and its areas, and the art of
+	/// the gachas and coliseums that name the bundle.
+	/// </summary>
+	private List<string> getPlaceholderAssetNames(int asset_id)
+	{
+		List<string> ret = new List<string>();
+		if (asset_id == QUEST_MAP_ASSET_ID)
+		{
+			ret.Add(ResourcesPath.ASB.QuestMap());
+			ret.Add(ResourcesPath.ASB.QuestMapArea());
+			foreach (int area_id in area_datas_.Keys)
+			{	ret.Add(ResourcesPath.ASB.AreaMap(area_id));	}
+		}
+		if (LastGachaList != null)
+		{
+			foreach (Param.Gacha.GachaMst itr in LastGachaList)
+			{
+				if (itr.assetbundle_id != asset_id) continue;
+				ret.Add(ResourcesPath.ASB.GachaTop(itr.sub_assetbundle_id));
+				ret.Add(ResourcesPath.ASB.GachaDetail(itr.sub_assetbundle_id));
+				ret.Add(ResourcesPath.ASB.GachaBack(itr.sub_assetbundle_id));
+				ret.Add(ResourcesPath.ASB.GachaEffect(itr.sub_assetbundle_id));
+			}
+		}
+		if (NowColiseumInfo != null && NowColiseumInfo.coliseum_list != null)
+		{
+			foreach (Param.Coliseum.ColiseumData itr in NowColiseumInfo.coliseum_list)
+			{
+				if (itr == null || itr.assetbundle_id != asset_id) continue;
+				ret.Add(ResourcesPath.ASB.ColiseumTopBanner(itr.sub_assetbundle_id));
+				ret.Add(ResourcesPath.ASB.ColiseumMiniBanner(itr.sub_assetbundle_id));
+			}
+		}
+		return ret;
+	}
+}
