@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Libs;
+using static Libs;
 
 public class NetworkUtility
 {

@@ -110,6 +110,10 @@ public class WWWManager : Singleton<WWWManager>
 		post_params_ = new Dictionary<string,string>();
 	}
 
+	/// <summary>
+	/// The account name of the access_token request; the server knows the player by device_id and
+	/// then by the access_token it answers.
+	/// </summary>
 	public void setUserId(string user_id)
 	{
 		user_id_ = user_id;
@@ -187,9 +191,6 @@ public class WWWManager : Singleton<WWWManager>
 		Dictionary<string,string> post = new Dictionary<string,string>(last_post_);
 		if (access_token_ != string.Empty && !post.ContainsKey("access_token")) {
 			post["access_token"] = access_token_;
-		}
-		if (user_id_ != string.Empty && !post.ContainsKey("user_id")) {
-			post["user_id"] = user_id_;
 		}
 		StringBuilder sb = new StringBuilder();
 		foreach (KeyValuePair<string,string> itr in post) {

@@ -1,8 +1,224 @@
 // Stand-in for the host program (the Unity player): builds the start scene and runs frames.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// mono Player.exe --server 127.0.0.1:PORT [--device ID] [--data DIR]
+/// Standard input, one command a line: tap NAME, drag NAME TARGET, type NAME TEXT, back, wait N,
+/// show, quit. After each command (and at start) frames run until the game is idle.
+/// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		string server = null;
+		string device = null;
+		string data = null;
+		for (int i = 0; i + 1 < args.Length; i += 2) {
+			switch (args[i]) {
+			case "--server": server = args[i + 1]; break;
+			case "--device": device = args[i + 1]; break;
+			case "--data": data = args[i + 1]; break;
+			default:
+				Console.Error.WriteLine("unknown option " + args[i]);
+				return 2;
+			}
+		}
+		if (server == null) {
+			Console.Error.WriteLine("usage: Player.exe --server 127.0.0.1:PORT [--device ID] [--data DIR]");
+			return 2;
+		}
+
+		StartScene.Build(server, device, data);
+		if (!StartScene.RunIdle()) {
+			return 0;
+		}
+
+		string line;
+		while ((line = Console.In.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) {
+				continue;
+			}
+			Console.WriteLine("> " + line);
+			if (line == "quit") {
+				break;
+			}
+			if (!Commands.Run(line)) {
+				break;
+			}
+		}
 		return 0;
+	}
+}
+
+/// <summary>
+/// A person's touches, as NGUI and Input deliver them.
+/// </summary>
+public static class Commands
+{
+	/// <summary>
+	/// Runs one command line and the frames after it. Returns false when the game quit.
+	/// </summary>
+	public static bool Run(string line)
+	{
+		string[] words = line.Split(new char[] { ' ' }, 2);
+		string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+		switch (words[0]) {
+		case "tap":
+			Tap(rest);
+			break;
+		case "drag": {
+				string[] names = rest.Split(new char[] { ' ' }, 2);
+				Drag(names[0], names.Length > 1 ? names[1].Trim() : string.Empty);
+			}
+			break;
+		case "type": {
+				string[] parts = rest.Split(new char[] { ' ' }, 2);
+				Type(parts[0], parts.Length > 1 ? parts[1] : string.Empty);
+			}
+			break;
+		case "back":
+			EngineHost.PressKey(KeyCode.Escape);
+			break;
+		case "wait": {
+				int n;
+				if (!int.TryParse(rest, out n)) {
+					Console.WriteLine("? wait N");
+					return true;
+				}
+				for (int i = 0; i < n && !EngineHost.QuitRequested; i++) {
+					EngineHost.Frame();
+				}
+				return !EngineHost.QuitRequested;
+			}
+		case "show":
+			Console.Write(Show());
+			return true;
+		default:
+			Console.WriteLine("? unknown command: " + words[0]);
+			return true;
+		}
+		return StartScene.RunIdle();
+	}
+
+	static GameObject find(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) {
+			Console.WriteLine("? no active object named " + name);
+		}
+		return go;
+	}
+
+	static Vector3 screenPos(GameObject go)
+	{
+		Camera cam = Camera.main;
+		return cam != null ? cam.WorldToScreenPoint(go.transform.position) : go.transform.position;
+	}
+
+	/// <summary>
+	/// Press, release and click on the object; the mouse is held for a frame, then released.
+	/// </summary>
+	public static void Tap(string name)
+	{
+		GameObject go = find(name);
+		if (go == null) {
+			return;
+		}
+		Vector3 pos = screenPos(go);
+		EngineHost.SetMouse(true, pos);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		EngineHost.SetMouse(false, pos);
+		if (go != null) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (go != null && go.activeInHierarchy) {
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		EngineHost.Frame();
+	}
+
+	/// <summary>
+	/// Press on the object, drag it onto the target's position, release there.
+	/// </summary>
+	public static void Drag(string name, string target_name)
+	{
+		GameObject go = find(name);
+		GameObject target = find(target_name);
+		if (go == null || target == null) {
+			return;
+		}
+		Vector3 from = screenPos(go);
+		Vector3 to = screenPos(target);
+		EngineHost.SetMouse(true, from);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		EngineHost.SetMouse(true, to);
+		if (go != null) {
+			go.SendMessage("OnDrag", new Vector2(to.x - from.x, to.y - from.y), SendMessageOptions.DontRequireReceiver);
+			go.transform.position = target.transform.position;
+		}
+		EngineHost.Frame();
+		EngineHost.SetMouse(false, to);
+		if (go != null) {
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		EngineHost.Frame();
+	}
+
+	/// <summary>
+	/// The text typed into the object's UIInput, then Enter.
+	/// </summary>
+	public static void Type(string name, string text)
+	{
+		GameObject go = find(name);
+		if (go == null) {
+			return;
+		}
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null) {
+			input = go.GetComponentInChildren<UIInput>();
+		}
+		if (input == null) {
+			Console.WriteLine("? no UIInput on " + name);
+			return;
+		}
+		input.Submit(text);
+	}
+
+	/// <summary>
+	/// The active objects as an indented tree, each with its label's text.
+	/// </summary>
+	public static string Show()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+			Transform t = (Transform)o;
+			if (t.parent == null) {
+				show(sb, t, 0);
+			}
+		}
+		return sb.ToString();
+	}
+
+	static void show(StringBuilder sb, Transform t, int depth)
+	{
+		if (!t.gameObject.activeInHierarchy) {
+			return;
+		}
+		sb.Append(' ', depth * 2);
+		sb.Append(t.name);
+		UILabel label = t.GetComponent<UILabel>();
+		if (label != null && !string.IsNullOrEmpty(label.text)) {
+			sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		}
+		sb.Append('\n');
+		foreach (Transform child in t) {
+			show(sb, child, depth + 1);
+		}
 	}
 }

@@ -1,0 +1,139 @@
+// Stand-in for the host program (the Unity player): the objects of the game's start scene, and the frame loop.
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using UnityEngine;
+
+/// <summary>
+/// Builds what the engine's start scene holds, the objects Main and the scenes look up by tag or
+/// name, and runs frames. Shared by the Player and the tests.
+/// </summary>
+public static class StartScene
+{
+	// Frames run after each command at least; then on while a request or a scene change is going.
+	public const int COMMAND_FRAMES = 30;
+	// At most this many frames for one command, so a game stuck waiting can't hold the host.
+	public const int MAX_FRAMES = 3000;
+
+	/// <summary>
+	/// Points the game at the server ("127.0.0.1:PORT"), trusts that server's self-signed
+	/// certificate, sets the device and data folder and makes the start scene's objects.
+	/// </summary>
+	public static void Build(string server, string device, string data_dir)
+	{
+		URL.API_ADDR_BASE = server.TrimEnd('/') + "/";
+		trustLocalServer();
+		if (device != null) {
+			EngineHost.DeviceId = device;
+		}
+		if (data_dir != null) {
+			EngineHost.DataPath = data_dir;
+		}
+		System.IO.Directory.CreateDirectory(EngineHost.DataPath);
+
+		// 2D UI: the MenuRoot-tagged root, with the StaticUI holder and the fade position.
+		GameObject ui_root = new GameObject("UI Root");
+		GameObject cam2d = new GameObject("Camera");
+		cam2d.tag = "MainCamera";
+		cam2d.AddComponent<Camera>();
+		cam2d.transform.parent = ui_root.transform;
+		GameObject menu_root = new GameObject("MenuRoot");
+		menu_root.tag = "MenuRoot";
+		menu_root.transform.parent = cam2d.transform;
+		new GameObject("StaticUI").transform.parent = menu_root.transform;
+		new GameObject("Global_FadePos").transform.parent = menu_root.transform;
+
+		// 3D: the MenuRoot3D root under the parent whose Animation plays the root animations.
+		GameObject root3d = new GameObject("3D Root");
+		GameObject cam3d = new GameObject("Camera3D");
+		cam3d.tag = "Camera3D";
+		cam3d.AddComponent<Camera>();
+		cam3d.transform.parent = root3d.transform;
+		GameObject anim_root = new GameObject("MenuRoot3D_Anim");
+		anim_root.AddComponent<Animation>();
+		anim_root.transform.parent = cam3d.transform;
+		GameObject menu_root3d = new GameObject("MenuRoot3D");
+		menu_root3d.tag = "MenuRoot3D";
+		menu_root3d.transform.parent = anim_root.transform;
+
+		// A non-release build, so no server list is fetched.
+		GameObject url_obj = new GameObject("URLObject");
+		url_obj.AddComponent<URLObject>().build_type_ = URLObject.eBuildType.MTX;
+
+		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
+		new GameObject("Sound").AddComponent<Sound>();
+		new GameObject("WWWManager").AddComponent<WWWManager>();
+		new GameObject("Main").AddComponent<Main>();
+	}
+
+	/// <summary>
+	/// The server stand-in makes its certificate at start: accept it for 127.0.0.1 only.
+	/// </summary>
+	static void trustLocalServer()
+	{
+		ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
+		ServicePointManager.ServerCertificateValidationCallback = delegate(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors) {
+			if (errors == SslPolicyErrors.None) {
+				return true;
+			}
+			HttpWebRequest req = sender as HttpWebRequest;
+			return req != null && req.RequestUri.Host == "127.0.0.1";
+		};
+	}
+
+	/// <summary>
+	/// True while the game waits on something that takes real time or more frames: a request in
+	/// flight or a scene change.
+	/// </summary>
+	public static bool IsBusy()
+	{
+		WWWManager mng = WWWManager.Instance;
+		if (mng != null && !mng.isDone()) {
+			return true;
+		}
+		return SceneBase.IsTransitScene;
+	}
+
+	/// <summary>
+	/// Runs COMMAND_FRAMES frames, then on while busy (at most MAX_FRAMES in all). Returns false if
+	/// the game asked to quit.
+	/// </summary>
+	public static bool RunIdle()
+	{
+		for (int i = 0; i < MAX_FRAMES; i++) {
+			if (EngineHost.QuitRequested) {
+				return false;
+			}
+			if (i >= COMMAND_FRAMES && !IsBusy()) {
+				break;
+			}
+			if (i >= COMMAND_FRAMES) {
+				// The answer comes on a worker thread: give it real time.
+				System.Threading.Thread.Sleep(2);
+			}
+			EngineHost.Frame();
+		}
+		return !EngineHost.QuitRequested;
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds (or max frames), sleeping a little per frame so
+	/// network answers arrive. Returns whether the condition held.
+	/// </summary>
+	public static bool RunUntil(System.Func<bool> condition, int max_frames)
+	{
+		for (int i = 0; i < max_frames; i++) {
+			if (condition()) {
+				return true;
+			}
+			if (EngineHost.QuitRequested) {
+				return false;
+			}
+			if (IsBusy()) {
+				System.Threading.Thread.Sleep(2);
+			}
+			EngineHost.Frame();
+		}
+		return condition();
+	}
+}
