@@ -153,7 +153,7 @@ namespace Server
 				}
 				else if (p == null && api_name != "download_list" && api_name != "get_signed_url")
 				{
-					error(resp, BAD_REQUEST_ERROR_ID, "no access_token yet");
+					error(resp, BAD_REQUEST_ERROR_ID, "The session has ended; log in again.");
 				}
 				else
 				{
@@ -170,12 +170,16 @@ namespace Server
 			Console.WriteLine(api_name + " " + id + " -> error_id " + resp["error_id"] + note);
 		}
 
-		// The device's player by the token the client posts back, else by device id, else the last
-		// device that asked for a token (one client at a time).
+		// The device's player by the token the client posts back (an unknown token finds none: the
+		// client must ask for a new one); without a token, by device id, else the last device that
+		// asked for a token (one client at a time).
 		Player findPlayer(Dictionary<string, string> post)
 		{
-			if (post.TryGetValue("access_token", out string token) && by_token.TryGetValue(token, out Player p)) return p;
-			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out p)) return p;
+			if (post.TryGetValue("access_token", out string token) && token.Length > 0)
+			{
+				return by_token.GetValueOrDefault(token);
+			}
+			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out Player p)) return p;
 			return last_player;
 		}
 
