@@ -134,7 +134,7 @@ namespace Server
 			string[] request_line = lines[0].Split(' ');
 			string path = request_line.Length > 1 ? request_line[1] : "/";
 			int content_length = 0;
-			string content_type = "";
+			bool expect_continue = false;
 			for (int i = 1; i < lines.Length; i++)
 			{
 				int colon = lines[i].IndexOf(':');
@@ -142,7 +142,13 @@ namespace Server
 				string name = lines[i].Substring(0, colon).Trim().ToLowerInvariant();
 				string value = lines[i].Substring(colon + 1).Trim();
 				if (name == "content-length") content_length = int.Parse(value);
-				if (name == "content-type") content_type = value;
+				if (name == "expect" && value.ToLowerInvariant() == "100-continue") expect_continue = true;
+			}
+			// HttpWebRequest (Mono) asks before it sends the body.
+			if (expect_continue && content_length > 0)
+			{
+				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+				stream.Flush();
 			}
 			byte[] body = new byte[content_length];
 			int got = 0;
