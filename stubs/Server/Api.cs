@@ -14,7 +14,7 @@ namespace Server
 	public static class Blk
 	{
 		public const string User = "user_data";                 // Param.User.User (one row)
-		public const string CardList = "get_card_list";         // Param.CardList.CardListData
+		public const string CardList = "card_list_data";        // Param.CardList.CardListData
 		public const string Pocket = "pocket_card";             // Param.CardList.CardPocketData
 		public const string CrystalShop = "crystal_shop";       // Param.Shop.CrystalShopItem
 		public const string JewelShop = "billing_shop";         // Param.Shop.JewelShopItem
@@ -160,6 +160,10 @@ namespace Server
 					h(p, post, resp);
 				}
 			}
+			if (p != null && (int)resp["error_id"] == 0)
+			{
+				updateFlags(p, resp);
+			}
 			log(api_name, who, p, resp, note);
 			return resp.ToJsonString();
 		}
@@ -206,6 +210,15 @@ namespace Server
 				resp["dialog_message"] = "A new version of the application is out.";
 			}
 			return p;
+		}
+
+		// Top-level is_update_present / is_update_mission: 1 when presents came in or missions were
+		// achieved since the player's data or missions last went out (the client then asks for them).
+		void updateFlags(Player p, JsonObject resp)
+		{
+			resp["is_update_present"] = p.presents_unsent ? 1 : 0;
+			bool mission = Catalog.Missions.Any(m => missionState(p, m) == 1 && !p.missions_reported.Contains(m.mission_id));
+			resp["is_update_mission"] = mission ? 1 : 0;
 		}
 
 		static void error(JsonObject resp, int error_id, string message)
@@ -334,6 +347,7 @@ namespace Server
 			block(resp, "tickets", tickets);
 			block(resp, "user_tutorial", new[] { p.tutorial });
 			block(resp, "user_save_data", saves);
+			p.presents_unsent = false;
 		}
 
 		// Card level from its exp through the card exp table; 1 when the table says nothing.

@@ -142,7 +142,6 @@ namespace Server
 			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
 			block(resp, Blk.Information, new JsonObject { ["url"] = "http://127.0.0.1/information" });
-			userBlocks(p, resp);
 		}
 
 		void dayEffectBlock(JsonObject resp)
@@ -368,7 +367,6 @@ namespace Server
 				["quest_bonus_list"] = new JsonArray(p.quest_bonus.Select(c => (JsonNode)new JsonObject { ["card_id"] = c }).ToArray()),
 			});
 			dayEffectBlock(resp);
-			userBlocks(p, resp);
 		}
 
 		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
@@ -488,6 +486,7 @@ namespace Server
 			}
 			block(resp, Blk.UserRecord, record);
 			block(resp, Blk.MissionList, p.cleared_missions.OrderBy(x => x).Select(x => (object)new JsonObject { ["mission_id"] = x }));
+			p.missions_reported.UnionWith(Catalog.Missions.Where(m => missionState(p, m) == 1).Select(m => m.mission_id));
 		}
 
 		static int missionState(Player p, MissionData m)
@@ -497,7 +496,8 @@ namespace Server
 			return counter != null && p.record.GetValueOrDefault(counter) >= m.mission_value ? 1 : 0;
 		}
 
-		// Achieved missions of the list give their bonus as presents.
+		// Achieved missions of the list give their bonus as presents (fetched afterwards: the answer
+		// flags is_update_present).
 		void receiveMissionBonus(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			foreach (int id in ints(post.GetValueOrDefault("mission_id", ""), '|'))
@@ -511,7 +511,6 @@ namespace Server
 				}
 			}
 			missionBlocks(p, resp);
-			userBlocks(p, resp);
 		}
 	}
 }

@@ -133,7 +133,9 @@ namespace Server
 		public Dictionary<int, ColiseumRecord> coliseum = new Dictionary<int, ColiseumRecord>();  // by coliseum type
 		public string pending_product;
 		public int last_coliseum_type;  // the coliseum type of the last matching entry
-		public int invited_by;          // user id of the friend code entered
+		public int invited_by;
+		public bool presents_unsent;    // presents added since the user data last went out
+		public HashSet<int> missions_reported = new HashSet<int>();  // achieved missions already sent          // user id of the friend code entered
 		public SortedDictionary<int, CardPocketData> pockets = new SortedDictionary<int, CardPocketData>();  // by card id  // billing_purchase's product
 
 		// Level from exp: plain 100 exp a level.
@@ -175,6 +177,7 @@ namespace Server
 				present_send_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
 				total_second = 0,
 			});
+			presents_unsent = true;
 		}
 
 		public void count(string record_name, int n = 1)
