@@ -160,7 +160,7 @@ namespace Server
 					h(p, post, resp);
 				}
 			}
-			if (p != null && (int)resp["error_id"] == 0)
+			if (p != null && note.Length == 0 && (int)resp["error_id"] == 0)
 			{
 				updateFlags(p, resp);
 			}

@@ -81,15 +81,27 @@ namespace Server
 			return def;
 		}
 
+		List<JsonObject> cards_;
+		Dictionary<int, JsonObject> card_by_id_;
+
 		// Card master (Param.Card.CardData), ordered by card_id.
 		public List<JsonObject> Cards
 		{
-			get { return table("card_id", "rarity", "card_exp_data_id").OrderBy(r => getInt(r, "card_id")).ToList(); }
+			get
+			{
+				if (cards_ == null)
+				{
+					cards_ = table("card_id", "rarity", "card_exp_data_id").OrderBy(r => getInt(r, "card_id")).ToList();
+					card_by_id_ = new Dictionary<int, JsonObject>();
+					foreach (JsonObject r in cards_) card_by_id_[getInt(r, "card_id")] = r;
+				}
+				return cards_;
+			}
 		}
 
 		public JsonObject getCard(int card_id)
 		{
-			return Cards.FirstOrDefault(r => getInt(r, "card_id") == card_id);
+			return Cards.Count > 0 ? card_by_id_.GetValueOrDefault(card_id) : null;
 		}
 
 		public JsonObject getQuest(int quest_id)
