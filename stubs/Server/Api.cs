@@ -111,7 +111,8 @@ namespace Server
 				{
 					string text = File.ReadAllText(file);
 					if (!Regex.IsMatch(text, @"class\s+AppliVersion\b")) continue;
-					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)[^""]*?""([^""]*)""", RegexOptions.Singleline);
+					// A literal returned by getVersion itself, else a VERSION constant.
+					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)\s*\{[^}""]*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
 					m = Regex.Match(text, @"VERSION\w*\s*=\s*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
