@@ -49,16 +49,15 @@ namespace Server
 		public const string SignedUrl = "signed_url";           // ResourceManager.URLData
 	}
 
-	// Param.Common.ePresentPrizeType as the server pays it out.
+	// Param.Common.ePresentPrizeType (present_type).
 	public static class Prize
 	{
-		public const int MP = 1;
-		public const int Card = 2;
+		public const int Card = 1;
+		public const int Crystal = 2;
 		public const int Ether = 3;     // growth_point
-		public const int Jewel = 4;
-		public const int Medal = 5;     // coliseum ticket
-		public const int Crystal = 6;
-		public const int GachaTicket = 16;
+		public const int MP = 4;
+		public const int Jewel = 5;
+		public const int Medal = 6;     // coliseum ticket
 	}
 
 	public partial class Api

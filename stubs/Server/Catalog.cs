@@ -58,10 +58,10 @@ namespace Server
 
 	public static class Catalog
 	{
-		// Param.Common.eGachaType in its order: FreeSimple (pays MP), PaySimple and PayBox (pay jewels).
-		public const int FreeSimple = 0;
-		public const int PaySimple = 1;
-		public const int PayBox = 2;
+		// Param.Common.eGachaType: FreeSimple (pays MP), PaySimple and PayBox (pay jewels).
+		public const int FreeSimple = 1;
+		public const int PaySimple = 2;
+		public const int PayBox = 3;
 
 		public static readonly GachaMst[] Gachas =
 		{
@@ -84,7 +84,7 @@ namespace Server
 			new JewelShopItem { product_id = "jewel_013", item_value = 13, price = 1000 },
 		};
 
-		// Param.Common.eMissionType in its order, with the UserRecord counter each one reads.
+		// Param.Common.eMissionType from 1 in this order, with the UserRecord counter each one reads.
 		public static readonly string[] MissionRecord =
 		{
 			"is_tutorial_clear",            // TutorialEnd
@@ -107,11 +107,11 @@ namespace Server
 
 		public static readonly MissionData[] Missions =
 		{
-			new MissionData { mission_id = 1, mission_draw_id = 1, mission_type = 0, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Jewel, present_value = 5 } } },
-			new MissionData { mission_id = 2, mission_draw_id = 2, mission_type = 3, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Ether, present_value = 300 } } },
-			new MissionData { mission_id = 3, mission_draw_id = 3, mission_type = 3, mission_value = 10, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Jewel, present_value = 1 } } },
-			new MissionData { mission_id = 4, mission_draw_id = 4, mission_type = 9, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Crystal, present_value = 50 } } },
-			new MissionData { mission_id = 5, mission_draw_id = 5, mission_type = 13, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.MP, present_value = 25 } } },
+			new MissionData { mission_id = 1, mission_draw_id = 1, mission_type = 1, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Jewel, present_value = 5 } } },
+			new MissionData { mission_id = 2, mission_draw_id = 2, mission_type = 4, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Ether, present_value = 300 } } },
+			new MissionData { mission_id = 3, mission_draw_id = 3, mission_type = 4, mission_value = 10, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Jewel, present_value = 1 } } },
+			new MissionData { mission_id = 4, mission_draw_id = 4, mission_type = 10, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.Crystal, present_value = 50 } } },
+			new MissionData { mission_id = 5, mission_draw_id = 5, mission_type = 14, mission_value = 1, mission_bonus = new[] { new MissionBonusData { present_type = Prize.MP, present_value = 25 } } },
 		};
 
 		// The login bonus of each day of the week, cycling.

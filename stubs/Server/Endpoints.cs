@@ -492,7 +492,7 @@ namespace Server
 		static int missionState(Player p, MissionData m)
 		{
 			if (p.cleared_missions.Contains(m.mission_id)) return 2;
-			string counter = m.mission_type >= 0 && m.mission_type < Catalog.MissionRecord.Length ? Catalog.MissionRecord[m.mission_type] : null;
+			string counter = m.mission_type >= 1 && m.mission_type <= Catalog.MissionRecord.Length ? Catalog.MissionRecord[m.mission_type - 1] : null;
 			return counter != null && p.record.GetValueOrDefault(counter) >= m.mission_value ? 1 : 0;
 		}
 
