@@ -7,6 +7,12 @@ using UnityEngine;
 public class ACSaveData {
     public const int DATA_VERSION = 2;
 
+    // Key offsets of the blocks: the user block sits at key 0, each area at 10000 plus its id.
+    public enum eKeyOffset {
+        USER = 0,
+        AREA = 10000,
+    }
+
     public Dictionary<long, DataBlockBase> Datas;
     public List<long> ClearBuffers;
 
@@ -135,11 +141,16 @@ public class ACSaveData {
             Show,
             Clear,
             MAX,
+            // UNKNOWN is never stored: setAreaState drops the record. UNLOCK_HIDDEN is the cleared state.
+            UNKNOWN = -1,
+            UNLOCK_HIDDEN = Clear,
         }
         public enum ePointState {
             Hidden,
             Show,
             Clear,
+            // Older names some callers still use for the values above.
+            CLEAR = Clear,
         }
 
         public enum eQuestState {
@@ -147,6 +158,11 @@ public class ACSaveData {
             New,
             Show,
             Clear,
+            // Older names: a fresh quest is Hidden until tried, then Show (read).
+            UNKNWON = Hidden,
+            READ = Show,
+            Lock = Hidden,
+            CLEAR = Clear,
         }
 
         public int area_state;
