@@ -56,7 +56,7 @@ public class CardListState_Top : StateBase
 	{
 		// On the first visit before the UnitList tutorial, input stays off until just before the
 		// tutorial event plays.
-		if (GP.Instance.localSaveData.isAlreadyOneShotTutorial(Tutorial.eOneShot.UnitList) == false) {
+		if (GP.Instance.localSaveData.isAlreadyOneShotTutorial((int)Tutorial.eOneShot.UnitList) == false) {
 			Input.enable = false;
 		}
 
@@ -98,7 +98,7 @@ public class CardListState_Top : StateBase
 		// and it is cleared so later entries skip the fade-in.
 		Singleton<CardListManager>.Instance.isMenuTopFadeInFlg = false;
 
-		if (GP.Instance.localSaveData.isAlreadyOneShotTutorial(Tutorial.eOneShot.UnitList) == false) {
+		if (GP.Instance.localSaveData.isAlreadyOneShotTutorial((int)Tutorial.eOneShot.UnitList) == false) {
 			yield return new WaitForSeconds (1);
 			
 			int play_event_id = Singleton<StaticUI>.Instance.NaviCharaManager.getTutorialFirstEventID(Tutorial.eOneShot.UnitList);

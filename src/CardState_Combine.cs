@@ -81,7 +81,7 @@ public class CardState_Combine : CardState_Base
     private IEnumerator routine_Start()
     {
         //初回チュートリアル終了までは入力を禁止する
-        if (!GP.Instance.localSaveData.isAlreadyOneShotTutorial(Tutorial.eOneShot.Combine))
+        if (!GP.Instance.localSaveData.isAlreadyOneShotTutorial((int)Tutorial.eOneShot.Combine))
         {
             Input.enable = false;
         }
@@ -115,7 +115,7 @@ public class CardState_Combine : CardState_Base
         yield return StartCoroutine(Singleton<CardManager>.Instance.startState());
 
         // 初回チュートリアル
-        if (!GP.Instance.localSaveData.isAlreadyOneShotTutorial(Tutorial.eOneShot.Combine))
+        if (!GP.Instance.localSaveData.isAlreadyOneShotTutorial((int)Tutorial.eOneShot.Combine))
         {
             StaticUI.Menu_CardCtrl.IsUpdateOK = false;
             yield return new WaitForSeconds(1f);
