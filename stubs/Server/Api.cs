@@ -14,7 +14,7 @@ namespace Server
 	public static class Blk
 	{
 		public const string User = "user_data";                 // Param.User.User (one row)
-		public const string CardList = "get_card_list";         // Param.CardList.CardListData
+		public const string CardList = "card_list_data";        // Param.CardList.CardListData
 		public const string Pocket = "pocket_card";             // Param.CardList.CardPocketData
 		public const string CrystalShop = "crystal_shop";       // Param.Shop.CrystalShopItem
 		public const string JewelShop = "billing_shop";         // Param.Shop.JewelShopItem
@@ -49,16 +49,15 @@ namespace Server
 		public const string SignedUrl = "signed_url";           // ResourceManager.URLData
 	}
 
-	// Param.Common.ePresentPrizeType as the server pays it out.
+	// Param.Common.ePresentPrizeType (present_type).
 	public static class Prize
 	{
-		public const int MP = 1;
-		public const int Card = 2;
+		public const int Card = 1;
+		public const int Crystal = 2;
 		public const int Ether = 3;     // growth_point
-		public const int Jewel = 4;
-		public const int Medal = 5;     // coliseum ticket
-		public const int Crystal = 6;
-		public const int GachaTicket = 16;
+		public const int MP = 4;
+		public const int Jewel = 5;
+		public const int Medal = 6;     // coliseum ticket
 	}
 
 	public partial class Api
@@ -111,7 +110,8 @@ namespace Server
 				{
 					string text = File.ReadAllText(file);
 					if (!Regex.IsMatch(text, @"class\s+AppliVersion\b")) continue;
-					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)[^""]*?""([^""]*)""", RegexOptions.Singleline);
+					// A literal returned by getVersion itself, else a VERSION constant.
+					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)\s*\{[^}""]*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
 					m = Regex.Match(text, @"VERSION\w*\s*=\s*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
@@ -153,12 +153,16 @@ namespace Server
 				}
 				else if (p == null && api_name != "download_list" && api_name != "get_signed_url")
 				{
-					error(resp, BAD_REQUEST_ERROR_ID, "no access_token yet");
+					error(resp, BAD_REQUEST_ERROR_ID, "The session has ended; log in again.");
 				}
 				else
 				{
 					h(p, post, resp);
 				}
+			}
+			if (p != null && note.Length == 0 && (int)resp["error_id"] == 0)
+			{
+				updateFlags(p, resp);
 			}
 			log(api_name, who, p, resp, note);
 			return resp.ToJsonString();
@@ -170,12 +174,16 @@ namespace Server
 			Console.WriteLine(api_name + " " + id + " -> error_id " + resp["error_id"] + note);
 		}
 
-		// The device's player by the token the client posts back, else by device id, else the last
-		// device that asked for a token (one client at a time).
+		// The device's player by the token the client posts back (an unknown token finds none: the
+		// client must ask for a new one); without a token, by device id, else the last device that
+		// asked for a token (one client at a time).
 		Player findPlayer(Dictionary<string, string> post)
 		{
-			if (post.TryGetValue("access_token", out string token) && by_token.TryGetValue(token, out Player p)) return p;
-			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out p)) return p;
+			if (post.TryGetValue("access_token", out string token) && token.Length > 0)
+			{
+				return by_token.GetValueOrDefault(token);
+			}
+			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out Player p)) return p;
 			return last_player;
 		}
 
@@ -202,6 +210,15 @@ namespace Server
 				resp["dialog_message"] = "A new version of the application is out.";
 			}
 			return p;
+		}
+
+		// Top-level is_update_present / is_update_mission: 1 when presents came in or missions were
+		// achieved since the player's data or missions last went out (the client then asks for them).
+		void updateFlags(Player p, JsonObject resp)
+		{
+			resp["is_update_present"] = p.presents_unsent ? 1 : 0;
+			bool mission = Catalog.Missions.Any(m => missionState(p, m) == 1 && !p.missions_reported.Contains(m.mission_id));
+			resp["is_update_mission"] = mission ? 1 : 0;
 		}
 
 		static void error(JsonObject resp, int error_id, string message)
@@ -330,6 +347,7 @@ namespace Server
 			block(resp, "tickets", tickets);
 			block(resp, "user_tutorial", new[] { p.tutorial });
 			block(resp, "user_save_data", saves);
+			p.presents_unsent = false;
 		}
 
 		// Card level from its exp through the card exp table; 1 when the table says nothing.
