@@ -60,6 +60,9 @@ public static class StartScene
 		GameObject url_obj = new GameObject("URLObject");
 		url_obj.AddComponent<URLObject>().build_type_ = URLObject.eBuildType.MTX;
 
+		// The fade prefab of FadeSystem.Instance is a blank placeholder here, without the
+		// FadeSystem it carries in the game: the scene holds one instead.
+		new GameObject("FadeSystem").AddComponent<FadeSystem>();
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
 		new GameObject("Sound").AddComponent<Sound>();
 		new GameObject("WWWManager").AddComponent<WWWManager>();
