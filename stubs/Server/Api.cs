@@ -157,7 +157,16 @@ namespace Server
 				}
 				else
 				{
-					h(p, post, resp);
+					try
+					{
+						h(p, post, resp);
+					}
+					catch (Exception e)
+					{
+						resp = new JsonObject { ["error_id"] = 0 };
+						error(resp, BAD_REQUEST_ERROR_ID, "The request can't be handled.");
+						note = " failed: " + e.GetType().Name + ": " + e.Message;
+					}
 				}
 			}
 			if (p != null && note.Length == 0 && (int)resp["error_id"] == 0)
