@@ -7,46 +7,45 @@ namespace Server
 {
 	/// <summary>
 	/// Block names of the answers. The ones the src code reads by name are fixed by it; the ones only
-	/// the GP parsers read follow the endpoint that serves them alone (as get_day_effect and
-	/// check_login_bonus do), and the User arrays go as blocks of their own field names (as
-	/// user_save_data does).
+	/// GP's parsers read are the Param class's name in snake case (as GP reads them), and the User
+	/// arrays go as blocks of their own field names (as user_save_data does).
 	/// </summary>
 	public static class Blk
 	{
-		public const string User = "user_data";                 // Param.User.User (one row)
-		public const string CardList = "card_list_data";        // Param.CardList.CardListData
-		public const string Pocket = "pocket_card";             // Param.CardList.CardPocketData
-		public const string CrystalShop = "crystal_shop";       // Param.Shop.CrystalShopItem
-		public const string JewelShop = "billing_shop";         // Param.Shop.JewelShopItem
-		public const string Mission = "mission_data";           // Param.Mission.MissionData
-		public const string UserMission = "user_mission_data";  // Param.Mission.UserMissionData
-		public const string UserRecord = "user_record";         // Param.Mission.UserRecord
-		public const string MissionList = "mission_list";       // Param.Mission.MissionList (bonus received)
-		public const string GachaList = "get_gacha_data";       // Param.Gacha.GachaMst
-		public const string GachaResult = "buy_gacha";          // Param.Gacha.GachaResult
-		public const string BoxGacha = "get_user_box_gacha";    // Param.Gacha.GachaBoxCard
-		public const string Extend = "extend_data";             // Param.Common.ExtendData
-		public const string Banner = "get_event_banner";        // Param.Common.BannerData
-		public const string DayEffect = "get_day_effect";       // Param.Day.DayEffect
-		public const string HBTable = "battle_hb_damage_facter";     // Param.Common.BattleHBDamageFacter
-		public const string RaidUser = "raid_user_info";        // Param.RaidBoss.RaidBossUserInfo
-		public const string RaidRescueIds = "raid_rescue_id_list"; // Param.RaidBoss.RaidBossRescueIDList
-		public const string RaidInfo = "raid_boss_info";        // Param.RaidBoss.RaidBossInfo
-		public const string RaidRescueList = "raid_rescue_list";  // Param.RaidBoss.RaidBossRescueList
-		public const string RaidRescueDetail = "raid_rescue_detail"; // Param.RaidBoss.RaidBossRescueDetail
-		public const string RaidResult = "raid_result";         // Param.RaidBoss.RaidbossResultOutData
-		public const string RaidBonus = "raid_boss_bonus";      // Param.RaidBoss.RaidBossBonusData
-		public const string APIResult = "api_result";           // Param.Common.APIResult
-		public const string LoginBonus = "check_login_bonus";   // Param.Login.BonusMst
-		public const string LoginBonusGift = "login_bonus_gift"; // Param.Login.BonusItem
-		public const string Information = "information_data";   // BonusWebData / ColiseumWebData
-		public const string QuestStart = "quest_start";         // Param.Battle.QuestStartData
-		public const string QuestResult = "quest_result";       // Param.Battle.OutQuestResultData
-		public const string QuestDrop = "quest_drop_card";      // Param.Quest.QuestDropCard
-		public const string FreeResult = "free_result";         // Param.Battle.OutFreeBattleResultData
-		public const string Friend = "user_friend";             // Param.User.UserFriend
+		public const string User = "user_data";                   // Param.User.User (one row)
+		public const string CardList = "card_list_data";          // Param.CardList.CardListData
+		public const string Pocket = "pocket_card";               // Param.CardList.CardPocketData
+		public const string CrystalShop = "crystal_shop_item";    // Param.Shop.CrystalShopItem
+		public const string JewelShop = "jewel_shop_item";        // Param.Shop.JewelShopItem
+		public const string Mission = "mission_data";             // Param.Mission.MissionData
+		public const string UserMission = "user_mission_data";    // Param.Mission.UserMissionData
+		public const string UserRecord = "user_record";           // Param.Mission.UserRecord
+		public const string MissionList = "mission_list";         // Param.Mission.MissionList (bonus received)
+		public const string GachaList = "gacha_mst";              // Param.Gacha.GachaMst
+		public const string GachaResult = "gacha_result";         // Param.Gacha.GachaResult
+		public const string BoxGacha = "gacha_box_card";          // Param.Gacha.GachaBoxCard
+		public const string Extend = "extend_data";               // Param.Common.ExtendData
+		public const string Banner = "banner_data";               // Param.Common.BannerData
+		public const string DayEffect = "get_day_effect";         // Param.Day.DayEffect
+		public const string HBTable = "battle_hb_damage_facter";  // Param.Common.BattleHBDamageFacter
+		public const string RaidUser = "raid_boss_user_info";     // Param.RaidBoss.RaidBossUserInfo
+		public const string RaidRescueIds = "raid_boss_rescue_id_list"; // Param.RaidBoss.RaidBossRescueIDList
+		public const string RaidInfo = "raid_boss_info";          // Param.RaidBoss.RaidBossInfo
+		public const string RaidRescueList = "raid_boss_rescue_list";   // Param.RaidBoss.RaidBossRescueList
+		public const string RaidRescueDetail = "raid_boss_rescue_detail"; // Param.RaidBoss.RaidBossRescueDetail
+		public const string RaidResult = "raidboss_result_out_data";    // Param.RaidBoss.RaidbossResultOutData
+		public const string RaidBonus = "raid_boss_bonus_data";   // Param.RaidBoss.RaidBossBonusData
+		public const string APIResult = "api_result";             // Param.Common.APIResult
+		public const string LoginBonus = "check_login_bonus";     // Param.Login.BonusMst
+		public const string LoginBonusGift = "login_bonus_gift";  // Param.Login.BonusItem
+		public const string Information = "information_data";     // BonusWebData / ColiseumWebData
+		public const string QuestBonus = "quest_bonus_list";      // Param.Battle.QuestBonusList (quest start)
+		public const string QuestResult = "out_quest_result_data"; // Param.Battle.OutQuestResultData
+		public const string QuestDrop = "quest_drop_card";        // Param.Quest.QuestDropCard
+		public const string FreeResult = "out_free_battle_result_data"; // Param.Battle.OutFreeBattleResultData
+		public const string Friend = "user_friend";               // Param.User.UserFriend
 		public const string FriendInfo = "user_friend_list_info"; // Param.User.UserFriendListInfo
-		public const string SignedUrl = "signed_url";           // ResourceManager.URLData
+		public const string SignedUrl = "signed_url";             // ResourceManager.URLData
 	}
 
 	// Param.Common.ePresentPrizeType (present_type).

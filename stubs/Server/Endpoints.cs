@@ -362,10 +362,7 @@ namespace Server
 			{
 				p.quest_bonus.Add(Master.getInt(cards[(Math.Abs(quest_id) + i * 2) % cards.Count], "card_id"));
 			}
-			block(resp, Blk.QuestStart, new JsonObject
-			{
-				["quest_bonus_list"] = new JsonArray(p.quest_bonus.Select(c => (JsonNode)new JsonObject { ["card_id"] = c }).ToArray()),
-			});
+			block(resp, Blk.QuestBonus, p.quest_bonus.Select(c => (object)new JsonObject { ["card_id"] = c }));
 			dayEffectBlock(resp);
 		}
 
@@ -416,7 +413,9 @@ namespace Server
 					is_get_leader = 1;
 				}
 			}
-			block(resp, Blk.QuestResult, new JsonObject { ["growth_point"] = growth, ["user_exp"] = exp, ["is_get_leader_card"] = is_get_leader });
+			// The player's growth points and exp after the quest (BattleManager takes the gain as the
+			// difference from before).
+			block(resp, Blk.QuestResult, new JsonObject { ["growth_point"] = p.growth_point, ["user_exp"] = p.user_exp, ["is_get_leader_card"] = is_get_leader });
 			block(resp, Blk.QuestDrop, drops);
 			userBlocks(p, resp);
 		}
