@@ -402,8 +402,9 @@ namespace Server
 				drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
 			}
 			int is_get_leader = 0;
+			// The chance of the quest NPC's leader card, in 1/10000 (BattleManager).
 			int rate = postInt(post, "drop_leader_card_rate");
-			if (rate > 0 && random.Next(100) < rate)
+			if (rate > 0 && random.Next(10000) < rate)
 			{
 				int leader = Master.getInt(master.table("quest_id", "leader_card", "array_card_id").FirstOrDefault(r => Master.getInt(r, "quest_id") == quest_id), "leader_card");
 				if (leader > 0 && master.getCard(leader) != null)
