@@ -158,6 +158,7 @@ namespace Server
 				{
 					try
 					{
+						if (p != null) p.settleMp(master.RecoveryTiming);
 						h(p, post, resp);
 					}
 					catch (Exception e)

@@ -120,6 +120,17 @@ namespace Server
 			}
 		}
 
+		// Seconds for one MP to come back: Common.recovery_timing (AppliConstants.RECOVERY_TIME), 300
+		// when the table is absent.
+		public int RecoveryTiming
+		{
+			get
+			{
+				int n = getInt(table("recovery_timing").FirstOrDefault(), "recovery_timing", 300);
+				return n > 0 ? n : 300;
+			}
+		}
+
 		// Card exp needed for a level (Param.Card.CardExpData: level, array_exp[exp_data_id]).
 		public int expForLevel(int card_exp_data_id, int level)
 		{

@@ -118,6 +118,7 @@ namespace Server
 		public HashSet<int> cleared_missions = new HashSet<int>();
 		public Dictionary<int, int> box_drawn = new Dictionary<int, int>();  // box gacha: card id -> drawn
 		public Dictionary<string, int> record = new Dictionary<string, int>();  // Param.Mission.UserRecord counters
+		public DateTime mp_time = DateTime.Now;  // when user_mp was last counted
 		public int next_user_card_id = 1;
 		public int next_present_id = 1;
 		public int pocket_card_id;      // card_list_pocket: the one card put in the pocket
@@ -150,6 +151,21 @@ namespace Server
 				user_level++;
 				user_hp_max += 10;
 			}
+		}
+
+		// MP comes back by one every recovery_timing seconds, up to max_mp (as Main counts it).
+		public void settleMp(int recovery_timing)
+		{
+			DateTime now = DateTime.Now;
+			if (user_mp >= max_mp)
+			{
+				mp_time = now;
+				return;
+			}
+			int gained = (int)((now - mp_time).TotalSeconds / recovery_timing);
+			if (gained <= 0) return;
+			user_mp = Math.Min(max_mp, user_mp + gained);
+			mp_time = user_mp >= max_mp ? now : mp_time.AddSeconds(gained * recovery_timing);
 		}
 
 		public UserCard addCard(int card_id)
