@@ -108,6 +108,8 @@ public class StaticUI : Singleton<StaticUI> {
 		Other_Credit		= 15,
 		Other_Help			= 16,
 		MAX,
+		// The last card popup button, which QuestMap loops up to.
+		Card_BarracksExtend = Card_SkillInheritance,
 	}
 
 	public enum ePopupMenu
@@ -1672,7 +1674,7 @@ NGUILibs.updateAllWidgetNGUI(transform);
 	}
 
 	/* ワールドマップへ遷移 */
-	public IEnumerator gotoWorldMapForce(bool is_fade)
+	public IEnumerator gotoWorldMapForce(bool is_fade = true)
 	{
 		// All running states are stopped before the forced jump to the world map.
 		StateSystem.Instance.stopStateAll();
