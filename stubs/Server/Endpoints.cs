@@ -141,7 +141,8 @@ namespace Server
 			// api_result 0: a bonus was given now and the calendar is shown.
 			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
-			block(resp, Blk.Information, new JsonObject { ["url"] = "http://127.0.0.1/information" });
+			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
+			block(resp, Blk.Information, new JsonObject { ["url"] = "" });
 		}
 
 		void dayEffectBlock(JsonObject resp)
