@@ -368,7 +368,7 @@ namespace Server
 		}
 
 		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
-		// area and point states and the save blocks are kept.
+		// point state (for the records) and the save blocks are kept.
 		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			takeSaveData(p, post);
@@ -390,8 +390,6 @@ namespace Server
 				p.point_states[point[0]] = point[1];
 				if (point[1] >= 2) p.cleared_points.Add(point[0]);
 			}
-			int[] area = ints(post.GetValueOrDefault("area_state", ""), ',');
-			if (area.Length >= 2) p.area_states[area[0]] = area[1];
 			p.record["area_point_release"] = p.point_states.Count;
 			p.record["area_point_clear"] = p.cleared_points.Count;
 

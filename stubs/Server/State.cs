@@ -105,7 +105,6 @@ namespace Server
 		public int complete_card_green;
 		public int complete_card_blue;
 		public int user_exp;
-		public int friend_num;
 
 		public UserTutorial tutorial = new UserTutorial();
 		public List<UserCard> cards = new List<UserCard>();
@@ -129,7 +128,6 @@ namespace Server
 		public int total_growth_point;
 		public int[] coliseum_win = new int[2];
 		public Dictionary<int, int> point_states = new Dictionary<int, int>();
-		public Dictionary<int, int> area_states = new Dictionary<int, int>();
 		public HashSet<int> cleared_points = new HashSet<int>();
 		public Dictionary<int, ColiseumRecord> coliseum = new Dictionary<int, ColiseumRecord>();  // by coliseum type
 		public string pending_product;
