@@ -122,7 +122,11 @@ public static class NGUILibs
 	/// </summary>
 	public static void setUIbuttonEnable(GameObject go, bool enable)
 	{
-		UIButton button = go.GetComponent<UIButton>();
+		setUIbuttonEnable(go.GetComponent<UIButton>(), enable);
+	}
+
+	public static void setUIbuttonEnable(UIButton button, bool enable)
+	{
 		if (button != null)
 		{
 			button.isEnabled = enable;

@@ -25,6 +25,11 @@ public class UserCtrlCodeStore
 		setUserCtrlCode(slot, value.ToString());
 	}
 
+	public void setUserCtrlCode(int slot, float value)
+	{
+		setUserCtrlCode(slot, value.ToString());
+	}
+
 	public void setUserCtrlCode(int slot, string value)
 	{
 		codes_[slot] = value ?? string.Empty;
