@@ -100,7 +100,9 @@ public class JsonParamBase
 		}
 		if (typeof(JsonParamBase).IsAssignableFrom(type))
 		{
-			IDictionary dic = value as IDictionary;
+			// An object, or the first entry of a block.
+			IList items = getEntries(value, true);
+			IDictionary dic = items != null && items.Count > 0 ? items[0] as IDictionary : null;
 			if (dic == null)
 			{
 				return null;
