@@ -8,11 +8,6 @@ namespace UnityEngine
 	public partial class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 1f;
-		public bool orthographic { get; set; } = true;
-		public float fieldOfView { get; set; } = 60f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
 		public TransparencySortMode transparencySortMode { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
@@ -122,7 +117,6 @@ namespace UnityEngine
 			color = source.color;
 			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 			name = source.name;
 		}
 
@@ -130,7 +124,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 	}
 
 	public partial class Texture : Object
@@ -140,7 +133,6 @@ namespace UnityEngine
 		public virtual int width { get { return m_width; } set { m_width = value; } }
 		public virtual int height { get { return m_height; } set { m_height = value; } }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; }
 	}
 
 	public partial class Texture2D : Texture
@@ -180,12 +172,6 @@ namespace UnityEngine
 			m_pixels[y * m_width + x] = color;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			if (x < 0 || y < 0 || x >= m_width || y >= m_height) return Color.clear;
-			return m_pixels[y * m_width + x];
-		}
-
 		public Color32[] GetPixels32()
 		{
 			return (Color32[])m_pixels.Clone();
@@ -198,27 +184,17 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Nothing is rendered: the screen reads back blank.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 		}
-
-		public bool Resize(int width, int height)
-		{
-			m_width = width;
-			m_height = height;
-			m_pixels = new Color32[width * height];
-			return true;
-		}
 	}
 
 	public partial class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		public virtual Bounds bounds
 		{
@@ -258,17 +234,11 @@ namespace UnityEngine
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-		public static implicit operator bool(TrackedReference exists)
-		{
-			return !ReferenceEquals(exists, null);
-		}
 	}
 
 	public partial class AnimationClip : Object
 	{
-		public AnimationClip() { }
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public partial class AnimationState : TrackedReference
@@ -276,14 +246,8 @@ namespace UnityEngine
 		internal AnimationClip m_clip;
 
 		public string name { get; internal set; }
-		public AnimationClip clip { get { return m_clip; } }
 		public float length { get { return m_clip != null ? m_clip.length : 0f; } }
 		public float time { get; set; }
-		public float speed { get; set; } = 1f;
-		public float normalizedTime { get; set; }
-		public bool enabled { get; set; }
-		public float weight { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	// Clips here are placeholders: a clip plays for its length in game time, and at least until the next frame.
@@ -294,8 +258,6 @@ namespace UnityEngine
 		readonly Dictionary<string, int> m_playFrame = new Dictionary<string, int>();
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name]
 		{
@@ -331,10 +293,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation, PlayMode mode) { return Play(animation); }
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
 		public bool IsPlaying(string name)
 		{
@@ -392,13 +350,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void RemoveClip(string clipName)
-		{
-			m_states.Remove(clipName);
-			m_playingUntil.Remove(clipName);
-		}
-
-		public int GetClipCount() { return m_states.Count; }
 
 		public System.Collections.IEnumerator GetEnumerator()
 		{
@@ -409,8 +360,6 @@ namespace UnityEngine
 	public partial class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int frequency { get; set; } = 44100;
 	}
 
 	// Plays silently, for the clip's length in game time (at least until the next frame) or until stopped when looping.
@@ -422,10 +371,8 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool mute { get; set; }
 
 		public float time
 		{
@@ -453,31 +400,21 @@ namespace UnityEngine
 			m_startFrame = EngineHost.s_frame;
 		}
 
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { m_playing = false; }
 		public void Pause() { m_playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public partial class ParticleSystem : Component
 	{
 		bool m_playing;
 
-		public bool isPlaying { get { return m_playing; } }
-		public void Play() { m_playing = true; }
 		public void Play(bool withChildren) { m_playing = true; }
-		public void Stop() { m_playing = false; }
-		public void Stop(bool withChildren) { m_playing = false; }
 		public void Simulate(float t) { }
-		public void Simulate(float t, bool withChildren) { }
-		public void Clear() { }
 	}
 
 	public partial class GUIText : Behaviour
 	{
 		public string text { get; set; }
 		public Material material { get; set; }
-		public Color color { get; set; }
 	}
 }

@@ -13,7 +13,7 @@
 //                                GetMouseButtonDown/Up are the edges between frames.
 //   PressKey(key)                Input.GetKeyDown(key) is true during the next frame.
 //   TouchCount                   Input.touchCount.
-//   PendingGuiClick              label of a GUI.Button/GUILayout.Button that reports pressed once (cleared at frame end).
+//   PendingGuiClick              label of a GUI.Button that reports pressed once (cleared at frame end).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -60,29 +60,6 @@ namespace UnityEngine
 		Clamp = 1,
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2,
-	}
-
-	public enum WrapMode
-	{
-		Default = 0,
-		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8,
-	}
-
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4,
-	}
-
 	[Flags]
 	public enum HideFlags
 	{
@@ -143,13 +120,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed partial class ExecuteInEditMode : Attribute
 	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed partial class RequireComponent : Attribute
-	{
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public Type m_Type0;
 	}
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]

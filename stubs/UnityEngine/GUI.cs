@@ -26,10 +26,7 @@ namespace UnityEngine
 		}
 
 		public static bool Button(Rect position, string text) { return Clicked(text); }
-		public static bool Button(Rect position, GUIContent content) { return Clicked(content.text); }
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, GUIContent content) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
 
@@ -38,22 +35,7 @@ namespace UnityEngine
 			return scrollPosition;
 		}
 
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
-		{
-			return scrollPosition;
-		}
-
 		public static void EndScrollView() { }
-	}
-
-	public static partial class GUILayout
-	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-	}
-
-	public sealed partial class GUILayoutOption
-	{
 	}
 
 	public sealed partial class GUISkin : Object
@@ -68,33 +50,15 @@ namespace UnityEngine
 
 	public partial class GUIStyle
 	{
-		public GUIStyle() { }
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			alignment = other.alignment;
-			fontStyle = other.fontStyle;
-			fontSize = other.fontSize;
-			wordWrap = other.wordWrap;
-		}
-
 		public static GUIStyle none { get { return new GUIStyle(); } }
 
 		public string name { get; set; } = "";
 		public TextAnchor alignment { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public int fontSize { get; set; }
-		public bool wordWrap { get; set; }
 	}
 
 	public partial class GUIContent
 	{
-		public GUIContent() { text = ""; }
-		public GUIContent(string text) { this.text = text; }
-
 		public static GUIContent none { get { return new GUIContent(); } }
-
-		public string text { get; set; }
 	}
 }

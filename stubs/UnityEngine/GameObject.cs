@@ -38,8 +38,6 @@ namespace UnityEngine
 			set { m_tag = value ?? "Untagged"; }
 		}
 
-		public bool CompareTag(string tag) { return m_tag == tag; }
-
 		public int layer { get; set; }
 
 		public bool activeSelf { get { return m_activeSelf; } }
@@ -52,13 +50,6 @@ namespace UnityEngine
 				Transform p = m_transform.m_parent;
 				return p == null || p.m_gameObject.activeInHierarchy;
 			}
-		}
-
-		// Unity 4 spelling kept for callers that read it.
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
@@ -75,7 +66,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		Component Lookup(Type type)
 		{
@@ -104,15 +94,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return LookupOrAdd(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (!c.m_destroyed && c.GetType().Name == type) return c;
-			}
-			return null;
 		}
 
 		public T GetComponentInChildren<T>() where T : Component

@@ -47,11 +47,6 @@ namespace UnityEngine
 			return EngineHost.StartCoroutine(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public Coroutine StartCoroutine(string methodName)
 		{
 			return StartCoroutine(methodName, null, false);
@@ -104,11 +99,6 @@ namespace UnityEngine
 		{
 			EngineHost.StopCoroutines(this, null);
 		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	public partial class YieldInstruction
@@ -146,10 +136,5 @@ namespace UnityEngine
 	public sealed partial class WaitForEndOfFrame : YieldInstruction
 	{
 		public WaitForEndOfFrame() { }
-	}
-
-	public sealed partial class WaitForFixedUpdate : YieldInstruction
-	{
-		public WaitForFixedUpdate() { }
 	}
 }

@@ -58,11 +58,6 @@ namespace UnityEngine
 			return name + " (" + GetType().FullName + ")";
 		}
 
-		public int GetInstanceID()
-		{
-			return GetHashCode();
-		}
-
 		// Takes effect at the end of the frame.
 		public static void Destroy(Object obj)
 		{
@@ -70,20 +65,10 @@ namespace UnityEngine
 			EngineHost.QueueDestroy(obj);
 		}
 
-		public static void Destroy(Object obj, float t)
-		{
-			Destroy(obj);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj)) return;
 			EngineHost.DestroyNow(obj);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -94,19 +79,6 @@ namespace UnityEngine
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			return EngineHost.Clone(original);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Instantiate(original);
-			GameObject go = o as GameObject;
-			if (go == null && o is Component) go = ((Component)o).gameObject;
-			if (go != null)
-			{
-				go.transform.position = position;
-				go.transform.rotation = rotation;
-			}
-			return o;
 		}
 
 		// Active scene objects only, as in Unity.
@@ -145,23 +117,13 @@ namespace UnityEngine
 			set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
-
 		public Animation animation { get { return m_gameObject.animation; } }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Camera camera { get { return m_gameObject.camera; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public GUIText guiText { get { return m_gameObject.guiText; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
 
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(false); }

@@ -10,10 +10,7 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)EngineHost.s_time; } }
 		public static float deltaTime { get { return EngineHost.s_deltaTime; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameSeconds; } }
-		public static float fixedDeltaTime { get { return EngineHost.FrameSeconds; } }
 		public static float realtimeSinceStartup { get { return (float)EngineHost.s_realtime; } }
-		public static float timeSinceLevelLoad { get { return (float)EngineHost.s_time; } }
 		public static int frameCount { get { return EngineHost.s_frame; } }
 
 		public static float timeScale
@@ -28,8 +25,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 640; } }
 		public static int height { get { return 960; } }
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
 	}
 
 	public static partial class Application
@@ -39,9 +34,7 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static string dataPath { get { return EngineHost.DataPath; } }
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
-		public static string temporaryCachePath { get { return EngineHost.DataPath; } }
 		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public static void OpenURL(string url)
@@ -59,10 +52,7 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier { get { return EngineHost.DeviceId; } }
 		public static string deviceModel { get { return "Desktop Player"; } }
-		public static string deviceName { get { return "Desktop"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static int systemMemorySize { get { return 2048; } }
 	}
 
 	// One line per call on standard output.
@@ -81,10 +71,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { EngineHost.LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void Break() { }
 	}
 
 	// Fed by the host through EngineHost.SetMouse/PressKey/TouchCount.
@@ -93,29 +79,21 @@ namespace UnityEngine
 		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get { return EngineHost.s_mousePosition; } }
 		public static int touchCount { get { return EngineHost.TouchCount; } }
-		public static bool anyKeyDown { get { return EngineHost.s_keysDown.Count > 0 || EngineHost.s_mouseDown; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && EngineHost.s_mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.s_mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.s_mouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.s_keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return EngineHost.s_keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
 
 	// Rays are tested against the enabled box colliders of active objects (world-space boxes).
 	public static partial class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
+		const int DefaultRaycastLayers = -5;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
@@ -136,18 +114,10 @@ namespace UnityEngine
 						best = d;
 						found = true;
 						hitInfo.m_collider = col;
-						hitInfo.m_distance = d;
-						hitInfo.m_point = ray.GetPoint(d);
 					}
 				}
 			}
 			return found;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers);
 		}
 	}
 
@@ -162,8 +132,6 @@ namespace UnityEngine
 	{
 		public string text { get; set; }
 		public bool active { get; set; }
-		public bool done { get; set; }
-		public bool wasCanceled { get; set; }
 
 		// The desktop player has no on-screen keyboard: it opens with the text, done at once.
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline)
@@ -171,13 +139,7 @@ namespace UnityEngine
 			TouchScreenKeyboard k = new TouchScreenKeyboard();
 			k.text = text;
 			k.active = false;
-			k.done = true;
 			return k;
-		}
-
-		public static TouchScreenKeyboard Open(string text)
-		{
-			return Open(text, TouchScreenKeyboardType.Default, true, false);
 		}
 	}
 
@@ -206,12 +168,8 @@ namespace UnityEngine
 			Console.Out.WriteLine("AndroidJava " + m_className + "." + method + "(" + EngineHost.OneLine(sb.ToString()) + ")");
 		}
 
-		public void Call(string methodName, params object[] args) { Log(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
 		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
-		public T Get<T>(string fieldName) { Log(fieldName, null); return default(T); }
-		public T GetStatic<T>(string fieldName) { Log(fieldName, null); return default(T); }
 		public void Dispose() { }
 	}
 

@@ -48,36 +48,23 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
 			Vector3 local = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x != 0 ? local.x / s.x : 0, s.y != 0 ? local.y / s.y : 0, s.z != 0 ? local.z / s.z : 0);
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			m_localPosition += translation;
 		}
 
 		public void LookAt(Transform target, Vector3 worldUp)
@@ -87,19 +74,14 @@ namespace UnityEngine
 			rotation = Quaternion.LookRotation(dir, worldUp);
 		}
 
-		public void LookAt(Transform target)
-		{
-			LookAt(target, Vector3.up);
-		}
-
 		// Setting the parent keeps the world position, rotation and scale, as in Unity 4.
 		public Transform parent
 		{
 			get { return m_parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		void SetParent(Transform newParent)
 		{
 			if (newParent == m_parent) return;
 			for (Transform p = newParent; p != null; p = p.m_parent)
@@ -113,13 +95,10 @@ namespace UnityEngine
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = newParent;
 			if (newParent != null) newParent.m_children.Add(this);
-			if (worldPositionStays)
-			{
-				position = wp;
-				rotation = wr;
-				Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-				m_localScale = new Vector3(ps.x != 0 ? ws.x / ps.x : ws.x, ps.y != 0 ? ws.y / ps.y : ws.y, ps.z != 0 ? ws.z / ps.z : ws.z);
-			}
+			position = wp;
+			rotation = wr;
+			Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
+			m_localScale = new Vector3(ps.x != 0 ? ws.x / ps.x : ws.x, ps.y != 0 ? ws.y / ps.y : ws.y, ps.z != 0 ? ws.z / ps.z : ws.z);
 			bool now = m_gameObject.activeInHierarchy;
 			if (was != now) EngineHost.ActivationChanged(m_gameObject, now);
 		}
@@ -137,15 +116,6 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 
 		public Transform GetChild(int index) { return m_children[index]; }
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-			{
-				if (t == parent) return true;
-			}
-			return false;
-		}
 
 		public IEnumerator GetEnumerator()
 		{
