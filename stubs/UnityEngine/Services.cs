@@ -32,8 +32,16 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static string dataPath { get { return EngineHost.DataPath; } }
-		public static string persistentDataPath { get { return EngineHost.DataPath; } }
+		public static string dataPath { get { return DataFolder(); } }
+		public static string persistentDataPath { get { return DataFolder(); } }
+
+		// The folder exists whenever the game asks for it, as on a device.
+		static string DataFolder()
+		{
+			System.IO.Directory.CreateDirectory(EngineHost.DataPath);
+			return EngineHost.DataPath;
+		}
+
 		public static int targetFrameRate { get; set; }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
