@@ -76,14 +76,26 @@ namespace UnityEngine
 			return null;
 		}
 
-		// On a placeholder a missing concrete component is added (Collider stands for BoxCollider).
+		// On a placeholder a missing component is added: the type asked for, or for an abstract one (UITweener,
+		// Collider) its first concrete subclass by name in the same assembly.
 		Component LookupOrAdd(Type type)
 		{
 			Component c = Lookup(type);
 			if (c != null || !m_placeholder || m_destroyed) return c;
-			if (type == typeof(Collider)) type = typeof(BoxCollider);
-			if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
+			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
 			return AddComponent(type);
+		}
+
+		static Type ConcreteSubclass(Type type)
+		{
+			Type best = null;
+			foreach (Type t in type.Assembly.GetTypes())
+			{
+				if (t.IsAbstract || t.ContainsGenericParameters || !type.IsAssignableFrom(t) || t == type) continue;
+				if (best == null || string.CompareOrdinal(t.Name, best.Name) < 0) best = t;
+			}
+			return best;
 		}
 
 		public T GetComponent<T>() where T : Component
