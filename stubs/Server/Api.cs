@@ -7,58 +7,56 @@ namespace Server
 {
 	/// <summary>
 	/// Block names of the answers. The ones the src code reads by name are fixed by it; the ones only
-	/// the GP parsers read follow the endpoint that serves them alone (as get_day_effect and
-	/// check_login_bonus do), and the User arrays go as blocks of their own field names (as
-	/// user_save_data does).
+	/// GP's parsers read are the Param class's name in snake case (as GP reads them), and the User
+	/// arrays go as blocks of their own field names (as user_save_data does).
 	/// </summary>
 	public static class Blk
 	{
-		public const string User = "user_data";                 // Param.User.User (one row)
-		public const string CardList = "get_card_list";         // Param.CardList.CardListData
-		public const string Pocket = "pocket_card";             // Param.CardList.CardPocketData
-		public const string CrystalShop = "crystal_shop";       // Param.Shop.CrystalShopItem
-		public const string JewelShop = "billing_shop";         // Param.Shop.JewelShopItem
-		public const string Mission = "mission_data";           // Param.Mission.MissionData
-		public const string UserMission = "user_mission_data";  // Param.Mission.UserMissionData
-		public const string UserRecord = "user_record";         // Param.Mission.UserRecord
-		public const string MissionList = "mission_list";       // Param.Mission.MissionList (bonus received)
-		public const string GachaList = "get_gacha_data";       // Param.Gacha.GachaMst
-		public const string GachaResult = "buy_gacha";          // Param.Gacha.GachaResult
-		public const string BoxGacha = "get_user_box_gacha";    // Param.Gacha.GachaBoxCard
-		public const string Extend = "extend_data";             // Param.Common.ExtendData
-		public const string Banner = "get_event_banner";        // Param.Common.BannerData
-		public const string DayEffect = "get_day_effect";       // Param.Day.DayEffect
-		public const string HBTable = "battle_hb_damage_facter";     // Param.Common.BattleHBDamageFacter
-		public const string RaidUser = "raid_user_info";        // Param.RaidBoss.RaidBossUserInfo
-		public const string RaidRescueIds = "raid_rescue_id_list"; // Param.RaidBoss.RaidBossRescueIDList
-		public const string RaidInfo = "raid_boss_info";        // Param.RaidBoss.RaidBossInfo
-		public const string RaidRescueList = "raid_rescue_list";  // Param.RaidBoss.RaidBossRescueList
-		public const string RaidRescueDetail = "raid_rescue_detail"; // Param.RaidBoss.RaidBossRescueDetail
-		public const string RaidResult = "raid_result";         // Param.RaidBoss.RaidbossResultOutData
-		public const string RaidBonus = "raid_boss_bonus";      // Param.RaidBoss.RaidBossBonusData
-		public const string APIResult = "api_result";           // Param.Common.APIResult
-		public const string LoginBonus = "check_login_bonus";   // Param.Login.BonusMst
-		public const string LoginBonusGift = "login_bonus_gift"; // Param.Login.BonusItem
-		public const string Information = "information_data";   // BonusWebData / ColiseumWebData
-		public const string QuestStart = "quest_start";         // Param.Battle.QuestStartData
-		public const string QuestResult = "quest_result";       // Param.Battle.OutQuestResultData
-		public const string QuestDrop = "quest_drop_card";      // Param.Quest.QuestDropCard
-		public const string FreeResult = "free_result";         // Param.Battle.OutFreeBattleResultData
-		public const string Friend = "user_friend";             // Param.User.UserFriend
+		public const string User = "user_data";                   // Param.User.User (one row)
+		public const string CardList = "card_list_data";          // Param.CardList.CardListData
+		public const string Pocket = "pocket_card";               // Param.CardList.CardPocketData
+		public const string CrystalShop = "crystal_shop_item";    // Param.Shop.CrystalShopItem
+		public const string JewelShop = "jewel_shop_item";        // Param.Shop.JewelShopItem
+		public const string Mission = "mission_data";             // Param.Mission.MissionData
+		public const string UserMission = "user_mission_data";    // Param.Mission.UserMissionData
+		public const string UserRecord = "user_record";           // Param.Mission.UserRecord
+		public const string MissionList = "mission_list";         // Param.Mission.MissionList (bonus received)
+		public const string GachaList = "gacha_mst";              // Param.Gacha.GachaMst
+		public const string GachaResult = "gacha_result";         // Param.Gacha.GachaResult
+		public const string BoxGacha = "gacha_box_card";          // Param.Gacha.GachaBoxCard
+		public const string Extend = "extend_data";               // Param.Common.ExtendData
+		public const string Banner = "banner_data";               // Param.Common.BannerData
+		public const string DayEffect = "get_day_effect";         // Param.Day.DayEffect
+		public const string HBTable = "battle_hb_damage_facter";  // Param.Common.BattleHBDamageFacter
+		public const string RaidUser = "raid_boss_user_info";     // Param.RaidBoss.RaidBossUserInfo
+		public const string RaidRescueIds = "raid_boss_rescue_id_list"; // Param.RaidBoss.RaidBossRescueIDList
+		public const string RaidInfo = "raid_boss_info";          // Param.RaidBoss.RaidBossInfo
+		public const string RaidRescueList = "raid_boss_rescue_list";   // Param.RaidBoss.RaidBossRescueList
+		public const string RaidRescueDetail = "raid_boss_rescue_detail"; // Param.RaidBoss.RaidBossRescueDetail
+		public const string RaidResult = "raidboss_result_out_data";    // Param.RaidBoss.RaidbossResultOutData
+		public const string RaidBonus = "raid_boss_bonus_data";   // Param.RaidBoss.RaidBossBonusData
+		public const string APIResult = "api_result";             // Param.Common.APIResult
+		public const string LoginBonus = "check_login_bonus";     // Param.Login.BonusMst
+		public const string LoginBonusGift = "login_bonus_gift";  // Param.Login.BonusItem
+		public const string Information = "information_data";     // BonusWebData / ColiseumWebData
+		public const string QuestBonus = "quest_bonus_list";      // Param.Battle.QuestBonusList (quest start)
+		public const string QuestResult = "out_quest_result_data"; // Param.Battle.OutQuestResultData
+		public const string QuestDrop = "quest_drop_card";        // Param.Quest.QuestDropCard
+		public const string FreeResult = "out_free_battle_result_data"; // Param.Battle.OutFreeBattleResultData
+		public const string Friend = "user_friend";               // Param.User.UserFriend
 		public const string FriendInfo = "user_friend_list_info"; // Param.User.UserFriendListInfo
-		public const string SignedUrl = "signed_url";           // ResourceManager.URLData
+		public const string SignedUrl = "signed_url";             // ResourceManager.URLData
 	}
 
-	// Param.Common.ePresentPrizeType as the server pays it out.
+	// Param.Common.ePresentPrizeType (present_type).
 	public static class Prize
 	{
-		public const int MP = 1;
-		public const int Card = 2;
+		public const int Card = 1;
+		public const int Crystal = 2;
 		public const int Ether = 3;     // growth_point
-		public const int Jewel = 4;
-		public const int Medal = 5;     // coliseum ticket
-		public const int Crystal = 6;
-		public const int GachaTicket = 16;
+		public const int MP = 4;
+		public const int Jewel = 5;
+		public const int Medal = 6;     // coliseum ticket
 	}
 
 	public partial class Api
@@ -111,7 +109,8 @@ namespace Server
 				{
 					string text = File.ReadAllText(file);
 					if (!Regex.IsMatch(text, @"class\s+AppliVersion\b")) continue;
-					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)[^""]*?""([^""]*)""", RegexOptions.Singleline);
+					// A literal returned by getVersion itself, else a VERSION constant.
+					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)\s*\{[^}""]*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
 					m = Regex.Match(text, @"VERSION\w*\s*=\s*""([^""]*)""");
 					if (m.Success) return m.Groups[1].Value;
@@ -153,12 +152,26 @@ namespace Server
 				}
 				else if (p == null && api_name != "download_list" && api_name != "get_signed_url")
 				{
-					error(resp, BAD_REQUEST_ERROR_ID, "no access_token yet");
+					error(resp, BAD_REQUEST_ERROR_ID, "The session has ended; log in again.");
 				}
 				else
 				{
-					h(p, post, resp);
+					try
+					{
+						if (p != null) p.settleMp(master.RecoveryTiming);
+						h(p, post, resp);
+					}
+					catch (Exception e)
+					{
+						resp = new JsonObject { ["error_id"] = 0 };
+						error(resp, BAD_REQUEST_ERROR_ID, "The request can't be handled.");
+						note = " failed: " + e.GetType().Name + ": " + e.Message;
+					}
 				}
+			}
+			if (p != null && note.Length == 0 && (int)resp["error_id"] == 0)
+			{
+				updateFlags(p, resp);
 			}
 			log(api_name, who, p, resp, note);
 			return resp.ToJsonString();
@@ -170,12 +183,16 @@ namespace Server
 			Console.WriteLine(api_name + " " + id + " -> error_id " + resp["error_id"] + note);
 		}
 
-		// The device's player by the token the client posts back, else by device id, else the last
-		// device that asked for a token (one client at a time).
+		// The device's player by the token the client posts back (an unknown token finds none: the
+		// client must ask for a new one); without a token, by device id, else the last device that
+		// asked for a token (one client at a time).
 		Player findPlayer(Dictionary<string, string> post)
 		{
-			if (post.TryGetValue("access_token", out string token) && by_token.TryGetValue(token, out Player p)) return p;
-			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out p)) return p;
+			if (post.TryGetValue("access_token", out string token) && token.Length > 0)
+			{
+				return by_token.GetValueOrDefault(token);
+			}
+			if (post.TryGetValue("device_id", out string device) && by_device.TryGetValue(device, out Player p)) return p;
 			return last_player;
 		}
 
@@ -202,6 +219,15 @@ namespace Server
 				resp["dialog_message"] = "A new version of the application is out.";
 			}
 			return p;
+		}
+
+		// Top-level is_update_present / is_update_mission: 1 when presents came in or missions were
+		// achieved since the player's data or missions last went out (the client then asks for them).
+		void updateFlags(Player p, JsonObject resp)
+		{
+			resp["is_update_present"] = p.presents_unsent ? 1 : 0;
+			bool mission = Catalog.Missions.Any(m => missionState(p, m) == 1 && !p.missions_reported.Contains(m.mission_id));
+			resp["is_update_mission"] = mission ? 1 : 0;
 		}
 
 		static void error(JsonObject resp, int error_id, string message)
@@ -330,6 +356,7 @@ namespace Server
 			block(resp, "tickets", tickets);
 			block(resp, "user_tutorial", new[] { p.tutorial });
 			block(resp, "user_save_data", saves);
+			p.presents_unsent = false;
 		}
 
 		// Card level from its exp through the card exp table; 1 when the table says nothing.

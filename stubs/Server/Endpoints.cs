@@ -141,8 +141,8 @@ namespace Server
 			// api_result 0: a bonus was given now and the calendar is shown.
 			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
-			block(resp, Blk.Information, new JsonObject { ["url"] = "http://127.0.0.1/information" });
-			userBlocks(p, resp);
+			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
+			block(resp, Blk.Information, new JsonObject { ["url"] = "" });
 		}
 
 		void dayEffectBlock(JsonObject resp)
@@ -363,16 +363,12 @@ namespace Server
 			{
 				p.quest_bonus.Add(Master.getInt(cards[(Math.Abs(quest_id) + i * 2) % cards.Count], "card_id"));
 			}
-			block(resp, Blk.QuestStart, new JsonObject
-			{
-				["quest_bonus_list"] = new JsonArray(p.quest_bonus.Select(c => (JsonNode)new JsonObject { ["card_id"] = c }).ToArray()),
-			});
+			block(resp, Blk.QuestBonus, p.quest_bonus.Select(c => (object)new JsonObject { ["card_id"] = c }));
 			dayEffectBlock(resp);
-			userBlocks(p, resp);
 		}
 
 		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
-		// area and point states and the save blocks are kept.
+		// point state (for the records) and the save blocks are kept.
 		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			takeSaveData(p, post);
@@ -394,8 +390,6 @@ namespace Server
 				p.point_states[point[0]] = point[1];
 				if (point[1] >= 2) p.cleared_points.Add(point[0]);
 			}
-			int[] area = ints(post.GetValueOrDefault("area_state", ""), ',');
-			if (area.Length >= 2) p.area_states[area[0]] = area[1];
 			p.record["area_point_release"] = p.point_states.Count;
 			p.record["area_point_clear"] = p.cleared_points.Count;
 
@@ -407,8 +401,9 @@ namespace Server
 				drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
 			}
 			int is_get_leader = 0;
+			// The chance of the quest NPC's leader card, in 1/10000 (BattleManager).
 			int rate = postInt(post, "drop_leader_card_rate");
-			if (rate > 0 && random.Next(100) < rate)
+			if (rate > 0 && random.Next(10000) < rate)
 			{
 				int leader = Master.getInt(master.table("quest_id", "leader_card", "array_card_id").FirstOrDefault(r => Master.getInt(r, "quest_id") == quest_id), "leader_card");
 				if (leader > 0 && master.getCard(leader) != null)
@@ -418,7 +413,9 @@ namespace Server
 					is_get_leader = 1;
 				}
 			}
-			block(resp, Blk.QuestResult, new JsonObject { ["growth_point"] = growth, ["user_exp"] = exp, ["is_get_leader_card"] = is_get_leader });
+			// The player's growth points and exp after the quest (BattleManager takes the gain as the
+			// difference from before).
+			block(resp, Blk.QuestResult, new JsonObject { ["growth_point"] = p.growth_point, ["user_exp"] = p.user_exp, ["is_get_leader_card"] = is_get_leader });
 			block(resp, Blk.QuestDrop, drops);
 			userBlocks(p, resp);
 		}
@@ -488,16 +485,18 @@ namespace Server
 			}
 			block(resp, Blk.UserRecord, record);
 			block(resp, Blk.MissionList, p.cleared_missions.OrderBy(x => x).Select(x => (object)new JsonObject { ["mission_id"] = x }));
+			p.missions_reported.UnionWith(Catalog.Missions.Where(m => missionState(p, m) == 1).Select(m => m.mission_id));
 		}
 
 		static int missionState(Player p, MissionData m)
 		{
 			if (p.cleared_missions.Contains(m.mission_id)) return 2;
-			string counter = m.mission_type >= 0 && m.mission_type < Catalog.MissionRecord.Length ? Catalog.MissionRecord[m.mission_type] : null;
+			string counter = m.mission_type >= 1 && m.mission_type <= Catalog.MissionRecord.Length ? Catalog.MissionRecord[m.mission_type - 1] : null;
 			return counter != null && p.record.GetValueOrDefault(counter) >= m.mission_value ? 1 : 0;
 		}
 
-		// Achieved missions of the list give their bonus as presents.
+		// Achieved missions of the list give their bonus as presents (fetched afterwards: the answer
+		// flags is_update_present).
 		void receiveMissionBonus(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			foreach (int id in ints(post.GetValueOrDefault("mission_id", ""), '|'))
@@ -511,7 +510,6 @@ namespace Server
 				}
 			}
 			missionBlocks(p, resp);
-			userBlocks(p, resp);
 		}
 	}
 }
