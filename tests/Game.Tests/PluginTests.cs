@@ -24,16 +24,17 @@ public class PluginTests
 	[Fact]
 	public void MemoryUtilDeepCopyGivesAnEqualButSeparateObject()
 	{
-		ACSaveData.Area.Point point = new ACSaveData.Area.Point();
-		point.id = 7;
-		point.state = 2;
-		point.last_quest_id = 1001;
+		Param.Battle.InQuestResultData result = new Param.Battle.InQuestResultData();
+		result.area_id = 3;
+		result.quest_id = 1002;
+		result.bounus_idxs = new int[] { 4, 0, 7 };
 
-		ACSaveData.Area.Point copy = MemoryUtil.DeepCopy(point);
+		Param.Battle.InQuestResultData copy = MemoryUtil.DeepCopy(result);
 
-		Assert.NotSame(point, copy);
-		Assert.Equal(7, copy.id);
-		Assert.Equal(2, copy.state);
-		Assert.Equal(1001, copy.last_quest_id);
+		Assert.NotSame(result, copy);
+		Assert.Equal(3, copy.area_id);
+		Assert.Equal(1002, copy.quest_id);
+		Assert.NotSame(result.bounus_idxs, copy.bounus_idxs);
+		Assert.Equal(new int[] { 4, 0, 7 }, copy.bounus_idxs);
 	}
 }
