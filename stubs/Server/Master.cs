@@ -81,15 +81,27 @@ namespace Server
 			return def;
 		}
 
+		List<JsonObject> cards_;
+		Dictionary<int, JsonObject> card_by_id_;
+
 		// Card master (Param.Card.CardData), ordered by card_id.
 		public List<JsonObject> Cards
 		{
-			get { return table("card_id", "rarity", "card_exp_data_id").OrderBy(r => getInt(r, "card_id")).ToList(); }
+			get
+			{
+				if (cards_ == null)
+				{
+					cards_ = table("card_id", "rarity", "card_exp_data_id").OrderBy(r => getInt(r, "card_id")).ToList();
+					card_by_id_ = new Dictionary<int, JsonObject>();
+					foreach (JsonObject r in cards_) card_by_id_[getInt(r, "card_id")] = r;
+				}
+				return cards_;
+			}
 		}
 
 		public JsonObject getCard(int card_id)
 		{
-			return Cards.FirstOrDefault(r => getInt(r, "card_id") == card_id);
+			return Cards.Count > 0 ? card_by_id_.GetValueOrDefault(card_id) : null;
 		}
 
 		public JsonObject getQuest(int quest_id)
@@ -105,6 +117,17 @@ namespace Server
 				JsonObject row = table("deck_card_num").FirstOrDefault();
 				int n = getInt(row, "deck_card_num", 5);
 				return n > 0 ? n : 5;
+			}
+		}
+
+		// Seconds for one MP to come back: Common.recovery_timing (AppliConstants.RECOVERY_TIME), 300
+		// when the table is absent.
+		public int RecoveryTiming
+		{
+			get
+			{
+				int n = getInt(table("recovery_timing").FirstOrDefault(), "recovery_timing", 300);
+				return n > 0 ? n : 300;
 			}
 		}
 

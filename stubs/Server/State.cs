@@ -105,7 +105,6 @@ namespace Server
 		public int complete_card_green;
 		public int complete_card_blue;
 		public int user_exp;
-		public int friend_num;
 
 		public UserTutorial tutorial = new UserTutorial();
 		public List<UserCard> cards = new List<UserCard>();
@@ -118,6 +117,7 @@ namespace Server
 		public HashSet<int> cleared_missions = new HashSet<int>();
 		public Dictionary<int, int> box_drawn = new Dictionary<int, int>();  // box gacha: card id -> drawn
 		public Dictionary<string, int> record = new Dictionary<string, int>();  // Param.Mission.UserRecord counters
+		public DateTime mp_time = DateTime.Now;  // when user_mp was last counted
 		public int next_user_card_id = 1;
 		public int next_present_id = 1;
 		public int pocket_card_id;      // card_list_pocket: the one card put in the pocket
@@ -128,12 +128,13 @@ namespace Server
 		public int total_growth_point;
 		public int[] coliseum_win = new int[2];
 		public Dictionary<int, int> point_states = new Dictionary<int, int>();
-		public Dictionary<int, int> area_states = new Dictionary<int, int>();
 		public HashSet<int> cleared_points = new HashSet<int>();
 		public Dictionary<int, ColiseumRecord> coliseum = new Dictionary<int, ColiseumRecord>();  // by coliseum type
 		public string pending_product;
 		public int last_coliseum_type;  // the coliseum type of the last matching entry
-		public int invited_by;          // user id of the friend code entered
+		public int invited_by;
+		public bool presents_unsent;    // presents added since the user data last went out
+		public HashSet<int> missions_reported = new HashSet<int>();  // achieved missions already sent          // user id of the friend code entered
 		public SortedDictionary<int, CardPocketData> pockets = new SortedDictionary<int, CardPocketData>();  // by card id  // billing_purchase's product
 
 		// Level from exp: plain 100 exp a level.
@@ -148,6 +149,21 @@ namespace Server
 				user_level++;
 				user_hp_max += 10;
 			}
+		}
+
+		// MP comes back by one every recovery_timing seconds, up to max_mp (as Main counts it).
+		public void settleMp(int recovery_timing)
+		{
+			DateTime now = DateTime.Now;
+			if (user_mp >= max_mp)
+			{
+				mp_time = now;
+				return;
+			}
+			int gained = (int)((now - mp_time).TotalSeconds / recovery_timing);
+			if (gained <= 0) return;
+			user_mp = Math.Min(max_mp, user_mp + gained);
+			mp_time = user_mp >= max_mp ? now : mp_time.AddSeconds(gained * recovery_timing);
 		}
 
 		public UserCard addCard(int card_id)
@@ -175,6 +191,7 @@ namespace Server
 				present_send_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
 				total_second = 0,
 			});
+			presents_unsent = true;
 		}
 
 		public void count(string record_name, int n = 1)
