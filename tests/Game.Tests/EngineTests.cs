@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -12,30 +13,47 @@ public class EngineTests
 		for (int i = 0; i < n; i++) EngineHost.Frame();
 	}
 
+	// A state that waits half a second of game time and a nested coroutine, then ends.
+	class WaitState : StateBase
+	{
+		public static bool Ended;
+
+		protected override IEnumerator stateAction()
+		{
+			yield return new WaitForSeconds(0.5f);
+			yield return StartCoroutine(oneFrame());
+			isActionEnd_ = true;
+		}
+
+		IEnumerator oneFrame()
+		{
+			yield return null;
+		}
+
+		protected override void endAction()
+		{
+			Ended = true;
+		}
+	}
+
 	[Fact]
-	public void CountUpStepsThroughItsCoroutineAndStopsByName()
+	public void StateSystemRunsAStateToItsEndAndRemovesIt()
 	{
 		EngineHost.Reset();
-		CountUp_Simple counter = new GameObject("counter").AddComponent<CountUp_Simple>();
-		List<int> seen = new List<int>();
-		counter.ChangeCB = n => seen.Add(n);
+		WaitState.Ended = false;
+		StateSystem.createInstance();
+		StateSystem.Instance.runState(typeof(WaitState));
+		StateBase state = StateSystem.Instance.getState(typeof(WaitState));
+		Assert.NotNull(state);
 
-		counter.play(10, 13, 0.05f);
-		Assert.True(counter.IsCount);
-		Frames(20);
-		Assert.Equal(new[] { 11, 12, 13 }, seen);
-		Assert.False(counter.IsCount);
-
-		// A count stopped half way jumps to its end value and runs no more.
-		seen.Clear();
-		counter.play(0, 100, 0.05f);
-		Frames(4);
-		counter.stop();
-		int count = seen.Count;
 		Frames(10);
-		Assert.Equal(100, seen[seen.Count - 1]);
-		Assert.Equal(count, seen.Count);
-		Assert.False(counter.IsCount);
+		Assert.False(StateSystem.Instance.isEndState(typeof(WaitState)));
+		Frames(10);
+		// Update saw the end, dropped the state and destroyed its object; OnDestroy called endAction.
+		Assert.True(StateSystem.Instance.isEndState(typeof(WaitState)));
+		Assert.Null(StateSystem.Instance.getState(typeof(WaitState)));
+		Assert.True(state == null);
+		Assert.True(WaitState.Ended);
 	}
 
 	[Fact]
