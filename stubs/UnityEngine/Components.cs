@@ -238,6 +238,8 @@ namespace UnityEngine
 
 	public partial class AnimationClip : Object
 	{
+		internal AnimationClip() { }
+
 		public float length { get; set; }
 	}
 
@@ -359,6 +361,8 @@ namespace UnityEngine
 
 	public partial class AudioClip : Object
 	{
+		internal AudioClip() { }
+
 		public float length { get; set; }
 	}
 

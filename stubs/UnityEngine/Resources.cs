@@ -111,7 +111,7 @@ namespace UnityEngine
 	{
 		byte[] m_bytes = new byte[0];
 
-		public TextAsset() { }
+		internal TextAsset() { }
 
 		internal TextAsset(byte[] bytes)
 		{
