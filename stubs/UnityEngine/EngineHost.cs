@@ -8,7 +8,10 @@
 //   DataPath                     folder for Application.persistentDataPath/dataPath (the Player's --data).
 //   DeviceId                     SystemInfo.deviceUniqueIdentifier (the Player's --device).
 //   ResourcesRoot                folder Resources.Load reads text assets from (default <base dir>/Resources).
-//   QuitRequested                set by Application.Quit; the host reads it and ends.
+//   QuitRequested                set by Application.Quit; the host reads it and ends. At the end of the frame in which
+//                                it was set, OnApplicationQuit goes to every active behaviour (ResourceManager stops
+//                                its threads there), so a host that ends for another reason calls Application.Quit()
+//                                and runs one more Frame().
 //   SetMouse(held, position)     mouse button 0 state and position; each call is taken by one frame, in order, and
 //                                GetMouseButtonDown/Up are the edges between frames.
 //   PressKey(key)                Input.GetKeyDown(key) is true during the next frame.
@@ -44,6 +47,7 @@ namespace UnityEngine
 		internal static float s_timeScale = 1f;
 		internal static float s_deltaTime;
 		static bool s_inEndOfFrame;
+		static bool s_quitSent;
 
 		// Input state for the current frame.
 		static readonly Queue<KeyValuePair<bool, Vector3>> s_mouseFeed = new Queue<KeyValuePair<bool, Vector3>>();
@@ -101,6 +105,14 @@ namespace UnityEngine
 			s_inEndOfFrame = false;
 			ProcessDestroyQueue();
 			PendingGuiClick = null;
+			if (QuitRequested && !s_quitSent)
+			{
+				s_quitSent = true;
+				foreach (MonoBehaviour mb in s_behaviours.ToArray())
+				{
+					if (!mb.m_destroyed && mb.m_awoken && mb.m_gameObject.activeInHierarchy) mb.CallMessage("OnApplicationQuit");
+				}
+			}
 		}
 
 		static bool Runnable(MonoBehaviour mb)
@@ -141,6 +153,7 @@ namespace UnityEngine
 			TouchCount = 0;
 			PendingGuiClick = null;
 			QuitRequested = false;
+			s_quitSent = false;
 		}
 
 		// ---- objects ----
