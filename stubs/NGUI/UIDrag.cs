@@ -43,10 +43,12 @@ public class UIForwardEvents : MonoBehaviour
 
 /// <summary>
 /// Moves target (its own transform when null) with the drag: OnDrag's delta, in UI units, is added to its position.
+/// IsUpdateDisable is this game's own addition: while set, drags don't move the object.
 /// </summary>
 public class UIDragObject : MonoBehaviour
 {
 	public Transform target;
+	public bool IsUpdateDisable = false;
 
 	Vector3 mLastPos;
 	bool mPressed = false;
@@ -64,7 +66,7 @@ public class UIDragObject : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		if (!enabled || !mPressed) return;
+		if (!enabled || !mPressed || IsUpdateDisable) return;
 		Transform t = (target != null) ? target : transform;
 		Vector3 offset = new Vector3(delta.x, delta.y, 0f);
 		mLastPos = mLastPos + offset;
