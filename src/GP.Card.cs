@@ -47,7 +47,7 @@ public partial class GP
 	}
 
 	public const int MSG_FACTION_BASE = 1001000;	// faction f: MSG_FACTION_BASE + f - 1 (as Menu_UserInfo_Top)
-	public const int MSG_RARITY_BASE = 1002000;		// rarity r: MSG_RARITY_BASE + r
+	public const int MSG_RARITY_BASE = 1003000;		// rarity r: MSG_RARITY_BASE + r
 
 	/// <summary>
 	/// Every card id of the master, in collection order (sort_id) when is_sort, else by card id.

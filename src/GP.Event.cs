@@ -132,7 +132,7 @@ public partial class GP
 		return (DayData != null) ? DayData.getEffect(type) : null;
 	}
 
-	public const int MSG_DAY_EFFECT_BASE = 2900000;	// day effect e: MSG_DAY_EFFECT_BASE + e, rate (percent) in user code 0
+	public const int MSG_DAY_EFFECT_BASE = 2950000;	// day effect e: MSG_DAY_EFFECT_BASE + e, rate (percent) in user code 0
 
 	public string getDayEffectMsg(Param.Common.eDayEffect type)
 	{
