@@ -208,7 +208,6 @@ public partial class GP
 		Param.User.UserCard leader = createNPCCard(npc.leader_card, npc.lv, 1);
 		cards.Add(leader);
 
-		int deck_num = (common_ != null && common_.deck_card_num > 0) ? common_.deck_card_num : 0;
 		int card_num = (npc.array_card_id != null) ? npc.array_card_id.Length : 0;
 		List<Param.User.UserDeckCard> members = new List<Param.User.UserDeckCard>();
 		for (int i = 0; i < card_num; i++)
@@ -222,8 +221,6 @@ public partial class GP
 			member.user_card_id = card.user_card_id;
 			members.Add(member);
 		}
-		while (members.Count < deck_num)
-		{	members.Add(new Param.User.UserDeckCard());	}
 
 		Param.User.UserDeck deck = new Param.User.UserDeck();
 		deck.user_deck_id = 0;
