@@ -38,8 +38,6 @@ namespace UnityEngine
 			set { m_tag = value ?? "Untagged"; }
 		}
 
-		public bool CompareTag(string tag) { return m_tag == tag; }
-
 		public int layer { get; set; }
 
 		public bool activeSelf { get { return m_activeSelf; } }
@@ -52,13 +50,6 @@ namespace UnityEngine
 				Transform p = m_transform.m_parent;
 				return p == null || p.m_gameObject.activeInHierarchy;
 			}
-		}
-
-		// Unity 4 spelling kept for callers that read it.
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
@@ -75,7 +66,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		Component Lookup(Type type)
 		{
@@ -86,14 +76,26 @@ namespace UnityEngine
 			return null;
 		}
 
-		// On a placeholder a missing concrete component is added (Collider stands for BoxCollider).
+		// On a placeholder a missing component is added: the type asked for, or for an abstract one (UITweener,
+		// Collider) its first concrete subclass by name in the same assembly.
 		Component LookupOrAdd(Type type)
 		{
 			Component c = Lookup(type);
 			if (c != null || !m_placeholder || m_destroyed) return c;
-			if (type == typeof(Collider)) type = typeof(BoxCollider);
-			if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
+			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
 			return AddComponent(type);
+		}
+
+		static Type ConcreteSubclass(Type type)
+		{
+			Type best = null;
+			foreach (Type t in type.Assembly.GetTypes())
+			{
+				if (t.IsAbstract || t.ContainsGenericParameters || !type.IsAssignableFrom(t) || t == type) continue;
+				if (best == null || string.CompareOrdinal(t.Name, best.Name) < 0) best = t;
+			}
+			return best;
 		}
 
 		public T GetComponent<T>() where T : Component
@@ -104,15 +106,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return LookupOrAdd(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (!c.m_destroyed && c.GetType().Name == type) return c;
-			}
-			return null;
 		}
 
 		public T GetComponentInChildren<T>() where T : Component
