@@ -106,7 +106,7 @@ public class Menu_BattleSkillDialog : MonoBehaviour {
 
 	public void setButtonEnable(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	private void onClickCancel(GameObject obj)

@@ -8,6 +8,25 @@ using System.Collections.Generic;
 /// </summary>
 public class Menu_BattleThisDeck : MonoBehaviour {
 
+	/// <summary>
+	/// The card's UIDragObject, whose drag updates can be held off.
+	/// </summary>
+	public class CardDragObject
+	{
+		public UIDragObject obj;
+
+		public CardDragObject(UIDragObject drag)
+		{
+			obj = drag;
+		}
+
+		public bool IsUpdateDisable
+		{
+			get { return !obj.enabled; }
+			set { obj.enabled = !value; }
+		}
+	}
+
 	public class CardPoint
 	{
 		public int index;
@@ -15,7 +34,7 @@ public class Menu_BattleThisDeck : MonoBehaviour {
 		public UIDragObjectStickPoint stick;
 		public BattleCard card;
 		public BattleCardDrag card_drag;
-		public UIDragObject drag;
+		public CardDragObject drag;
 		public UIButtonScale scale;
 		public Behaviour bind;
 		public bool is_drawing_card;
@@ -101,7 +120,7 @@ public class Menu_BattleThisDeck : MonoBehaviour {
 		point.card_drag = Libs.attachComponent<BattleCardDrag>(card.gameObject);
 		point.card_drag.rocater = card.Rocater;
 		point.card_drag.scale_rocater = card.Rocater;
-		point.drag = Libs.attachComponent<UIDragObject>(card.gameObject);
+		point.drag = new CardDragObject(Libs.attachComponent<UIDragObject>(card.gameObject));
 		point.scale = card.GetComponent<UIButtonScale>();
 
 		foreach(CardPoint itr in cards_)
@@ -123,41 +142,58 @@ public class Menu_BattleThisDeck : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Packs the remaining cards onto the lowest points, keeping their order.
+	/// Packs the remaining cards onto the lowest slots, keeping their order. Each CardPoint stays
+	/// with its card (callers hold them) and takes over the slot (index, point, stick) it moves to.
 	/// </summary>
 	public IEnumerator sortCard()
 	{
 		IsSorting = true;
-		List<BattleCard> cards = new List<BattleCard>();
-		List<CardPoint> moved = new List<CardPoint>();
+		List<CardPoint> order = new List<CardPoint>();
 		foreach(CardPoint itr in cards_)
 		{
 			if(itr.card != null)
 			{
-				cards.Add(itr.card);
+				order.Add(itr);
 			}
 		}
-		for(int i = 0;i < cards_.Count;i++)
+		foreach(CardPoint itr in cards_)
 		{
-			CardPoint point = cards_[i];
-			BattleCard card = i < cards.Count ? cards[i] : null;
-			if(point.card == card)
+			if(itr.card == null)
 			{
-				continue;
-			}
-			point.card = card;
-			point.card_drag = card != null ? card.GetComponent<BattleCardDrag>() : null;
-			point.drag = card != null ? card.GetComponent<UIDragObject>() : null;
-			point.scale = card != null ? card.GetComponent<UIButtonScale>() : null;
-			point.is_drawing_card = false;
-			if(card != null)
-			{
-				Libs.bindTransform(point.point, card.transform);
-				moved.Add(point);
+				order.Add(itr);
 			}
 		}
+
+		// Slots in index order, as the points hold them now.
+		List<CardPoint> slots = new List<CardPoint>(cards_);
+		slots.Sort((a, b) => a.index - b.index);
+		int[] indexes = new int[slots.Count];
+		Transform[] points = new Transform[slots.Count];
+		UIDragObjectStickPoint[] sticks = new UIDragObjectStickPoint[slots.Count];
+		for(int i = 0;i < slots.Count;i++)
+		{
+			indexes[i] = slots[i].index;
+			points[i] = slots[i].point;
+			sticks[i] = slots[i].stick;
+		}
+
+		List<CardPoint> moved = new List<CardPoint>();
+		for(int i = 0;i < order.Count;i++)
+		{
+			CardPoint itr = order[i];
+			if(itr.point != points[i] && itr.card != null)
+			{
+				moved.Add(itr);
+			}
+			itr.index = indexes[i];
+			itr.point = points[i];
+			itr.stick = sticks[i];
+		}
+		cards_ = order;
+
 		foreach(CardPoint itr in moved)
 		{
+			Libs.bindTransform(itr.point, itr.card.transform);
 			yield return StartCoroutine(itr.stick.stick(itr.card.gameObject, itr.stick.MoveTime));
 		}
 		IsSorting = false;

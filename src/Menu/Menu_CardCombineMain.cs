@@ -138,6 +138,6 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		{
 			limit_lv_.text = base_ != null ? (base_.limit_level + GP.Instance.calcCardCombineUpLV(materials_, base_)).ToString() : string.Empty;
 		}
-		NGUILibs.setUIbuttonEnable(ok_, base_ != null && materials_.Count > 0);
+		NGUILibs.setUIbuttonEnable(ok_.gameObject, base_ != null && materials_.Count > 0);
 	}
 }

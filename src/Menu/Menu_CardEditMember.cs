@@ -57,7 +57,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 
 	public void isBtnEnable(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	private void OnDestroy()

@@ -103,6 +103,6 @@ public class Menu_CardInstruction : MonoBehaviour {
 		{
 			student_name_.text = student_ != null ? GP.getCardName(student_.card_id) : string.Empty;
 		}
-		NGUILibs.setUIbuttonEnable(button_, instructer_ != null && student_ != null);
+		NGUILibs.setUIbuttonEnable(button_.gameObject, instructer_ != null && student_ != null);
 	}
 }

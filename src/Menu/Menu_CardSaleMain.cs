@@ -135,6 +135,6 @@ public class Menu_CardSaleMain : MonoBehaviour {
 		{
 			price_.text = GP.Instance.calcCardSalePrice(sale_).ToString();
 		}
-		NGUILibs.setUIbuttonEnable(sale_btn_, sale_.Count > 0);
+		NGUILibs.setUIbuttonEnable(sale_btn_.gameObject, sale_.Count > 0);
 	}
 }

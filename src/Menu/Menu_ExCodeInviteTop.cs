@@ -65,7 +65,7 @@ public class Menu_ExCodeInviteTop : MonoBehaviour {
 		{
 			Libs.SetActive(input_.gameObject, !is_invited);
 		}
-		NGUILibs.setUIbuttonEnable(send_, !is_invited);
+		NGUILibs.setUIbuttonEnable(send_.gameObject, !is_invited);
 	}
 
 	private void onClickCopy(GameObject obj)

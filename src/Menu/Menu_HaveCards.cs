@@ -126,7 +126,7 @@ public class Menu_HaveCards : MonoBehaviour {
 
 	public void setEnableButton(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	private void onClickFilter(GameObject obj)

@@ -40,7 +40,7 @@ public class Menu_MPDialog : MonoBehaviour {
 			{
 				label.text = num.ToString();
 			}
-			NGUILibs.setUIbuttonEnable(btn, num > 0);
+			NGUILibs.setUIbuttonEnable(btn.gameObject, num > 0);
 		}
 		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Cancel"), gameObject, "onClickCancel", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.updateAllWidgetNGUI(t);

@@ -47,7 +47,7 @@ public class Menu_QuestQuestInfo : MonoBehaviour {
 
 	public void isBtnEnable(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ public class Menu_QuestQuestInfo : MonoBehaviour {
 	{
 		foreach(UIButton itr in mini_deck_.GetComponentsInChildren<UIButton>(true))
 		{
-			NGUILibs.setUIbuttonEnable(itr, is_enable);
+			NGUILibs.setUIbuttonEnable(itr.gameObject, is_enable);
 		}
 	}
 

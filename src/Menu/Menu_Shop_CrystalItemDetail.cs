@@ -35,7 +35,7 @@ public class Menu_Shop_CrystalItemDetail : MonoBehaviour {
 		setLabel(t, "name", getGoodsText(goods));
 		setLabel(t, "price", goods.price.ToString());
 		setLabel(t, "crystal_num", crystal.ToString());
-		NGUILibs.setUIbuttonEnable(buttons_[(int)eBtn.swap], crystal >= goods.price);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)eBtn.swap].gameObject, crystal >= goods.price);
 		NGUILibs.updateAllWidgetNGUI(t);
 	}
 

@@ -57,7 +57,7 @@ public class Menu_Summons_Buttons : MonoBehaviour {
 		{
 			count_label.text = count.ToString();
 		}
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], count > 0 && ok_count >= count);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, count > 0 && ok_count >= count);
 	}
 
 	private void onClickOne(GameObject obj)

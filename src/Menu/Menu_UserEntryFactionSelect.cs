@@ -65,7 +65,7 @@ public class Menu_UserEntryFactionSelect : MonoBehaviour {
 
 	public void setButtonEnable(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	private void Update()
