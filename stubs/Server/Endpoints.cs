@@ -141,7 +141,8 @@ namespace Server
 			// api_result 0: a bonus was given now and the calendar is shown.
 			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
-			block(resp, Blk.Information, new JsonObject { ["url"] = "http://127.0.0.1/information" });
+			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
+			block(resp, Blk.Information, new JsonObject { ["url"] = "" });
 		}
 
 		void dayEffectBlock(JsonObject resp)
@@ -367,7 +368,7 @@ namespace Server
 		}
 
 		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
-		// area and point states and the save blocks are kept.
+		// point state (for the records) and the save blocks are kept.
 		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			takeSaveData(p, post);
@@ -389,8 +390,6 @@ namespace Server
 				p.point_states[point[0]] = point[1];
 				if (point[1] >= 2) p.cleared_points.Add(point[0]);
 			}
-			int[] area = ints(post.GetValueOrDefault("area_state", ""), ',');
-			if (area.Length >= 2) p.area_states[area[0]] = area[1];
 			p.record["area_point_release"] = p.point_states.Count;
 			p.record["area_point_clear"] = p.cleared_points.Count;
 
