@@ -38,7 +38,7 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		base_name_ = Libs.getChildComponent<UILabel>(t, "base_name");
 		material_num_ = Libs.getChildComponent<UILabel>(t, "material_num");
 		limit_lv_ = Libs.getChildComponent<UILabel>(t, "limit_lv");
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
@@ -74,7 +74,7 @@ public class Menu_CardCombineMain : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}

@@ -52,7 +52,7 @@ public class Menu_CardEditDeck : MonoBehaviour {
 		{
 			Libs.SetActive(mode_roots_[i], i == (int)mode);
 		}
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
@@ -73,7 +73,7 @@ public class Menu_CardEditDeck : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}

@@ -62,7 +62,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}

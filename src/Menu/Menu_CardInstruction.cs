@@ -32,7 +32,7 @@ public class Menu_CardInstruction : MonoBehaviour {
 		NGUILibs.registerButtonMsgNGUI(button_.gameObject, gameObject, "onClickButton", UIButtonMessage.Trigger.OnClick);
 		instructer_name_ = Libs.getChildComponent<UILabel>(t, "instructer_name");
 		student_name_ = Libs.getChildComponent<UILabel>(t, "student_name");
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
@@ -48,7 +48,7 @@ public class Menu_CardInstruction : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}

@@ -25,7 +25,7 @@ public class Menu_CardListUnitSelect : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_HaveCards != null && StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}

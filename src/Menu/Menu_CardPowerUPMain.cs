@@ -30,7 +30,7 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 		have_point_ = Libs.getChildComponent<UILabel>(t, "have_point");
 		use_point_ = Libs.getChildComponent<UILabel>(t, "use_point");
 		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Reset"), gameObject, "onClickReset", UIButtonMessage.Trigger.OnClick);
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
@@ -59,7 +59,7 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}
