@@ -57,12 +57,12 @@ public class Menu_CardEditMember : MonoBehaviour {
 
 	public void isBtnEnable(eBtn btn, bool is_enable)
 	{
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn], is_enable);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, is_enable);
 	}
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}
