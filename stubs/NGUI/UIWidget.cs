@@ -184,6 +184,26 @@ public class UILabel : UIWidget
 	{
 		get { return mText; }
 	}
+
+	/// <summary>
+	/// The printed size in characters of the font's size (the transform's scale): the longest line,
+	/// a character of the ASCII range counting half, by the number of lines.
+	/// </summary>
+	public override Vector2 relativeSize
+	{
+		get
+		{
+			string[] lines = mText.Split('\n');
+			float width = 0f;
+			foreach (string line in lines)
+			{
+				float w = 0f;
+				foreach (char c in line) w += (c < 0x80) ? 0.5f : 1f;
+				width = Mathf.Max(width, w);
+			}
+			return new Vector2(width, lines.Length);
+		}
+	}
 }
 
 /// <summary>
