@@ -58,7 +58,7 @@ public class Menu_CardSaleMain : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		if(StaticUI.Menu_CardCtrl != null)
+		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}
@@ -135,6 +135,6 @@ public class Menu_CardSaleMain : MonoBehaviour {
 		{
 			price_.text = GP.Instance.calcCardSalePrice(sale_).ToString();
 		}
-		NGUILibs.setUIbuttonEnable(sale_btn_, sale_.Count > 0);
+		NGUILibs.setUIbuttonEnable(sale_btn_.gameObject, sale_.Count > 0);
 	}
 }
