@@ -560,6 +560,7 @@ public class ResourceManager : MonoBehaviour {
 	public IEnumerator calcNowDownloadFiles()
 	{
 		if( isExistsDownloadList() == false ) {
+			download_list_reserve_ = new List<DownloadFile>();	// an empty list: nothing to download
 			yield break;
 		}
 		// An existing reserve list is reused. Callers that want a recount must null it first.

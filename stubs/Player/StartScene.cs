@@ -10,8 +10,8 @@ using UnityEngine;
 /// </summary>
 public static class StartScene
 {
-	// Frames run after each command at least; then on while a request or a scene change is going.
-	public const int COMMAND_FRAMES = 30;
+	// After each command frames run until the game has been idle this many frames in a row.
+	public const int IDLE_FRAMES = 60;
 	// At most this many frames for one command, so a game stuck waiting can't hold the host.
 	public const int MAX_FRAMES = 3000;
 
@@ -61,11 +61,27 @@ public static class StartScene
 		url_obj.AddComponent<URLObject>().build_type_ = URLObject.eBuildType.MTX;
 
 		// The fade prefab of FadeSystem.Instance is a blank placeholder here, without the
-		// FadeSystem it carries in the game: the scene holds one instead.
-		new GameObject("FadeSystem").AddComponent<FadeSystem>();
+		// FadeSystem it carries in the game: the scene holds one instead. Its serialized fields
+		// are filled before it wakes, as the scene's would be.
+		GameObject fade = new GameObject("FadeSystem");
+		fade.SetActive(false);
+		FadeSystem fade_system = fade.AddComponent<FadeSystem>();
+		for (int i = 0; i < fade_system.fadeInfos.Length; i++) {
+			fade_system.fadeInfos[i] = new FadeSystem.FadeInfo();
+		}
+		fade.SetActive(true);
+
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
-		new GameObject("Sound").AddComponent<Sound>();
+
+		// No clips: the sounds are loaded by name (and play silently).
+		GameObject sound = new GameObject("Sound");
+		sound.SetActive(false);
+		Sound sound_system = sound.AddComponent<Sound>();
+		sound_system.bgm_clip = new System.Collections.Generic.List<Sound.Data>();
+		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
+		sound.SetActive(true);
 		new GameObject("WWWManager").AddComponent<WWWManager>();
+		new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		new GameObject("Main").AddComponent<Main>();
 	}
 
@@ -85,8 +101,8 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// True while the game waits on something that takes real time or more frames: a request in
-	/// flight or a scene change.
+	/// True while the game is on its way somewhere: a request in flight, a scene change, or the
+	/// touch lock on.
 	/// </summary>
 	public static bool IsBusy()
 	{
@@ -94,25 +110,27 @@ public static class StartScene
 		if (mng != null && !mng.isDone()) {
 			return true;
 		}
-		return SceneBase.IsTransitScene;
+		return SceneBase.IsTransitScene || !Input.enable;
 	}
 
 	/// <summary>
-	/// Runs COMMAND_FRAMES frames, then on while busy (at most MAX_FRAMES in all). Returns false if
-	/// the game asked to quit.
+	/// Runs frames until the game has been idle for IDLE_FRAMES frames in a row (at most
+	/// MAX_FRAMES). Returns false if the game asked to quit.
 	/// </summary>
 	public static bool RunIdle()
 	{
-		for (int i = 0; i < MAX_FRAMES; i++) {
+		int idle = 0;
+		for (int i = 0; i < MAX_FRAMES && idle < IDLE_FRAMES; i++) {
 			if (EngineHost.QuitRequested) {
 				return false;
 			}
-			if (i >= COMMAND_FRAMES && !IsBusy()) {
-				break;
+			if (IsBusy()) {
+				idle = 0;
+				// An answer comes on a worker thread: give it real time.
+				System.Threading.Thread.Sleep(1);
 			}
-			if (i >= COMMAND_FRAMES) {
-				// The answer comes on a worker thread: give it real time.
-				System.Threading.Thread.Sleep(2);
+			else {
+				idle++;
 			}
 			EngineHost.Frame();
 		}
@@ -133,7 +151,7 @@ public static class StartScene
 				return false;
 			}
 			if (IsBusy()) {
-				System.Threading.Thread.Sleep(2);
+				System.Threading.Thread.Sleep(1);
 			}
 			EngineHost.Frame();
 		}
