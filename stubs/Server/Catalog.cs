@@ -123,6 +123,22 @@ namespace Server
 		// Param.Common.eColiseumType: 0 is "not held", then Leag_1 and Leag_SP1; tickets of the same numbers.
 		public static readonly int[] ColiseumTypes = { 1, 2 };
 
+		// The item code campaign: a 16-letter code (ExCodeState_ItemInput checks the form), once a player.
+		public const int ItemCodeId = 1;
+		public const string ItemCode = "TESTCODE00000001";
+		public const int ItemCodeLimit = 1;
+		public static readonly (int present_type, int value)[] ItemCodeItems = { (Prize.Crystal, 50), (Prize.Ether, 300) };
+
+		public static JsonObject ItemCodeRow()
+		{
+			return new JsonObject
+			{
+				["item_code_id"] = ItemCodeId, ["start_time"] = "2000-01-01 00:00:00", ["end_time"] = "2099-12-31 23:59:59",
+				["msg_title"] = 0, ["msg_content"] = 0, ["limit_num"] = ItemCodeLimit,
+				["item_list"] = new JsonArray(ItemCodeItems.Select(i => (JsonNode)new JsonObject { ["present_type"] = i.present_type, ["value"] = i.value }).ToArray()),
+			};
+		}
+
 		public static JsonObject ExtendData()
 		{
 			return new JsonObject

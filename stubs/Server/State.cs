@@ -120,7 +120,6 @@ namespace Server
 		public DateTime mp_time = DateTime.Now;  // when user_mp was last counted
 		public int next_user_card_id = 1;
 		public int next_present_id = 1;
-		public int pocket_card_id;      // card_list_pocket: the one card put in the pocket
 		public int last_quest_id;
 		public List<int> quest_bonus;   // quest_start's bonus roulette cards
 		public string last_login_day;
@@ -130,12 +129,12 @@ namespace Server
 		public Dictionary<int, int> point_states = new Dictionary<int, int>();
 		public HashSet<int> cleared_points = new HashSet<int>();
 		public Dictionary<int, ColiseumRecord> coliseum = new Dictionary<int, ColiseumRecord>();  // by coliseum type
-		public string pending_product;
 		public int last_coliseum_type;  // the coliseum type of the last matching entry
-		public int invited_by;
+		public int invited_by;          // user id of the friend code entered
+		public SortedDictionary<int, int> item_codes_used = new SortedDictionary<int, int>();  // item code id -> times used
 		public bool presents_unsent;    // presents added since the user data last went out
-		public HashSet<int> missions_reported = new HashSet<int>();  // achieved missions already sent          // user id of the friend code entered
-		public SortedDictionary<int, CardPocketData> pockets = new SortedDictionary<int, CardPocketData>();  // by card id  // billing_purchase's product
+		public HashSet<int> missions_reported = new HashSet<int>();  // achieved missions already sent
+		public SortedDictionary<int, CardPocketData> pockets = new SortedDictionary<int, CardPocketData>();  // by card id
 
 		// Level from exp: plain 100 exp a level.
 		public int next_exp { get { return user_level * 100; } }
