@@ -62,12 +62,13 @@ namespace Server
 		public static void Main(string[] args)
 		{
 			Settings settings = Settings.parse(args);
+			// Listening first: a client that comes during the start waits in the backlog.
+			TcpListener listener = new TcpListener(IPAddress.Loopback, settings.Port);
+			listener.Start();
 			Master master = Master.load(settings.DataRoot);
 			api = new Api(settings, master);
 			certificate = makeCertificate();
 
-			TcpListener listener = new TcpListener(IPAddress.Loopback, settings.Port);
-			listener.Start();
 			Console.WriteLine("server listening on 127.0.0.1:" + settings.Port + " (http and https), data " + settings.DataRoot
 				+ ", " + master.TableCount + " master blocks, version " + api.Version + (settings.Maintenance ? ", maintenance" : ""));
 			while (true)
