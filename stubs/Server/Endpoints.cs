@@ -67,7 +67,7 @@ namespace Server
 				["remove_friend"] = (p, post, resp) => { p.friends.Remove(postInt(post, "friend_id")); },
 				["get_invite_info"] = getInviteInfo,
 				["input_invite_code"] = inputInviteCode,
-				["check_invite_gift"] = (p, post, resp) => userBlocks(p, resp),
+				["check_invite_gift"] = (p, post, resp) => { },
 				["get_item_code_list"] = getItemCodeList,
 				["input_item_code"] = inputItemCode,
 				["coliseum_matching"] = (p, post, resp) => matching(p, post, resp, "coliseum_"),
