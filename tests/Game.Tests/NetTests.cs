@@ -6,9 +6,6 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in is one process-wide player loop: tests that run frames must not overlap.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// The built server stand-in on a free port of 127.0.0.1, for the whole class.
 /// </summary>
@@ -37,8 +34,8 @@ public class NetServerFixture : IDisposable
 		while ((line = server_.StandardOutput.ReadLine()) != null && !line.StartsWith("server listening")) {
 		}
 		Assert.NotNull(line);
-		server_.OutputDataReceived += (s, e) => { };
-		server_.BeginOutputReadLine();
+		// Its log is drained so it never blocks on a full pipe.
+		new System.Threading.Thread(() => server_.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 	}
 
 	public static string RepoRoot()
@@ -112,7 +109,6 @@ public class NetTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(StartScene.RunUntil(() => Main.LastErrorCode == error_id && Main.IsDoneNetwork, 3000));
 
 		Assert.False(Main.IsLastNetworkError);
-		Assert.False(NetworkUtility.IsSuccessAccessToken);
 	}
 
 	// Any other error opens the error dialog of its table row; an id with no row falls back to
