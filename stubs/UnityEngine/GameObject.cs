@@ -135,6 +135,12 @@ namespace UnityEngine
 			{
 				if (!c.m_destroyed && c is T) list.Add((T)c);
 			}
+			// A placeholder has the component asked for, as with GetComponent.
+			if (list.Count == 0 && m_placeholder)
+			{
+				Component added = LookupOrAdd(typeof(T));
+				if (added != null) list.Add((T)added);
+			}
 			return list.ToArray();
 		}
 
