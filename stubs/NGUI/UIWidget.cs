@@ -306,7 +306,17 @@ public class UITexture : UIWidget
 
 	public override Material material
 	{
-		get { return mMat; }
+		get
+		{
+			// A texture widget draws with a material of its own when none was given.
+			if (mMat == null)
+			{
+				mMat = new Material(mShader);
+				mMat.mainTexture = mTex;
+				mDynamicMat = true;
+			}
+			return mMat;
+		}
 		set
 		{
 			mDynamicMat = false;
