@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -40,58 +41,80 @@ public class CoreTests
 	}
 
 	[Fact]
-	public void JsonDicReadsTheDownloadListShape()
+	public void DownloadListAndSaveDataAreReadThroughJsonDic()
 	{
-		string json = "{\"data_version\":12,\"download_list\":{\"num_results\":2,\"entry\":["
+		string json = "{\"data_version\":12,\"download_list\":{\"num_results\":1,\"entry\":["
 			+ "{\"filename\":\"msg.txt\",\"size\":40,\"hash\":\"abc\",\"key1\":\"k\",\"update_time\":\"2014-01-02 03:04:05\"}]},"
 			+ "\"pack_list\":{\"num_results\":0,\"entry\":[]}}";
-
 		JsonDic recv = new JsonDic(json);
-		JsonDic files = recv.getJsonDic("download_list");
-		JsonList entries = files.getJsonList("entry");
+
+		ResourceManager.DownloadFile file = new ResourceManager.DownloadFile(recv.getJsonDic("download_list").getJsonList("entry").getJsonDic(0));
 
 		Assert.Equal(12, recv.getInt("data_version"));
-		Assert.Equal(2, files.getInt("num_results"));
-		Assert.Equal("msg.txt", entries.getJsonDic(0).getString("filename", true));
-		Assert.Equal(40, entries.getJsonDic(0).getInt("size"));
-		Assert.Equal(-1, entries.getJsonDic(0).getInt("ckf_size"));
-		Assert.Null(entries.getJsonDic(1));
-		Assert.Null(recv.getJsonDic("user_save_data"));
+		Assert.Equal("msg.txt", file.filename);
+		Assert.Equal(40, file.size);
+		Assert.Equal("k", file.aes_key);
+		Assert.Equal(-1, file.ckf_size);
+		Assert.Equal("20140102030405", file.update_time);
+
+		// num_results beyond the entries: the missing ones read as null and are skipped.
+		ACSaveData data = null;
+		Assert.True(ACSaveDataUtil.parce(ref data, "{\"user_save_data\":{\"num_results\":2,\"entry\":[{\"save_index\":1}]}}"));
+		Assert.False(ACSaveDataUtil.parce(ref data, json));
+	}
+
+	[Fact]
+	public void InvokeSimpleMethodReachesTheQuestEventCheck()
+	{
+		System.Type invoker = typeof(QuestEventSystem).GetNestedType("Invoker", BindingFlags.NonPublic);
+		object[] args = { new int[] { 9001 } };
+
+		ACSaveDataUtil.setAreaState(9001, ACSaveData.Area.eAreaState.UNLOCK_HIDDEN);
+		Assert.True((bool)Libs.invokeSimpleMethod(invoker, "check_", 1, args, 4));
+
+		ACSaveDataUtil.clearArea(9001);
+		Assert.False((bool)Libs.invokeSimpleMethod(invoker, "check_", 1, args, 4));
 	}
 
 	[Fact]
 	public void SingletonInstanceGoesNullWhenItsObjectIsDestroyed()
 	{
 		EngineHost.Reset();
-		Assert.Null(Singleton<CoroutinePlayer>.Instance);
+		Assert.Null(Singleton<MatchingSystem>.Instance);
 
-		GameObject go = new GameObject("CoroutinePlayer");
-		CoroutinePlayer player = go.AddComponent<CoroutinePlayer>();
-		Assert.Same(player, Singleton<CoroutinePlayer>.Instance);
+		Singleton<MatchingSystem>.createInstance();
+		Assert.NotNull(MatchingSystem.Instance);
 
-		Object.Destroy(go);
+		Singleton<MatchingSystem>.destroyInstance();
 		EngineHost.Frame();
-		Assert.Null(Singleton<CoroutinePlayer>.Instance);
+		Assert.Null(Singleton<MatchingSystem>.Instance);
+
+		// A component that doesn't derive from Singleton is found too.
+		CoroutinePlayer player = new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
+		Assert.Same(player, Singleton<CoroutinePlayer>.Instance);
 	}
 
 	[Fact]
-	public void InputEnableCountsEachTurningOff()
+	public void InputStaysOffWhileAnotherCallerHoldsIt()
 	{
+		EngineHost.Reset();
+		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
+		GameObject panel = (GameObject)Object.Instantiate(Resources.Load("Prefabs/NGUI/Panel/CardList/Panel_CardList_Detail", typeof(GameObject)));
+		Menu_CardListDetail menu = panel.AddComponent<Menu_CardListDetail>();
 		Input.resetEnable();
 		Input.enable = false;
-		Input.enable = false;
-		Input.enable = true;
-		Assert.False(Input.enable);
+
+		menu.StartCoroutine(menu.detailPlayTween(CardListManager.eTweenAnim.Open));
+		Assert.Equal(2, Input.enableCount);
+		for (int i = 0; i < 5; i++)
+		{
+			EngineHost.Frame();
+		}
+
+		// The tween's own turning off is undone, the other caller's is not.
 		Assert.Equal(1, Input.enableCount);
-
-		int count = Input.forceEnable();
-		Assert.True(Input.enable);
-		Input.revertForceEnable(count);
 		Assert.False(Input.enable);
-
-		Input.enable = true;
 		Input.enable = true;
 		Assert.True(Input.enable);
-		Assert.Equal(0, Input.enableCount);
 	}
 }
