@@ -124,3 +124,32 @@ public class GPTests
 		Assert.Equal((int)ACSaveData.Area.eAreaState.Show, ACSaveDataUtil.getArea(2).area_state);
 	}
 }
+
+[Collection("Engine")]
+public class TitleRoutingTests
+{
+	static SceneBase.eScene PlayFrom(Param.User.User user)
+	{
+		typeof(SceneBase).GetField("isTransitScene_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		typeof(SceneBase).GetField("next_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, SceneBase.eScene.Title);
+		GP.Instance.updateMasterUserData("{\"user_data\":{\"num_results\":1,\"entry\":[{\"user_id\":1,\"user_tutorial\":[{\"is_tutorial_clear\":0,\"tutorial_step\":"
+			+ user.user_tutorial[0].tutorial_step + "}],\"user_cards\":[],\"user_deck\":[]}]}}");
+		GameObject title = new GameObject("Scene_Title");
+		title.AddComponent<Scene_Title>().SendMessage("onClick", new GameObject("BTN_NormalPlay"));
+		return SceneBase.Next;
+	}
+
+	[Fact]
+	public void NormalPlayGoesToUserEntryBeforeTheTutorialElseToQuest()
+	{
+		EngineHost.Reset();
+		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
+		Param.User.User user = new Param.User.User();
+		user.user_tutorial = new[] { new Param.User.UserTutorial() };
+
+		user.user_tutorial[0].tutorial_step = 0;
+		Assert.Equal(SceneBase.eScene.UserEntry, PlayFrom(user));
+		user.user_tutorial[0].tutorial_step = 3;
+		Assert.Equal(SceneBase.eScene.Quest, PlayFrom(user));
+	}
+}
