@@ -84,7 +84,7 @@ namespace UnityEngine
 			if (c != null || !m_placeholder || m_destroyed) return c;
 			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
 			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
-			return AddComponent(type);
+			return FillPrefabReferences(AddComponent(type));
 		}
 
 		static Type ConcreteSubclass(Type type)
