@@ -138,11 +138,14 @@ public class NetTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(expected, Main.LastErrorType);
 	}
 
-	// The first row of the game's network error table other than 7 and 70.
+	// The first row of the game's network error table, other than 7 and 70, whose dialog differs
+	// from the fallback's (and is a dialog).
 	static int FirstTableErrorId(out Param.Common.NetworkErrorData row)
 	{
 		for (int id = 1; id < 10000; id++) {
-			if (id != 7 && id != 70 && GP.Instance.getNetworkErrorData(id, out row)) {
+			if (id != 7 && id != 70 && GP.Instance.getNetworkErrorData(id, out row)
+				&& row.error_type != (int)Param.Common.eNetworkErrorType.CancelNG_GotoTitle
+				&& row.error_type != (int)Param.Common.eNetworkErrorType.SP) {
 				return id;
 			}
 		}
