@@ -375,6 +375,7 @@ public partial class GP : MonoBehaviour
 	//--------------------------------------------------------------------------------
 	private bool is_now_network_connect_ = false;
 	private bool is_now_transit_scene_ = false;
+	private bool is_connecting_shown_by_scene_ = false;
 
 	/// <summary> True while downloadResources or loadAllBasicResources runs. </summary>
 	public bool IsNowLoading { get; private set; }
@@ -392,8 +393,16 @@ public partial class GP : MonoBehaviour
 		if (is_now_network_connect_ == is_loading)
 		{	return;	}
 		is_now_network_connect_ = is_loading;
-		if (FadeSystem.IsInstance && is_now_transit_scene_ == false)
-		{	FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, is_loading);	}
+		if (FadeSystem.IsInstance == false || is_now_transit_scene_)
+		{	return;	}
+		// An overlay the scene showed itself stays when the request ends.
+		if (is_loading)
+		{
+			is_connecting_shown_by_scene_ = FadeSystem.Instance.isShow(FadeSystem.eType.Connecting);
+			FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, true);
+		}
+		else if (is_connecting_shown_by_scene_ == false)
+		{	FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, false);	}
 	}
 
 	/// <summary>

@@ -128,12 +128,12 @@ public class GPTests
 [Collection("Engine")]
 public class TitleRoutingTests
 {
-	static SceneBase.eScene PlayFrom(Param.User.User user)
+	static SceneBase.eScene PlayAtTutorialStep(int step)
 	{
 		typeof(SceneBase).GetField("isTransitScene_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		typeof(SceneBase).GetField("next_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, SceneBase.eScene.Title);
 		GP.Instance.updateMasterUserData("{\"user_data\":{\"num_results\":1,\"entry\":[{\"user_id\":1,\"user_tutorial\":[{\"is_tutorial_clear\":0,\"tutorial_step\":"
-			+ user.user_tutorial[0].tutorial_step + "}],\"user_cards\":[],\"user_deck\":[]}]}}");
+			+ step + "}],\"user_cards\":[],\"user_deck\":[]}]}}");
 		GameObject title = new GameObject("Scene_Title");
 		title.AddComponent<Scene_Title>().SendMessage("onClick", new GameObject("BTN_NormalPlay"));
 		return SceneBase.Next;
@@ -144,12 +144,7 @@ public class TitleRoutingTests
 	{
 		EngineHost.Reset();
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
-		Param.User.User user = new Param.User.User();
-		user.user_tutorial = new[] { new Param.User.UserTutorial() };
-
-		user.user_tutorial[0].tutorial_step = 0;
-		Assert.Equal(SceneBase.eScene.UserEntry, PlayFrom(user));
-		user.user_tutorial[0].tutorial_step = 3;
-		Assert.Equal(SceneBase.eScene.Quest, PlayFrom(user));
+		Assert.Equal(SceneBase.eScene.UserEntry, PlayAtTutorialStep(0));
+		Assert.Equal(SceneBase.eScene.Quest, PlayAtTutorialStep(3));
 	}
 }
