@@ -36,8 +36,8 @@ public class Menu_BattleSkillDialog : MonoBehaviour {
 	{
 		Transform t = transform;
 		buttons_ = new UIButton[(int)eBtn.MAX];
-		buttons_[(int)eBtn.cancel] = Libs.getChildComponent<UIButton>(t, "BTN_cancel");
-		buttons_[(int)eBtn.run] = Libs.getChildComponent<UIButton>(t, "BTN_run");
+		buttons_[(int)eBtn.cancel] = Libs.getChildComponent<UIButton>(t, "BTN_SkillCancel");
+		buttons_[(int)eBtn.run] = Libs.getChildComponent<UIButton>(t, "BTN_SkillRun");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.cancel].gameObject, gameObject, "onClickCancel", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.run].gameObject, gameObject, "onClickRun", UIButtonMessage.Trigger.OnClick);
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Limit break by combining: the first tapped card of the user's list is the base, further taps
 /// on cards of the same kind add or remove them as materials; a tap on the base clears all.
-/// "BTN_OK" reports through OnClickButton.
+/// "BTN_CombineOK" reports through OnClickButton.
 /// </summary>
 public class Menu_CardCombineMain : MonoBehaviour {
 
@@ -33,7 +33,7 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		base_ = last_base != null ? user.getCard(last_base.user_card_id) : null;
 
 		Transform t = transform;
-		ok_ = Libs.getChildComponent<UIButton>(t, "BTN_OK");
+		ok_ = Libs.getChildComponent<UIButton>(t, "BTN_CombineOK");
 		NGUILibs.registerButtonMsgNGUI(ok_.gameObject, gameObject, "onClickOK", UIButtonMessage.Trigger.OnClick);
 		base_name_ = Libs.getChildComponent<UILabel>(t, "base_name");
 		material_num_ = Libs.getChildComponent<UILabel>(t, "material_num");

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Copies one deck over another: one button per other deck ("BTN_Copy_" + deck type) copies the
 /// source deck into that deck of the user data and reports the target through OnClickCopyCB;
-/// "BTN_Return" and "BTN_Close" report through OnClickCB.
+/// "BTN_CopyReturn" and "BTN_CopyClose" report through OnClickCB.
 /// </summary>
 public class Menu_CardCopyDialog : MonoBehaviour {
 
@@ -36,8 +36,8 @@ public class Menu_CardCopyDialog : MonoBehaviour {
 		user_ = user;
 		src_ = src;
 		Transform t = transform;
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Return"), gameObject, "onClickReturn", UIButtonMessage.Trigger.OnClick);
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Close"), gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_CopyReturn"), gameObject, "onClickReturn", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_CopyClose"), gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
 
 		copy_buttons_.Clear();
 		foreach(Param.Common.eDeckType itr in DECK_TYPES)

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Leader change of one deck: the leader is shown on top of the user's card list; a tap on a
 /// listed card makes it the leader in the user data (sent when the card menu closes), and
-/// "BTN_Back" returns to the deck list.
+/// "BTN_LeaderBack" returns to the deck list.
 /// </summary>
 public class Menu_CardEditLeader : MonoBehaviour {
 
@@ -19,7 +19,7 @@ public class Menu_CardEditLeader : MonoBehaviour {
 		Transform t = transform;
 		leader_locator_ = Libs.getChildGameObject(t, "leader").transform;
 		name_ = Libs.getChildComponent<UILabel>(t, "leader_name");
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Back"), gameObject, "onClickBack", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_LeaderBack"), gameObject, "onClickBack", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public IEnumerator setup(Param.User.User user, Param.Common.eDeckType deck_type)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Member change of one deck: the members are shown in slots above the user's card list. A tap
 /// on a listed card puts it in the first free slot, or takes it out when it is a member;
 /// "BTN_AllRemove" empties the deck, "BTN_Auto" fills it with the strongest free cards and
-/// "BTN_Back" returns to the deck list. Changes go into the user data and are sent when the card
+/// "BTN_MemberBack" returns to the deck list. Changes go into the user data and are sent when the card
 /// menu closes.
 /// </summary>
 public class Menu_CardEditMember : MonoBehaviour {
@@ -33,7 +33,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 		buttons_ = new UIButton[(int)eBtn.MAX];
 		buttons_[(int)eBtn.AllRemove] = Libs.getChildComponent<UIButton>(t, "BTN_AllRemove");
 		buttons_[(int)eBtn.Auto] = Libs.getChildComponent<UIButton>(t, "BTN_Auto");
-		buttons_[(int)eBtn.Back] = Libs.getChildComponent<UIButton>(t, "BTN_Back");
+		buttons_[(int)eBtn.Back] = Libs.getChildComponent<UIButton>(t, "BTN_MemberBack");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.AllRemove].gameObject, gameObject, "onClickAllRemove", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Auto].gameObject, gameObject, "onClickAuto", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Back].gameObject, gameObject, "onClickBack", UIButtonMessage.Trigger.OnClick);

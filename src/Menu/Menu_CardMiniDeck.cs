@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A small view of one deck inside the quest, raid-boss and coliseum info panels: the leader and
-/// members in a row. "BTN_Card" (the cards) and "BTN_TeamEdit" report through OnClickCB.
+/// members in a row. "BTN_MiniDeckCard" (the cards) and "BTN_TeamEdit" report through OnClickCB.
 /// </summary>
 public class Menu_CardMiniDeck : MonoBehaviour {
 
@@ -23,7 +23,7 @@ public class Menu_CardMiniDeck : MonoBehaviour {
 	{
 		OnClickCB = cb;
 		Transform t = transform;
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Card"), gameObject, "onClickCard", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_MiniDeckCard"), gameObject, "onClickCard", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_TeamEdit"), gameObject, "onClickTeamEdit", UIButtonMessage.Trigger.OnClick);
 
 		foreach(BasicCard itr in cards_)

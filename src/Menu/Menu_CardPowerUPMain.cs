@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Power-up with growth points: each tap on a card of the user's list raises it one level,
 /// paying the exp it lacks for that level out of the player's growth points, up to its limit
-/// level. "BTN_Reset" clears the choice.
+/// level. "BTN_PowerUpReset" clears the choice.
 /// </summary>
 public class Menu_CardPowerUPMain : MonoBehaviour {
 
@@ -29,7 +29,7 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 		Transform t = transform;
 		have_point_ = Libs.getChildComponent<UILabel>(t, "have_point");
 		use_point_ = Libs.getChildComponent<UILabel>(t, "use_point");
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Reset"), gameObject, "onClickReset", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_PowerUpReset"), gameObject, "onClickReset", UIButtonMessage.Trigger.OnClick);
 		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;

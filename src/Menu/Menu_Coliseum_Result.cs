@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The coliseum result: win or lose, one line per point got ("point_00"...), the points of this
-/// battle and the total; "BTN_OK" reports through OnClickCB.
+/// battle and the total; "BTN_ColiseumResultOK" reports through OnClickCB.
 /// </summary>
 public class Menu_Coliseum_Result : MonoBehaviour {
 
@@ -34,7 +34,7 @@ public class Menu_Coliseum_Result : MonoBehaviour {
 
 	private void Awake()
 	{
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(transform, "BTN_OK"), gameObject, "onClickOK", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(transform, "BTN_ColiseumResultOK"), gameObject, "onClickOK", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void setup(ResultData data)

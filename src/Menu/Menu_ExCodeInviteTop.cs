@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The invite code screen: the user's own code with "BTN_Copy" (reported as
-/// Menu_ExCodeSelect.eBtn.Invite) and an input for a friend's code with "BTN_Send" (reported as
+/// The invite code screen: the user's own code with "BTN_CopyMyCode" (reported as
+/// Menu_ExCodeSelect.eBtn.Invite) and an input for a friend's code with "BTN_SendInviteCode" (reported as
 /// Menu_ExCodeSelect.eBtn.Item), both through OnClickCB. Once invited, the input is closed.
 /// </summary>
 public class Menu_ExCodeInviteTop : MonoBehaviour {
@@ -17,8 +17,8 @@ public class Menu_ExCodeInviteTop : MonoBehaviour {
 	{
 		Transform t = transform;
 		input_ = Libs.getChildComponent<UIInput>(t, "Input_code");
-		send_ = Libs.getChildComponent<UIButton>(t, "BTN_Send");
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Copy"), gameObject, "onClickCopy", UIButtonMessage.Trigger.OnClick);
+		send_ = Libs.getChildComponent<UIButton>(t, "BTN_SendInviteCode");
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_CopyMyCode"), gameObject, "onClickCopy", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(send_.gameObject, gameObject, "onClickSend", UIButtonMessage.Trigger.OnClick);
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Entry of a present code: the code campaign's title and text, an input for the code and
-/// "BTN_OK", which calls OnClickCB.
+/// "BTN_SendItemCode", which calls OnClickCB.
 /// </summary>
 public class Menu_ExCodeItemInput : MonoBehaviour {
 
@@ -14,7 +14,7 @@ public class Menu_ExCodeItemInput : MonoBehaviour {
 	{
 		Transform t = transform;
 		input_ = Libs.getChildComponent<UIInput>(t, "Input_code");
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_OK"), gameObject, "onClickOK", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_SendItemCode"), gameObject, "onClickOK", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void setup(Param.ExCode.ItemCode item)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One present code campaign in the list: its title, its first gift (a card or items) and the
-/// entries left; the list registers its button ("BTN_Input").
+/// entries left; the list registers its button ("BTN_Input_" + item.item_code_id).
 /// </summary>
 public class Menu_ExCodeItemListItem : MonoBehaviour {
 
@@ -25,7 +25,7 @@ public class Menu_ExCodeItemListItem : MonoBehaviour {
 	public void setup(Transform root, Param.ExCode.ItemCode item, int rest_num)
 	{
 		ItemCodeData = item;
-		Button = Libs.getChildComponent<UIButton>(root, "BTN_Input");
+		Button = Libs.getChildComponent<UIButton>(root, "BTN_Input_" + item.item_code_id);
 		setLabel(root, "title", GP.getMsg(item.msg_title));
 		setLabel(root, "rest_num", rest_num.ToString());
 		if(item.item_list != null && item.item_list.Length > 0)

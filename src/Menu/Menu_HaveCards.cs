@@ -68,8 +68,8 @@ public class Menu_HaveCards : MonoBehaviour {
 		CardCtrl.AllCardInsts = new List<CardMenu.CardData>();
 
 		buttons_ = new UIButton[(int)eBtn.MAX];
-		buttons_[(int)eBtn.Filter] = Libs.getChildComponent<UIButton>(t, "BTN_Filter");
-		buttons_[(int)eBtn.Sort] = Libs.getChildComponent<UIButton>(t, "BTN_Sort");
+		buttons_[(int)eBtn.Filter] = Libs.getChildComponent<UIButton>(t, "BTN_HaveCardsFilter");
+		buttons_[(int)eBtn.Sort] = Libs.getChildComponent<UIButton>(t, "BTN_HaveCardsSort");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Filter].gameObject, gameObject, "onClickFilter", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Sort].gameObject, gameObject, "onClickSort", UIButtonMessage.Trigger.OnClick);
 		filter_label_ = buttons_[(int)eBtn.Filter].GetComponentInChildren<UILabel>();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The MP recovery dialog: one button per MP bottle the user holds ("BTN_MP1".."BTN_MP4") and
-/// "BTN_Cancel". A tap sets LastClickItem (item type 0 for cancel) and calls OnClickCB with it.
+/// "BTN_MPCancel". A tap sets LastClickItem (item type 0 for cancel) and calls OnClickCB with it.
 /// </summary>
 public class Menu_MPDialog : MonoBehaviour {
 
@@ -42,7 +42,7 @@ public class Menu_MPDialog : MonoBehaviour {
 			}
 			NGUILibs.setUIbuttonEnable(btn.gameObject, num > 0);
 		}
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_Cancel"), gameObject, "onClickCancel", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_MPCancel"), gameObject, "onClickCancel", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.updateAllWidgetNGUI(t);
 	}
 

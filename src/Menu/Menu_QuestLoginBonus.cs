@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// The login bonus sheet: seven days of gifts ("item_00".."item_06"), the days got so far
-/// marked. "BTN_Close" and "BTN_Sheet" (the web page, shown when the bonus has one) report
+/// marked. "BTN_LoginBonusClose" and "BTN_LoginBonusSheet" (the web page, shown when the bonus has one) report
 /// through OnClickCB.
 /// </summary>
 public class Menu_QuestLoginBonus : MonoBehaviour {
@@ -26,8 +26,8 @@ public class Menu_QuestLoginBonus : MonoBehaviour {
 	{
 		Transform t = transform;
 		buttons_ = new UIButton[(int)eBtn.MAX];
-		buttons_[(int)eBtn.Close] = Libs.getChildComponent<UIButton>(t, "BTN_Close");
-		buttons_[(int)eBtn.Sheet] = Libs.getChildComponent<UIButton>(t, "BTN_Sheet");
+		buttons_[(int)eBtn.Close] = Libs.getChildComponent<UIButton>(t, "BTN_LoginBonusClose");
+		buttons_[(int)eBtn.Sheet] = Libs.getChildComponent<UIButton>(t, "BTN_LoginBonusSheet");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Close].gameObject, gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Sheet].gameObject, gameObject, "onClickSheet", UIButtonMessage.Trigger.OnClick);
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The quest info of a point: its name, text and cost, the quest deck as a mini deck, and
-/// "locator/BTN_Start" and "locator/BTN_Close" reported through OnClick.
+/// "locator/BTN_Start" and "locator/BTN_QuestClose" reported through OnClick.
 /// </summary>
 public class Menu_QuestQuestInfo : MonoBehaviour {
 
@@ -27,7 +27,7 @@ public class Menu_QuestQuestInfo : MonoBehaviour {
 		Transform t = transform;
 		buttons_ = new UIButton[(int)eBtn.MAX];
 		buttons_[(int)eBtn.Start] = Libs.getChildComponent<UIButton>(t, "locator/BTN_Start");
-		buttons_[(int)eBtn.Close] = Libs.getChildComponent<UIButton>(t, "locator/BTN_Close");
+		buttons_[(int)eBtn.Close] = Libs.getChildComponent<UIButton>(t, "locator/BTN_QuestClose");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Start].gameObject, gameObject, "onClickStart", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.Close].gameObject, gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
 		name_ = Libs.getChildComponent<UILabel>(t, "locator/quest_name");

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The raid-boss rescue requests: one item ("item_000"...) per request with the requester and the
+/// The raid-boss rescue requests: one item ("rescue_000"...) per request with the requester and the
 /// join count; a tap reports its RaidBossRescueList through OnSelectCB.
 /// </summary>
 public class Menu_RaidBossRescueList : Menu_InOutAnim {
@@ -23,7 +23,7 @@ public class Menu_RaidBossRescueList : Menu_InOutAnim {
 		{
 			for(int i = 0;i < list.Length;i++)
 			{
-				GameObject item = Libs.getChildGameObject(grid, "item_" + i.ToString("000"));
+				GameObject item = Libs.getChildGameObject(grid, "rescue_" + i.ToString("000"));
 				Libs.SetActive(item, true);
 				items_.Add(item, list[i]);
 				NGUILibs.registerButtonMsgNGUI(item, gameObject, "onClickItem", UIButtonMessage.Trigger.OnClick);

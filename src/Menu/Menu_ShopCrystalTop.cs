@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The crystal shop: the user's crystals and one item ("item_000"...) per goods; a tap on an
+/// The crystal shop: the user's crystals and one item ("crystal_item_000"...) per goods; a tap on an
 /// item reports its CrystalShopItem through OnClickItemCB.
 /// </summary>
 public class Menu_ShopCrystalTop : MonoBehaviour {
@@ -25,7 +25,7 @@ public class Menu_ShopCrystalTop : MonoBehaviour {
 		{
 			for(int i = 0;i < goods.Length;i++)
 			{
-				GameObject item = Libs.getChildGameObject(grid, "item_" + i.ToString("000"));
+				GameObject item = Libs.getChildGameObject(grid, "crystal_item_" + i.ToString("000"));
 				Libs.SetActive(item, true);
 				items_.Add(item, goods[i]);
 				NGUILibs.registerButtonMsgNGUI(item, gameObject, "onClickItem", UIButtonMessage.Trigger.OnClick);

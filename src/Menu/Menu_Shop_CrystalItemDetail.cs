@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The detail of crystal shop goods: what it is, its price and the user's crystals.
-/// "BTN_close" and "BTN_swap" (buy, enabled while the crystals suffice) report through OnClick.
+/// "BTN_DetailClose" and "BTN_DetailSwap" (buy, enabled while the crystals suffice) report through OnClick.
 /// The raid-boss bonus product uses the same panel to show a bonus.
 /// </summary>
 public class Menu_Shop_CrystalItemDetail : MonoBehaviour {
@@ -23,8 +23,8 @@ public class Menu_Shop_CrystalItemDetail : MonoBehaviour {
 	{
 		Transform t = transform;
 		buttons_ = new UIButton[(int)eBtn.MAX];
-		buttons_[(int)eBtn.close] = Libs.getChildComponent<UIButton>(t, "BTN_close");
-		buttons_[(int)eBtn.swap] = Libs.getChildComponent<UIButton>(t, "BTN_swap");
+		buttons_[(int)eBtn.close] = Libs.getChildComponent<UIButton>(t, "BTN_DetailClose");
+		buttons_[(int)eBtn.swap] = Libs.getChildComponent<UIButton>(t, "BTN_DetailSwap");
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.close].gameObject, gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
 		NGUILibs.registerButtonMsgNGUI(buttons_[(int)eBtn.swap].gameObject, gameObject, "onClickSwap", UIButtonMessage.Trigger.OnClick);
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The jewel shop's dialog: the pack being bought, or a notice of a title and a message;
-/// "BTN_close" calls onCloseClickCB.
+/// "BTN_JewelDialogClose" calls onCloseClickCB.
 /// </summary>
 public class Menu_Shop_JewelBuy : MonoBehaviour {
 
@@ -10,7 +10,7 @@ public class Menu_Shop_JewelBuy : MonoBehaviour {
 
 	private void Awake()
 	{
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(transform, "BTN_close"), gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(transform, "BTN_JewelDialogClose"), gameObject, "onClickClose", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void setup(Menu_Shop_JewelListItem item)

@@ -6,7 +6,7 @@ using UnityEngine;
 public class Menu_Shop_JewelListItem : MonoBehaviour {
 
 	/// <summary>
-	/// The buy button's object ("BTN_Buy"), registered by the shop.
+	/// The buy button's object ("BTN_Buy_" + data.product_id), registered by the shop.
 	/// </summary>
 	public GameObject Button { get; private set; }
 
@@ -16,7 +16,7 @@ public class Menu_Shop_JewelListItem : MonoBehaviour {
 	{
 		data_ = data;
 		Transform t = root.transform;
-		Button = Libs.getChildGameObject(t, "BTN_Buy");
+		Button = Libs.getChildGameObject(t, "BTN_Buy_" + data.product_id);
 		UILabel num = Libs.getChildComponent<UILabel>(t, "jewel_num");
 		if(num != null)
 		{

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One got card shown big with its name; "BTN_end" closes, "BTN_sell" sells it and
-/// "BTN_detail" opens its details, each reported through OnClickCB.
+/// One got card shown big with its name; "BTN_ResultEnd" closes, "BTN_ResultSell" sells it and
+/// "BTN_ResultDetail" opens its details, each reported through OnClickCB.
 /// </summary>
 public class Menu_Summons_ResultDetail : MonoBehaviour {
 
@@ -22,9 +22,9 @@ public class Menu_Summons_ResultDetail : MonoBehaviour {
 	private void Awake()
 	{
 		Transform t = transform;
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_end"), gameObject, "onClickEnd", UIButtonMessage.Trigger.OnClick);
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_sell"), gameObject, "onClickSell", UIButtonMessage.Trigger.OnClick);
-		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_detail"), gameObject, "onClickDetail", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_ResultEnd"), gameObject, "onClickEnd", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_ResultSell"), gameObject, "onClickSell", UIButtonMessage.Trigger.OnClick);
+		NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_ResultDetail"), gameObject, "onClickDetail", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void setup(Param.Gacha.GachaResult result)

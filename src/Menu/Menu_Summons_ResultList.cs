@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The summoned cards in a list; a tap on one ("card_000"...) reports its GachaResult through
+/// The summoned cards in a list; a tap on one ("result_000"...) reports its GachaResult through
 /// OnClickItemCB.
 /// </summary>
 public class Menu_Summons_ResultList : MonoBehaviour {
@@ -31,7 +31,7 @@ public class Menu_Summons_ResultList : MonoBehaviour {
 
 		for(int i = 0;i < results.Length;i++)
 		{
-			GameObject item = Libs.getChildGameObject(root, "card_" + i.ToString("000"));
+			GameObject item = Libs.getChildGameObject(root, "result_" + i.ToString("000"));
 			Libs.SetActive(item, true);
 			items_.Add(item, results[i]);
 			NGUILibs.registerButtonMsgNGUI(item, gameObject, "onClickItem", UIButtonMessage.Trigger.OnClick);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The choice of faction at user entry: one faction shown at a time, "BTN_CursorL" and
-/// "BTN_CursorR" (or a flick) turn to the next, reported through OnChangeFactionCB; "BTN_OK"
+/// "BTN_CursorR" (or a flick) turn to the next, reported through OnChangeFactionCB; "BTN_FactionOK"
 /// reports through OnClickCB.
 /// </summary>
 public class Menu_UserEntryFactionSelect : MonoBehaviour {
@@ -40,7 +40,7 @@ public class Menu_UserEntryFactionSelect : MonoBehaviour {
 	{
 		Transform t = transform;
 		buttons_ = new UIButton[(int)eBtn.MAX];
-		buttons_[(int)eBtn.OK] = Libs.getChildComponent<UIButton>(t, "BTN_OK");
+		buttons_[(int)eBtn.OK] = Libs.getChildComponent<UIButton>(t, "BTN_FactionOK");
 		buttons_[(int)eBtn.CursorL] = Libs.getChildComponent<UIButton>(t, "BTN_CursorL");
 		buttons_[(int)eBtn.CursorR] = Libs.getChildComponent<UIButton>(t, "BTN_CursorR");
 		NGUILibs.registerButtonAllMsgNGUI(buttons_, gameObject, "onClick", UIButtonMessage.Trigger.OnClick);
