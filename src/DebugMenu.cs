@@ -96,12 +96,13 @@ public class DebugMenu : MonoBehaviour
 			current_ = top_;
 		}
 
-		// A page draws and reads its rows once its Start has run Setup.
+		// A page draws and reads its rows once its Start has run Setup; the presses of the last
+		// frame are spent first.
 		if (current_ != null && current_.IsReady)
 		{
+			current_.clearInput();
 			current_.OnDraw();
 			current_.OnExecute();
-			current_.clearInput();
 		}
 	}
 }

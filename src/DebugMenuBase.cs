@@ -210,7 +210,7 @@ public abstract class DebugMenuBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by the host after OnExecute: the presses of this frame are spent.
+	/// Called by the host before OnDraw: the presses of the last frame are spent.
 	/// </summary>
 	public void clearInput()
 	{
