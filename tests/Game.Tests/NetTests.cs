@@ -33,7 +33,10 @@ public class NetServerFixture : IDisposable
 		string line;
 		while ((line = server_.StandardOutput.ReadLine()) != null && !line.StartsWith("server listening")) {
 		}
-		Assert.NotNull(line);
+		if (line == null) {
+			Dispose();
+			throw new InvalidOperationException("the server stand-in did not start: " + dll);
+		}
 		// Its log is drained so it never blocks on a full pipe.
 		new System.Threading.Thread(() => server_.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 	}
