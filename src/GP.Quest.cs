@@ -137,9 +137,9 @@ public partial class GP
 
 	/// <summary>
 	/// Whether the player has the MP for a quest; when short, offers to recover MP (the dialog's
-	/// title and text message ids given) and checks again.
+	/// text and title message ids given) and checks again.
 	/// </summary>
-	public IEnumerator checkStartQuest(int title_msg_id, int text_msg_id, int use_mp)
+	public IEnumerator checkStartQuest(int text_msg_id, int title_msg_id, int use_mp)
 	{
 		IsLastCheckPassStartQuest = false;
 		if (PlayerData != null && PlayerData.user_mp >= use_mp)
