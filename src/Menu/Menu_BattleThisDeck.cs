@@ -36,6 +36,7 @@ public class Menu_BattleThisDeck : MonoBehaviour {
 		public BattleCardDrag card_drag;
 		public CardDragObject drag;
 		public UIButtonScale scale;
+		// No bind component sits on the hand cards here; callers skip it while null.
 		public Behaviour bind;
 		public bool is_drawing_card;
 	}
