@@ -73,7 +73,8 @@ public partial class GP
 		if (parceUserArray<Param.User.UserSaveData>(response, "user_save_data", ref user.user_save_data))
 		{
 			is_update = true;
-			ACSaveDataUtil.parce(ref AC, response);
+			if (user.user_save_data.Length > 0)
+			{	ACSaveDataUtil.parce(ref AC, response);	}
 		}
 
 		if (is_update == false)
