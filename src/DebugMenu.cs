@@ -63,17 +63,6 @@ public class DebugMenu : MonoBehaviour
 		return page;
 	}
 
-	/// <summary>
-	/// Called by DebugMenuBase.Setup when a page has made its rows.
-	/// </summary>
-	public void register(DebugMenuBase page)
-	{
-		if (!pages_.ContainsValue(page))
-		{
-			pages_[page.GetType()] = page;
-		}
-	}
-
 	void OnGUI()
 	{
 		if (current_ == top_)
@@ -101,6 +90,7 @@ public class DebugMenu : MonoBehaviour
 		if (current_ != null && current_.IsReady)
 		{
 			current_.clearInput();
+			GUI.Label(new Rect(200, 0, 400, 40), current_.PageName);
 			current_.OnDraw();
 			current_.OnExecute();
 		}

@@ -39,7 +39,7 @@ public abstract class DebugMenuBase : MonoBehaviour
 	public abstract void OnExecute();
 
 	/// <summary>
-	/// Makes the page's rows and hands the page to the open menu.
+	/// Makes the page's rows; from then on the host draws the page.
 	/// </summary>
 	protected IEnumerator Setup(int itemCount, string pageName)
 	{
@@ -49,10 +49,6 @@ public abstract class DebugMenuBase : MonoBehaviour
 		press_right_ = new bool[itemCount];
 		texts_ = new string[itemCount];
 		edited_ = new bool[itemCount];
-		if (DebugMenu.Instance != null)
-		{
-			DebugMenu.Instance.register(this);
-		}
 		yield break;
 	}
 
