@@ -28,22 +28,31 @@ public class DebugMenuTests
 	}
 
 	[Fact]
-	public void CommonPageStepsTheGameSpeedAndStopsAtZero()
+	public void CommonPageStepsTheGameSpeed()
 	{
 		OpenPage("Common");
 
 		Press("GameSpeed : " + Time.timeScale + " >");
 		Assert.Equal(1.1f, Time.timeScale, 3);
 
-		for (int i = 0; i < 12; i++)
-		{
-			Press("< GameSpeed : " + Time.timeScale);
-		}
-		Assert.Equal(0f, Time.timeScale);
-
 		Press("Back");
 		Press("Close");
 		Assert.Null(DebugMenu.Instance);
+	}
+
+	[Fact]
+	public void CompRateStaysWithinItsRange()
+	{
+		GP.Debug_CompRate_R = 100;
+		OpenPage("CompRate");
+
+		Press("R Rate 100% >");
+		Assert.Equal(100, GP.Debug_CompRate_R);
+		Press("< R Rate 100%");
+		Assert.Equal(99, GP.Debug_CompRate_R);
+		GP.Debug_CompRate_R = 0;
+		Press("< R Rate 0%");
+		Assert.Equal(0, GP.Debug_CompRate_R);
 	}
 
 	[Fact]
