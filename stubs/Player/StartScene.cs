@@ -48,6 +48,8 @@ public static class StartScene
 		GameObject cam3d = new GameObject("Camera3D");
 		cam3d.tag = "Camera3D";
 		cam3d.AddComponent<Camera>();
+		// StaticUI.Setup sets the 3D camera's base screen size on the scene's AspectRatioController.
+		cam3d.AddComponent<AspectRatioController>();
 		cam3d.transform.parent = root3d.transform;
 		GameObject anim_root = new GameObject("MenuRoot3D_Anim");
 		anim_root.AddComponent<Animation>();

@@ -84,6 +84,7 @@ namespace UnityEngine
 			if (c != null || !m_placeholder || m_destroyed) return c;
 			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
 			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
+			s_fillPrefabFields = true;
 			return AddComponent(type);
 		}
 
@@ -181,6 +182,7 @@ namespace UnityEngine
 			c.m_gameObject = this;
 			c.m_isAsset = m_isAsset;
 			m_components.Add(c);
+			if (s_fillPrefabFields) { s_fillPrefabFields = false; FillPrefabFields(c); }
 			EngineHost.ComponentAdded(c);
 			return c;
 		}
