@@ -45,3 +45,26 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public partial class Transform
+	{
+		// The game's numbered children ("card_set_point_000", "num_img_00", "select_number_1") stand
+		// for the ten digits of the battle field: a placeholder holds the children numbered 0 to 9,
+		// so a scan for the first missing number ends.
+		static bool PlaceholderHolds(string name)
+		{
+			int i = name.Length;
+			while (i > 0 && char.IsDigit(name[i - 1]))
+			{
+				i--;
+			}
+			if (i == name.Length || i == 0 || name[i - 1] != '_' || name.Length - i > 6)
+			{
+				return true;
+			}
+			return int.Parse(name.Substring(i)) < 10;
+		}
+	}
+}

@@ -133,7 +133,7 @@ namespace UnityEngine
 				Transform next = t.DirectChild(part);
 				if (next == null)
 				{
-					if (!t.m_gameObject.m_placeholder || t.m_gameObject.m_destroyed) return null;
+					if (!t.m_gameObject.m_placeholder || t.m_gameObject.m_destroyed || !PlaceholderHolds(part)) return null;
 					next = t.MakePlaceholderChild(part);
 				}
 				t = next;

@@ -37,6 +37,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		BattleManager.BattleSetupParam.loadQuestData(1001, 1);
 		BattleManager.BattleSetupParam.mode = BattleManager.eMode.Watching_AI;
 		BattleManager.BattleSetupParam.seed = 1234;
+		BattleManager.BattleSetupParam.user_deck_type = 1;
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Battle, SceneBase.eFadeType.All));
 		int last = -1;
 		StartScene.RunUntil(() => {
