@@ -83,7 +83,7 @@ namespace UnityEngine
 			Component c = Lookup(type);
 			if (c != null || !m_placeholder || m_destroyed) return c;
 			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
-			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || !MadeOnDemand(type)) return null;
 			s_fillPrefabFields = true;
 			return AddComponent(type);
 		}

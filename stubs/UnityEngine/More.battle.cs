@@ -39,6 +39,13 @@ namespace UnityEngine
 			}
 		}
 
+		// Components that the code adds itself while something runs (a tween) and whose presence
+		// it asks about: a placeholder doesn't make them on demand.
+		static bool MadeOnDemand(Type type)
+		{
+			return type.Name != "iTween";
+		}
+
 		static GameObject PlaceholderPrefab(string name)
 		{
 			return (GameObject)Resources.Load("PrefabField/" + name, typeof(GameObject));
@@ -50,9 +57,17 @@ namespace UnityEngine
 {
 	public partial class Transform
 	{
+		// The highest number of the numbered children a prefab made for this code holds, by the
+		// name before the number: the three numbers of a guess, the five cards of a hand.
+		static readonly System.Collections.Generic.Dictionary<string, int> s_numberedChildren = new System.Collections.Generic.Dictionary<string, int>
+		{
+			{ "select_number_", 3 },
+			{ "card_", 4 },
+		};
+
 		// The game's numbered children ("card_set_point_000", "num_img_00", "select_number_1") stand
-		// for the ten digits of the battle field: a placeholder holds the children numbered 0 to 9,
-		// so a scan for the first missing number ends.
+		// for the ten digits of the battle field: a placeholder holds the children numbered 0 to 9
+		// (or up to the number above), so a scan for the first missing number ends.
 		static bool PlaceholderHolds(string name)
 		{
 			int i = name.Length;
@@ -64,7 +79,12 @@ namespace UnityEngine
 			{
 				return true;
 			}
-			return int.Parse(name.Substring(i)) < 10;
+			int max;
+			if (!s_numberedChildren.TryGetValue(name.Substring(0, i), out max))
+			{
+				max = 9;
+			}
+			return int.Parse(name.Substring(i)) <= max;
 		}
 	}
 }

@@ -42,6 +42,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		int last = -1;
 		StartScene.RunUntil(() => {
 			BattleManager m = Singleton<BattleManager>.Instance;
+			if (m != null && m.Player != null && m.Player.NPC == null) { Param.Quest.QuestNPC npc; GP.Instance.getQuestNPC(1002, out npc); m.Player.NPC = npc; }
 			if (m != null && m.NowState != last) { last = m.NowState; Console.WriteLine("STATE " + (BattleManager.eState)last + " frame"); }
 			return m != null && m.getGameEndCode() != BattleManager.eEndCode.Idle;
 		}, 20000);
