@@ -1,0 +1,90 @@
+// Stand-in for the Unity engine: a component a placeholder prefab gets on demand has its prefab references set (added by the battle branch).
+using System;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public sealed partial class GameObject
+	{
+		// Set by LookupOrAdd for the one component it adds next.
+		[ThreadStatic] static bool s_fillPrefabFields;
+
+		// A prefab made for this code holds its serialized GameObject references (prefabs of
+		// numbers, effects, items) set: the component's null GameObject fields, and the null
+		// entries of its GameObject arrays, get blank placeholder prefabs, before it wakes.
+		static void FillPrefabFields(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
+					{
+						continue;
+					}
+					string name = t.Name + "." + f.Name;
+					if (f.FieldType == typeof(GameObject) && (f.GetValue(c) as GameObject) == null)
+					{
+						f.SetValue(c, PlaceholderPrefab(name));
+					}
+					else if (f.FieldType == typeof(GameObject[]) && f.GetValue(c) != null)
+					{
+						GameObject[] arr = (GameObject[])f.GetValue(c);
+						for (int i = 0; i < arr.Length; i++)
+						{
+							if (arr[i] == null) arr[i] = PlaceholderPrefab(name + "." + i);
+						}
+					}
+				}
+			}
+		}
+
+		// Components that the code adds itself while something runs (a tween) and whose presence
+		// it asks about: a placeholder doesn't make them on demand.
+		static bool MadeOnDemand(Type type)
+		{
+			return type.Name != "iTween";
+		}
+
+		static GameObject PlaceholderPrefab(string name)
+		{
+			return (GameObject)Resources.Load("PrefabField/" + name, typeof(GameObject));
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public partial class Transform
+	{
+		// The highest number of the numbered children a prefab made for this code holds, by the
+		// name before the number: the three numbers of a guess, the five cards of a hand.
+		static readonly System.Collections.Generic.Dictionary<string, int> s_numberedChildren = new System.Collections.Generic.Dictionary<string, int>
+		{
+			{ "select_number_", 3 },
+			{ "card_", 4 },
+		};
+
+		// The game's numbered children ("card_set_point_000", "num_img_00", "select_number_1") stand
+		// for the ten digits of the battle field: a placeholder holds the children numbered 0 to 9
+		// (or up to the number above), so a scan for the first missing number ends.
+		static bool PlaceholderHolds(string name)
+		{
+			int i = name.Length;
+			while (i > 0 && char.IsDigit(name[i - 1]))
+			{
+				i--;
+			}
+			if (i == name.Length || i == 0 || name[i - 1] != '_' || name.Length - i > 6)
+			{
+				return true;
+			}
+			int max;
+			if (!s_numberedChildren.TryGetValue(name.Substring(0, i), out max))
+			{
+				max = 9;
+			}
+			return int.Parse(name.Substring(i)) <= max;
+		}
+	}
+}
