@@ -124,7 +124,7 @@ public static class Commands
 	/// </summary>
 	public static void Tap(string name)
 	{
-		GameObject go = find(name);
+		GameObject go = TapMissing.Find(name) ?? find(name);
 		if (go == null) {
 			return;
 		}
