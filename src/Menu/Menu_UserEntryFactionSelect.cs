@@ -53,7 +53,8 @@ public class Menu_UserEntryFactionSelect : MonoBehaviour {
 
 	public void setup()
 	{
-		index_ = 0;
+		// Opens on the faction the manager picked at random, the one the state sends unless changed.
+		index_ = Mathf.Max(0, System.Array.IndexOf(FACTIONS, Singleton<UserEntryManager>.Instance.SelectFaction));
 		is_flick_enable_ = true;
 		updateView();
 	}

@@ -82,6 +82,9 @@ public static class StartScene
 		sound_system.bgm_clip = new System.Collections.Generic.List<Sound.Data>();
 		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
 		sound.SetActive(true);
+		// MessageSystem.Instance takes the scene's one first; the loaded prefab's would never wake
+		// (no Awake on an asset), leaving the navi character's messages undecoded and blank.
+		new GameObject("MessageSystem").AddComponent<MessageSystem>();
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		new GameObject("Main").AddComponent<Main>();
