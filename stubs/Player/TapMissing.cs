@@ -3,61 +3,83 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The engine's blank placeholder prefabs only hold the children the code looks up by name. A screen
-/// whose buttons the code wires generically (GetComponentsInChildren&lt;UIButton&gt; plus a switch on the
-/// button's name, as Scene_Title does) therefore lacks the buttons it never names. A prefab made for
-/// this code would hold them next to the buttons already registered, with the same message.
+/// The engine's blank placeholder prefabs only hold the children the code looks up by name, with the
+/// components the code asks for. A screen whose buttons the code wires generically
+/// (GetComponentsInChildren&lt;UIButton&gt; plus a switch on the button's name, as Scene_Title does)
+/// therefore lacks the buttons it never names, or holds them blank (BTN_modelchange, looked up only
+/// for its label). A prefab made for this code would hold them as buttons next to the buttons
+/// already registered, with the same message.
 /// </summary>
 public static class TapMissing
 {
 	/// <summary>
-	/// The active object named name; when there is none, a blank child of that name with a UIButton and
-	/// a UIButtonMessage carrying the same target, functionName and trigger as the registered buttons,
-	/// made under the most recently made active placeholder object which, or whose children, hold registered
-	/// UIButtonMessages. Null when there is no such placeholder.
+	/// The active object named name. When there is none, a blank child of that name is made, with a
+	/// UIButton and a UIButtonMessage carrying the same target, functionName and trigger as the
+	/// registered buttons, under the most recently made active placeholder object which, or whose
+	/// children, hold registered UIButtonMessages. A blank placeholder of that name under such an
+	/// object, without any UIButtonMessage, gets the same two. Null when there is no such object.
 	/// </summary>
 	public static GameObject Find(string name)
 	{
+		GameObject[] placeholders = EngineHost.ActivePlaceholders();
 		GameObject go = GameObject.Find(name);
 		if (go != null) {
+			Transform parent = go.transform.parent;
+			UIButtonMessage registered = null;
+			if (parent != null && System.Array.IndexOf(placeholders, go) >= 0 && System.Array.IndexOf(placeholders, parent.gameObject) >= 0 && ownMessage(go.transform, false) == null) {
+				registered = registeredMessage(parent);
+			}
+			if (registered != null) {
+				wire(go, registered);
+			}
 			return go;
 		}
-		GameObject[] placeholders = EngineHost.ActivePlaceholders();
 		for (int i = placeholders.Length - 1; i >= 0; i--) {
-			UIButtonMessage registered = registeredChildMessage(placeholders[i].transform);
-			if (registered == null) {
-				continue;
+			UIButtonMessage registered = registeredMessage(placeholders[i].transform);
+			if (registered != null) {
+				go = placeholders[i].transform.Find(name).gameObject;
+				wire(go, registered);
+				return go;
 			}
-			GameObject button = placeholders[i].transform.Find(name).gameObject;
-			button.AddComponent<UIButton>();
-			UIButtonMessage msg = button.AddComponent<UIButtonMessage>();
-			msg.target = registered.target;
-			msg.functionName = registered.functionName;
-			msg.trigger = registered.trigger;
-			Debug.Log("Player: made button " + name + " under " + placeholders[i].name + " (sends " + msg.functionName + ")");
-			return button;
 		}
 		return null;
 	}
 
-	static UIButtonMessage registeredChildMessage(Transform parent)
+	static void wire(GameObject button, UIButtonMessage registered)
 	{
-		// The placeholder itself counts: on a blank panel the code's GetComponentsInChildren<UIButton>
-		// gets the panel's own (the engine's placeholder rule), registered as its buttons would be.
-		List<Transform> holders = new List<Transform>();
-		holders.Add(parent);
-		foreach (Transform child in parent) {
-			holders.Add(child);
+		button.AddComponent<UIButton>();
+		UIButtonMessage msg = button.AddComponent<UIButtonMessage>();
+		msg.target = registered.target;
+		msg.functionName = registered.functionName;
+		msg.trigger = registered.trigger;
+		Debug.Log("Player: made " + button.name + " a button under " + button.transform.parent.name + " (sends " + msg.functionName + ")");
+	}
+
+	// A registered UIButtonMessage on the object or on one of its active children. The object itself
+	// counts: on a blank panel the code's GetComponentsInChildren<UIButton> gets the panel's own (the
+	// engine's placeholder rule), registered as its buttons would be.
+	static UIButtonMessage registeredMessage(Transform holder)
+	{
+		UIButtonMessage msg = ownMessage(holder, true);
+		if (msg != null) {
+			return msg;
 		}
-		foreach (Transform child in holders) {
-			if (!child.gameObject.activeInHierarchy) {
-				continue;
+		foreach (Transform child in holder) {
+			if (child.gameObject.activeInHierarchy && (msg = ownMessage(child, true)) != null) {
+				return msg;
 			}
-			// GetComponents would add a missing component on a placeholder; this only reads.
-			foreach (UIButtonMessage msg in child.GetComponentsInChildren<UIButtonMessage>(true)) {
-				if (msg.gameObject == child.gameObject && !string.IsNullOrEmpty(msg.functionName)) {
-					return msg;
-				}
+		}
+		return null;
+	}
+
+	// The object's own UIButtonMessage (a registered one only if asked). Asking a placeholder for a
+	// missing UIButtonMessage would add one; every object has a Transform, so this only reads.
+	static UIButtonMessage ownMessage(Transform t, bool registered_only)
+	{
+		foreach (Component c in t.GetComponentsInChildren<Component>(true)) {
+			UIButtonMessage msg = c as UIButtonMessage;
+			if (msg != null && msg.gameObject == t.gameObject && (!registered_only || !string.IsNullOrEmpty(msg.functionName))) {
+				return msg;
 			}
 		}
 		return null;
