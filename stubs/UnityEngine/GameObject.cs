@@ -253,10 +253,12 @@ namespace UnityEngine
 		{
 			if (name.IndexOf('/') >= 0)
 			{
+				// As in Unity, a leading '/' asks for a root; otherwise the path's first object may have a parent.
+				bool root = name.StartsWith("/");
 				string[] parts = name.Trim('/').Split(new char[] { '/' }, 2);
 				foreach (GameObject go in EngineHost.SceneObjects())
 				{
-					if (go.m_transform.m_parent != null || go.name != parts[0]) continue;
+					if ((root && go.m_transform.m_parent != null) || go.name != parts[0]) continue;
 					Transform t = go.m_transform.FindExisting(parts[1]);
 					if (t != null && t.m_gameObject.activeInHierarchy) return t.m_gameObject;
 				}
