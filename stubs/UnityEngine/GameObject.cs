@@ -154,8 +154,9 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			CollectInChildren(this, includeInactive, list);
-			// A placeholder has the component asked for, as with GetComponentInChildren.
-			T added = list.Count == 0 && m_placeholder ? (T)LookupOrAdd(typeof(T)) : null;
+			// A placeholder has the component asked for, as with GetComponentInChildren; of an abstract
+			// type (UITweener) it can't tell which kinds, if any, the prefab holds.
+			T added = list.Count == 0 && m_placeholder && !typeof(T).IsAbstract ? (T)LookupOrAdd(typeof(T)) : null;
 			if (added != null) list.Add(added);
 			return list.ToArray();
 		}
