@@ -15,9 +15,10 @@ public static class TapMissing
 	/// <summary>
 	/// The active object named name. When there is none, a blank child of that name is made, with a
 	/// UIButton and a UIButtonMessage carrying the same target, functionName and trigger as the
-	/// registered buttons, under the most recently made active placeholder object which, or whose
-	/// children, hold registered UIButtonMessages. A blank placeholder of that name under such an
-	/// object, without any UIButtonMessage, gets the same two. Null when there is no such object.
+	/// registered buttons, under the most recently made active placeholder object whose children hold
+	/// registered UIButtonMessages (failing that, one holding a registered one itself, as a blank panel
+	/// does). A blank placeholder of that name under such an object, without any UIButtonMessage, gets
+	/// the same two. Null when there is no such object.
 	/// </summary>
 	public static GameObject Find(string name)
 	{
@@ -34,12 +35,15 @@ public static class TapMissing
 			}
 			return go;
 		}
-		for (int i = placeholders.Length - 1; i >= 0; i--) {
-			UIButtonMessage registered = registeredMessage(placeholders[i].transform);
-			if (registered != null) {
-				go = placeholders[i].transform.Find(name).gameObject;
-				wire(go, registered);
-				return go;
+		// Children holding registered buttons first; else an object registered itself (a blank panel).
+		for (int pass = 0; pass < 2; pass++) {
+			for (int i = placeholders.Length - 1; i >= 0; i--) {
+				UIButtonMessage registered = pass == 0 ? childMessage(placeholders[i].transform) : ownMessage(placeholders[i].transform, true);
+				if (registered != null) {
+					go = placeholders[i].transform.Find(name).gameObject;
+					wire(go, registered);
+					return go;
+				}
 			}
 		}
 		return null;
@@ -55,15 +59,18 @@ public static class TapMissing
 		Debug.Log("Player: made " + button.name + " a button under " + button.transform.parent.name + " (sends " + msg.functionName + ")");
 	}
 
-	// A registered UIButtonMessage on the object or on one of its active children. The object itself
-	// counts: on a blank panel the code's GetComponentsInChildren<UIButton> gets the panel's own (the
-	// engine's placeholder rule), registered as its buttons would be.
+	// A registered UIButtonMessage on one of the object's active children, else on the object itself:
+	// on a blank panel the code's GetComponentsInChildren<UIButton> gets the panel's own (the engine's
+	// placeholder rule), registered as its buttons would be.
 	static UIButtonMessage registeredMessage(Transform holder)
 	{
-		UIButtonMessage msg = ownMessage(holder, true);
-		if (msg != null) {
-			return msg;
-		}
+		UIButtonMessage msg = childMessage(holder);
+		return msg != null ? msg : ownMessage(holder, true);
+	}
+
+	static UIButtonMessage childMessage(Transform holder)
+	{
+		UIButtonMessage msg;
 		foreach (Transform child in holder) {
 			if (child.gameObject.activeInHierarchy && (msg = ownMessage(child, true)) != null) {
 				return msg;
