@@ -47,7 +47,34 @@ public partial class GP
 					asset.Prefabs[name] = prefab;
 				}
 			}
+			if (asset_id == QUEST_MAP_ASSET_ID) fillPlaceholderQuestMap(asset);
 		}
+	}
+
+	/// <summary>
+	/// The quest map bundle's prefabs hold their areas and points as children with the master ids set:
+	/// the placeholders get one QuestMapArea per area row under "areas", one QuestPoint per point of the
+	/// area's quests under "points", and the area icon its label, animation and button.
+	/// </summary>
+	private void fillPlaceholderQuestMap(StreamAsset asset)
+	{
+		GameObject map = asset.get(ResourcesPath.ASB.QuestMap()) as GameObject;
+		GameObject icon = asset.get(ResourcesPath.ASB.QuestMapArea()) as GameObject;
+		if (map == null || icon == null) return;
+		foreach (int area_id in area_datas_.Keys)
+		{
+			map.transform.FindChild("areas/area_" + area_id).gameObject.AddComponent<QuestMapArea>().ID = area_id;
+			GameObject area_map = asset.get(ResourcesPath.ASB.AreaMap(area_id)) as GameObject;
+			if (area_map == null) continue;
+			foreach (Param.Quest.QuestData quest in quest_datas_.Values)
+			{
+				if (quest.area_id != area_id) continue;
+				area_map.transform.FindChild("points/point_" + quest.point_id).GetComponent<QuestPoint>().ID = quest.point_id;
+			}
+		}
+		icon.transform.FindChild("Name").gameObject.AddComponent<UILabel>();
+		icon.transform.FindChild("Type").gameObject.AddComponent<UISpriteAnimationEx>();
+		icon.transform.FindChild("Button").gameObject.AddComponent<UIButton>();
 	}
 
 	public IEnumerator clearStreamAsset(int asset_id)
