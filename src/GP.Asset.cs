@@ -54,7 +54,7 @@ public partial class GP
 	/// <summary>
 	/// The quest map bundle's prefabs hold their areas and points as children with the master ids set:
 	/// the placeholders get one QuestMapArea per area row under "areas", one QuestPoint per point of the
-	/// area's quests under "points", and the area icon its label, animation and button.
+	/// area's quests under "points" beside its background texture, and the area icon its label, animation and button.
 	/// </summary>
 	private void fillPlaceholderQuestMap(StreamAsset asset)
 	{
@@ -66,6 +66,8 @@ public partial class GP
 			map.transform.FindChild("areas/area_" + area_id).gameObject.AddComponent<QuestMapArea>().ID = area_id;
 			GameObject area_map = asset.get(ResourcesPath.ASB.AreaMap(area_id)) as GameObject;
 			if (area_map == null) continue;
+			string bg = "areamap_" + area_id.ToString("0000");
+			area_map.transform.FindChild(bg).gameObject.AddComponent<UITexture>().mainTexture = Resources.Load("ASB/" + bg, typeof(Texture2D)) as Texture;
 			foreach (Param.Quest.QuestData quest in quest_datas_.Values)
 			{
 				if (quest.area_id != area_id) continue;

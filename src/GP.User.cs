@@ -89,6 +89,9 @@ public partial class GP
 		PrevUserMasterData = (prev != null) ? prev : user;
 		UserMasterData = user;
 		user.setup();
+		// Main's local MP regeneration starts again from the row the server just sent.
+		if (Singleton<Main>.Instance != null)
+		{	Singleton<Main>.Instance.updateUserData();	}
 	}
 
 	private static bool parceUserArray<T>(string response, string block, ref T[] field) where T : JsonParamBase
