@@ -219,15 +219,27 @@ public partial class GP
 		return sp_base + getSumDeckCost(user, deck_id);
 	}
 
-	/// <summary> How far the materials raise the base card's limit level (their break points). </summary>
+	/// <summary>
+	/// How far the materials raise the base card's limit level: a material of the base's own card
+	/// gives COMBINE_UP_LV_SAME, another card COMBINE_UP_LV_UNDER when its rarity is below the
+	/// base's, else COMBINE_UP_LV_OVER.
+	/// </summary>
 	public int calcCardCombineUpLV(List<Param.User.UserCard> materials, Param.User.UserCard base_card)
 	{
+		Param.Card.CardData base_data = null;
+		getCardData(base_card.card_id, out base_data);
 		int up = 0;
 		foreach (Param.User.UserCard itr in materials)
 		{
 			Param.Card.CardData data = null;
-			if (itr != null && getCardData(itr.card_id, out data))
-			{	up += data.break_point;	}
+			if (itr == null || getCardData(itr.card_id, out data) == false)
+			{	continue;	}
+			if (itr.card_id == base_card.card_id)
+			{	up += AppliConstants.COMBINE_UP_LV_SAME;	}
+			else if (base_data != null && data.rarity < base_data.rarity)
+			{	up += AppliConstants.COMBINE_UP_LV_UNDER;	}
+			else
+			{	up += AppliConstants.COMBINE_UP_LV_OVER;	}
 		}
 		return up;
 	}

@@ -94,6 +94,7 @@ namespace Server
 			game_version = findGameVersion(settings.DataRoot);
 			Version = settings.Version ?? game_version ?? "";
 			handlers = makeHandlers();
+			Player.LimitLevelOf = master.limitLevelOf;
 		}
 
 		/// <summary>

@@ -131,6 +131,23 @@ namespace Server
 			}
 		}
 
+		// A new card's limit level: rarity_mst.limit_level of the card's rarity, 100 when absent.
+		public int limitLevelOf(int card_id)
+		{
+			int rarity = getInt(getCard(card_id), "rarity");
+			return getInt(table("rarity", "limit_level").FirstOrDefault(r => getInt(r, "rarity") == rarity), "limit_level", 100);
+		}
+
+		// card_common_data.sell_price_coefficient (Param.Common.CardCommonData), 0 when absent.
+		public double SellPriceCoefficient
+		{
+			get
+			{
+				JsonNode n = table("sell_price_coefficient").FirstOrDefault()?["sell_price_coefficient"];
+				return n == null ? 0 : n.GetValue<double>();
+			}
+		}
+
 		// Card exp needed for a level (Param.Card.CardExpData: level, array_exp[exp_data_id]).
 		public int expForLevel(int card_exp_data_id, int level)
 		{

@@ -165,9 +165,12 @@ namespace Server
 			mp_time = user_mp >= max_mp ? now : mp_time.AddSeconds(gained * recovery_timing);
 		}
 
+		// A new card's limit level (Param.Common.RarityMst.limit_level of its rarity); set by the Api.
+		public static Func<int, int> LimitLevelOf = card_id => 100;
+
 		public UserCard addCard(int card_id)
 		{
-			UserCard c = new UserCard { user_card_id = next_user_card_id++, card_id = card_id };
+			UserCard c = new UserCard { user_card_id = next_user_card_id++, card_id = card_id, limit_level = LimitLevelOf(card_id) };
 			cards.Add(c);
 			got_cards.Add(card_id);
 			return c;
@@ -206,7 +209,7 @@ namespace Server
 			cards.RemoveAll(c => ids.Contains(c.user_card_id));
 			foreach (UserDeck d in decks.Values)
 			{
-				d.user_deck_card = d.user_deck_card.Where(x => !ids.Contains(x.user_card_id)).ToArray();
+				foreach (UserDeckCard x in d.user_deck_card) if (ids.Contains(x.user_card_id)) x.user_card_id = 0;
 				if (ids.Contains(d.user_deck_leader_card_id)) d.user_deck_leader_card_id = 0;
 			}
 		}

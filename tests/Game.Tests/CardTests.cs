@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class CardTests : IClassFixture<NetServerFixture>, IDisposable
+{
+	readonly NetServerFixture server_;
+
+	public CardTests(NetServerFixture server)
+	{
+		server_ = server;
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	void startLoaded(string device)
+	{
+		EngineHost.Reset();
+		string data = Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
+		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
+		Main.startConnectCB();
+		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && !StartScene.IsBusy(), 3000));
+	}
+
+	// Runs a game coroutine to its end through the frame loop.
+	static void run(System.Collections.IEnumerator e)
+	{
+		bool done = false;
+		CoroutinePlayer.Instance.StartCoroutine(wrap(e, () => done = true));
+		Assert.True(StartScene.RunUntil(() => done, 3000));
+	}
+
+	static System.Collections.IEnumerator wrap(System.Collections.IEnumerator e, Action end)
+	{
+		yield return CoroutinePlayer.Instance.StartCoroutine(e);
+		end();
+	}
+
+	void openCardMenu(Param.Common.eCardMenu menu)
+	{
+		Singleton<StaticUI>.Instance.transitionCardMenu(menu);
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Card && !StartScene.IsBusy(), 600));
+		StartScene.RunIdle();
+	}
+
+	// The have-cards list in a row, as its prefab's grid lays it out (placeholders sit at 0,0).
+	static void layoutHaveCards()
+	{
+		Transform grid = StaticUI.Menu_HaveCards.transform.Find("Cards/Grid");
+		for (int i = 0; i < grid.childCount; i++) {
+			grid.GetChild(i).localPosition = new Vector3(i * 2, 0, 0);
+		}
+	}
+
+	// A tap on the have-cards list's card of the user card id.
+	static void tapCard(int user_card_id)
+	{
+		layoutHaveCards();
+		CardMenu.CardData card = StaticUI.Menu_CardCtrl.AllCardInsts.Find(c => c.user_card.user_card_id == user_card_id);
+		Commands.Tap(card.card_inst.transform.parent.name);
+	}
+
+	[Fact]
+	public void SaleSellsATappedCardOutsideTheDecks()
+	{
+		startLoaded("sale");
+		run(NetworkUtility.sendDebugAddCard(2));
+		Param.User.User user = GP.Instance.PlayerData;
+		Param.User.UserCard card = user.user_cards[user.user_cards.Length - 1];
+		int gp = user.growth_point;
+		openCardMenu(Param.Common.eCardMenu.Sell);
+
+		tapCard(card.user_card_id);
+		Console.WriteLine("SALE " + string.Join(",", Singleton<CardManager>.Instance.Menu_CardSale.getSaleCardList() ?? new System.Collections.Generic.List<int>()));
+		Commands.Tap("BTN_Sale");
+		StartScene.RunIdle();
+		Console.WriteLine(Commands.Show());
+		Commands.Tap("Button_ok");
+		StartScene.RunIdle();
+		Console.WriteLine(Commands.Show());
+		Assert.Null(GP.Instance.PlayerData.getCard(card.user_card_id));
+		Assert.Equal(gp + 150, GP.Instance.PlayerData.growth_point);
+	}
+
+	[Fact]
+	public void Explore2()
+	{
+		startLoaded("explore2");
+		Singleton<StaticUI>.Instance.transitionCardMenu(Param.Common.eCardMenu.Sell);
+		StartScene.RunUntil(() => SceneBase.NowScene is Scene_Card && !StartScene.IsBusy(), 600);
+		StartScene.RunIdle();
+		Commands.Tap("card_001");
+		StartScene.RunIdle();
+		Console.WriteLine("SALE " + string.Join(",", Singleton<CardManager>.Instance.Menu_CardSale.getSaleCardList() ?? new System.Collections.Generic.List<int>()));
+		Commands.Tap("BTN_Sale");
+		StartScene.RunIdle();
+		Console.WriteLine(Commands.Show());
+	}
+
+}
