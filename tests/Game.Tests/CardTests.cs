@@ -87,6 +87,76 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void PowerUpRaisesTheTappedCardALevelPerTap()
+	{
+		startLoaded("powerup");
+		openCardMenu(Param.Common.eCardMenu.PowerUp);
+		Param.User.UserCard card = GP.Instance.PlayerData.getCard(1);
+		int gp = GP.Instance.PlayerData.growth_point;
+
+		tapCard(1);
+		tapCard(1);
+		Commands.Tap("BTN_OK");
+		StartScene.RunIdle();
+
+		// Card 1 (exp column 0): level 3 needs 40 exp, paid in growth points.
+		Assert.Equal(gp - 40, GP.Instance.PlayerData.growth_point);
+		Assert.Equal(40, GP.Instance.PlayerData.getCard(1).card_exp);
+		Assert.Equal(3, GP.Instance.PlayerData.getCard(1).lv);
+	}
+
+	[Fact]
+	public void CombineRaisesTheBaseLimitLevelBySameCardMaterials()
+	{
+		startLoaded("combine");
+		run(NetworkUtility.sendDebugAddCards(new[] { 1, 1 }));
+		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
+		int m1 = cards[cards.Length - 2].user_card_id, m2 = cards[cards.Length - 1].user_card_id;
+		int limit = GP.Instance.PlayerData.getCard(1).limit_level;
+		openCardMenu(Param.Common.eCardMenu.Combine);
+
+		tapCard(1);
+		tapCard(m1);
+		tapCard(m2);
+		Commands.Tap("BTN_CombineOK");
+		StartScene.RunIdle();
+		Commands.Tap("Button_ok");
+		StartScene.RunIdle();
+
+		Assert.Equal(GP.Instance.getCardDefaultLimitLV(1), limit);
+		Assert.Equal(limit + 2 * AppliConstants.COMBINE_UP_LV_SAME, GP.Instance.PlayerData.getCard(1).limit_level);
+		Assert.Null(GP.Instance.PlayerData.getCard(m1));
+		Assert.Null(GP.Instance.PlayerData.getCard(m2));
+		Assert.Equal(CardManager.eState.Combine, (CardManager.eState)Singleton<CardManager>.Instance.NowState);
+	}
+
+	[Fact]
+	public void InstructionPassesTheTeachersLeaderSkillToTheStudent()
+	{
+		startLoaded("instruction");
+		run(NetworkUtility.sendDebugAddCard(3));
+		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
+		int teacher = cards[cards.Length - 1].user_card_id;
+		openCardMenu(Param.Common.eCardMenu.Instruction);
+
+		tapCard(teacher);
+		tapCard(1);
+		Commands.Tap("BTN_Instruction");
+		StartScene.RunIdle();
+		Commands.Tap("Button_ok");
+		// The inheritance is sent, played (teacher to student, then the student's big card) and
+		// the menu set up again.
+		Assert.True(StartScene.RunUntil(() => Singleton<StaticUI>.Instance.CardBig != null && !StartScene.IsBusy(), 3000));
+		Commands.Tap("Button_Close");
+		Assert.True(StartScene.RunUntil(() => Singleton<StaticUI>.Instance.CardBig == null && StaticUI.Menu_HaveCards != null && !StartScene.IsBusy(), 3000));
+
+		Param.Card.CardData data;
+		GP.Instance.getCardData(3, out data);
+		Assert.Null(GP.Instance.PlayerData.getCard(teacher));
+		Assert.Equal(data.leader_skill, GP.Instance.PlayerData.getCard(1).getLeaderSkillID());
+	}
+
+	[Fact]
 	public void Explore2()
 	{
 		startLoaded("explore2");
