@@ -177,7 +177,7 @@ namespace UnityEngine
 			GameObject go = c.m_gameObject;
 			if (!go.activeInHierarchy) return;
 			mb.m_awoken = true;
-			mb.CallMessage("Awake");
+			CallAwake(mb);
 			if (!mb.m_destroyed && mb.m_enabled && go.activeInHierarchy) mb.CallMessage("OnEnable");
 		}
 
@@ -194,7 +194,7 @@ namespace UnityEngine
 					if (!mb.m_awoken)
 					{
 						mb.m_awoken = true;
-						mb.CallMessage("Awake");
+						CallAwake(mb);
 					}
 					if (!mb.m_destroyed && mb.m_enabled && go.activeInHierarchy) mb.CallMessage("OnEnable");
 				}

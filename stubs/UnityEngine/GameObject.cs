@@ -263,7 +263,7 @@ namespace UnityEngine
 			{
 				if (go.name == name && go.activeInHierarchy) return go;
 			}
-			return null;
+			return EngineHost.FindInWakingPlaceholder(name);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

@@ -156,19 +156,17 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(data.leader_skill, GP.Instance.PlayerData.getCard(1).getLeaderSkillID());
 	}
 
-	[Fact]
-	public void Explore2()
+	[Theory]
+	[InlineData(SceneBase.eScene.CardList)]
+	[InlineData(SceneBase.eScene.Mission)]
+	[InlineData(SceneBase.eScene.PresentBox)]
+	public void Explore3(SceneBase.eScene scene)
 	{
-		startLoaded("explore2");
-		Singleton<StaticUI>.Instance.transitionCardMenu(Param.Common.eCardMenu.Sell);
-		StartScene.RunUntil(() => SceneBase.NowScene is Scene_Card && !StartScene.IsBusy(), 600);
+		startLoaded("explore3" + scene);
+		run(NetworkUtility.sendDebugAddPresent(5, 3, 0, 0));
+		SceneBase.startNextScene(scene, SceneBase.eFadeType.All);
+		StartScene.RunUntil(() => SceneBase.NowScene != null && SceneBase.NowScene.GetType().Name == "Scene_" + scene && !StartScene.IsBusy(), 600);
 		StartScene.RunIdle();
-		Commands.Tap("card_001");
-		StartScene.RunIdle();
-		Console.WriteLine("SALE " + string.Join(",", Singleton<CardManager>.Instance.Menu_CardSale.getSaleCardList() ?? new System.Collections.Generic.List<int>()));
-		Commands.Tap("BTN_Sale");
-		StartScene.RunIdle();
-		Console.WriteLine(Commands.Show());
+		Console.WriteLine("SCENE " + scene + Commands.Show());
 	}
-
 }

@@ -1,0 +1,32 @@
+// Stand-in for the Unity engine: GameObject.Find from the Awake of a placeholder prefab's component finds the prefab's own missing child (added by the cards branch).
+namespace UnityEngine
+{
+	public static partial class EngineHost
+	{
+		// The object whose behaviour is in Awake now.
+		static GameObject s_waking;
+
+		static void CallAwake(MonoBehaviour mb)
+		{
+			GameObject prev = s_waking;
+			s_waking = mb.m_gameObject;
+			try
+			{
+				mb.CallMessage("Awake");
+			}
+			finally
+			{
+				s_waking = prev;
+			}
+		}
+
+		// A panel prefab's script finds the objects of its own prefab by name as it wakes; on a
+		// placeholder such a child is made blank, as Transform.Find makes it.
+		internal static GameObject FindInWakingPlaceholder(string name)
+		{
+			if (s_waking == null || !s_waking.m_placeholder || s_waking.m_destroyed) return null;
+			Transform t = s_waking.transform.Find(name);
+			return t != null ? t.gameObject : null;
+		}
+	}
+}
