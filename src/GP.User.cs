@@ -90,6 +90,9 @@ public partial class GP
 		PrevUserMasterData = (prev != null) ? prev : user;
 		UserMasterData = user;
 		user.setup();
+		// Main counts MP recovery from the user data the server last gave.
+		if (Singleton<Main>.Instance != null)
+		{	Singleton<Main>.Instance.updateUserData();	}
 	}
 
 	private static bool parceUserArray<T>(string response, string block, ref T[] field) where T : JsonParamBase

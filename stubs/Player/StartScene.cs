@@ -75,11 +75,17 @@ public static class StartScene
 
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
 
-		// No clips: the sounds are loaded by name (and play silently).
+		// The scene's BGM clips, one per Sound.eBGMRoot in its order (blank, playing silently); no
+		// SE clips: those are loaded by name.
 		GameObject sound = new GameObject("Sound");
 		sound.SetActive(false);
 		Sound sound_system = sound.AddComponent<Sound>();
 		sound_system.bgm_clip = new System.Collections.Generic.List<Sound.Data>();
+		for (Sound.eBGMRoot bgm = Sound.eBGMRoot.BGM001; bgm < Sound.eBGMRoot.Max; bgm++) {
+			AudioClip clip = (AudioClip)Resources.Load("Sound/BGM/" + bgm, typeof(AudioClip));
+			clip.name = bgm.ToString();
+			sound_system.bgm_clip.Add(new Sound.Data(clip));
+		}
 		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
 		sound.SetActive(true);
 		new GameObject("WWWManager").AddComponent<WWWManager>();
