@@ -124,3 +124,27 @@ public class GPTests
 		Assert.Equal((int)ACSaveData.Area.eAreaState.Show, ACSaveDataUtil.getArea(2).area_state);
 	}
 }
+
+[Collection("Engine")]
+public class TitleRoutingTests
+{
+	static SceneBase.eScene PlayAtTutorialStep(int step)
+	{
+		typeof(SceneBase).GetField("isTransitScene_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		typeof(SceneBase).GetField("next_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, SceneBase.eScene.Title);
+		GP.Instance.updateMasterUserData("{\"user_data\":{\"num_results\":1,\"entry\":[{\"user_id\":1,\"user_tutorial\":[{\"is_tutorial_clear\":0,\"tutorial_step\":"
+			+ step + "}],\"user_cards\":[],\"user_deck\":[]}]}}");
+		GameObject title = new GameObject("Scene_Title");
+		title.AddComponent<Scene_Title>().SendMessage("onClick", new GameObject("BTN_NormalPlay"));
+		return SceneBase.Next;
+	}
+
+	[Fact]
+	public void NormalPlayGoesToUserEntryBeforeTheTutorialElseToQuest()
+	{
+		EngineHost.Reset();
+		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
+		Assert.Equal(SceneBase.eScene.UserEntry, PlayAtTutorialStep(0));
+		Assert.Equal(SceneBase.eScene.Quest, PlayAtTutorialStep(3));
+	}
+}
