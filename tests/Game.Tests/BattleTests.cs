@@ -1,10 +1,17 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The battle through the game's own code: the start scene signs in on the server stand-in and
+/// loads the player, then the Battle scene runs a quest battle by its states.
+/// </summary>
 public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 {
+	const int QUEST_ID = 1001;
 	readonly NetServerFixture server_;
 
 	public BattleTests(NetServerFixture server)
@@ -18,34 +25,212 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// The start scene on a device of its own, run until Loading has loaded the master tables and
-	// game_start has given the player's data.
-	void startLoaded(string device)
+	// game_start has given the player's data; then the Battle scene against the quest's NPC, run
+	// until the condition holds.
+	BattleManager startBattle(string device, BattleManager.eMode mode, Func<BattleManager, bool> until)
 	{
 		EngineHost.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "battletests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
 		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
-		((Main)UnityEngine.Object.FindObjectOfType(typeof(Main))).enabled = false; // TEMP noise
+
+		// As QuestManager sets up a quest battle.
+		BattleManager.BattleSetupParam = new BattleManager.SetupParam();
+		BattleManager.BattleSetupParam.loadQuestData(QUEST_ID, 1);
+		BattleManager.BattleSetupParam.mode = mode;
+		BattleManager.BattleSetupParam.seed = 1234;
+		BattleManager.BattleSetupParam.user_deck_type = 1;
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Battle, SceneBase.eFadeType.All));
+		Assert.True(StartScene.RunUntil(() => {
+			BattleManager m = Singleton<BattleManager>.Instance;
+			if (m == null) {
+				return false;
+			}
+			// Nothing in the game picks the player's AI for Watching_AI: the player's side plays as
+			// the next quest's NPC.
+			if (mode == BattleManager.eMode.Watching_AI && m.Player != null && m.Player.NPC == null) {
+				Param.Quest.QuestNPC npc;
+				GP.Instance.getQuestNPC(QUEST_ID + 1, out npc);
+				m.Player.NPC = npc;
+			}
+			return until(m);
+		}, 20000));
+		return Singleton<BattleManager>.Instance;
+	}
+
+	// A quest battle waiting for the player's cards (the player's time running).
+	BattleManager startQuestAtPlayerTurn(string device)
+	{
+		return startBattle(device, BattleManager.eMode.VS_Quest, m =>
+			m.IsCountTime && m.Ctrls != null && m.NowTurnCtrl == m.Ctrls[BattleManager.eUser.Player]);
+	}
+
+	static void run(IEnumerator routine)
+	{
+		bool done = false;
+		CoroutinePlayer.Instance.StartCoroutine(then(routine, () => done = true));
+		Assert.True(StartScene.RunUntil(() => done, 3000));
+	}
+
+	static IEnumerator then(IEnumerator routine, Action end)
+	{
+		yield return CoroutinePlayer.Instance.StartCoroutine(routine);
+		end();
+	}
+
+	static Calc.Battle.HitAndBlowParam guess(int[] code, int[] numbers, List<BattleCard.Info> cards)
+	{
+		Calc.Battle.HitAndBlowParam hb = Calc.Battle.calcHitAndBlow(code, numbers);
+		for (int i = 0; i < 3; i++) {
+			hb.hit_and_blow[i].field_param = new BattleManager.ActionParam.FieldParam();
+			hb.hit_and_blow[i].field_param.order = i;
+			hb.hit_and_blow[i].field_param.number = numbers[i];
+			hb.hit_and_blow[i].field_param.card = cards[i];
+		}
+		return hb;
+	}
+
+	[Fact]
+	public void HitAndBlowCountAndScaleTheDamage()
+	{
+		// A hit is the right number at the right point, a blow the right number elsewhere.
+		Calc.Battle.HitAndBlowParam hb = Calc.Battle.calcHitAndBlow(new[] { 1, 2, 3 }, new[] { 1, 3, 5 });
+		Assert.Equal(1, hb.hit);
+		Assert.Equal(1, hb.blow);
+		hb = Calc.Battle.calcHitAndBlow(new[] { 1, 2, 3 }, new[] { 3, 1, 2 });
+		Assert.Equal(0, hb.hit);
+		Assert.Equal(3, hb.blow);
+
+		BattleManager m = startQuestAtPlayerTurn("battle-damage");
+		BattlePlayer atk = m.Player;
+		BattleEnemy recv = m.Enemy;
+		int table = BattleManager.BattleSetupParam.hb_table_id;
+		Assert.Equal(800000, table);
+		atk.SkillParam = new BattleSkillParameter();
+		recv.SkillParam = new BattleSkillParameter();
+		List<BattleCard.Info> cards = atk.Deck.now_hand_card;
+		int[] code = { 1, 2, 3 };
+
+		// The base: each card's attack at its level times its factor, times the common factor.
+		float base_damage = 0;
+		for (int i = 0; i < 3; i++) {
+			Param.Card.CardData c = GP.Instance.calcCardParam(cards[i].card_id, cards[i].user_card.lv, atk.CardCompleteRateFactions);
+			base_damage += (int)(c.atk * cards[i].atk_facter);
+		}
+		base_damage = (int)(base_damage * GP.Instance.BattleCommon.battle_damage_base_facter);
+		Assert.True(base_damage > 0);
+		Assert.Equal(Mathf.CeilToInt(base_damage), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 4, 5, 6 }, cards), table));
+
+		// One hit and one blow add their factors of the table.
+		float hf, bf;
+		GP.Instance.getHBDamageTable(table, 1, 1, out hf, out bf);
+		Assert.True(hf > 0 && bf > 0);
+		Assert.Equal(Mathf.CeilToInt(base_damage * hf + base_damage * bf + base_damage), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 1, 3, 5 }, cards), table));
+
+		// A hit guard takes the hit factor away.
+		BattleSkillParameter.Buff guard = new BattleSkillParameter.Buff();
+		guard.rest_turn = 1;
+		guard.is_guard_hit = true;
+		recv.SkillParam.addBuff(guard);
+		Assert.Equal(Mathf.CeilToInt(base_damage * bf + base_damage), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 1, 3, 5 }, cards), table));
+	}
+
+	[Fact]
+	public void SkillsOfEachFamilyResolveThroughTheSkillManager()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-skills");
+		BattlePlayer p = m.Player;
+		BattleEnemy e = m.Enemy;
+		int red = (int)Param.Common.eFaction.Red;
+
+		// Leader skill 1: red attack up by its second argument (10 %).
+		float before = p.SkillParam.BoostFacterATK[red];
+		BattleSkillManager.stackSkill(1, p.Deck.leader_card, BattleSkillManager.eSkillKind.Leader, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
+		Assert.Equal(before + 10f, p.SkillParam.BoostFacterATK[red]);
+
+		// Action skill 1: red attack up by its third argument (20 %) for a turn.
+		BattleSkillManager.stackSkill(1, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
+		Assert.Equal(before + 30f, p.SkillParam.BoostFacterATK[red]);
+
+		// Player skill 1: draws a card from the deck.
+		int hand = p.Deck.now_hand_card.Count;
+		int deck = p.Deck.now_deck.Count;
+		BattleSkillManager.stackSkill(1, p.Deck.leader_card, BattleSkillManager.eSkillKind.Player, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
+		Assert.Equal(hand + 1, p.Deck.now_hand_card.Count);
+		Assert.Equal(deck - 1, p.Deck.now_deck.Count);
+
+		// Action skill 8 poisons the rival: a tenth of its max HP at each attack end.
+		BattleSkillManager.stackSkill(8, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartAttack, true));
+		BattleSkillParameter.Condition poison = e.SkillParam.Conditions.Find(c => c.ID == BattleSkillParameter.eCondition.Poison);
+		Assert.NotNull(poison);
+		Assert.Equal(e.Param.user_hp_max / 10, (int)poison.Value);
+		int hp = e.NowHP;
+		run(poison.attackEnd(e));
+		Assert.Equal(hp - (int)poison.Value, e.NowHP);
+	}
+
+	[Fact]
+	public void AI01FindsTheHiddenCode()
+	{
+		int[] code = { 7, 2, 5 };
+		BattleThinkManager.InputData dat = new BattleThinkManager.InputData();
+		dat.attacker_action_recode = new BattleCharacterBase.ActionRecode();
+		dat.invalidNumberList = new List<int>();
+		dat.filed_point_num = 10;
+		dat.attack_ok_num_max = 3;
+		for (int turn = 0; turn < 10; turn++) {
+			int[] numbers = new HitAndBlow(dat.filed_point_num, dat.attack_ok_num_max).answer(dat);
+			Calc.Battle.HitAndBlowParam hb = Calc.Battle.calcHitAndBlow(code, numbers);
+			if (hb.hit == 3) {
+				Assert.Equal(code, numbers);
+				return;
+			}
+			BattleManager.BattleHitLog log = new BattleManager.BattleHitLog();
+			log.numbers = new List<int>(numbers);
+			log.hit = hb.hit;
+			log.blow = hb.blow;
+			dat.attacker_action_recode.hit_logs.Add(log);
+		}
+		Assert.Fail("AI01 did not find the code in 10 guesses");
+	}
+
+	[Fact]
+	public void QuestBattleSavesAndResumes()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-save");
+		int[] enemy_numbers = m.Enemy.HitField.getSelectNumbers();
+		int hp = m.Player.NowHP;
+		int hand = m.Player.Deck.now_hand_card.Count;
+		m.saveQuest(BattleManager.eQuestSaveTiming.Player_Attack_Start, null, true);
+		BattleManager.QuestSaveData save = ACSaveDataUtil.getQuestSaveData();
+		Assert.NotNull(save);
+		Assert.Equal(QUEST_ID, save.quest_id);
+
+		// Hurt after the save; the resume brings back the saved battle.
+		m.Player.NowHP = hp / 2;
+		run(m.loadQuest(save));
+		run(m.loadQuestEnd());
+		Assert.True(m.IsLoadQuest);
+		Assert.Equal(hp, m.Player.NowHP);
+		Assert.Equal(enemy_numbers, m.Enemy.HitField.getSelectNumbers());
+		Assert.Equal(hand, m.Player.Deck.now_hand_card.Count);
+		Assert.True(StartScene.RunUntil(() => m.IsCountTime, 3000));
 	}
 
 	[Fact]
 	public void WatchingAIBattleRunsToItsEnd()
 	{
-		startLoaded("battle-ai");
-		BattleManager.BattleSetupParam = new BattleManager.SetupParam();
-		BattleManager.BattleSetupParam.loadQuestData(1001, 1);
-		BattleManager.BattleSetupParam.mode = BattleManager.eMode.Watching_AI;
-		BattleManager.BattleSetupParam.seed = 1234;
-		BattleManager.BattleSetupParam.user_deck_type = 1;
-		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Battle, SceneBase.eFadeType.All));
-		int last = -1;
-		StartScene.RunUntil(() => {
-			BattleManager m = Singleton<BattleManager>.Instance;
-			if (m != null && m.Player != null && m.Player.NPC == null) { Param.Quest.QuestNPC npc; GP.Instance.getQuestNPC(1002, out npc); m.Player.NPC = npc; }
-			if (m != null && m.NowState != last) { last = m.NowState; Console.WriteLine("STATE " + (BattleManager.eState)last + " frame"); }
-			return m != null && m.getGameEndCode() != BattleManager.eEndCode.Idle;
-		}, 20000);
-		Assert.NotEqual(BattleManager.eEndCode.Idle, Singleton<BattleManager>.Instance.getGameEndCode());
+		BattleManager m = startBattle("battle-ai", BattleManager.eMode.Watching_AI, b => b.getGameEndCode() != BattleManager.eEndCode.Idle);
+
+		BattleCharacterBase loser = m.getGameEndCode() == BattleManager.eEndCode.Win ? (BattleCharacterBase)m.Enemy : m.Player;
+		Assert.True(loser.NowHP <= 0);
+		Assert.True(m.NowTurn > 0);
+		// Each attack left its guess and hit and blow in the log.
+		Assert.NotEmpty(m.Player.Recode.hit_logs);
 	}
 }
