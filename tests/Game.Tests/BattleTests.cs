@@ -59,11 +59,15 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		return Singleton<BattleManager>.Instance;
 	}
 
-	// A quest battle waiting for the player's cards (the player's time running).
+	// A quest battle waiting for the player's first cards: the player won the order toss.
 	BattleManager startQuestAtPlayerTurn(string device)
 	{
-		return startBattle(device, BattleManager.eMode.VS_Quest, m =>
-			m.IsCountTime && m.Ctrls != null && m.NowTurnCtrl == m.Ctrls[BattleManager.eUser.Player]);
+		return startBattle(device, BattleManager.eMode.VS_Quest, m => {
+			if (m.NowState == (int)BattleManager.eState.VS) {
+				BattleManager.BattleSetupParam.player_order = BattleManager.eOrder.First;
+			}
+			return m.NowState == (int)BattleManager.eState.Attack && m.NowTurnCtrl == m.Ctrls[BattleManager.eUser.Player];
+		});
 	}
 
 	static void run(IEnumerator routine)
@@ -219,7 +223,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(hp, m.Player.NowHP);
 		Assert.Equal(enemy_numbers, m.Enemy.HitField.getSelectNumbers());
 		Assert.Equal(hand, m.Player.Deck.now_hand_card.Count);
-		Assert.True(StartScene.RunUntil(() => m.IsCountTime, 3000));
+		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
 	}
 
 	[Fact]
