@@ -169,10 +169,10 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 
 		// Action skill 8 poisons the rival: a tenth of its max HP at each attack end.
 		BattleSkillManager.stackSkill(8, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
-		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartAttack, true));
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
 		BattleSkillParameter.Condition poison = e.SkillParam.Conditions.Find(c => c.ID == BattleSkillParameter.eCondition.Poison);
 		Assert.NotNull(poison);
-		Assert.Equal(e.Param.user_hp_max / 10, (int)poison.Value);
+		Assert.InRange(poison.Value, e.Param.user_hp_max * 0.1f - 0.01f, e.Param.user_hp_max * 0.1f + 0.01f);
 		int hp = e.NowHP;
 		run(poison.attackEnd(e));
 		Assert.Equal(hp - (int)poison.Value, e.NowHP);
