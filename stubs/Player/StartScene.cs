@@ -81,6 +81,11 @@ public static class StartScene
 		Sound sound_system = sound.AddComponent<Sound>();
 		sound_system.bgm_clip = new System.Collections.Generic.List<Sound.Data>();
 		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
+		// The scene's clip lists, in the order of the game's names: a placeholder clip each, so a
+		// played BGM is the last playing one (BattleState_Win sets its volume by that name).
+		foreach (string name in System.Enum.GetNames(typeof(Sound.eBGMRoot))) {
+			sound_system.bgm_clip.Add(new Sound.Data((AudioClip)Resources.Load("Sound/BGM/" + name, typeof(AudioClip))));
+		}
 		sound.SetActive(true);
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();

@@ -179,6 +179,61 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void QuestBattleIsPlayedToItsResult()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-quest");
+		BattleManager.eEndCode end = BattleManager.eEndCode.Idle;
+		int placed_turn = -1;
+		int wait = 0;
+		// The player's turns: AI01's guess from the player's own log, three hand cards dragged to
+		// those numbered points, then the attack button.
+		Assert.True(StartScene.RunUntil(() => {
+			if (SceneBase.NowScene is Scene_BattleResult) {
+				return true;
+			}
+			BattleManager b = Singleton<BattleManager>.Instance;
+			// The won or lost battle waits for a touch before it sends the result.
+			if (b != null && (b.NowState == (int)BattleManager.eState.Win || b.NowState == (int)BattleManager.eState.Lose) && ++wait % 20 == 0) {
+				end = b.getGameEndCode();
+				EngineHost.SetMouse(true, Vector3.zero);
+				EngineHost.SetMouse(false, Vector3.zero);
+			}
+			if (b == null || b.Ctrls == null || b.NowTurnCtrl != b.Ctrls[BattleManager.eUser.Player] || b.NowState != (int)BattleManager.eState.Attack) {
+				return false;
+			}
+			if (placed_turn != b.NowTurn) {
+				// The hand is dealt at the turn start.
+				if (b.Menu_BattleMain.CardParams == null || ++wait < 30) {
+					return false;
+				}
+				wait = 0;
+				placed_turn = b.NowTurn;
+				BattleThinkManager.InputData dat = new BattleThinkManager.InputData();
+				dat.attacker_action_recode = new BattleCharacterBase.ActionRecode();
+				dat.attacker_action_recode.hit_logs = b.Player.Recode.hit_logs.FindAll(l => l.numbers != null && l.numbers.Count == 3);
+				dat.invalidNumberList = new List<int>();
+				dat.filed_point_num = 10;
+				dat.attack_ok_num_max = 3;
+				int[] numbers = new HitAndBlow(10, 3).answer(dat);
+				for (int i = 0; i < 3; i++) {
+					b.Menu_BattleMain.moveCardField(b.Player.Deck.now_hand_card[i], numbers[i]);
+				}
+			}
+			else if (!b.Menu_BattleMain.isMovingCard()) {
+				GameObject.Find("button_attack").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			}
+			return false;
+		}, 30000));
+
+		// quest_result has answered: the result scene shows the evaluation and what was gained.
+		BattleResultManager.ResultData result = GP.Instance.BattleResult;
+		Assert.NotNull(result);
+		Assert.Equal(end == BattleManager.eEndCode.Win, result.is_win);
+		Assert.Equal(result.is_win ? GP.Instance.calcBattleResultEvaluation(m.NowTurn) : Param.Common.eBattleResultEvaluation.NiceTry, result.evaluation);
+		Assert.NotNull(GP.Instance.QuestResultData);
+	}
+
+	[Fact]
 	public void AI01FindsTheHiddenCode()
 	{
 		int[] code = { 7, 2, 5 };
