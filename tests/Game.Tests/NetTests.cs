@@ -33,7 +33,10 @@ public class NetServerFixture : IDisposable
 		string line;
 		while ((line = server_.StandardOutput.ReadLine()) != null && !line.StartsWith("server listening")) {
 		}
-		Assert.NotNull(line);
+		if (line == null) {
+			Dispose();
+			throw new InvalidOperationException("the server stand-in did not start: " + dll);
+		}
 		// Its log is drained so it never blocks on a full pipe.
 		new System.Threading.Thread(() => server_.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 	}
@@ -138,11 +141,14 @@ public class NetTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(expected, Main.LastErrorType);
 	}
 
-	// The first row of the game's network error table other than 7 and 70.
+	// The first row of the game's network error table, other than 7 and 70, whose dialog differs
+	// from the fallback's (and is a dialog).
 	static int FirstTableErrorId(out Param.Common.NetworkErrorData row)
 	{
 		for (int id = 1; id < 10000; id++) {
-			if (id != 7 && id != 70 && GP.Instance.getNetworkErrorData(id, out row)) {
+			if (id != 7 && id != 70 && GP.Instance.getNetworkErrorData(id, out row)
+				&& row.error_type != (int)Param.Common.eNetworkErrorType.CancelNG_GotoTitle
+				&& row.error_type != (int)Param.Common.eNetworkErrorType.SP) {
 				return id;
 			}
 		}
