@@ -11,7 +11,8 @@ namespace UnityEngine
 
 		// A prefab made for this code holds its serialized GameObject references (prefabs of
 		// numbers, effects, items) set: the component's null GameObject fields, and the null
-		// entries of its GameObject arrays, get blank placeholder prefabs, before it wakes.
+		// entries of its GameObject arrays (ten when the array is unset), get blank placeholder
+		// prefabs, before it wakes.
 		static void FillPrefabFields(Component c)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
@@ -27,9 +28,15 @@ namespace UnityEngine
 					{
 						f.SetValue(c, PlaceholderPrefab(name));
 					}
-					else if (f.FieldType == typeof(GameObject[]) && f.GetValue(c) != null)
+					else if (f.FieldType == typeof(GameObject[]))
 					{
+						// An array the prefab sets (one prefab per digit of a number) holds ten.
 						GameObject[] arr = (GameObject[])f.GetValue(c);
+						if (arr == null)
+						{
+							arr = new GameObject[10];
+							f.SetValue(c, arr);
+						}
 						for (int i = 0; i < arr.Length; i++)
 						{
 							if (arr[i] == null) arr[i] = PlaceholderPrefab(name + "." + i);
@@ -58,11 +65,13 @@ namespace UnityEngine
 	public partial class Transform
 	{
 		// The highest number of the numbered children a prefab made for this code holds, by the
-		// name before the number: the three numbers of a guess, the five cards of a hand.
+		// name before the number: the three numbers of a guess, the five cards of a hand, the
+		// five cards a battle result shows ("card1").
 		static readonly System.Collections.Generic.Dictionary<string, int> s_numberedChildren = new System.Collections.Generic.Dictionary<string, int>
 		{
 			{ "select_number_", 3 },
 			{ "card_", 4 },
+			{ "card", 5 },
 		};
 
 		// The game's numbered children ("card_set_point_000", "num_img_00", "select_number_1") stand
@@ -75,13 +84,17 @@ namespace UnityEngine
 			{
 				i--;
 			}
-			if (i == name.Length || i == 0 || name[i - 1] != '_' || name.Length - i > 6)
+			if (i == name.Length || i == 0 || name.Length - i > 6)
 			{
 				return true;
 			}
 			int max;
 			if (!s_numberedChildren.TryGetValue(name.Substring(0, i), out max))
 			{
+				if (name[i - 1] != '_')
+				{
+					return true;
+				}
 				max = 9;
 			}
 			return int.Parse(name.Substring(i)) <= max;

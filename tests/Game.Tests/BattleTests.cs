@@ -231,6 +231,9 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(end == BattleManager.eEndCode.Win, result.is_win);
 		Assert.Equal(result.is_win ? GP.Instance.calcBattleResultEvaluation(m.NowTurn) : Param.Common.eBattleResultEvaluation.NiceTry, result.evaluation);
 		Assert.NotNull(GP.Instance.QuestResultData);
+		Console.WriteLine("TMP result");
+		StartScene.RunUntil(() => false, 900);
+		Console.WriteLine("TMP after " + SceneBase.NowScene + " " + (Singleton<BattleResultManager>.Instance == null ? "-" : Singleton<BattleResultManager>.Instance.NowState.ToString()));
 	}
 
 	[Fact]
