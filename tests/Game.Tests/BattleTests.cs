@@ -231,9 +231,15 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(end == BattleManager.eEndCode.Win, result.is_win);
 		Assert.Equal(result.is_win ? GP.Instance.calcBattleResultEvaluation(m.NowTurn) : Param.Common.eBattleResultEvaluation.NiceTry, result.evaluation);
 		Assert.NotNull(GP.Instance.QuestResultData);
-		Console.WriteLine("TMP result");
-		StartScene.RunUntil(() => false, 900);
-		Console.WriteLine("TMP after " + SceneBase.NowScene + " " + (Singleton<BattleResultManager>.Instance == null ? "-" : Singleton<BattleResultManager>.Instance.NowState.ToString()));
+
+		// Next on the result screen goes back to the quests.
+		Assert.True(StartScene.RunUntil(() => {
+			GameObject bar = GameObject.Find("Bottom_1Button");
+			if (bar != null && !SceneBase.IsTransitScene) {
+				bar.transform.Find("BTN_Cancel").gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			}
+			return SceneBase.NowScene is Scene_Quest;
+		}, 3000));
 	}
 
 	[Fact]
