@@ -135,11 +135,13 @@ namespace Server
 			p.last_login_day = today;
 			if (is_new)
 			{
+				p.login_bonus_token = p.token;
 				var gift = Catalog.LoginBonus[(p.login_days - 1) % Catalog.LoginBonus.Length];
 				p.addPresent(gift.present_type, gift.value);
 			}
-			// api_result 0: a bonus was given now and the calendar is shown.
-			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
+			// api_result 0: today's bonus was given in this session (game_start asks first, the quest map
+			// again) and the calendar is shown; 1 in a later session of the same day.
+			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new || p.login_bonus_token == p.token ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
 			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
 			block(resp, Blk.Information, new JsonObject { ["url"] = "" });

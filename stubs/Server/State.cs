@@ -124,6 +124,7 @@ namespace Server
 		public List<int> quest_bonus;   // quest_start's bonus roulette cards
 		public string last_login_day;
 		public int login_days;
+		public string login_bonus_token;   // the session (access token) that got today's bonus
 		public int total_growth_point;
 		public int[] coliseum_win = new int[2];
 		public Dictionary<int, int> point_states = new Dictionary<int, int>();
