@@ -63,7 +63,7 @@ public partial class GP
 		if (map == null || icon == null) return;
 		foreach (int area_id in area_datas_.Keys)
 		{
-			map.transform.FindChild("areas/area_" + area_id).gameObject.AddComponent<QuestMapArea>().ID = area_id;
+			map.transform.FindChild("areas/area" + area_id).gameObject.AddComponent<QuestMapArea>().ID = area_id;
 			GameObject area_map = asset.get(ResourcesPath.ASB.AreaMap(area_id)) as GameObject;
 			if (area_map == null) continue;
 			string bg = "areamap_" + area_id.ToString("0000");
@@ -71,7 +71,7 @@ public partial class GP
 			foreach (Param.Quest.QuestData quest in quest_datas_.Values)
 			{
 				if (quest.area_id != area_id) continue;
-				area_map.transform.FindChild("points/point_" + quest.point_id).GetComponent<QuestPoint>().ID = quest.point_id;
+				area_map.transform.FindChild("points/point" + quest.point_id).GetComponent<QuestPoint>().ID = quest.point_id;
 			}
 		}
 		icon.transform.FindChild("Name").gameObject.AddComponent<UILabel>();

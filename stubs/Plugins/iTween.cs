@@ -113,9 +113,7 @@ public class iTween : MonoBehaviour
 
 	static void Launch(GameObject target, Hashtable args, Kind kind)
 	{
-		launching = true;
 		iTween tween = target.AddComponent<iTween>();
-		launching = false;
 		tween.kind = kind;
 		tween.args = args;
 		if (args.Contains("time")) tween.time = Convert.ToSingle(args["time"]);
@@ -150,15 +148,6 @@ public class iTween : MonoBehaviour
 			toValue = args.Contains("volume") ? Convert.ToSingle(args["volume"]) : fromValue;
 			break;
 		}
-	}
-
-	[ThreadStatic] static bool launching;
-
-	// Only the calls above add an iTween; one a placeholder prefab adds on demand (a GetComponent<iTween>()
-	// wait loop) is no tween and goes at once.
-	void Awake()
-	{
-		if (!launching) DestroyImmediate(this);
 	}
 
 	void Update()
