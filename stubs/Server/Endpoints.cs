@@ -31,7 +31,7 @@ namespace Server
 				["quest_result"] = questResult,
 				["quest_continue"] = questContinue,
 				["get_day_effect"] = (p, post, resp) => dayEffectBlock(resp),
-				["get_event_banner"] = (p, post, resp) => block(resp, Blk.Banner, new object[0]),
+				["get_event_banner"] = (p, post, resp) => bannerBlock(resp),
 				["get_present_mission"] = getPresentMission,
 				["mp_recover"] = mpRecover,
 				["receive_present"] = receivePresent,
@@ -112,7 +112,7 @@ namespace Server
 			coliseumBlocks(p, resp);
 			gachaListBlock(p, resp);
 			block(resp, Blk.Extend, Catalog.ExtendData());
-			block(resp, Blk.Banner, new object[0]);
+			bannerBlock(resp);
 			dayEffectBlock(resp);
 			hbTableBlock(resp);
 			raidUserBlocks(p, resp);
@@ -145,6 +145,12 @@ namespace Server
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
 			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
 			block(resp, Blk.Information, new JsonObject { ["url"] = "" });
+		}
+
+		// One event banner: its picture served by this server (Program: any *.png path), its page the web view opens.
+		void bannerBlock(JsonObject resp)
+		{
+			block(resp, Blk.Banner, new JsonObject { ["banner_id"] = 1, ["file_url"] = "http://127.0.0.1:" + settings.Port + "/banner/event1.png", ["url"] = "http://127.0.0.1/event1" });
 		}
 
 		void dayEffectBlock(JsonObject resp)
@@ -303,7 +309,7 @@ namespace Server
 			if (from.token != null) by_token[from.token] = from;
 			if (last_player == p) last_player = from;
 			userBlocks(from, resp);
-			block(resp, Blk.Banner, new object[0]);
+			bannerBlock(resp);
 		}
 
 		void getUserInfo(Player p, Dictionary<string, string> post, JsonObject resp)

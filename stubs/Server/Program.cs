@@ -160,6 +160,14 @@ namespace Server
 				got += n;
 			}
 
+			if (path.EndsWith(".png"))
+			{
+				// A banner picture: a 1x1 PNG.
+				byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
+				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: " + png.Length + "\r\nConnection: close\r\n\r\n"));
+				stream.Write(png);
+				return;
+			}
 			int q = path.IndexOf('?');
 			string query = q >= 0 ? path.Substring(q + 1) : "";
 			if (q >= 0) path = path.Substring(0, q);

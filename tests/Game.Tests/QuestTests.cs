@@ -13,9 +13,11 @@ public class QuestTests : IClassFixture<NetServerFixture>, IDisposable
 		server_ = server;
 	}
 
+	// GP.AC (the area and point states) is static: each test starts and leaves it as a new process has it.
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		GP.AC = new ACSaveData();
 	}
 
 	// The start scene on a device of its own, run until Loading has given the player's data and the
@@ -23,6 +25,7 @@ public class QuestTests : IClassFixture<NetServerFixture>, IDisposable
 	void startLoaded(string device)
 	{
 		EngineHost.Reset();
+		GP.AC = new ACSaveData();
 		string data = Path.Combine(Path.GetTempPath(), "questtests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
@@ -51,6 +54,9 @@ public class QuestTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(run(NetworkUtility.sendDebugChangeFaction((int)Param.Common.eFaction.Red)));
 		Assert.True(run(NetworkUtility.sendSetTutorialInfo((int)Tutorial.eMainPhase.End)));
 		Assert.Equal(Tutorial.eMainPhase.End, Tutorial.TutorialManager.getNowMainPhase());
+		// QuestManager loads the map bundle once per process into GP; a test before this one in the same
+		// process may have done so into a GP since reset.
+		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Quest, SceneBase.eFadeType.All));
 		Assert.True(StartScene.RunUntil(() => QuestManager.QuestMap != null && QuestManager.QuestMap.getArea(1) != null
 			&& QuestManager.QuestMap.getArea(1).Root != null, 3000));
@@ -80,7 +86,6 @@ public class QuestTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(jewel - 1, GP.Instance.PlayerData.jewel);
 	}
 
-	// One quest scene per test run: QuestManager loads the map bundle once per process.
 	[Fact]
 	public void WorldMapOpensTheFactionsAreasAndTheEventAreaAfterItsClearEvent()
 	{
