@@ -31,7 +31,7 @@ namespace Server
 				["quest_result"] = questResult,
 				["quest_continue"] = questContinue,
 				["get_day_effect"] = (p, post, resp) => dayEffectBlock(resp),
-				["get_event_banner"] = (p, post, resp) => block(resp, Blk.Banner, new object[0]),
+				["get_event_banner"] = (p, post, resp) => bannerBlock(resp),
 				["get_present_mission"] = getPresentMission,
 				["mp_recover"] = mpRecover,
 				["receive_present"] = receivePresent,
@@ -112,7 +112,7 @@ namespace Server
 			coliseumBlocks(p, resp);
 			gachaListBlock(p, resp);
 			block(resp, Blk.Extend, Catalog.ExtendData());
-			block(resp, Blk.Banner, new object[0]);
+			bannerBlock(resp);
 			dayEffectBlock(resp);
 			hbTableBlock(resp);
 			raidUserBlocks(p, resp);
@@ -135,14 +135,22 @@ namespace Server
 			p.last_login_day = today;
 			if (is_new)
 			{
+				p.login_bonus_token = p.token;
 				var gift = Catalog.LoginBonus[(p.login_days - 1) % Catalog.LoginBonus.Length];
 				p.addPresent(gift.present_type, gift.value);
 			}
-			// api_result 0: a bonus was given now and the calendar is shown.
-			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new ? 0 : 1, ["days"] = p.login_days });
+			// api_result 0: today's bonus was given in this session (game_start asks first, the quest map
+			// again) and the calendar is shown; 1 in a later session of the same day.
+			block(resp, Blk.LoginBonus, new JsonObject { ["api_result"] = is_new || p.login_bonus_token == p.token ? 0 : 1, ["days"] = p.login_days });
 			block(resp, Blk.LoginBonusGift, Catalog.LoginBonus.Select(g => (object)new JsonObject { ["present_type"] = g.present_type, ["value"] = g.value }));
 			// No login sheet: an empty url opens no web view (QuestManager.showLoginSheet).
 			block(resp, Blk.Information, new JsonObject { ["url"] = "" });
+		}
+
+		// One event banner: its picture served by this server (Program: any *.png path), its page the web view opens.
+		void bannerBlock(JsonObject resp)
+		{
+			block(resp, Blk.Banner, new JsonObject { ["banner_id"] = 1, ["file_url"] = "http://127.0.0.1:" + settings.Port + "/banner/event1.png", ["url"] = "http://127.0.0.1/event1" });
 		}
 
 		void dayEffectBlock(JsonObject resp)
@@ -301,7 +309,7 @@ namespace Server
 			if (from.token != null) by_token[from.token] = from;
 			if (last_player == p) last_player = from;
 			userBlocks(from, resp);
-			block(resp, Blk.Banner, new object[0]);
+			bannerBlock(resp);
 		}
 
 		void getUserInfo(Player p, Dictionary<string, string> post, JsonObject resp)
