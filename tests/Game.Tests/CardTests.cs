@@ -156,17 +156,204 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(data.leader_skill, GP.Instance.PlayerData.getCard(1).getLeaderSkillID());
 	}
 
-	[Theory]
-	[InlineData(SceneBase.eScene.CardList)]
-	[InlineData(SceneBase.eScene.Mission)]
-	[InlineData(SceneBase.eScene.PresentBox)]
-	public void Explore3(SceneBase.eScene scene)
+	static Param.User.UserCard card(int card_id, int exp, int limit_level, int lv)
 	{
-		startLoaded("explore3" + scene);
-		run(NetworkUtility.sendDebugAddPresent(5, 3, 0, 0));
-		SceneBase.startNextScene(scene, SceneBase.eFadeType.All);
-		StartScene.RunUntil(() => SceneBase.NowScene != null && SceneBase.NowScene.GetType().Name == "Scene_" + scene && !StartScene.IsBusy(), 600);
+		Param.User.UserCard c = GP.Instance.createDefaultUserCard(card_id);
+		c.card_exp = exp;
+		c.limit_level = limit_level;
+		c.lv = lv;
+		return c;
+	}
+
+	// Card 2 is of exp column 1 (level L needs 15 * (L - 1)^2 exp), rarity 5, limit level 55.
+	[Fact]
+	public void CardLevelFollowsExpUpToItsLimitLevel()
+	{
+		startLoaded("rules-lv");
+		Assert.Equal(60, GP.Instance.calcLvToEXP(3, 1));
+		Assert.Equal(55, GP.Instance.getCardDefaultLimitLV(2));
+		Assert.Equal(2, GP.Instance.calcCardLV(card(2, 59, 55, 1)));
+		Assert.Equal(3, GP.Instance.calcCardLV(card(2, 60, 55, 1)));
+		Assert.Equal(40, GP.Instance.calcCardLV(card(2, GP.Instance.calcLvToEXP(50, 1), 40, 1)));
+	}
+
+	// The same card gives COMBINE_UP_LV_SAME, a lower rarity UNDER, the same or a higher OVER;
+	// selling pays sell_price raised by sell_price_coefficient (0.1) a level.
+	[Fact]
+	public void CombineUpLevelAndSalePrice()
+	{
+		startLoaded("rules-price");
+		Param.User.UserCard base_card = card(2, 0, 55, 1);
+		var materials = new System.Collections.Generic.List<Param.User.UserCard> { card(2, 0, 55, 1), card(1, 0, 35, 1), card(3, 0, 75, 1), card(5, 0, 55, 1) };
+		Assert.Equal(AppliConstants.COMBINE_UP_LV_SAME + AppliConstants.COMBINE_UP_LV_UNDER + 2 * AppliConstants.COMBINE_UP_LV_OVER,
+			GP.Instance.calcCardCombineUpLV(materials, base_card));
+
+		Assert.Equal(100 + 500, GP.Instance.calcCardSalePrice(new System.Collections.Generic.List<Param.User.UserCard> { card(1, 0, 35, 1), card(3, 0, 75, 11) }));
+	}
+
+	// A changed member marks its deck, a favourite alone deck 1; the changed deck goes out in
+	// set_deck_data and comes back with its empty slot kept.
+	[Fact]
+	public void ChangedDecksAreFoundSentAndComeBack()
+	{
+		startLoaded("deck");
+		run(NetworkUtility.sendDebugAddCard(9));
+		Param.User.User user = GP.Instance.PlayerData;
+		int added = user.user_cards[user.user_cards.Length - 1].user_card_id;
+		Param.User.User before = MemoryUtil.DeepCopy<Param.User.User>(user);
+
+		user.getCard(added).is_favorite = 1;
+		Assert.Equal(new[] { 1 }, CardMenu.Menu_CardCtrlBase.calcChangeStatusDeckIDs(before, user).ToArray());
+
+		user.getDeck(2).user_deck_card[0].user_card_id = added;
+		user.getDeck(2).user_deck_card[4].user_card_id = 0;
+		Assert.Equal(new[] { 2 }, CardMenu.Menu_CardCtrlBase.calcChangeStatusDeckIDs(before, user).ToArray());
+
+		run(NetworkUtility.sendSetDeckDatas(new[] { 2 }, user));
+		Param.User.UserDeck deck = GP.Instance.PlayerData.getDeck(2);
+		Assert.Equal(AppliConstants.DECK_CARD_NUM, deck.user_deck_card.Length);
+		Assert.Equal(added, deck.user_deck_card[0].user_card_id);
+		Assert.Equal(0, deck.user_deck_card[4].user_card_id);
+		Assert.Equal(before.getDeck(1).user_deck_card[0].user_card_id, GP.Instance.PlayerData.getDeck(1).user_deck_card[0].user_card_id);
+		Assert.Equal(1, GP.Instance.PlayerData.getCard(added).is_favorite);
+	}
+
+	static int[] haveCardIDs()
+	{
+		return StaticUI.Menu_CardCtrl.AllCardInsts.ConvertAll(c => c.user_card.card_id).ToArray();
+	}
+
+	// The starting cards 1..6: rarity 1, 5, 9 of Red (1-3) and of Blue (4-6).
+	[Fact]
+	public void HaveCardsFilterAndSortButtons()
+	{
+		startLoaded("havecards");
+		openCardMenu(Param.Common.eCardMenu.Sell);
+		Assert.Equal(new[] { 3, 6, 2, 5, 1, 4 }, haveCardIDs());
+		Commands.Tap("BTN_HaveCardsSort");
+		Assert.Equal(new[] { 1, 4, 2, 5, 3, 6 }, haveCardIDs());
+		Commands.Tap("BTN_HaveCardsFilter");
+		Assert.Equal(new[] { 1, 2, 3 }, haveCardIDs());
+		Commands.Tap("BTN_HaveCardsFilter");
+		Assert.Equal(new[] { 4, 5, 6 }, haveCardIDs());
+		Commands.Tap("BTN_HaveCardsFilter");
+		Assert.Empty(haveCardIDs());
+	}
+
+	// The card list: one faction bit and one rarity pair at a time, in collection order.
+	[Fact]
+	public void CardListFilterBitsAndOrder()
+	{
+		startLoaded("cardlist");
+		SceneBase.startNextScene(SceneBase.eScene.CardList, SceneBase.eFadeType.All);
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_CardList && Singleton<CardListManager>.Instance != null && Singleton<CardListManager>.Instance.Menu_Top != null && !StartScene.IsBusy(), 600));
 		StartScene.RunIdle();
-		Console.WriteLine("SCENE " + scene + Commands.Show());
+		CardListManager m = Singleton<CardListManager>.Instance;
+		Assert.Equal(10, m.card_list_data_.Count);
+
+		Assert.True(m.getFilter(CardListManager.eFilter.RareN));
+		m.setFilter(CardListManager.eFilter.FactBlue);
+		Assert.Equal(CardListManager.eFilter.FactBlue, m.getFilterFact());
+		m.deleteFilter(CardListManager.eFilter.FactBlue);
+		m.deleteFilter(CardListManager.eFilter.FactBlue);
+		Assert.False(m.getFilter(CardListManager.eFilter.FactBlue));
+		m.deleteFilter(CardListManager.eFilter.RareN);
+		m.setFilter(CardListManager.eFilter.RareR);
+		Assert.Equal((int)CardListManager.eMatchRare.R, m.getMatchRare());
+
+		Param.Card.CardData c5;
+		GP.Instance.getCardData(5, out c5);
+		Assert.True(m.getCardMatchFilter(c5, (int)CardListManager.eMatchType.Rare, m.getMatchRare(), m.getFilterRare()));
+		Assert.False(m.getCardMatchFilter(c5, (int)CardListManager.eMatchType.Fact, (int)Param.Common.eFaction.Red, CardListManager.eFilter.FactRed));
+
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, GP.Instance.getAllCardID(true));
+	}
+
+	// A tap on a button of one row of a list (rows share their button names).
+	static void tapIn(Transform row, string button)
+	{
+		GameObject go = row.Find(button).gameObject;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		StartScene.RunIdle();
+	}
+
+	[Fact]
+	public void MissionProgressIsTheUserRecordUpToTheGoal()
+	{
+		startLoaded("mission-item");
+		Param.Mission.MissionData mission = new Param.Mission.MissionData();
+		mission.mission_type = (int)Param.Common.eMissionType.ReturnCardCount;
+		mission.mission_value = 10;
+		mission.mission_bonus = new[] { new Param.Mission.MissionBonusData { present_type = 5, present_value = 1 } };
+		Param.Mission.UserRecord record = new Param.Mission.UserRecord();
+		Menu_MissionListItem item = new Menu_MissionListItem();
+		GameObject row = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/NGUI/Item/mission_list_item"));
+
+		record.sell_count = 4;
+		item.setup(row, mission, new Param.Mission.UserMissionData(), record);
+		Assert.Equal(4, item.MissionDrawValues);
+		record.sell_count = 15;
+		item.setup(row, mission, new Param.Mission.UserMissionData(), record);
+		Assert.Equal(10, item.MissionDrawValues);
+	}
+
+	// Selling a card achieves the return-a-card mission; its reward taken in the mission scene
+	// becomes a present.
+	[Fact]
+	public void MissionRewardOfAnAchievedMissionIsReceived()
+	{
+		startLoaded("mission");
+		run(NetworkUtility.sendDebugAddCard(1));
+		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
+		run(NetworkUtility.sendSellUserCard(new System.Collections.Generic.List<int> { cards[cards.Length - 1].user_card_id }, GP.Instance.PlayerData));
+		SceneBase.startNextScene(SceneBase.eScene.Mission, SceneBase.eFadeType.All);
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Mission && !StartScene.IsBusy(), 600));
+		StartScene.RunIdle();
+		Assert.Equal(1, GP.Instance.getUserRecord().sell_count);
+		int achieved = GP.Instance.getMissionAchieveCount();
+		Param.Mission.MissionData sell = Array.Find(GP.Instance.getMissionData(), x => x.mission_type == (int)Param.Common.eMissionType.ReturnCardCount);
+		Assert.Equal(1, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
+
+		Commands.Tap("BTN_achieve");
+		Transform row = null;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+			UILabel content = t.Find("text/content") != null ? t.Find("text/content").GetComponent<UILabel>() : null;
+			if (t.gameObject.activeInHierarchy && content != null && content.text == "Return 1 cards") {
+				row = t;
+			}
+		}
+		tapIn(row, "BNT_remuneration");
+		Commands.Tap("BTN_close");
+
+		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
+		Assert.Equal(achieved - 1, GP.Instance.getMissionAchieveCount());
+	}
+
+	[Fact]
+	public void ReceivingAllPresentsUpdatesTheUser()
+	{
+		startLoaded("present");
+		run(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.Jewel, 3, 0, 0));
+		run(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.Ether, 200, 0, 0));
+		Param.User.User user = GP.Instance.PlayerData;
+		int jewel = user.jewel, ether = user.growth_point, jewels = 0, ethers = 0;
+		foreach (Param.User.UserPresent p in user.user_present) {
+			if (p.present_type == (int)Param.Common.ePresentPrizeType.Jewel) jewels += p.present_value;
+			if (p.present_type == (int)Param.Common.ePresentPrizeType.Ether) ethers += p.present_value;
+		}
+		SceneBase.startNextScene(SceneBase.eScene.PresentBox, SceneBase.eFadeType.All);
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_PresentBox && !StartScene.IsBusy(), 600));
+		StartScene.RunIdle();
+
+		Commands.Tap("BTN_receipt");
+		Commands.Tap("Button_ok");
+		Commands.Tap("BTN_close");
+
+		Assert.Empty(GP.Instance.PlayerData.user_present);
+		Assert.Equal(jewel + jewels, GP.Instance.PlayerData.jewel);
+		Assert.Equal(ether + ethers, GP.Instance.PlayerData.growth_point);
 	}
 }
