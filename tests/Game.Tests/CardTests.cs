@@ -56,6 +56,13 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		}
 	}
 
+	// A tap, then frames until the game is idle again (as the Player runs a tap line).
+	static void tap(string name)
+	{
+		Commands.Tap(name);
+		StartScene.RunIdle();
+	}
+
 	// A tap on the have-cards list's card of the user card id.
 	static void tapCard(int user_card_id)
 	{
@@ -230,13 +237,13 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		startLoaded("havecards");
 		openCardMenu(Param.Common.eCardMenu.Sell);
 		Assert.Equal(new[] { 3, 6, 2, 5, 1, 4 }, haveCardIDs());
-		Commands.Tap("BTN_HaveCardsSort");
+		tap("BTN_HaveCardsSort");
 		Assert.Equal(new[] { 1, 4, 2, 5, 3, 6 }, haveCardIDs());
-		Commands.Tap("BTN_HaveCardsFilter");
+		tap("BTN_HaveCardsFilter");
 		Assert.Equal(new[] { 1, 2, 3 }, haveCardIDs());
-		Commands.Tap("BTN_HaveCardsFilter");
+		tap("BTN_HaveCardsFilter");
 		Assert.Equal(new[] { 4, 5, 6 }, haveCardIDs());
-		Commands.Tap("BTN_HaveCardsFilter");
+		tap("BTN_HaveCardsFilter");
 		Assert.Empty(haveCardIDs());
 	}
 
@@ -317,7 +324,6 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Param.Mission.MissionData sell = Array.Find(GP.Instance.getMissionData(), x => x.mission_type == (int)Param.Common.eMissionType.ReturnCardCount);
 		Assert.Equal(1, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
 
-		Commands.Tap("BTN_achieve");
 		Transform row = null;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
 			UILabel content = t.Find("text/content") != null ? t.Find("text/content").GetComponent<UILabel>() : null;
@@ -326,7 +332,7 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 			}
 		}
 		tapIn(row, "BNT_remuneration");
-		Commands.Tap("BTN_close");
+		tap("BTN_close");
 
 		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
 		Assert.Equal(achieved - 1, GP.Instance.getMissionAchieveCount());
@@ -348,9 +354,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_PresentBox && !StartScene.IsBusy(), 600));
 		StartScene.RunIdle();
 
-		Commands.Tap("BTN_receipt");
-		Commands.Tap("Button_ok");
-		Commands.Tap("BTN_close");
+		tap("BTN_receipt");
+		tap("Button_ok");
+		tap("BTN_close");
 
 		Assert.Empty(GP.Instance.PlayerData.user_present);
 		Assert.Equal(jewel + jewels, GP.Instance.PlayerData.jewel);
