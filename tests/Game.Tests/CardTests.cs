@@ -23,7 +23,7 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		string data = Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
-		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && !StartScene.IsBusy(), 3000));
+		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && SceneBase.NowScene != null && !StartScene.IsBusy(), 3000));
 	}
 
 	// Runs a game coroutine to its end through the frame loop.
@@ -230,21 +230,22 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		return StaticUI.Menu_CardCtrl.AllCardInsts.ConvertAll(c => c.user_card.card_id).ToArray();
 	}
 
-	// The starting cards 1..6: rarity 1, 5, 9 of Red (1-3) and of Blue (4-6).
+	// The starting cards 1..10: rarity 1, 5, 9 of Red (1-3, and 10 of rarity 5), Blue (4-6) and
+	// Green (7-9).
 	[Fact]
 	public void HaveCardsFilterAndSortButtons()
 	{
 		startLoaded("havecards");
 		openCardMenu(Param.Common.eCardMenu.Sell);
-		Assert.Equal(new[] { 3, 6, 2, 5, 1, 4 }, haveCardIDs());
+		Assert.Equal(new[] { 3, 6, 9, 2, 5, 8, 10, 1, 4, 7 }, haveCardIDs());
 		tap("BTN_HaveCardsSort");
-		Assert.Equal(new[] { 1, 4, 2, 5, 3, 6 }, haveCardIDs());
+		Assert.Equal(new[] { 1, 4, 7, 2, 5, 8, 10, 3, 6, 9 }, haveCardIDs());
 		tap("BTN_HaveCardsFilter");
-		Assert.Equal(new[] { 1, 2, 3 }, haveCardIDs());
+		Assert.Equal(new[] { 1, 2, 10, 3 }, haveCardIDs());
 		tap("BTN_HaveCardsFilter");
 		Assert.Equal(new[] { 4, 5, 6 }, haveCardIDs());
 		tap("BTN_HaveCardsFilter");
-		Assert.Empty(haveCardIDs());
+		Assert.Equal(new[] { 7, 8, 9 }, haveCardIDs());
 	}
 
 	// The card list: one faction bit and one rarity pair at a time, in collection order.
@@ -361,5 +362,24 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Empty(GP.Instance.PlayerData.user_present);
 		Assert.Equal(jewel + jewels, GP.Instance.PlayerData.jewel);
 		Assert.Equal(ether + ethers, GP.Instance.PlayerData.growth_point);
+	}
+
+	// Leaving the deck edit sends the decks changed since it opened (the member change itself,
+	// a drag onto a slot of the prefab, is made here on the player's data).
+	[Fact]
+	public void DeckEditSendsTheChangedDeckOnDecide()
+	{
+		startLoaded("deckedit");
+		run(NetworkUtility.sendDebugAddCard(7));
+		Param.User.User user = GP.Instance.PlayerData;
+		int added = user.user_cards[user.user_cards.Length - 1].user_card_id;
+		openCardMenu(Param.Common.eCardMenu.EditDeck);
+		Assert.Equal(CardManager.eState.Top, (CardManager.eState)Singleton<CardManager>.Instance.NowState);
+
+		GP.Instance.PlayerData.getDeck(1).user_deck_card[2].user_card_id = added;
+		tap("BTN_OK");
+
+		run(NetworkUtility.getUserData());
+		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[2].user_card_id);
 	}
 }

@@ -34,7 +34,7 @@ public class GPTests
 		foreach (string block in GP.MASTER_BLOCKS)
 		{	gp.loadMasterTable(block);	}
 
-		Assert.Equal(5, gp.Common.deck_card_num);
+		Assert.Equal(9, gp.Common.deck_card_num);
 		Assert.Equal(4, gp.BattleCommon.battle_handcard_num);
 
 		Param.Card.CardData card;
@@ -62,7 +62,9 @@ public class GPTests
 		Assert.Equal(new System.Collections.Generic.List<int> { 101, 102 }, gp.getAreaPointAll(1));
 		Param.User.User npc = gp.convertQuestToUser(1001);
 		Assert.Equal(7, npc.getDeckLeaderCard(0).card_id);
-		Assert.Equal(gp.Common.deck_card_num, npc.getDeck(0).user_deck_card.Length);
+		Param.Quest.QuestNPC npc_data;
+		gp.getQuestNPC(1001, out npc_data);
+		Assert.Equal(npc_data.array_card_id.Length, npc.getDeck(0).user_deck_card.Length);
 		int hp = 0, atk = 0;
 		gp.calcDeckParam(npc, 0, ref hp, ref atk, null);
 		Assert.True(hp > npc.user_hp_max && atk > 0);
