@@ -48,7 +48,8 @@ public class Menu_Shop_CrystalItemDetail : MonoBehaviour {
 		{
 			return GP.getCardName(goods.value);
 		}
-		return GP.Instance.getPresentTextTypeString(goods.present_type, goods.value);
+		// The prize name as the present rows name it (2401000 + prize type).
+		return GP.getMsg(2401000 + goods.present_type) + " x" + goods.value;
 	}
 
 	protected static void setLabel(Transform root, string name, string text)
