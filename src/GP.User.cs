@@ -90,7 +90,7 @@ public partial class GP
 		PrevUserMasterData = (prev != null) ? prev : user;
 		UserMasterData = user;
 		user.setup();
-		// Main counts MP recovery from the user data the server last gave.
+		// Main's local MP regeneration starts again from the row the server just sent.
 		if (Singleton<Main>.Instance != null)
 		{	Singleton<Main>.Instance.updateUserData();	}
 	}
