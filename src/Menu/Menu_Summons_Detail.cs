@@ -23,6 +23,12 @@ public class Menu_Summons_Detail : MonoBehaviour {
 		{
 			time.text = GP.Instance.createOpenTimeString(mst.start_time, mst.end_time);
 		}
+		// A box gacha's detail holds the box's card list, whose reset button refills the box.
+		if(mst.gacha_type == (int)Param.Common.eGachaType.PayBox)
+		{
+			Libs.attachComponent<ASB_Gacha_BoxGachaList>(gameObject);
+			NGUILibs.registerButtonMsgNGUI(Libs.getChildGameObject(t, "BTN_reset"), gameObject, "reset", UIButtonMessage.Trigger.OnClick);
+		}
 		NGUILibs.updateAllWidgetNGUI(t);
 	}
 }

@@ -103,8 +103,12 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(jewel - box.consume, player.jewel);
 		Assert.Equal(new[] { card_id }, box.box_gacha_data.Where(c => c.is_acquisition == 1).Select(c => c.card_id));
 
-		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendResetBoxGacha(box.gacha_id));
-		StartScene.RunIdle();
+		// The reset button of the box's card list, on its detail, refills the box (as the server says).
+		tap("Panel_skip(Clone)");
+		tap("BTN_OK");
+		tap("002_002_GachaListItem_03");
+		tap("BTN_reset");
+		tap("Button_ok");
 		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendGetGachaList());
 		StartScene.RunIdle();
 
