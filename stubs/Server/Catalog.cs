@@ -79,9 +79,9 @@ namespace Server
 
 		public static readonly JewelShopItem[] JewelShop =
 		{
-			new JewelShopItem { product_id = "jewel_001", item_value = 1, price = 100 },
-			new JewelShopItem { product_id = "jewel_006", item_value = 6, price = 500 },
-			new JewelShopItem { product_id = "jewel_013", item_value = 13, price = 1000 },
+			new JewelShopItem { product_id = "jewel1", item_value = 1, price = 100 },
+			new JewelShopItem { product_id = "jewel6", item_value = 6, price = 500 },
+			new JewelShopItem { product_id = "jewel13", item_value = 13, price = 1000 },
 		};
 
 		// Param.Common.eMissionType from 1 in this order, with the UserRecord counter each one reads.

@@ -7,7 +7,7 @@ using Xunit;
 // Summons (J20), crystal shop (J31) and jewel purchase (J32), through the game's states and taps.
 public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 {
-	const string RECEIPT_006 = "{\"productId\":\"jewel_006\",\"purchaseToken\":\"test-";
+	const string RECEIPT_13 = "{\"productId\":\"jewel13\",\"purchaseToken\":\"test-";
 
 	readonly NetServerFixture server_;
 
@@ -143,16 +143,16 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		tap("BTN_jewel");
 		Assert.True(Singleton<StaticUI>.Instance.isOpenJewelShop());
 
-		tap("BTN_Buy_jewel_001");
+		tap("BTN_Buy_jewel1");
 		Assert.Equal(GP.getMsg(3200017), label("Panel_dialog2_nobutton(Clone)", "head"));
 		Assert.Equal(jewel, player.jewel);
 		Assert.False(Billing.isBilling());
 		tap("BTN_JewelDialogClose");
 
-		NativePlugin.TestSetPaid("jewel_006", RECEIPT_006 + Guid.NewGuid() + "\"}", "signature");
-		tap("BTN_Buy_jewel_006");
+		NativePlugin.TestSetPaid("jewel13", RECEIPT_13 + Guid.NewGuid() + "\"}", "signature");
+		tap("BTN_Buy_jewel13");
 
-		Assert.Equal(jewel + 6, player.jewel);
+		Assert.Equal(jewel + 13, player.jewel);
 		Assert.Equal(string.Empty, NativePlugin.getReceipt());
 		Assert.NotNull(GameObject.Find("Panel_shop_dialog(Clone)"));
 	}
@@ -163,13 +163,13 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 	{
 		enter(SceneBase.eScene.Summons, "shop-pending");
 		int jewel = player.jewel;
-		NativePlugin.TestSetPaid("jewel_006", RECEIPT_006 + Guid.NewGuid() + "\"}", "signature");
-		NativePlugin.requestPayment("jewel_006");
+		NativePlugin.TestSetPaid("jewel13", RECEIPT_13 + Guid.NewGuid() + "\"}", "signature");
+		NativePlugin.requestPayment("jewel13");
 
 		SceneBase.startNextScene(SceneBase.eScene.Title, SceneBase.eFadeType.All);
 		StartScene.RunIdle();
 
-		Assert.Equal(jewel + 6, player.jewel);
+		Assert.Equal(jewel + 13, player.jewel);
 		Assert.Equal(string.Empty, NativePlugin.getReceipt());
 	}
 
