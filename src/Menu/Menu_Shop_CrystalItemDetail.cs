@@ -48,8 +48,10 @@ public class Menu_Shop_CrystalItemDetail : MonoBehaviour {
 		{
 			return GP.getCardName(goods.value);
 		}
-		// The prize name as the present rows name it (2401000 + prize type).
-		return GP.getMsg(2401000 + goods.present_type) + " x" + goods.value;
+		// Name and amount as the present rows show them, by resource type.
+		int res_type = (int)Present_Item.ItemBase.calcItemType(goods.present_type, goods.value);
+		UserCtrlCodeStore.Instance.setUserCtrlCode(0, goods.value);
+		return GP.getMsg(2401000 + res_type) + GP.getMsg(2410000 + res_type);
 	}
 
 	protected static void setLabel(Transform root, string name, string text)
