@@ -75,17 +75,10 @@ public static class StartScene
 
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
 
-		// The scene's BGM clips, one per Sound.eBGMRoot in its order (blank, playing silently); no
-		// SE clips: those are loaded by name.
 		GameObject sound = new GameObject("Sound");
 		sound.SetActive(false);
 		Sound sound_system = sound.AddComponent<Sound>();
 		sound_system.bgm_clip = new System.Collections.Generic.List<Sound.Data>();
-		for (Sound.eBGMRoot bgm = Sound.eBGMRoot.BGM001; bgm < Sound.eBGMRoot.Max; bgm++) {
-			AudioClip clip = (AudioClip)Resources.Load("Sound/BGM/" + bgm, typeof(AudioClip));
-			clip.name = bgm.ToString();
-			sound_system.bgm_clip.Add(new Sound.Data(clip));
-		}
 		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
 		// The scene's clip lists, in the order of the game's names: a placeholder clip each, so a
 		// played BGM is the last playing one (BattleState_Win sets its volume by that name).
