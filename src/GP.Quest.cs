@@ -373,6 +373,15 @@ public partial class GP
 		Param.RaidBoss.RaidBossRescueIDList[] ids = null;
 		if (JsonParamBase.parce_basic(out ids, response, "raid_boss_rescue_id_list", false))
 		{	NowRaidResceIDList = ids;	}
+		updateOwnRaidBoss(response);
+	}
+
+	/// <summary> Block raid_boss_info of a raid state answer: the player's raid boss on the map (none when empty). </summary>
+	private void updateOwnRaidBoss(string response)
+	{
+		Param.RaidBoss.RaidBossInfo[] own = null;
+		if (JsonParamBase.parce_basic(out own, response, "raid_boss_info", false))
+		{	NowRaidBossInfo = (own.Length > 0) ? own[0] : null;	}
 	}
 
 	/// <summary> Block raid_boss_info: the raid bosses the answer is about. </summary>
@@ -433,6 +442,7 @@ public partial class GP
 	/// </summary>
 	private void updateRaidbossPoint(string response)
 	{
+		updateOwnRaidBoss(response);
 		Param.RaidBoss.RaidBossUserInfo[] infos = null;
 		if (JsonParamBase.parce_basic(out infos, response, "raid_boss_user_info", false) && infos.Length > 0)
 		{

@@ -77,9 +77,9 @@ namespace Server
 				["raid_normal_quest_result"] = raidNormalQuestResult,
 				["raid_rescue_num"] = (p, post, resp) => raidUserBlocks(p, resp),
 				["raid_get_data"] = (p, post, resp) => raidUserBlocks(p, resp),
-				["raid_rescue_list"] = (p, post, resp) => block(resp, Blk.RaidRescueList, new object[0]),
-				["raid_rescue_detail"] = (p, post, resp) => { block(resp, Blk.RaidInfo, new object[0]); block(resp, Blk.RaidRescueDetail, new object[0]); },
-				["raid_boss_quest_start"] = (p, post, resp) => block(resp, Blk.RaidInfo, new object[0]),
+				["raid_rescue_list"] = (p, post, resp) => raidRescueList(p, resp),
+				["raid_rescue_detail"] = (p, post, resp) => raidBossBlocks(raidBossById(post), resp),
+				["raid_boss_quest_start"] = raidBossQuestStart,
 				["raid_boss_quest_result"] = raidBossQuest,
 				["raid_get_bonus"] = (p, post, resp) => { },
 				["debug_update"] = debugUpdate,
@@ -174,16 +174,6 @@ namespace Server
 			block(resp, Blk.HBTable, made);
 		}
 
-		// No raid boss event is on: area 0, no rescues.
-		void raidUserBlocks(Player p, JsonObject resp)
-		{
-			block(resp, Blk.RaidUser, new JsonObject
-			{
-				["now_point"] = 0, ["now_rank"] = 0, ["area_id"] = 0, ["combo_time"] = 0,
-				["start_time"] = "2000-01-01 00:00:00", ["end_time"] = "2000-01-01 00:00:00", ["raidboss_notifi_url"] = "",
-			});
-			block(resp, Blk.RaidRescueIds, new object[0]);
-		}
 
 		// ---- user ----
 

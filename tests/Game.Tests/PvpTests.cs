@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,20 +18,34 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		EngineHost.Reset();
 	}
 
-	// The start scene on a device of its own, run until Loading has loaded the master tables and
-	// game_start has given the player's data.
+	// The start scene on a device of its own, run until Loading has loaded the master tables,
+	// game_start has given the player's data and the Title scene stands.
 	void startLoaded(string device)
 	{
 		EngineHost.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "pvptests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
-		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene, 3000));
+		Assert.True(run(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene));
 	}
 
 	static bool run(Func<bool> until, int frames = 3000)
 	{
 		return StartScene.RunUntil(until, frames);
+	}
+
+	// A coroutine of the game's run to its end.
+	static void runCoroutine(System.Collections.IEnumerator routine)
+	{
+		bool done = false;
+		CoroutinePlayer.Instance.StartCoroutine(wrap(routine, () => done = true));
+		Assert.True(run(() => done));
+	}
+
+	static System.Collections.IEnumerator wrap(System.Collections.IEnumerator routine, Action end)
+	{
+		yield return CoroutinePlayer.Instance.StartCoroutine(routine);
+		end();
 	}
 
 	static void frames(int n)
@@ -40,7 +55,42 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		}
 	}
 
-	// The battle debug menu's Win: the enemy emptied and the battle flagged to end won.
+	// Free battle from the battle select: the entry, the polls of a search nobody answers, the
+	// ghost the server gives after the search times out, the battle, free_result and the result.
+	[Fact]
+	public void FreeBattleMatchingStepsFromEntryToGhostBattleAndResult()
+	{
+		startLoaded("pvp-free");
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
+		Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
+			&& Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
+		frames(5);
+		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
+		int prev_exp = GP.Instance.PlayerData.user_exp;
+		Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.FreeBattle);
+
+		// Entered: the search polls matching_update and stays Idle (no opponent).
+		Assert.True(run(() => Singleton<MatchingSystem>.Instance != null && Singleton<MatchingSystem>.Instance.IsNowMathing
+			&& Singleton<MatchingSystem>.Instance.NowUpdateCount > 1));
+		Assert.Equal(Param.Matching.eMatchingStatus.Idle, Singleton<MatchingSystem>.Instance.NowMatchingState);
+		Assert.Equal(BattleManager.eMode.FreeBattlePvP, BattleManager.BattleSetupParam.mode);
+
+		// Timed out: the ghost is the opponent.
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
+		Assert.Equal(BattleManager.eMode.FreeBattleGhost, BattleManager.BattleSetupParam.mode);
+		Assert.True(BattleManager.BattleSetupParam.is_last_battle_ghost_npc);
+		Assert.NotNull(BattleManager.BattleSetupParam.enemy_user);
+		Assert.Equal("Ghost", BattleManager.BattleSetupParam.enemy_user.user_name);
+
+		winBattle();
+		Assert.True(run(() => SceneBase.NowScene is Scene_FreeBattle && !SceneBase.IsTransitScene, 20000));
+		Assert.True(FreeBattleManager.NowResultParam.is_win);
+		Assert.True(FreeBattleManager.NowResultParam.get_exp > 0);
+		Assert.Equal(prev_exp + FreeBattleManager.NowResultParam.get_exp, GP.Instance.PlayerData.user_exp);
+	}
+
+	// The battle debug menu's Win: the enemy emptied and the battle flagged to end won; then taps
+	// until the battle has left.
 	static void winBattle()
 	{
 		Assert.True(run(() => Singleton<BattleManager>.Instance != null && Singleton<BattleManager>.Instance.Enemy != null && Singleton<BattleManager>.Instance.Player != null));
@@ -48,35 +98,185 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		m.Enemy.addHP(-999999);
 		m.DebugEndCode = BattleManager.eEndCode.Win;
 		m.IsYoerDebugEnd = true;
-	}
-
-	static void go(SceneBase.eScene scene)
-	{
-		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(scene, SceneBase.eFadeType.All));
-	}
-
-	[Fact]
-	public void ExploreFree()
-	{
-		startLoaded("pvp-explore");
-		go(SceneBase.eScene.BattleSelect);
-		Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null && Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
-		frames(5);
-		GP.Instance.BattleCommon.matching_timeout_count = 1;
-		Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.FreeBattle);
 		int n = 0;
-		bool ok = run(() => {
-			if (++n % 300 == 0) Console.WriteLine("F" + n + " scene=" + SceneBase.NowScene + " ms=" + (Singleton<MatchingSystem>.Instance != null ? Singleton<MatchingSystem>.Instance.NowMatchingState + " now=" + Singleton<MatchingSystem>.Instance.IsNowMathing + " cnt=" + Singleton<MatchingSystem>.Instance.NowUpdateCount : "-") + " fbm=" + (Singleton<FreeBattleManager>.Instance != null ? "" + Singleton<FreeBattleManager>.Instance.NowState : "-"));
-			return SceneBase.NowScene is Scene_Battle; }, 20000);
-		Assert.True(ok);
-		Console.WriteLine("MODE " + BattleManager.BattleSetupParam.mode);
-		winBattle();
-		n = 0;
-		ok = run(() => {
-			if (++n % 300 == 0) Console.WriteLine("F" + n + " scene=" + SceneBase.NowScene + " bm=" + (Singleton<BattleManager>.Instance != null ? "" + (BattleManager.eState)Singleton<BattleManager>.Instance.NowState : "-") + " fbm=" + (Singleton<FreeBattleManager>.Instance != null ? "" + Singleton<FreeBattleManager>.Instance.NowState : "-"));
-			return SceneBase.NowScene is Scene_FreeBattle && !SceneBase.IsTransitScene; }, 20000);
-		Assert.True(ok);
-		frames(300);
-		Console.WriteLine("RESULT win=" + FreeBattleManager.NowResultParam.is_win + " exp=" + FreeBattleManager.NowResultParam.get_exp + " pt=" + FreeBattleManager.NowResultParam.get_upgrade_pt);
+		run(() => {
+			n++;
+			if (n % 30 == 0) EngineHost.SetMouse(true, Vector3.zero);
+			if (n % 30 == 2) EngineHost.SetMouse(false, Vector3.zero);
+			return !(SceneBase.NowScene is Scene_Battle);
+		}, 20000);
+	}
+
+	// The coliseum's deck rules, judged on the player's coliseum deck.
+	[Fact]
+	public void ColiseumEnterJudgeRulesOnTheColiseumDeck()
+	{
+		startLoaded("pvp-coliseum");
+		runCoroutine(NetworkUtility.sendGetColiseumInfo());
+		Param.Coliseum.ColiseumData col = GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1);
+		Assert.NotNull(col);
+		Param.User.User user = GP.Instance.PlayerData;
+		Param.User.UserDeck deck = user.getDeck((int)Param.Common.eDeckType.Coliseum);
+		Assert.NotNull(deck);
+		int card_id = user.getCard(deck.user_deck_card[0].user_card_id).card_id;
+		int cost = deck.user_deck_card.Sum(c => { Param.Card.CardData d; GP.Instance.getCardData(user.getCard(c.user_card_id).card_id, out d); return d.cost; });
+
+		Func<int, int, bool> judge = (type, value) => {
+			col.coliseum_deck_rule = new[] { new Param.Coliseum.ColiseumEnterJudgeData { deck_rule_type = type, deck_rule_value = value } };
+			return GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id);
+		};
+		Assert.True(judge(25, card_id));	// the card must be in the deck
+		Assert.False(judge(25, 999999));
+		Assert.False(judge(26, card_id));	// the card must not be in the deck
+		Assert.True(judge(26, 999999));
+		Assert.True(judge(15, cost));		// deck cost at most
+		Assert.False(judge(15, cost - 1));
+		Assert.True(judge(16, cost));		// deck cost at least
+		Assert.False(judge(16, cost + 1));
+
+		col.coliseum_deck_rule = new Param.Coliseum.ColiseumEnterJudgeData[0];
+		Assert.True(GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id));
+	}
+
+	// A turn's data packed for the matching packets and back.
+	[Fact]
+	public void BattleDataSerializesAndDeserializes()
+	{
+		Param.Matching.BattleUpdateData turn = new Param.Matching.BattleUpdateData();
+		turn.numbers = new[] { 3, 7, 1 };
+		turn.cards = new[] { 11, 12, 13 };
+		turn.card_lvs = new[] { 1, 2, 3 };
+		turn.now_rest_time = 12.5f;
+		turn.debug_end_code = 2;
+
+		string packed = NetworkUtility.serializeBattleData(turn, Param.Matching.eBattleUpdateType.Battling, "attack");
+		Assert.DoesNotContain(",", packed);
+		Assert.DoesNotContain("|", packed);
+
+		Param.Matching.BattleDataEx ex = NetworkUtility.deserializeBattleData(packed);
+		Assert.Equal((int)Param.Matching.eBattleUpdateType.Battling, ex.type);
+		Assert.Equal("attack", ex.comment);
+		Param.Matching.BattleUpdateData back = (Param.Matching.BattleUpdateData)NetworkUtility.deserializeBinary<Param.Matching.BattleUpdateData>(ex.binary);
+		Assert.Equal(turn.numbers, back.numbers);
+		Assert.Equal(turn.cards, back.cards);
+		Assert.Equal(turn.card_lvs, back.card_lvs);
+		Assert.Equal(12.5f, back.now_rest_time);
+		Assert.Equal(2, back.debug_end_code);
+	}
+
+	// The friend search's level (five either side, from 1), name and follower parameters, as the
+	// server answers them.
+	[Fact]
+	public void FriendSearchSendsLevelRangeNameAndFollowers()
+	{
+		string rival = "Rival" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		startLoaded("pvp-friend-rival");
+		runCoroutine(NetworkUtility.sendUserEntry(rival, null));
+		Assert.False(Main.IsLastNetworkError);
+
+		startLoaded("pvp-friend-me");
+		FriendManager mng = new GameObject("friend_mng").AddComponent<FriendManager>();
+		Func<Param.Common.eFriendSearchType, string, bool, bool> found = (type, text, follower) => {
+			runCoroutine(mng.getSearchFriendData(type, text, follower));
+			return mng.LastSearchFriendDatas.Any(f => f.user_name == rival);
+		};
+		Assert.True(found(Param.Common.eFriendSearchType.Lv, "3", false));		// 1 to 8 holds level 1
+		Assert.False(found(Param.Common.eFriendSearchType.Lv, "20", false));	// 15 to 25 doesn't
+		Assert.True(found(Param.Common.eFriendSearchType.Auto, "", false));
+		Assert.True(found(Param.Common.eFriendSearchType.UserName, rival, false));
+		Assert.False(found(Param.Common.eFriendSearchType.UserName, rival + "x", false));
+		Assert.False(found(Param.Common.eFriendSearchType.UserName, rival, true));	// not a follower
+	}
+
+	// The raid bonus points of each judge of the shipped bonus ratios (1: damage percent modulo 10
+	// times 2, 2: first three hits 5, 3: every third challenge 1, 4: boss defeated 20).
+	[Fact]
+	public void RaidbossContributionJudgesSumTheirPoints()
+	{
+		startLoaded("pvp-raid-points");
+		Param.Quest.QuestNPC npc = new Param.Quest.QuestNPC();
+		npc.hp = 1000;
+		RaidbossContributionManager.InData all = new RaidbossContributionManager.InData();
+		all.raidboss_npc = npc;
+		all.now_sum_damage = 250;	// 25 % -> 5 -> 10 points
+		all.is_first_3hit = true;
+		all.now_battle_count = 3;
+		all.is_dead_boss = true;
+		Assert.Equal(10f + 5f + 1f + 20f, RaidbossContributionManager.calcResult(all).sum_point);
+
+		RaidbossContributionManager.InData none = new RaidbossContributionManager.InData();
+		none.raidboss_npc = npc;
+		none.now_sum_damage = 0;
+		none.now_battle_count = 2;
+		Assert.Equal(0f, RaidbossContributionManager.calcResult(none).sum_point);
+	}
+
+	// The raid's combo attack factor (combo table rows 5/10/999) and the raid area's stronger card.
+	[Fact]
+	public void RaidComboFacterAndSPAttackCardFacter()
+	{
+		startLoaded("pvp-raid-facter");
+		Assert.Equal(0.1f, GP.Instance.calcRaidBossComboAtkFacter(2));
+		Assert.Equal(0.1f, GP.Instance.calcRaidBossComboAtkFacter(5));
+		Assert.Equal(0.2f, GP.Instance.calcRaidBossComboAtkFacter(6));
+		Assert.Equal(0.3f, GP.Instance.calcRaidBossComboAtkFacter(5000));
+
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		Assert.Equal(3, GP.Instance.RaidBossUserInfo.area_id);
+		Assert.Equal(1.5f, GP.Instance.getRaidbossSPAttackCardFacter(1));
+		Assert.Equal(1.0f, GP.Instance.getRaidbossSPAttackCardFacter(2));
+	}
+
+	// A won quest of the raid area finds the raid boss; damage stays on it until it is defeated,
+	// which pays its bonus.
+	[Fact]
+	public void RaidBossAppearsAfterARaidAreaQuestKeepsDamageAndPaysOnDefeat()
+	{
+		startLoaded("pvp-raid-boss");
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		Assert.True(GP.Instance.IsExistsRaidBossArea);
+		Assert.Null(GP.Instance.NowRaidBossInfo);
+
+		Param.Quest.QuestData quest;
+		Assert.True(GP.Instance.getQuestData(3001, out quest));
+		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
+		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
+		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
+		won.area_id = quest.area_id;
+		won.quest_id = quest.quest_id;
+		won.result_id = 1;
+		runCoroutine(NetworkUtility.sendRaidbossAreaNormalResultQuest(won));
+		Param.RaidBoss.RaidBossInfo boss = GP.Instance.NowRaidBossInfo;
+		Assert.NotNull(boss);
+		Assert.Equal(0, boss.boss_state);
+		Assert.Equal(1, boss.raid_boss_type);
+		Assert.Equal(3000, boss.boss_hp);	// its quest NPC's HP
+
+		runCoroutine(NetworkUtility.sendRaidbossQuestStart(boss.raid_boss_unique_id, boss.raid_boss_type));
+		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.NowRaidBossInfo.raid_boss_unique_id);
+		runCoroutine(NetworkUtility.sendResultRaidbossQuest(raidResult(boss, 1200, false)));
+		Assert.Equal(1800, GP.Instance.NowRaidBossInfo.boss_hp);
+		Assert.Equal(0, GP.Instance.NowRaidBossInfo.boss_state);
+		Assert.Equal(1200, GP.Instance.RaidBossUserInfo.now_point);
+		Assert.Null(GP.Instance.LastRaidBossBonus.FirstOrDefault());
+
+		runCoroutine(NetworkUtility.sendResultRaidbossQuest(raidResult(boss, 1800, true)));
+		Assert.Equal(0, GP.Instance.NowRaidBossInfo.boss_hp);
+		Assert.Equal(1, GP.Instance.NowRaidBossInfo.boss_state);
+		Assert.Single(GP.Instance.LastRaidBossBonus);
+		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.LastRaidBossBonus[0].raid_boss_unique_id);
+	}
+
+	static Param.RaidBoss.RaidbossResultInData raidResult(Param.RaidBoss.RaidBossInfo boss, int damage, bool win)
+	{
+		Param.RaidBoss.RaidbossResultInData indat = new Param.RaidBoss.RaidbossResultInData();
+		indat.raid_boss_unique_id = boss.raid_boss_unique_id;
+		indat.quest_id = boss.raid_boss_type;
+		indat.is_win = win;
+		indat.result_id = 1;
+		indat.now_damage = damage;
+		indat.now_log = string.Empty;
+		indat.sheld_numbers = "1,2,3";
+		return indat;
 	}
 }
