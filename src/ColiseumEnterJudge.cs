@@ -183,7 +183,7 @@ public class ColiseumEnterJudge : MonoBehaviour {
 				for (j = 0; j < import_cards.Count; j++) {
 					if (judge_code == import_cards[j].card_id) return true;
 				}
-				break;
+				return false;
 			default:
 				int k;
 				for (k = 0; k < import_cards.Count; k++) {
