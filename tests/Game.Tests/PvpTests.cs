@@ -267,6 +267,76 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.LastRaidBossBonus[0].raid_boss_unique_id);
 	}
 
+	static void click(GameObject go)
+	{
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+	}
+
+	// The coliseum from the battle select: its detail's OK and the entry dialog, the entry (a
+	// ticket), the ghost after the search, the rival, the battle, and coliseum_result's screen.
+	[Fact]
+	public void ColiseumEntryTakesATicketFightsTheGhostAndShowsTheResult()
+	{
+		startLoaded("pvp-coliseum-run");
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
+		Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
+			&& Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
+		frames(5);
+		GP.Instance.BattleCommon.matching_timeout_count = 1;
+		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
+		Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.Coliseum);
+		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && !SceneBase.IsTransitScene));
+		Assert.True(run(() => Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.ColiseumDetail));
+		frames(60);
+		click(Singleton<StaticUI>.Instance.MainMenu.getBtnObject(Menu_Main.eBtn.OK));
+		Assert.True(run(() => Singleton<StaticUI>.Instance.getCommonDialog() != null));
+		frames(10);
+		click(Singleton<StaticUI>.Instance.getCommonDialog().transform.Find("Button_ok").gameObject);
+
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
+		Assert.Equal(BattleManager.eMode.ColiseumGhost, BattleManager.BattleSetupParam.mode);
+		Assert.Equal(tickets - 1, GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type));
+		winBattle();
+		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
+			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
+		Assert.True(ColiseumManager.NowResultParam.IsWin);
+	}
+
+	// A battle against a one-sided friend's deck (no live friend), sent as friend_one_side_result,
+	// back to the friend list.
+	[Fact]
+	public void FriendBattleWithoutTheFriendOnlineIsAgainstTheFriendsDeck()
+	{
+		string rival = "Pal" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		startLoaded("pvp-fb-rival");
+		runCoroutine(NetworkUtility.sendUserEntry(rival, null));
+
+		startLoaded("pvp-fb-me");
+		FriendManager mng = new GameObject("friend_mng").AddComponent<FriendManager>();
+		runCoroutine(mng.getSearchFriendData(Param.Common.eFriendSearchType.UserName, rival, false));
+		runCoroutine(NetworkUtility.sendAddFriend(mng.LastSearchFriendDatas.Single(f => f.user_name == rival).user_id));
+		runCoroutine(NetworkUtility.sendGetFriendList(0, 50));
+		Param.User.UserFriend friend = GP.Instance.LastFriendList.Single(f => f.user_name == rival);
+		Assert.True(friend.isFriend());
+		UnityEngine.Object.Destroy(mng.gameObject);
+
+		FriendManager.NowSetupParam = new FriendManager.SetupParam();
+		FriendManager.NowSetupParam.LastGetMP = 5;
+		FriendBattleManager.setupNPCFriendBattle(friend);
+		Assert.True(BattleManager.BattleSetupParam.is_last_friend_battle_oneside);
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Battle, SceneBase.eFadeType.All));
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle && !SceneBase.IsTransitScene, 5000));
+		Assert.Equal(BattleManager.eMode.FriendBattleGhost, BattleManager.BattleSetupParam.mode);
+		Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
+		winBattle();
+		Assert.True(run(() => SceneBase.NowScene is Scene_Friend && !SceneBase.IsTransitScene, 20000));
+		Assert.False(Main.IsLastNetworkError);
+	}
+
 	static Param.RaidBoss.RaidbossResultInData raidResult(Param.RaidBoss.RaidBossInfo boss, int damage, bool win)
 	{
 		Param.RaidBoss.RaidbossResultInData indat = new Param.RaidBoss.RaidbossResultInData();
@@ -280,3 +350,4 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		return indat;
 	}
 }
+
