@@ -60,6 +60,12 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void FreeBattleMatchingStepsFromEntryToGhostBattleAndResult()
 	{
+		// Another stored player, whose deck the server makes the ghost of.
+		string rival = "Ghost" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		startLoaded("pvp-free-rival");
+		runCoroutine(NetworkUtility.sendUserEntry(rival, null));
+		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Blue, 0));
+
 		startLoaded("pvp-free");
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
 		Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
@@ -80,7 +86,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(BattleManager.eMode.FreeBattleGhost, BattleManager.BattleSetupParam.mode);
 		Assert.True(BattleManager.BattleSetupParam.is_last_battle_ghost_npc);
 		Assert.NotNull(BattleManager.BattleSetupParam.enemy_user);
-		Assert.Equal("Ghost", BattleManager.BattleSetupParam.enemy_user.user_name);
+		Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
 
 		winBattle();
 		Assert.True(run(() => SceneBase.NowScene is Scene_FreeBattle && !SceneBase.IsTransitScene, 20000));
