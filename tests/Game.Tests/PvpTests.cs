@@ -343,6 +343,56 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.False(Main.IsLastNetworkError);
 	}
 
+	// The finder wins a raid area quest; a player who follows the finder sees the boss in the
+	// RaidBoss scene's rescue list, opens it, starts the battle, wins, and raid_boss_quest_result
+	// takes the boss down.
+	[Fact]
+	public void RaidBossRescueListToBattleDefeatsTheFriendsBoss()
+	{
+		string finder = "Finder" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		startLoaded("pvp-raid-finder");
+		runCoroutine(NetworkUtility.sendUserEntry(finder, null));
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		Param.Quest.QuestData quest;
+		Assert.True(GP.Instance.getQuestData(3002, out quest));
+		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
+		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
+		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
+		won.area_id = quest.area_id;
+		won.quest_id = quest.quest_id;
+		won.result_id = 1;
+		runCoroutine(NetworkUtility.sendRaidbossAreaNormalResultQuest(won));
+		int boss_id = GP.Instance.NowRaidBossInfo.raid_boss_unique_id;
+
+		startLoaded("pvp-raid-helper");
+		FriendManager mng = new GameObject("friend_mng").AddComponent<FriendManager>();
+		runCoroutine(mng.getSearchFriendData(Param.Common.eFriendSearchType.UserName, finder, false));
+		runCoroutine(NetworkUtility.sendAddFriend(mng.LastSearchFriendDatas.Single(f => f.user_name == finder).user_id));
+		UnityEngine.Object.Destroy(mng.gameObject);
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		Assert.Equal(1, GP.Instance.getRaidbossRescueCount());
+
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.RaidBoss, SceneBase.eFadeType.All));
+		Assert.True(run(() => SceneBase.NowScene is Scene_RaidBoss && !SceneBase.IsTransitScene && Singleton<RaidBossManager>.Instance != null));
+		Assert.True(run(() => GameObject.Find("rescue_000") != null));
+		frames(10);
+		click(GameObject.Find("rescue_000"));
+		Assert.True(run(() => Singleton<RaidBossManager>.Instance.LastSelectRaidBoss != null && GameObject.Find("BTN_QuestInfo") != null));
+		Assert.Equal(boss_id, Singleton<RaidBossManager>.Instance.LastSelectRaidBoss.raid_boss_unique_id);
+		frames(10);
+		click(GameObject.Find("BTN_QuestInfo"));
+		Assert.True(run(() => GameObject.Find("BTN_Start") != null));
+		frames(10);
+		click(GameObject.Find("BTN_Start"));
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle && !SceneBase.IsTransitScene, 5000));
+		Assert.Equal(BattleManager.eMode.Raidboss_Quest, BattleManager.BattleSetupParam.mode);
+		winBattle();
+		Assert.True(SceneBase.NowScene is Scene_BattleResult);
+		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
+		Assert.Equal(0, GP.Instance.NowRaidBossInfos[0].boss_hp);
+		Assert.Single(GP.Instance.LastRaidBossBonus);
+	}
+
 	static Param.RaidBoss.RaidbossResultInData raidResult(Param.RaidBoss.RaidBossInfo boss, int damage, bool win)
 	{
 		Param.RaidBoss.RaidbossResultInData indat = new Param.RaidBoss.RaidbossResultInData();
