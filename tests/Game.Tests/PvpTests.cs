@@ -228,7 +228,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(0.3f, GP.Instance.calcRaidBossComboAtkFacter(5000));
 
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
-		Assert.Equal(3, GP.Instance.RaidBossUserInfo.area_id);
+		Assert.Equal(5, GP.Instance.RaidBossUserInfo.area_id);
 		Assert.Equal(1.5f, GP.Instance.getRaidbossSPAttackCardFacter(1));
 		Assert.Equal(1.0f, GP.Instance.getRaidbossSPAttackCardFacter(2));
 	}
@@ -244,7 +244,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Null(GP.Instance.NowRaidBossInfo);
 
 		Param.Quest.QuestData quest;
-		Assert.True(GP.Instance.getQuestData(3001, out quest));
+		Assert.True(GP.Instance.getQuestData(5001, out quest));
 		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
 		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
 		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
@@ -354,7 +354,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendUserEntry(finder, null));
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
 		Param.Quest.QuestData quest;
-		Assert.True(GP.Instance.getQuestData(3002, out quest));
+		Assert.True(GP.Instance.getQuestData(5001, out quest));
 		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
 		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
 		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
