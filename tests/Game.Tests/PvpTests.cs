@@ -26,7 +26,9 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		string data = Path.Combine(Path.GetTempPath(), "pvptests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
-		Assert.True(run(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene));
+		// The scene and GP of an earlier test are destroyed (null) but still referenced by the statics.
+		Assert.True(run(() => SceneBase.NowScene != null && SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene
+			&& GP.Instance != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading));
 	}
 
 	static bool run(Func<bool> until, int frames = 3000)
