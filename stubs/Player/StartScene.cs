@@ -75,6 +75,7 @@ public static class StartScene
 
 		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
 
+		// No clips: the sounds are loaded by name (and play silently).
 		GameObject sound = new GameObject("Sound");
 		sound.SetActive(false);
 		Sound sound_system = sound.AddComponent<Sound>();
