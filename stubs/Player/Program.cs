@@ -124,6 +124,12 @@ public static class Commands
 	/// </summary>
 	public static void Tap(string name)
 	{
+		// A GUI button (the debug menu's) with that label drawn in the last frame: press it.
+		if (GameObject.Find(name) == null && EngineHost.GuiButtonDrawn(name)) {
+			EngineHost.PendingGuiClick = name;
+			EngineHost.Frame();
+			return;
+		}
 		GameObject go = TapMissing.Find(name) ?? find(name);
 		if (go == null) {
 			return;
@@ -175,6 +181,13 @@ public static class Commands
 	/// </summary>
 	public static void Type(string name, string text)
 	{
+		// No object of that name: the text goes to the next GUI text field drawn.
+		if (GameObject.Find(name) == null) {
+			EngineHost.PendingGuiText = text;
+			EngineHost.Frame();
+			EngineHost.PendingGuiText = null;
+			return;
+		}
 		GameObject go = find(name);
 		if (go == null) {
 			return;

@@ -61,6 +61,11 @@ public static class StartScene
 		// A non-release build, so no server list is fetched.
 		GameObject url_obj = new GameObject("URLObject");
 		url_obj.AddComponent<URLObject>().build_type_ = URLObject.eBuildType.MTX;
+		// A development build's scene also holds the debug menu's opener and the device monitor.
+		GameObject debug_menu = new GameObject("DebugMenuFactory");
+		debug_menu.AddComponent<GUIText>();
+		debug_menu.AddComponent<DebugMenuFactory>();
+		debug_menu.AddComponent<DeviceMonitor>();
 
 		// The fade prefab of FadeSystem.Instance is a blank placeholder here, without the
 		// FadeSystem it carries in the game: the scene holds one instead. Its serialized fields

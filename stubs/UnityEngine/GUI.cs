@@ -20,6 +20,7 @@ namespace UnityEngine
 
 		internal static bool Clicked(string label)
 		{
+			EngineHost.NoteGuiButton(label);
 			if (label == null || EngineHost.PendingGuiClick != label) return false;
 			EngineHost.PendingGuiClick = null;
 			return true;
