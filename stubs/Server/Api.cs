@@ -383,6 +383,7 @@ namespace Server
 				p.tutorial.tutorial_step = s;
 				p.tutorial.is_tutorial_clear = post.TryGetValue("is_tutorial_clear", out string c) && c == "1" ? 1 : (s >= 9 ? 1 : 0);
 				p.record["is_tutorial_clear"] = p.tutorial.is_tutorial_clear;
+				Console.WriteLine("  tutorial_step " + s + ", is_tutorial_clear " + p.tutorial.is_tutorial_clear);
 			}
 		}
 
