@@ -64,6 +64,7 @@ namespace UnityEngine
 			{ "select_number_", 3 },
 			{ "card_", 4 },
 			{ "point_", 999 },
+			{ "Button_", 10 },
 		};
 
 		// The game's numbered children ("card_set_point_000", "num_img_00", "select_number_1") stand
