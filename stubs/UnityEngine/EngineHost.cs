@@ -383,7 +383,9 @@ namespace UnityEngine
 			c.m_routine = routine;
 			c.m_methodName = methodName;
 			s_coroutines.Add(c);
+			c.m_starting = true;
 			Step(c);
+			c.m_starting = false;
 			return c;
 		}
 
@@ -480,7 +482,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in s_coroutines.ToArray())
 			{
-				if (c.m_owner == (object)owner && (methodName == null || c.m_methodName == methodName))
+				if (c.m_owner == (object)owner && (methodName == null || c.m_methodName == methodName) && !(methodName != null && c.m_starting))
 				{
 					c.m_stopped = true;
 					s_coroutines.Remove(c);

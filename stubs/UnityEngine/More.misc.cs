@@ -21,3 +21,14 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	// As in Unity, a coroutine is registered by name only once its first step (run inside StartCoroutine) has
+	// returned: StopCoroutine(name) called from that first step doesn't stop it (StaticUI.openPopupMenuRoutine
+	// calls closePopupMenu, which stops "openPopupMenuRoutine", before it waits for a choice).
+	public sealed partial class Coroutine
+	{
+		internal bool m_starting;
+	}
+}
