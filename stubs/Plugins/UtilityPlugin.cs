@@ -21,6 +21,7 @@ public static class UtilityPlugin
 	public static void copyClipboard(string text)
 	{
 		clipboard = text ?? string.Empty;
+		Debug.Log("[UtilityPlugin] copyClipboard " + clipboard);
 	}
 
 	public static string getClipboard()

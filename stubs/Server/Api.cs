@@ -246,7 +246,7 @@ namespace Server
 			p.device_id = device;
 			p.user_id = next_user_id++;
 			p.move_pass = makeCode(8);
-			p.friend_code = makeCode(10);
+			p.friend_code = makeCode(8);   // ExCodeState_InviteTop takes 8 letters or digits
 			p.entry_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 			p.now_hp = p.user_hp_max;
 			p.tickets[1] = 5;
