@@ -42,7 +42,10 @@ public class Menu_ExCodeItemListItem : MonoBehaviour {
 			}
 			else
 			{
-				setLabel(root, "item", GP.Instance.getPresentTextTypeString(gift.present_type, gift.value));
+				// Name and amount messages of the resource, as the mission rewards show them.
+				Present_Item.eResourceType type = Present_Item.ItemBase.calcItemType(gift.present_type, gift.value);
+				UserCtrlCodeStore.Instance.setUserCtrlCode(0, gift.value);
+				setLabel(root, "item", GP.getMsg(2401000 + (int)type) + " " + GP.getMsg(2410000 + (int)type));
 			}
 		}
 		NGUILibs.updateAllWidgetNGUI(root);

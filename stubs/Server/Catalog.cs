@@ -134,7 +134,7 @@ namespace Server
 			return new JsonObject
 			{
 				["item_code_id"] = ItemCodeId, ["start_time"] = "2000-01-01 00:00:00", ["end_time"] = "2099-12-31 23:59:59",
-				["msg_title"] = 0, ["msg_content"] = 0, ["limit_num"] = ItemCodeLimit,
+				["msg_title"] = 3410002, ["msg_content"] = 3410003, ["limit_num"] = ItemCodeLimit,   // messages the client ships
 				["item_list"] = new JsonArray(ItemCodeItems.Select(i => (JsonNode)new JsonObject { ["present_type"] = i.present_type, ["value"] = i.value }).ToArray()),
 			};
 		}
