@@ -139,14 +139,30 @@ namespace UnityEngine
 	public partial class TouchScreenKeyboard
 	{
 		public string text { get; set; }
-		public bool active { get; set; }
+		bool m_active;
 
-		// The desktop player has no on-screen keyboard: it opens with the text, done at once.
+		// Open until the host types a text (EngineHost.PendingGuiText, the Player's `type` on no object), which it takes.
+		public bool active
+		{
+			get
+			{
+				if (m_active && EngineHost.PendingGuiText != null)
+				{
+					text = EngineHost.PendingGuiText;
+					EngineHost.PendingGuiText = null;
+					m_active = false;
+				}
+				return m_active;
+			}
+			set { m_active = value; }
+		}
+
+		// The desktop player has no on-screen keyboard: it opens with the text and waits for the host's.
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline)
 		{
 			TouchScreenKeyboard k = new TouchScreenKeyboard();
 			k.text = text;
-			k.active = false;
+			k.active = true;
 			return k;
 		}
 	}
