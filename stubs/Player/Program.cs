@@ -177,7 +177,7 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// The text typed into the object's UIInput, then Enter.
+	/// The text typed into the object's UIInput, then Enter; on a UISlider, the value (0 to 1) it is slid to.
 	/// </summary>
 	public static void Type(string name, string text)
 	{
@@ -190,6 +190,24 @@ public static class Commands
 		}
 		GameObject go = find(name);
 		if (go == null) {
+			return;
+		}
+		// A slider the object holds (read without asking a placeholder for one, which would add it).
+		UISlider slider = null;
+		foreach (Component c in go.GetComponents<Component>()) {
+			if (c is UISlider) {
+				slider = (UISlider)c;
+			}
+		}
+		float value;
+		if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
+			// Pressed, moved to that value, released.
+			Vector3 pos = screenPos(go);
+			EngineHost.SetMouse(true, pos);
+			EngineHost.Frame();
+			slider.sliderValue = value;
+			EngineHost.SetMouse(false, pos);
+			EngineHost.Frame();
 			return;
 		}
 		UIInput input = go.GetComponent<UIInput>();
@@ -228,6 +246,10 @@ public static class Commands
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text)) {
 			sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		}
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider != null) {
+			sb.Append(' ').Append(slider.sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 		sb.Append('\n');
 		foreach (Transform child in t) {
