@@ -247,9 +247,10 @@ public static class Commands
 		if (label != null && !string.IsNullOrEmpty(label.text)) {
 			sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
 		}
-		UISlider slider = t.GetComponent<UISlider>();
-		if (slider != null) {
-			sb.Append(' ').Append(slider.sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		foreach (Component c in t.GetComponents<Component>()) {
+			if (c is UISlider) {
+				sb.Append(' ').Append(((UISlider)c).sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 		sb.Append('\n');
 		foreach (Transform child in t) {
