@@ -92,11 +92,6 @@ public static class StartScene
 			sound_system.bgm_clip.Add(new Sound.Data(clip));
 		}
 		sound_system.se_clip = new System.Collections.Generic.List<Sound.Data>();
-		// The scene's clip lists, in the order of the game's names: a placeholder clip each, so a
-		// played BGM is the last playing one (BattleState_Win sets its volume by that name).
-		foreach (string name in System.Enum.GetNames(typeof(Sound.eBGMRoot))) {
-			sound_system.bgm_clip.Add(new Sound.Data((AudioClip)Resources.Load("Sound/BGM/" + name, typeof(AudioClip))));
-		}
 		sound.SetActive(true);
 		// MessageSystem.Instance takes the scene's one first; the loaded prefab's would never wake
 		// (no Awake on an asset), leaving the navi character's messages undecoded and blank.
