@@ -124,6 +124,12 @@ public static class Commands
 	/// </summary>
 	public static void Tap(string name)
 	{
+		// A GUI button (the debug menu's) with that label drawn in the last frame: press it.
+		if (GameObject.Find(name) == null && EngineHost.GuiButtonDrawn(name)) {
+			EngineHost.PendingGuiClick = name;
+			EngineHost.Frame();
+			return;
+		}
 		GameObject go = TapMissing.Find(name) ?? find(name);
 		if (go == null) {
 			return;
@@ -171,12 +177,37 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// The text typed into the object's UIInput, then Enter.
+	/// The text typed into the object's UIInput, then Enter; on a UISlider, the value (0 to 1) it is slid to.
 	/// </summary>
 	public static void Type(string name, string text)
 	{
+		// No object of that name: the text goes to the next GUI text field drawn.
+		if (GameObject.Find(name) == null) {
+			EngineHost.PendingGuiText = text;
+			EngineHost.Frame();
+			EngineHost.PendingGuiText = null;
+			return;
+		}
 		GameObject go = find(name);
 		if (go == null) {
+			return;
+		}
+		// A slider the object holds (read without asking a placeholder for one, which would add it).
+		UISlider slider = null;
+		foreach (Component c in go.GetComponents<Component>()) {
+			if (c is UISlider) {
+				slider = (UISlider)c;
+			}
+		}
+		float value;
+		if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
+			// Pressed, moved to that value, released.
+			Vector3 pos = screenPos(go);
+			EngineHost.SetMouse(true, pos);
+			EngineHost.Frame();
+			slider.sliderValue = value;
+			EngineHost.SetMouse(false, pos);
+			EngineHost.Frame();
 			return;
 		}
 		UIInput input = go.GetComponent<UIInput>();
@@ -215,6 +246,11 @@ public static class Commands
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text)) {
 			sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		}
+		foreach (Component c in t.GetComponents<Component>()) {
+			if (c is UISlider) {
+				sb.Append(' ').Append(((UISlider)c).sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 		sb.Append('\n');
 		foreach (Transform child in t) {

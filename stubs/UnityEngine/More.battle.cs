@@ -72,6 +72,7 @@ namespace UnityEngine
 			{ "select_number_", 3 },
 			{ "card_", 4 },
 			{ "card", 5 },
+			{ "point_", 999 },
 			{ "Button_", 10 },		// the summons' one-draw and ten-draw buttons
 		};
 
