@@ -177,7 +177,7 @@ public class Menu_HaveCards : MonoBehaviour {
 
 		for(int i = 0;i < cards.Count;i++)
 		{
-			Transform locator = Libs.getChildGameObject(grid_, "card" + i.ToString("000")).transform;
+			Transform locator = Libs.getChildGameObject(grid_, "locator" + i.ToString("000")).transform;
 			CardCtrl.createCard(cards[i], locator, ResourcesPath.eCardTexType.Small, true);
 		}
 

@@ -144,6 +144,7 @@ namespace UnityEngine
 			s_time = 0;
 			s_realtime = 0;
 			s_timeScale = 1f;
+			Random.seed = 1;		// a reset world draws the same random numbers each time
 			s_deltaTime = 0;
 			s_mouseFeed.Clear();
 			s_mouseHeld = s_mouseDown = s_mouseUp = false;

@@ -33,7 +33,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		string data = Path.Combine(Path.GetTempPath(), "battletests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
-		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
 
 		// As QuestManager sets up a quest battle.
 		BattleManager.BattleSetupParam = new BattleManager.SetupParam();
@@ -197,6 +197,11 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 				end = b.getGameEndCode();
 				EngineHost.SetMouse(true, Vector3.zero);
 				EngineHost.SetMouse(false, Vector3.zero);
+				// A lost battle offers a continue: decline it.
+				GameObject no = GameObject.Find("Button_cancel");
+				if (no != null) {
+					no.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				}
 			}
 			if (b == null || b.Ctrls == null || b.NowTurnCtrl != b.Ctrls[BattleManager.eUser.Player] || b.NowState != (int)BattleManager.eState.Attack) {
 				return false;
