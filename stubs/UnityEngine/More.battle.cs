@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: a component a placeholder prefab gets on demand has its prefab references set (added by the battle branch).
+// Stand-in for the Unity engine: a component a placeholder prefab gets on demand has its prefab references set.
 using System;
 using System.Reflection;
 

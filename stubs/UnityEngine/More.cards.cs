@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject.Find from the Awake of a placeholder prefab's component finds the prefab's own missing child (added by the cards branch).
+// Stand-in for the Unity engine: GameObject.Find from the Awake of a placeholder prefab's component finds the prefab's own missing child.
 namespace UnityEngine
 {
 	public static partial class EngineHost

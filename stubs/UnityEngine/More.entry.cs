@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the host's view of the placeholder objects in the scene (added by the entry branch).
+// Stand-in for the Unity engine: the host's view of the placeholder objects in the scene.
 using System.Collections.Generic;
 
 namespace UnityEngine

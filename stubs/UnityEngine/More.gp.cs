@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: members the game's code needs that the engine files lack (added by the gp branch).
+// Stand-in for the Unity engine: members the game's code needs that the engine files lack.
 namespace UnityEngine
 {
 	public partial struct Vector3
