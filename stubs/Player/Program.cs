@@ -106,16 +106,40 @@ public static class Commands
 
 	static GameObject find(string name)
 	{
-		GameObject go = GameObject.Find(name);
+		GameObject go = name.EndsWith("*") ? findPrefix(name) : GameObject.Find(name);
 		if (go == null) {
 			Console.WriteLine("? no active object named " + name);
 		}
 		return go;
 	}
 
+	// Where the object is seen: through the camera it stands under (the UI's or the 3D one), else the main one.
+	// "a/b*": the first active child of a whose name starts with b (a card whose id the screen shows).
+	static GameObject findPrefix(string name)
+	{
+		int slash = name.LastIndexOf('/');
+		GameObject parent = slash > 0 ? GameObject.Find(name.Substring(0, slash)) : null;
+		string prefix = name.Substring(slash + 1).TrimEnd('*');
+		if (parent != null) {
+			foreach (Transform child in parent.transform) {
+				if (child.gameObject.activeInHierarchy && child.name.StartsWith(prefix)) {
+					return child.gameObject;
+				}
+			}
+		}
+		return null;
+	}
+
 	static Vector3 screenPos(GameObject go)
 	{
-		Camera cam = Camera.main;
+		Camera cam = null;
+		for (Transform t = go.transform.parent; t != null && cam == null; t = t.parent) {
+			// Read without asking a placeholder for one, which would add it.
+			foreach (Component c in t.GetComponents<Component>()) {
+				cam = cam ?? c as Camera;
+			}
+		}
+		cam = cam ?? Camera.main;
 		return cam != null ? cam.WorldToScreenPoint(go.transform.position) : go.transform.position;
 	}
 
@@ -130,7 +154,7 @@ public static class Commands
 			EngineHost.Frame();
 			return;
 		}
-		GameObject go = TapMissing.Find(name) ?? find(name);
+		GameObject go = (name.EndsWith("*") ? null : TapMissing.Find(name)) ?? find(name);
 		if (go == null) {
 			return;
 		}

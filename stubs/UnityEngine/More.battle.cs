@@ -46,11 +46,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Components that the code adds itself while something runs (a tween) and whose presence
-		// it asks about: a placeholder doesn't make them on demand.
+		// Components that the code adds itself and whose presence it asks about (a running tween,
+		// a battle result's card under the touch): a placeholder doesn't make them on demand.
 		static bool MadeOnDemand(Type type)
 		{
-			return type.Name != "iTween";
+			return type.Name != "iTween" && type.Name != "ResultCard";
 		}
 
 		static GameObject PlaceholderPrefab(string name)
@@ -100,6 +100,19 @@ namespace UnityEngine
 				max = 9;
 			}
 			return int.Parse(name.Substring(i)) <= max;
+		}
+
+		// The battle field of a prefab made for this code: its numbered points, each the stick its
+		// touch ray is cast at, stand side by side above the hand, on the RayRecever layer.
+		static void LayOutPlaceholder(Transform t)
+		{
+			const string point = "card_set_point_";
+			string name = t.m_gameObject.name;
+			if (name.StartsWith(point) && t.m_parent.m_gameObject.name == "CardFrame")
+			{
+				t.localPosition = new Vector3(int.Parse(name.Substring(point.Length)) * 2f, 4f, 0f);
+				t.m_gameObject.layer = LayerMask.NameToLayer("RayRecever");
+			}
 		}
 	}
 }

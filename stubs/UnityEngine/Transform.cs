@@ -176,6 +176,7 @@ namespace UnityEngine
 			Transform t = go.m_transform;
 			t.m_parent = this;
 			m_children.Add(t);
+			LayOutPlaceholder(t);
 			if (go.activeInHierarchy) EngineHost.ActivationChanged(go, true);
 			return t;
 		}
