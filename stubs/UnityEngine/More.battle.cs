@@ -113,6 +113,7 @@ namespace UnityEngine
 				t.localPosition = new Vector3(int.Parse(name.Substring(point.Length)) * 2f, 4f, 0f);
 				t.m_gameObject.layer = LayerMask.NameToLayer("RayRecever");
 			}
+			LayOutCardPlaceholder(t);
 		}
 	}
 }

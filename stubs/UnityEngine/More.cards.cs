@@ -30,3 +30,23 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public partial class Transform
+	{
+		// The card grid of a prefab made for this code: the numbered locators of a card list
+		// ("Cards/Grid/locator000") stand side by side below the screen's buttons (which sit at
+		// 0,0), each card's touch ray hitting its own.
+		static void LayOutCardPlaceholder(Transform t)
+		{
+			const string locator = "locator";
+			string name = t.m_gameObject.name;
+			int n;
+			if (name.StartsWith(locator) && t.m_parent.m_gameObject.name == "Grid" && int.TryParse(name.Substring(locator.Length), out n))
+			{
+				t.localPosition = new Vector3(n * 2f, -2f, 0f);
+			}
+		}
+	}
+}
