@@ -52,6 +52,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 		}
 		yield return StartCoroutine(Singleton<StaticUI>.Instance.setupHaveCards());
 		StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
+		StaticUI.Instance.MainMenu.OnClick += onClickBottomBtn;
 		updateMembers();
 	}
 
@@ -66,6 +67,43 @@ public class Menu_CardEditMember : MonoBehaviour {
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}
+		if(Singleton<StaticUI>.Instance != null)
+		{
+			StaticUI.Instance.MainMenu.OnClick -= onClickBottomBtn;
+		}
+	}
+
+	/// <summary>
+	/// The bottom menu's OK ("Decide") acts as on the deck list: this menu and the card list
+	/// close, then the card menu, which sends the changed decks.
+	/// </summary>
+	private void onClickBottomBtn(int idx)
+	{
+		if(idx != (int)Menu_Main.eBtn.OK || StaticUI.Instance.CloseCardMenuCB == null)
+		{
+			return;
+		}
+		Singleton<StaticUI>.Instance.endHaveCards();
+		StaticUI.Instance.destroyCardMenu(StaticUI.eCardMenu.MemberChange);
+		StaticUI.Instance.CloseCardMenuCB(idx);
+	}
+
+	/// <summary>
+	/// In tutorial phase 6 a changed member turns the bottom menu's OK (locked by the deck list)
+	/// back on, with the touch guide moved onto it.
+	/// </summary>
+	private void guideTutorialDecide()
+	{
+		if(Tutorial.TutorialManager.getNowMainPhase() != Tutorial.eMainPhase.Phase6)
+		{
+			return;
+		}
+		StaticUI.Instance.MainMenu.setEnableButton(Menu_Main.eBtn.OK, true);
+		GameObject panel = new GameObject();
+		panel.transform.localPosition = Tutorial.TutorialManager.getTutorialMenuPos(Tutorial.eTutorialMenuPos.Decide);
+		Libs.bindTransform(transform, panel.transform);
+		Tutorial.TutorialManager.clearTutorialMenu();
+		Tutorial.TutorialManager.addTutorialMenu(Tutorial.eAnim.AnimTouch, panel.transform);
 	}
 
 	private Param.User.UserDeck getDeck()
@@ -93,6 +131,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 				itr.user_card_id = 0;
 				Sound.Instance.playSE(Sound.eSERoot.SE001);
 				updateMembers();
+				guideTutorialDecide();
 				return;
 			}
 		}
@@ -103,6 +142,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 				itr.user_card_id = id;
 				Sound.Instance.playSE(Sound.eSERoot.SE001);
 				updateMembers();
+				guideTutorialDecide();
 				return;
 			}
 		}
