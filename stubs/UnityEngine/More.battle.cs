@@ -42,6 +42,10 @@ namespace UnityEngine
 							if (arr[i] == null) arr[i] = PlaceholderPrefab(name + "." + i);
 						}
 					}
+					else
+					{
+						FillPrefabList(c, f, name);
+					}
 				}
 			}
 		}

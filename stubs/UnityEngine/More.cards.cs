@@ -50,3 +50,35 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public sealed partial class GameObject
+	{
+		// A serialized list of entries that each name a prefab (ArrangementObject.Prefab: the
+		// rarity stars a card's detail lines up) holds one such entry on a prefab made for this
+		// code: an unset list gets one new entry with blank placeholder prefabs.
+		static void FillPrefabList(Component c, System.Reflection.FieldInfo f, string name)
+		{
+			System.Type t = f.FieldType;
+			if (!t.IsGenericType || t.GetGenericTypeDefinition() != typeof(System.Collections.Generic.List<>) || f.GetValue(c) != null)
+			{
+				return;
+			}
+			System.Type item = t.GetGenericArguments()[0];
+			System.Reflection.FieldInfo[] prefabs = System.Array.FindAll(item.GetFields(), x => x.FieldType == typeof(GameObject));
+			if (!item.IsClass || prefabs.Length == 0 || item.GetConstructor(System.Type.EmptyTypes) == null)
+			{
+				return;
+			}
+			object entry = System.Activator.CreateInstance(item);
+			foreach (System.Reflection.FieldInfo p in prefabs)
+			{
+				p.SetValue(entry, PlaceholderPrefab(name + "." + p.Name));
+			}
+			System.Collections.IList list = (System.Collections.IList)System.Activator.CreateInstance(t);
+			list.Add(entry);
+			f.SetValue(c, list);
+		}
+	}
+}
