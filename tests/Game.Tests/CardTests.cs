@@ -47,66 +47,107 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		StartScene.RunIdle();
 	}
 
-	// The have-cards list in a row, as its prefab's grid lays it out (placeholders sit at 0,0).
-	static void layoutHaveCards()
+	// The Player's command lines, each run to idle (docs/jobs-cards.md's scripts).
+	static void play(params string[] lines)
 	{
-		Transform grid = StaticUI.Menu_HaveCards.transform.Find("Cards/Grid");
-		for (int i = 0; i < grid.childCount; i++) {
-			grid.GetChild(i).localPosition = new Vector3(i * 2, 0, 0);
+		foreach (string line in lines) {
+			Assert.True(Commands.Run(line));
 		}
 	}
 
 	// A tap, then frames until the game is idle again (as the Player runs a tap line).
 	static void tap(string name)
 	{
-		Commands.Tap(name);
-		StartScene.RunIdle();
+		play("tap " + name);
 	}
 
-	// A tap on the have-cards list's card of the user card id.
+	// The first visit's one-shot hint (a navigator line) is closed.
+	static void closeHint()
+	{
+		play("tap next_collider", "tap next_collider");
+	}
+
+	// A new player entered from the Player's title, its tutorial cleared as the game posts it
+	// and the given cards added, then started again onto the quest map (docs/jobs-cards.md).
+	void startOnQuestMap(string device, Tutorial.eMainPhase phase, params int[] card_ids)
+	{
+		EngineHost.Reset();
+		string data = Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
+		for (int pass = 0; pass < 2; pass++) {
+			EngineHost.Reset();
+			StartScene.Build("127.0.0.1:" + server_.Port, device, data);
+			Main.startConnectCB();
+			Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene, 3000));
+			Assert.True(StartScene.RunIdle());
+			if (pass == 0) {
+				play("tap BTN_NormalPlay", "tap skip", "type Input_name Cardy", "tap BTN_decide", "tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok");
+				Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
+				run(Tutorial.TutorialManager.setTutorialStep(phase));
+				if (card_ids.Length > 0) {
+					run(NetworkUtility.sendDebugAddCards(card_ids));
+				}
+			}
+		}
+		play("tap BTN_NormalPlay");
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
+		if (phase == Tutorial.eMainPhase.End) {
+			// The information page, then the world map's navigator line.
+			play("tap BTN_close", "tap next_collider");
+		}
+	}
+
+	// The user card id of the card added last.
+	static int lastCard()
+	{
+		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
+		return cards[cards.Length - 1].user_card_id;
+	}
+
+	// A tap on the have-cards list's card of the user card id: on its grid locator.
 	static void tapCard(int user_card_id)
 	{
-		layoutHaveCards();
 		CardMenu.CardData card = StaticUI.Menu_CardCtrl.AllCardInsts.Find(c => c.user_card.user_card_id == user_card_id);
-		Commands.Tap(card.card_inst.transform.parent.name);
+		tap(card.card_inst.transform.parent.name);
 	}
 
+	// The text of the open dialog.
+	static string dialogText()
+	{
+		return Singleton<StaticUI>.Instance.getCommonDialog().transform.Find("text").GetComponent<UILabel>().text;
+	}
+
+	// From the quest map's card popup: a rare card outside the decks is tapped, the sale's
+	// dialog warns of the rare card, sell_user_card pays its price.
 	[Fact]
 	public void SaleSellsATappedCardOutsideTheDecks()
 	{
-		startLoaded("sale");
-		run(NetworkUtility.sendDebugAddCard(2));
-		Param.User.User user = GP.Instance.PlayerData;
-		Param.User.UserCard card = user.user_cards[user.user_cards.Length - 1];
-		int gp = user.growth_point;
-		openCardMenu(Param.Common.eCardMenu.Sell);
+		startOnQuestMap("sale", Tutorial.eMainPhase.End, 2);
+		int card = lastCard(), gp = GP.Instance.PlayerData.growth_point;
+		play("tap BTN_Card", "tap BTN_SellCard");
+		closeHint();
 
-		tapCard(card.user_card_id);
-		Console.WriteLine("SALE " + string.Join(",", Singleton<CardManager>.Instance.Menu_CardSale.getSaleCardList() ?? new System.Collections.Generic.List<int>()));
-		Commands.Tap("BTN_Sale");
-		StartScene.RunIdle();
-		Console.WriteLine(Commands.Show());
-		Commands.Tap("Button_ok");
-		StartScene.RunIdle();
-		Console.WriteLine(Commands.Show());
-		Assert.Null(GP.Instance.PlayerData.getCard(card.user_card_id));
+		tapCard(card);
+		tap("BTN_Sale");
+		Assert.Contains(GP.getMsg(1600002), dialogText());
+		tap("Button_ok");
+
+		Assert.Null(GP.Instance.PlayerData.getCard(card));
 		Assert.Equal(gp + 150, GP.Instance.PlayerData.growth_point);
 	}
 
 	[Fact]
 	public void PowerUpRaisesTheTappedCardALevelPerTap()
 	{
-		startLoaded("powerup");
-		openCardMenu(Param.Common.eCardMenu.PowerUp);
-		Param.User.UserCard card = GP.Instance.PlayerData.getCard(1);
+		startOnQuestMap("powerup", Tutorial.eMainPhase.End);
 		int gp = GP.Instance.PlayerData.growth_point;
+		play("tap BTN_Card", "tap BTN_PowerUp");
 
 		tapCard(1);
 		tapCard(1);
-		Commands.Tap("BTN_OK");
-		StartScene.RunIdle();
+		tap("BTN_OK");
 
-		// Card 1 (exp column 0): level 3 needs 40 exp, paid in growth points.
+		// Card 1 (exp column 0): level 3 needs 40 exp, paid in growth points; back on the map.
+		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		Assert.Equal(gp - 40, GP.Instance.PlayerData.growth_point);
 		Assert.Equal(40, GP.Instance.PlayerData.getCard(1).card_exp);
 		Assert.Equal(3, GP.Instance.PlayerData.getCard(1).lv);
@@ -115,20 +156,17 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void CombineRaisesTheBaseLimitLevelBySameCardMaterials()
 	{
-		startLoaded("combine");
-		run(NetworkUtility.sendDebugAddCards(new[] { 1, 1 }));
-		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
-		int m1 = cards[cards.Length - 2].user_card_id, m2 = cards[cards.Length - 1].user_card_id;
+		startOnQuestMap("combine", Tutorial.eMainPhase.End, 1, 1);
+		int m2 = lastCard(), m1 = m2 - 1;
 		int limit = GP.Instance.PlayerData.getCard(1).limit_level;
-		openCardMenu(Param.Common.eCardMenu.Combine);
+		play("tap BTN_Card", "tap BTN_Combine");
+		closeHint();
 
 		tapCard(1);
 		tapCard(m1);
 		tapCard(m2);
-		Commands.Tap("BTN_CombineOK");
-		StartScene.RunIdle();
-		Commands.Tap("Button_ok");
-		StartScene.RunIdle();
+		tap("BTN_CombineOK");
+		tap("Button_ok");
 
 		Assert.Equal(GP.Instance.getCardDefaultLimitLV(1), limit);
 		Assert.Equal(limit + 2 * AppliConstants.COMBINE_UP_LV_SAME, GP.Instance.PlayerData.getCard(1).limit_level);
@@ -140,21 +178,18 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void InstructionPassesTheTeachersLeaderSkillToTheStudent()
 	{
-		startLoaded("instruction");
-		run(NetworkUtility.sendDebugAddCard(3));
-		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
-		int teacher = cards[cards.Length - 1].user_card_id;
-		openCardMenu(Param.Common.eCardMenu.Instruction);
+		startOnQuestMap("instruction", Tutorial.eMainPhase.End, 3);
+		int teacher = lastCard();
+		play("tap BTN_Card", "tap BTN_skillinheritance");
+		closeHint();
 
 		tapCard(teacher);
 		tapCard(1);
-		Commands.Tap("BTN_Instruction");
-		StartScene.RunIdle();
-		Commands.Tap("Button_ok");
-		// The inheritance is sent, played (teacher to student, then the student's big card) and
-		// the menu set up again.
-		Assert.True(StartScene.RunUntil(() => Singleton<StaticUI>.Instance.CardBig != null && !StartScene.IsBusy(), 3000));
-		Commands.Tap("Button_Close");
+		tap("BTN_Instruction");
+		// The inheritance is sent and played (teacher to student, then the student's big card).
+		tap("Button_ok");
+		Assert.NotNull(Singleton<StaticUI>.Instance.CardBig);
+		tap("Button_Close");
 		Assert.True(StartScene.RunUntil(() => Singleton<StaticUI>.Instance.CardBig == null && StaticUI.Menu_HaveCards != null && !StartScene.IsBusy(), 3000));
 
 		Param.Card.CardData data;
@@ -248,44 +283,36 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(new[] { 7, 8, 9 }, haveCardIDs());
 	}
 
-	// The card list: one faction bit and one rarity pair at a time, in collection order.
+	// The card list from the user popup: one faction bit and one rarity pair at a time, in
+	// collection order; a free copy of card 4 is pocketed from its detail and summoned again.
 	[Fact]
-	public void CardListFilterBitsAndOrder()
+	public void CardListFiltersPocketsAndReSummons()
 	{
-		startLoaded("cardlist");
-		SceneBase.startNextScene(SceneBase.eScene.CardList, SceneBase.eFadeType.All);
-		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_CardList && Singleton<CardListManager>.Instance != null && Singleton<CardListManager>.Instance.Menu_Top != null && !StartScene.IsBusy(), 600));
-		StartScene.RunIdle();
+		startOnQuestMap("cardlist", Tutorial.eMainPhase.End, 4);
+		int gp = GP.Instance.PlayerData.growth_point;
+		play("tap BTN_User", "tap BTN_cardlist");
+		closeHint();
 		CardListManager m = Singleton<CardListManager>.Instance;
 		Assert.Equal(10, m.card_list_data_.Count);
-
 		Assert.True(m.getFilter(CardListManager.eFilter.RareN));
-		m.setFilter(CardListManager.eFilter.FactBlue);
-		Assert.Equal(CardListManager.eFilter.FactBlue, m.getFilterFact());
-		m.deleteFilter(CardListManager.eFilter.FactBlue);
-		m.deleteFilter(CardListManager.eFilter.FactBlue);
-		Assert.False(m.getFilter(CardListManager.eFilter.FactBlue));
-		m.deleteFilter(CardListManager.eFilter.RareN);
-		m.setFilter(CardListManager.eFilter.RareR);
-		Assert.Equal((int)CardListManager.eMatchRare.R, m.getMatchRare());
-
-		Param.Card.CardData c5;
-		GP.Instance.getCardData(5, out c5);
-		Assert.True(m.getCardMatchFilter(c5, (int)CardListManager.eMatchType.Rare, m.getMatchRare(), m.getFilterRare()));
-		Assert.False(m.getCardMatchFilter(c5, (int)CardListManager.eMatchType.Fact, (int)Param.Common.eFaction.Red, CardListManager.eFilter.FactRed));
-
 		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, GP.Instance.getAllCardID(true));
-	}
 
-	// A tap on a button of one row of a list (rows share their button names).
-	static void tapIn(Transform row, string button)
-	{
-		GameObject go = row.Find(button).gameObject;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.Frame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		StartScene.RunIdle();
+		// The list opens on the player's faction; Blue, card 4's, is ticked unless it is that.
+		if (GP.Instance.PlayerData.user_faction != (int)Param.Common.eFaction.Blue) {
+			tap("BTN_factblue");
+		}
+		Assert.Equal(CardListManager.eFilter.FactBlue, m.getFilterFact());
+		play("tap 0000_user_cardlist_item/card1", "tap BTN_pocket", "tap Button_ok", "tap BTN_close");
+		Assert.Single(Array.FindAll(GP.Instance.PlayerData.user_cards, c => c.card_id == 4));
+		Assert.NotNull(m.getCardPocketData(4));
+
+		play("tap 0000_user_cardlist_item/card1", "tap BTN_pocket", "tap Button_ok", "tap BTN_close");
+		Assert.Equal(2, Array.FindAll(GP.Instance.PlayerData.user_cards, c => c.card_id == 4).Length);
+		Assert.Equal(gp - GP.Instance.calcCardReSummonPrice(new System.Collections.Generic.List<Param.User.UserCard> { GP.Instance.createDefaultUserCard(4) }), GP.Instance.PlayerData.growth_point);
+
+		tap("BTN_rare3");
+		Assert.False(m.getFilter(CardListManager.eFilter.RareN));
+		Assert.Equal((int)CardListManager.eMatchRare.R, m.getMatchRare());
 	}
 
 	[Fact]
@@ -308,78 +335,84 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(10, item.MissionDrawValues);
 	}
 
-	// Selling a card achieves the return-a-card mission; its reward taken in the mission scene
-	// becomes a present.
+	// From the user popup: the cleared tutorial's mission is achieved; its reward is taken.
 	[Fact]
 	public void MissionRewardOfAnAchievedMissionIsReceived()
 	{
-		startLoaded("mission");
-		run(NetworkUtility.sendDebugAddCard(1));
-		Param.User.UserCard[] cards = GP.Instance.PlayerData.user_cards;
-		run(NetworkUtility.sendSellUserCard(new System.Collections.Generic.List<int> { cards[cards.Length - 1].user_card_id }, GP.Instance.PlayerData));
-		SceneBase.startNextScene(SceneBase.eScene.Mission, SceneBase.eFadeType.All);
-		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Mission && !StartScene.IsBusy(), 600));
-		StartScene.RunIdle();
-		Assert.Equal(1, GP.Instance.getUserRecord().sell_count);
+		startOnQuestMap("mission", Tutorial.eMainPhase.End);
+		play("tap BTN_User", "tap BTN_mission");
+		closeHint();
 		int achieved = GP.Instance.getMissionAchieveCount();
-		Param.Mission.MissionData sell = Array.Find(GP.Instance.getMissionData(), x => x.mission_type == (int)Param.Common.eMissionType.ReturnCardCount);
-		Assert.Equal(1, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
+		Param.Mission.MissionData tutorial = Array.Find(GP.Instance.getMissionData(), x => x.mission_type == (int)Param.Common.eMissionType.TutorialEnd);
+		Assert.Equal(1, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == tutorial.mission_id).mission_clear_state);
 
-		Transform row = null;
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
-			UILabel content = t.Find("text/content") != null ? t.Find("text/content").GetComponent<UILabel>() : null;
-			if (t.gameObject.activeInHierarchy && content != null && content.text == "Return 1 cards") {
-				row = t;
-			}
-		}
-		tapIn(row, "BNT_remuneration");
-		tap("BTN_close");
+		Transform row = Array.Find(GameObject.Find("missionselect").GetComponentsInChildren<Transform>(), t => t.name.EndsWith("_mission_list_item") && t.Find("text/content").GetComponent<UILabel>().text == "Finish the tutorial");
+		play("tap " + row.name + "/BNT_remuneration", "tap BTN_close");
 
-		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == sell.mission_id).mission_clear_state);
+		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == tutorial.mission_id).mission_clear_state);
 		Assert.Equal(achieved - 1, GP.Instance.getMissionAchieveCount());
 	}
 
+	// From the top frame's present button: one present, then all.
 	[Fact]
 	public void ReceivingAllPresentsUpdatesTheUser()
 	{
-		startLoaded("present");
+		startOnQuestMap("present", Tutorial.eMainPhase.End);
 		run(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.Jewel, 3, 0, 0));
 		run(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.Ether, 200, 0, 0));
 		Param.User.User user = GP.Instance.PlayerData;
-		int jewel = user.jewel, ether = user.growth_point, jewels = 0, ethers = 0;
+		int jewel = user.jewel, ether = user.growth_point, jewels = 0, ethers = 0, count = user.user_present.Length;
 		foreach (Param.User.UserPresent p in user.user_present) {
 			if (p.present_type == (int)Param.Common.ePresentPrizeType.Jewel) jewels += p.present_value;
 			if (p.present_type == (int)Param.Common.ePresentPrizeType.Ether) ethers += p.present_value;
 		}
-		SceneBase.startNextScene(SceneBase.eScene.PresentBox, SceneBase.eFadeType.All);
-		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_PresentBox && !StartScene.IsBusy(), 600));
-		StartScene.RunIdle();
+		play("tap BTN_present");
 
-		tap("BTN_receipt");
-		tap("Button_ok");
-		tap("BTN_close");
+		string first = GameObject.Find("presentselect").transform.GetChild(0).name;
+		play("tap " + first + "/BNT_remuneration", "tap Button_ok", "tap BTN_close");
+		Assert.Equal(count - 1, GP.Instance.PlayerData.user_present.Length);
+		play("tap BTN_receipt", "tap Button_ok", "tap BTN_close");
 
 		Assert.Empty(GP.Instance.PlayerData.user_present);
 		Assert.Equal(jewel + jewels, GP.Instance.PlayerData.jewel);
 		Assert.Equal(ether + ethers, GP.Instance.PlayerData.growth_point);
 	}
 
-	// Leaving the deck edit sends the decks changed since it opened (the member change itself,
-	// a drag onto a slot of the prefab, is made here on the player's data).
+	// The deck edit from the card popup: a member taken out and a new card put in its slot on
+	// the member change, the deck copied to the Coliseum deck; Decide sends both decks.
 	[Fact]
 	public void DeckEditSendsTheChangedDeckOnDecide()
 	{
-		startLoaded("deckedit");
-		run(NetworkUtility.sendDebugAddCard(7));
-		Param.User.User user = GP.Instance.PlayerData;
-		int added = user.user_cards[user.user_cards.Length - 1].user_card_id;
-		openCardMenu(Param.Common.eCardMenu.EditDeck);
+		startOnQuestMap("deckedit", Tutorial.eMainPhase.End, 7);
+		int added = lastCard();
+		play("tap BTN_Card", "tap BTN_EditDeck");
 		Assert.Equal(CardManager.eState.Top, (CardManager.eState)Singleton<CardManager>.Instance.NowState);
 
-		GP.Instance.PlayerData.getDeck(1).user_deck_card[2].user_card_id = added;
-		tap("BTN_OK");
+		play("tap BTN_memberchange");
+		int cost = GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1);
+		tapCard(3);
+		tapCard(added);
+		Assert.Equal(cost - 5 + 2, GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1));
+		play("tap BTN_MemberBack", "tap BTN_copy", "tap BTN_Copy_Coliseum", "tap BTN_OK");
 
+		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		run(NetworkUtility.getUserData());
-		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[2].user_card_id);
+		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
+		Assert.Equal(added, GP.Instance.PlayerData.getDeck((int)Param.Common.eDeckType.Coliseum).user_deck_card[1].user_card_id);
+	}
+
+	// Tutorial phase 6: the member change's Decide, turned back on by the changed member, sends
+	// the deck with the next step (Phase7).
+	[Fact]
+	public void TutorialDeckEditDecideSendsTheNextStep()
+	{
+		startOnQuestMap("tutorial6", Tutorial.eMainPhase.Phase6);
+		play("tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
+		tapCard(3);
+		play("tap BTN_OK");
+
+		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
+		Assert.Equal(Tutorial.eMainPhase.Phase7, Tutorial.TutorialManager.getNowMainPhase());
+		Assert.Equal(0, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
 	}
 }
