@@ -47,6 +47,16 @@ namespace UnityEngine
 			{
 				t.localPosition = new Vector3(n * 2f, -2f, 0f);
 			}
+			// The deck list's slots (Menu_CardDeckTop walks the children of "teamselect/cards"):
+			// the leader's and the nine members' ("card_1".."card_9"), side by side.
+			if (name == "cards" && t.m_parent.m_gameObject.name == "teamselect")
+			{
+				t.MakePlaceholderChild("card_leader").localPosition = new Vector3(0f, 2f, 0f);
+				for (int i = 1; i <= 9; i++)
+				{
+					t.MakePlaceholderChild("card_" + i).localPosition = new Vector3(i * 2f, 2f, 0f);
+				}
+			}
 		}
 	}
 }
