@@ -17,13 +17,15 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		EngineHost.Reset();
 	}
 
-	void startLoaded(string device)
+	// A start scene on the device and data folder (a new one when none is given), run to the title.
+	string startLoaded(string device, string data = null)
 	{
 		EngineHost.Reset();
-		string data = Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
+		data = data ?? Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
 		Assert.True(StartScene.RunUntil(() => GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading && SceneBase.NowScene is Scene_Title && SceneBase.NowScene != null && !StartScene.IsBusy(), 3000));
+		return data;
 	}
 
 	// Runs a game coroutine to its end through the frame loop.
@@ -38,13 +40,6 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	{
 		yield return CoroutinePlayer.Instance.StartCoroutine(e);
 		end();
-	}
-
-	void openCardMenu(Param.Common.eCardMenu menu)
-	{
-		Singleton<StaticUI>.Instance.transitionCardMenu(menu);
-		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Card && !StartScene.IsBusy(), 600));
-		StartScene.RunIdle();
 	}
 
 	// The Player's command lines, each run to idle (docs/jobs-cards.md's scripts).
@@ -71,23 +66,15 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	// and the given cards added, then started again onto the quest map (docs/jobs-cards.md).
 	void startOnQuestMap(string device, Tutorial.eMainPhase phase, params int[] card_ids)
 	{
-		EngineHost.Reset();
-		string data = Path.Combine(Path.GetTempPath(), "cardtests-" + device + "-" + Guid.NewGuid().ToString("N"));
-		for (int pass = 0; pass < 2; pass++) {
-			EngineHost.Reset();
-			StartScene.Build("127.0.0.1:" + server_.Port, device, data);
-			Main.startConnectCB();
-			Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Title && !SceneBase.IsTransitScene, 3000));
-			Assert.True(StartScene.RunIdle());
-			if (pass == 0) {
-				play("tap BTN_NormalPlay", "tap skip", "type Input_name Cardy", "tap BTN_decide", "tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok");
-				Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
-				run(Tutorial.TutorialManager.setTutorialStep(phase));
-				if (card_ids.Length > 0) {
-					run(NetworkUtility.sendDebugAddCards(card_ids));
-				}
-			}
+		string data = startLoaded(device);
+		play("tap BTN_NormalPlay", "tap skip", "type Input_name Cardy", "tap BTN_decide", "tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok");
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
+		run(Tutorial.TutorialManager.setTutorialStep(phase));
+		if (card_ids.Length > 0) {
+			run(NetworkUtility.sendDebugAddCards(card_ids));
 		}
+
+		startLoaded(device, data);
 		play("tap BTN_NormalPlay");
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
 		if (phase == Tutorial.eMainPhase.End) {
@@ -270,8 +257,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void HaveCardsFilterAndSortButtons()
 	{
-		startLoaded("havecards");
-		openCardMenu(Param.Common.eCardMenu.Sell);
+		startOnQuestMap("havecards", Tutorial.eMainPhase.End);
+		play("tap BTN_Card", "tap BTN_SellCard");
+		closeHint();
 		Assert.Equal(new[] { 3, 6, 9, 2, 5, 8, 10, 1, 4, 7 }, haveCardIDs());
 		tap("BTN_HaveCardsSort");
 		Assert.Equal(new[] { 1, 4, 7, 2, 5, 8, 10, 3, 6, 9 }, haveCardIDs());
