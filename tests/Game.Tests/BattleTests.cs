@@ -185,8 +185,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		BattleManager.eEndCode end = BattleManager.eEndCode.Idle;
 		int placed_turn = -1;
 		int wait = 0;
-		// The player's turns: AI01's guess from the player's own log, three hand cards dragged to
-		// those numbered points, then the attack button.
+		// The player's turns, with the Player's touches: AI01's guess from the player's own log,
+		// those three numbered points touched, then the attack button.
 		Assert.True(StartScene.RunUntil(() => {
 			if (SceneBase.NowScene is Scene_BattleResult) {
 				return true;
@@ -219,13 +219,14 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 				dat.invalidNumberList = new List<int>();
 				dat.filed_point_num = 10;
 				dat.attack_ok_num_max = 3;
-				int[] numbers = new HitAndBlow(10, 3).answer(dat);
-				for (int i = 0; i < 3; i++) {
-					b.Menu_BattleMain.moveCardField(b.Player.Deck.now_hand_card[i], numbers[i]);
+				// A touch on a numbered point puts the weakest hand card there.
+				foreach (int n in new HitAndBlow(10, 3).answer(dat)) {
+					Commands.Tap("card_set_point_" + n.ToString("000"));
 				}
+				Assert.Equal(3, b.Menu_BattleMain.getFieldCards().Count);
 			}
 			else if (!b.Menu_BattleMain.isMovingCard()) {
-				GameObject.Find("button_attack").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Commands.Tap("button_attack");
 			}
 			return false;
 		}, 30000));
