@@ -281,6 +281,9 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		int hp = m.Player.NowHP;
 		int hand = m.Player.Deck.now_hand_card.Count;
 		m.saveQuest(BattleManager.eQuestSaveTiming.Player_Attack_Start, null, true);
+		// The save is read back from the local save file, as after a restart.
+		GP.Instance.clearLocalSaveData();
+		GP.Instance.localLoad();
 		BattleManager.QuestSaveData save = ACSaveDataUtil.getQuestSaveData();
 		Assert.NotNull(save);
 		Assert.Equal(QUEST_ID, save.quest_id);
