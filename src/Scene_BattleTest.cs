@@ -139,6 +139,8 @@ public class Scene_BattleTest : SceneBase
 				BattleManager.BattleSetupParam.quest_data = new Param.Quest.QuestData();
 				BattleManager.BattleSetupParam.quest_data.quest_id = last_select_quest_;
 				BattleManager.BattleSetupParam.mode = BattleManager.eMode.VS_Quest;
+				// A quest battle is fought with the quest deck, as QuestManager sets it.
+				BattleManager.BattleSetupParam.user_deck_type = 1;
 				BattleManager.BattleSetupParam.BG = ResourceManager.loadTexture( ResourcesPath.Textures.AreaMapTex( 1 ) );
 				// ローカルセーブデータをクリア
 				GP.Instance.clearLocalSaveData();

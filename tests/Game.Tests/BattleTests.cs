@@ -300,6 +300,24 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void BattleTestSceneStartsABattleAgainstTheChosenTestNPC()
+	{
+		EngineHost.Reset();
+		StartScene.Build("127.0.0.1:" + server_.Port, "battle-test-scene", Path.Combine(Path.GetTempPath(), "battletests-scene-" + Guid.NewGuid().ToString("N")));
+		Main.startConnectCB();
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleTest, SceneBase.eFadeType.All));
+		Param.Quest.QuestNPC npc;
+		Assert.True(GP.Instance.getQuestNPC(10000001, out npc));
+		string label = MessageSystem.Instance.getMessage(npc.chara_name_id).drawMsgData;
+		// The scene lists the test NPCs as GUI buttons; a touch on one starts the battle against it.
+		Assert.True(StartScene.RunUntil(() => EngineHost.GuiButtonDrawn(label), 3000));
+		Commands.Tap(label);
+		Assert.True(StartScene.RunUntil(() => Singleton<BattleManager>.Instance != null && Singleton<BattleManager>.Instance.NowState == (int)BattleManager.eState.NumberSelect, 3000));
+		Assert.Equal(10000001, Singleton<BattleManager>.Instance.Enemy.NPC.quest_id);
+	}
+
+	[Fact]
 	public void WatchingAIBattleRunsToItsEnd()
 	{
 		BattleManager m = startBattle("battle-ai", BattleManager.eMode.Watching_AI, b => b.getGameEndCode() != BattleManager.eEndCode.Idle);
