@@ -5,9 +5,9 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// mono Player.exe --server 127.0.0.1:PORT [--device ID] [--data DIR]
-/// Standard input, one command a line: tap NAME, drag NAME TARGET, type NAME TEXT, back, wait N,
-/// show, quit. After each command (and at start) frames run until the game is idle.
+/// mono Player.exe --server 127.0.0.1:PORT [--device ID] [--data DIR] [--scene TOOL[,COMPONENT...]]
+/// Standard input, one command a line: tap NAME, drag NAME TARGET, type NAME TEXT, back, key KEYCODE,
+/// wait N, show, gui, quit. After each command (and at start) frames run until the game is idle.
 /// </summary>
 public static class Program
 {
@@ -16,11 +16,13 @@ public static class Program
 		string server = null;
 		string device = null;
 		string data = null;
+		string scene = null;
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			switch (args[i]) {
 			case "--server": server = args[i + 1]; break;
 			case "--device": device = args[i + 1]; break;
 			case "--data": data = args[i + 1]; break;
+			case "--scene": scene = args[i + 1]; break;
 			default:
 				Console.Error.WriteLine("unknown option " + args[i]);
 				return 2;
@@ -31,7 +33,7 @@ public static class Program
 			return 2;
 		}
 
-		StartScene.Build(server, device, data);
+		StartScene.Build(server, device, data, scene);
 		if (!StartScene.RunIdle()) {
 			return 0;
 		}
@@ -83,6 +85,9 @@ public static class Commands
 		case "back":
 			EngineHost.PressKey(KeyCode.Escape);
 			break;
+		case "key":
+			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+			break;
 		case "wait": {
 				int n;
 				if (!int.TryParse(rest, out n)) {
@@ -96,6 +101,12 @@ public static class Commands
 			}
 		case "show":
 			Console.Write(Show());
+			return true;
+		case "gui":
+			// What the GUI (the debug overlays) drew in the last frame.
+			foreach (string text in EngineHost.GuiTextsDrawn()) {
+				Console.WriteLine("  " + text.Replace("\n", "\\n"));
+			}
 			return true;
 		default:
 			Console.WriteLine("? unknown command: " + words[0]);

@@ -19,7 +19,7 @@ public static class StartScene
 	/// Points the game at the server ("127.0.0.1:PORT"), trusts that server's self-signed
 	/// certificate, sets the device and data folder and makes the start scene's objects.
 	/// </summary>
-	public static void Build(string server, string device, string data_dir)
+	public static void Build(string server, string device, string data_dir, string tool_scene = null)
 	{
 		URL.API_ADDR_BASE = server.TrimEnd('/') + "/";
 		trustLocalServer();
@@ -97,6 +97,11 @@ public static class StartScene
 		new GameObject("MessageSystem").AddComponent<MessageSystem>();
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
+		// A tool's own scene (the Player's --scene) holds the tool where the game's start scene holds Main.
+		if (tool_scene != null) {
+			ToolScene.Build(tool_scene);
+			return;
+		}
 		new GameObject("Main").AddComponent<Main>();
 	}
 

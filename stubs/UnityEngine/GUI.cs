@@ -21,15 +21,16 @@ namespace UnityEngine
 		internal static bool Clicked(string label)
 		{
 			EngineHost.NoteGuiButton(label);
+			EngineHost.NoteGuiText("[" + label + "]");
 			if (label == null || EngineHost.PendingGuiClick != label) return false;
 			EngineHost.PendingGuiClick = null;
 			return true;
 		}
 
 		public static bool Button(Rect position, string text) { return Clicked(text); }
-		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text) { EngineHost.NoteGuiText(text); }
 		public static void Box(Rect position, GUIContent content) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text, GUIStyle style) { EngineHost.NoteGuiText(text); }
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar)
 		{
