@@ -419,6 +419,8 @@ namespace UnityEngine
 	public partial class GUIText : Behaviour
 	{
 		public string text { get; set; }
-		public Material material { get; set; }
+		// As in Unity, a GUIText has a material of its own (its font's) until one is set.
+		Material m_material;
+		public Material material { get { return m_material ?? (m_material = new Material()); } set { m_material = value; } }
 	}
 }

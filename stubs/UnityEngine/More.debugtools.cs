@@ -9,10 +9,22 @@ namespace UnityEngine
 		static readonly List<string> s_guiTexts = new List<string>();
 		static int s_guiTextsFrame;
 
-		// What GUI.Label, GUI.Box and GUI.Button drew in the last frame run (a button as "[label]").
+		// The texts of the enabled GUITexts on active objects (the engine draws them), then what GUI.Label, GUI.Box and
+		// GUI.Button drew in the last frame run (a button as "[label]").
 		public static string[] GuiTextsDrawn()
 		{
-			return s_guiTextsFrame == s_frame ? s_guiTexts.ToArray() : new string[0];
+			List<string> texts = new List<string>();
+			foreach (GameObject go in SceneObjects())
+			{
+				// Read without asking a placeholder for one, which would add it.
+				foreach (Component c in go.activeInHierarchy ? go.GetComponents<Component>() : new Component[0])
+				{
+					GUIText gui_text = c as GUIText;
+					if (gui_text != null && gui_text.enabled && !string.IsNullOrEmpty(gui_text.text)) texts.Add(gui_text.text);
+				}
+			}
+			if (s_guiTextsFrame == s_frame) texts.AddRange(s_guiTexts);
+			return texts.ToArray();
 		}
 
 		internal static void NoteGuiText(string text)
