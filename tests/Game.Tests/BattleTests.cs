@@ -318,6 +318,23 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void LostQuestBattleContinuesForAJewel()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-continue");
+		int jewel = GP.Instance.PlayerData.jewel;
+		// Lost as the battle debug page ends it.
+		m.Player.addHP(-999999);
+		m.DebugEndCode = BattleManager.eEndCode.Lose;
+		m.IsYoerDebugEnd = true;
+		Assert.True(StartScene.RunUntil(() => GameObject.Find("Panel_BattleContinue/page_1/Button_ok") != null, 3000));
+		Commands.Tap("Button_ok");
+		// quest_continue takes a jewel; the player is revived at full HP and plays on.
+		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
+		Assert.Equal(jewel - 1, GP.Instance.PlayerData.jewel);
+		Assert.Equal(m.Player.Param.user_hp_max, m.Player.NowHP);
+	}
+
+	[Fact]
 	public void WatchingAIBattleRunsToItsEnd()
 	{
 		BattleManager m = startBattle("battle-ai", BattleManager.eMode.Watching_AI, b => b.getGameEndCode() != BattleManager.eEndCode.Idle);
