@@ -185,8 +185,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		BattleManager.eEndCode end = BattleManager.eEndCode.Idle;
 		int placed_turn = -1;
 		int wait = 0;
-		// The player's turns: AI01's guess from the player's own log, three hand cards dragged to
-		// those numbered points, then the attack button.
+		// The player's turns, with the Player's touches: AI01's guess from the player's own log,
+		// those three numbered points touched, then the attack button.
 		Assert.True(StartScene.RunUntil(() => {
 			if (SceneBase.NowScene is Scene_BattleResult) {
 				return true;
@@ -219,13 +219,14 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 				dat.invalidNumberList = new List<int>();
 				dat.filed_point_num = 10;
 				dat.attack_ok_num_max = 3;
-				int[] numbers = new HitAndBlow(10, 3).answer(dat);
-				for (int i = 0; i < 3; i++) {
-					b.Menu_BattleMain.moveCardField(b.Player.Deck.now_hand_card[i], numbers[i]);
+				// A touch on a numbered point puts the weakest hand card there.
+				foreach (int n in new HitAndBlow(10, 3).answer(dat)) {
+					Commands.Tap("card_set_point_" + n.ToString("000"));
 				}
+				Assert.Equal(3, b.Menu_BattleMain.getFieldCards().Count);
 			}
 			else if (!b.Menu_BattleMain.isMovingCard()) {
-				GameObject.Find("button_attack").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Commands.Tap("button_attack");
 			}
 			return false;
 		}, 30000));
@@ -280,6 +281,9 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		int hp = m.Player.NowHP;
 		int hand = m.Player.Deck.now_hand_card.Count;
 		m.saveQuest(BattleManager.eQuestSaveTiming.Player_Attack_Start, null, true);
+		// The save is read back from the local save file, as after a restart.
+		GP.Instance.clearLocalSaveData();
+		GP.Instance.localLoad();
 		BattleManager.QuestSaveData save = ACSaveDataUtil.getQuestSaveData();
 		Assert.NotNull(save);
 		Assert.Equal(QUEST_ID, save.quest_id);
@@ -293,6 +297,41 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(enemy_numbers, m.Enemy.HitField.getSelectNumbers());
 		Assert.Equal(hand, m.Player.Deck.now_hand_card.Count);
 		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
+	}
+
+	[Fact]
+	public void BattleTestSceneStartsABattleAgainstTheChosenTestNPC()
+	{
+		EngineHost.Reset();
+		StartScene.Build("127.0.0.1:" + server_.Port, "battle-test-scene", Path.Combine(Path.GetTempPath(), "battletests-scene-" + Guid.NewGuid().ToString("N")));
+		Main.startConnectCB();
+		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleTest, SceneBase.eFadeType.All));
+		Param.Quest.QuestNPC npc;
+		Assert.True(GP.Instance.getQuestNPC(10000001, out npc));
+		string label = MessageSystem.Instance.getMessage(npc.chara_name_id).drawMsgData;
+		// The scene lists the test NPCs as GUI buttons; a touch on one starts the battle against it.
+		Assert.True(StartScene.RunUntil(() => EngineHost.GuiButtonDrawn(label), 3000));
+		Commands.Tap(label);
+		Assert.True(StartScene.RunUntil(() => Singleton<BattleManager>.Instance != null && Singleton<BattleManager>.Instance.NowState == (int)BattleManager.eState.NumberSelect, 3000));
+		Assert.Equal(10000001, Singleton<BattleManager>.Instance.Enemy.NPC.quest_id);
+	}
+
+	[Fact]
+	public void LostQuestBattleContinuesForAJewel()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-continue");
+		int jewel = GP.Instance.PlayerData.jewel;
+		// Lost as the battle debug page ends it.
+		m.Player.addHP(-999999);
+		m.DebugEndCode = BattleManager.eEndCode.Lose;
+		m.IsYoerDebugEnd = true;
+		Assert.True(StartScene.RunUntil(() => GameObject.Find("Panel_BattleContinue/page_1/Button_ok") != null, 3000));
+		Commands.Tap("Button_ok");
+		// quest_continue takes a jewel; the player is revived at full HP and plays on.
+		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
+		Assert.Equal(jewel - 1, GP.Instance.PlayerData.jewel);
+		Assert.Equal(m.Player.Param.user_hp_max, m.Player.NowHP);
 	}
 
 	[Fact]
