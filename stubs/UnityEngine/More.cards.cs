@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject.Find from the Awake of a placeholder prefab's component finds the prefab's own missing child.
+// Stand-in for the Unity engine: the card menus' placeholder prefabs (GameObject.Find from a placeholder's Awake finds its own missing child; the card grid's and deck list's slots; a serialized prefab list's entry).
 namespace UnityEngine
 {
 	public static partial class EngineHost
