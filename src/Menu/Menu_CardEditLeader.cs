@@ -28,6 +28,7 @@ public class Menu_CardEditLeader : MonoBehaviour {
 		deck_type_ = deck_type;
 		yield return StartCoroutine(Singleton<StaticUI>.Instance.setupHaveCards());
 		StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
+		StaticUI.Instance.MainMenu.OnClick += onClickBottomBtn;
 		updateLeader();
 	}
 
@@ -37,6 +38,25 @@ public class Menu_CardEditLeader : MonoBehaviour {
 		{
 			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
 		}
+		if(Singleton<StaticUI>.Instance != null)
+		{
+			StaticUI.Instance.MainMenu.OnClick -= onClickBottomBtn;
+		}
+	}
+
+	/// <summary>
+	/// The bottom menu's OK ("Decide") acts as on the deck list: this menu and the card list
+	/// close, then the card menu, which sends the changed decks.
+	/// </summary>
+	private void onClickBottomBtn(int idx)
+	{
+		if(idx != (int)Menu_Main.eBtn.OK || StaticUI.Instance.CloseCardMenuCB == null)
+		{
+			return;
+		}
+		Singleton<StaticUI>.Instance.endHaveCards();
+		StaticUI.Instance.destroyCardMenu(StaticUI.eCardMenu.LeaderChange);
+		StaticUI.Instance.CloseCardMenuCB(idx);
 	}
 
 	private void onTapCard(CardMenu.CardData card)

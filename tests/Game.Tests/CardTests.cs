@@ -367,7 +367,8 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// The deck edit from the card popup: a member taken out and a new card put in its slot on
-	// the member change, the deck copied to the Coliseum deck; Decide sends both decks.
+	// the member change, the deck copied to the Coliseum deck, the free card made leader; Decide
+	// on the leader change sends the changed decks.
 	[Fact]
 	public void DeckEditSendsTheChangedDeckOnDecide()
 	{
@@ -381,11 +382,15 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		tapCard(3);
 		tapCard(added);
 		Assert.Equal(cost - 5 + 2, GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1));
-		play("tap BTN_MemberBack", "tap BTN_copy", "tap BTN_Copy_Coliseum", "tap BTN_OK");
+		play("tap BTN_MemberBack", "tap BTN_copy", "tap BTN_Copy_Coliseum", "tap BTN_leaderchange");
+		closeHint();
+		tapCard(3);
+		play("tap BTN_OK");
 
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		run(NetworkUtility.getUserData());
 		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
+		Assert.Equal(3, GP.Instance.PlayerData.getDeck(1).user_deck_leader_card_id);
 		Assert.Equal(added, GP.Instance.PlayerData.getDeck((int)Param.Common.eDeckType.Coliseum).user_deck_card[1].user_card_id);
 	}
 
