@@ -103,7 +103,7 @@ namespace UnityEngine
 		}
 
 		// The battle field of a prefab made for this code: its numbered points, each the stick its
-		// touch ray is cast at, stand side by side above the hand, on the RayRecever layer.
+		// touch ray is cast at, stand side by side above the hand, on the RayRecever layer, each with its box.
 		static void LayOutPlaceholder(Transform t)
 		{
 			const string point = "card_set_point_";
@@ -112,6 +112,7 @@ namespace UnityEngine
 			{
 				t.localPosition = new Vector3(int.Parse(name.Substring(point.Length)) * 2f, 4f, 0f);
 				t.m_gameObject.layer = LayerMask.NameToLayer("RayRecever");
+				t.m_gameObject.GetComponent<Collider>();	// the box the touch ray hits, there from the start
 			}
 		}
 	}
