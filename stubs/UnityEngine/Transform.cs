@@ -177,6 +177,7 @@ namespace UnityEngine
 			t.m_parent = this;
 			m_children.Add(t);
 			LayOutPlaceholder(t);
+			FillPlaceholder(t);
 			if (go.activeInHierarchy) EngineHost.ActivationChanged(go, true);
 			return t;
 		}
