@@ -54,7 +54,8 @@ public partial class GP
 	/// <summary>
 	/// The quest map bundle's prefabs hold their areas and points as children with the master ids set:
 	/// the placeholders get one QuestMapArea per area row under "areas", one QuestPoint per point of the
-	/// area's quests under "points" beside its background texture, and the area icon its label, animation and button.
+	/// area's quests under "points" beside its background texture (a Special area's map, where a raid boss
+	/// appears, also one per raid boss point), and the area icon its label, animation and button.
 	/// </summary>
 	private void fillPlaceholderQuestMap(StreamAsset asset)
 	{
@@ -72,6 +73,11 @@ public partial class GP
 			{
 				if (quest.area_id != area_id) continue;
 				area_map.transform.FindChild("points/point" + quest.point_id).GetComponent<QuestPoint>().ID = quest.point_id;
+			}
+			if (area_datas_[area_id].area_type != (int)Param.Common.eAreaType.Special) continue;
+			foreach (Param.RaidBoss.RaidBossData boss in raidboss_datas_.Values)
+			{
+				area_map.transform.FindChild("points/point" + boss.point_id).GetComponent<QuestPoint>().ID = boss.point_id;
 			}
 		}
 		icon.transform.FindChild("Name").gameObject.AddComponent<UILabel>();
