@@ -284,26 +284,26 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		EngineHost.Frame();
 	}
 
-	// The coliseum from the battle select: its detail's OK and the entry dialog, the entry (a
-	// ticket), the ghost after the search, the rival, the battle, and coliseum_result's screen.
+	// The coliseum from the quest map, by the Player's taps: the PvP button, the coliseum banner,
+	// its detail's OK and the entry dialog; the entry (a ticket), the ghost after the search, the
+	// rival, the battle, and coliseum_result's screen.
 	[Fact]
-	public void ColiseumEntryTakesATicketFightsTheGhostAndShowsTheResult()
+	public void ColiseumFromTheQuestMapTakesATicketFightsTheGhostAndShowsTheResult()
 	{
 		startLoaded("pvp-coliseum-run");
-		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
-		Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
-			&& Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
-		frames(5);
-		GP.Instance.BattleCommon.matching_timeout_count = 1;
+		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));
+		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, 0));
+		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
+		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
+		// The notice, the login bonus and its navigator lines, the first area's opening.
+		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap next_collider", "wait 60",
+			"tap BTN_LoginBonusClose", "wait 60", "tap next_collider", "wait 60");
+		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
+		player("tap BTN_PvP", "wait 100");
 		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
-		Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.Coliseum);
-		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && !SceneBase.IsTransitScene));
-		Assert.True(run(() => Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.ColiseumDetail));
-		frames(60);
-		click(Singleton<StaticUI>.Instance.MainMenu.getBtnObject(Menu_Main.eBtn.OK));
-		Assert.True(run(() => Singleton<StaticUI>.Instance.getCommonDialog() != null));
-		frames(10);
-		click(Singleton<StaticUI>.Instance.getCommonDialog().transform.Find("Button_ok").gameObject);
+		player("tap Coliseum_TopBanner_01(Clone)", "wait 100");
+		Assert.Equal((int)ColiseumManager.eState.ColiseumDetail, Singleton<ColiseumManager>.Instance.NowState);
+		player("tap BTN_OK", "wait 60", "tap Button_ok");
 
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
 		Assert.Equal(BattleManager.eMode.ColiseumGhost, BattleManager.BattleSetupParam.mode);
@@ -312,6 +312,14 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+	}
+
+	// The Player's commands, each run until the game is idle.
+	static void player(params string[] commands)
+	{
+		foreach (string c in commands) {
+			Assert.True(Commands.Run(c));
+		}
 	}
 
 	// A battle against a one-sided friend's deck (no live friend), sent as friend_one_side_result,
