@@ -158,11 +158,12 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// Runs frames until the condition holds (or max frames), sleeping a little per frame so
-	/// network answers arrive. Returns whether the condition held.
+	/// Runs frames until the condition holds (or max frames, not counting those spent waiting for an
+	/// answer), sleeping a little per frame so network answers arrive. Returns whether the condition held.
 	/// </summary>
 	public static bool RunUntil(System.Func<bool> condition, int max_frames)
 	{
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 		for (int i = 0; i < max_frames; i++) {
 			if (condition()) {
 				return true;
@@ -172,6 +173,11 @@ public static class StartScene
 			}
 			if (IsBusy()) {
 				System.Threading.Thread.Sleep(1);
+				// The frames spent waiting for an answer (on a slow machine) don't count, for a minute.
+				WWWManager mng = WWWManager.Instance;
+				if (mng != null && !mng.isDone() && watch.Elapsed.TotalSeconds < 60) {
+					i--;
+				}
 			}
 			EngineHost.Frame();
 		}
