@@ -485,7 +485,14 @@ public partial class GP
 				Menu_Shop_CrystalItemDetail detail = (on_create != null) ? on_create(code) : null;
 				yield return null;
 				if (detail != null)
-				{	yield return StartCoroutine(Libs.clickCoroutine());	}
+				{
+					// The panel shows the bonus as shop goods of its kind and amount.
+					Param.Shop.CrystalShopItem goods = new Param.Shop.CrystalShopItem();
+					goods.present_type = itr.present_type;
+					goods.value = itr.present_value;
+					detail.setup(goods, 0);
+					yield return StartCoroutine(Libs.clickCoroutine());
+				}
 				if (on_delete != null)
 				{	on_delete();	}
 				yield return null;

@@ -291,8 +291,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	public void ColiseumFromTheQuestMapTakesATicketFightsTheGhostAndShowsTheResult()
 	{
 		startLoaded("pvp-coliseum-run");
-		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));
-		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, 0));
+		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));	// no faction: not a ghost of the free battle test
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
 		// The notice, the login bonus and its navigator lines, the first area's opening.
