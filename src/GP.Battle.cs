@@ -204,6 +204,10 @@ public partial class GP
 		{	LastFriendList = dats;	}
 		else
 		{	LastFriendList = new Param.User.UserFriend[0];	}
+		// The list's bound, which the friend screens show beside the count.
+		Param.User.UserFriendListInfo[] info = null;
+		if (JsonParamBase.parce_basic(out info, response, "user_friend_list_info", true) && info.Length > 0)
+		{	AppliConstants.FRIEND_NUM_MAX = info[0].max_friend_num;	}
 	}
 
 	//--------------------------------------------------------------------------------
