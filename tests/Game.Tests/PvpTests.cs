@@ -395,6 +395,9 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		click(GameObject.Find("BTN_Start"));
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle && !SceneBase.IsTransitScene, 5000));
 		Assert.Equal(BattleManager.eMode.Raidboss_Quest, BattleManager.BattleSetupParam.mode);
+		// The boss's shield numbers are its code.
+		Param.RaidBoss.RaidBossInfo fought = BattleManager.BattleSetupParam.raidboss_info;
+		Assert.Equal(new[] { fought.shield_id1, fought.shield_id2, fought.shield_id3 }, BattleManager.BattleSetupParam.enemy_numbers);
 		winBattle();
 		Assert.True(SceneBase.NowScene is Scene_BattleResult);
 		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
