@@ -50,12 +50,21 @@ public class Menu_CardEditLeader : MonoBehaviour {
 	/// </summary>
 	private void onClickBottomBtn(int idx)
 	{
+		decide(StaticUI.eCardMenu.LeaderChange, idx);
+	}
+
+	/// <summary>
+	/// The bottom menu's OK on a change menu (leader or member): the menu and the card list close,
+	/// then the card menu.
+	/// </summary>
+	internal static void decide(StaticUI.eCardMenu menu, int idx)
+	{
 		if(idx != (int)Menu_Main.eBtn.OK || StaticUI.Instance.CloseCardMenuCB == null)
 		{
 			return;
 		}
 		Singleton<StaticUI>.Instance.endHaveCards();
-		StaticUI.Instance.destroyCardMenu(StaticUI.eCardMenu.LeaderChange);
+		StaticUI.Instance.destroyCardMenu(menu);
 		StaticUI.Instance.CloseCardMenuCB(idx);
 	}
 
@@ -111,10 +120,10 @@ public class Menu_CardEditLeader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Closes this menu and the card list and opens the deck list again on the same deck; runs on
-	/// CoroutinePlayer as this menu is destroyed on the way.
+	/// Closes a change menu (leader or member) and the card list and opens the deck list again on
+	/// the same deck; runs on CoroutinePlayer as the menu is destroyed on the way.
 	/// </summary>
-	private static IEnumerator backToDeckList(StaticUI.eCardMenu menu, Param.Common.eDeckType deck_type)
+	internal static IEnumerator backToDeckList(StaticUI.eCardMenu menu, Param.Common.eDeckType deck_type)
 	{
 		yield return CoroutinePlayer.Instance.StartCoroutine(FadeSystem.Instance.fadeOut(FadeSystem.eType.Global));
 		Singleton<StaticUI>.Instance.endHaveCards();

@@ -79,13 +79,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 	/// </summary>
 	private void onClickBottomBtn(int idx)
 	{
-		if(idx != (int)Menu_Main.eBtn.OK || StaticUI.Instance.CloseCardMenuCB == null)
-		{
-			return;
-		}
-		Singleton<StaticUI>.Instance.endHaveCards();
-		StaticUI.Instance.destroyCardMenu(StaticUI.eCardMenu.MemberChange);
-		StaticUI.Instance.CloseCardMenuCB(idx);
+		Menu_CardEditLeader.decide(StaticUI.eCardMenu.MemberChange, idx);
 	}
 
 	/// <summary>
@@ -209,7 +203,7 @@ public class Menu_CardEditMember : MonoBehaviour {
 
 	private void onClickBack(GameObject obj)
 	{
-		CoroutinePlayer.Instance.StartCoroutine(backToDeckList(StaticUI.eCardMenu.MemberChange, deck_type_));
+		CoroutinePlayer.Instance.StartCoroutine(Menu_CardEditLeader.backToDeckList(StaticUI.eCardMenu.MemberChange, deck_type_));
 	}
 
 	private void updateMembers()
@@ -243,20 +237,5 @@ public class Menu_CardEditMember : MonoBehaviour {
 		{
 			cost_.text = GP.Instance.getSumDeckCost(user_, deck.user_deck_id).ToString();
 		}
-	}
-
-	/// <summary>
-	/// Closes this menu and the card list and opens the deck list again on the same deck; runs on
-	/// CoroutinePlayer as this menu is destroyed on the way.
-	/// </summary>
-	private static IEnumerator backToDeckList(StaticUI.eCardMenu menu, Param.Common.eDeckType deck_type)
-	{
-		yield return CoroutinePlayer.Instance.StartCoroutine(FadeSystem.Instance.fadeOut(FadeSystem.eType.Global));
-		Singleton<StaticUI>.Instance.endHaveCards();
-		StaticUI.Instance.destroyCardMenu(menu);
-		StaticUI.Instance.createCardMenu(StaticUI.eCardMenu.Deck);
-		StaticUI.Instance.CardDeckMenu.setup(GP.Instance.PlayerData, deck_type);
-		yield return null;
-		yield return CoroutinePlayer.Instance.StartCoroutine(FadeSystem.Instance.fadeIn(FadeSystem.eType.Global));
 	}
 }
