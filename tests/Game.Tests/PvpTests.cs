@@ -245,15 +245,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(GP.Instance.IsExistsRaidBossArea);
 		Assert.Null(GP.Instance.NowRaidBossInfo);
 
-		Param.Quest.QuestData quest;
-		Assert.True(GP.Instance.getQuestData(5001, out quest));
-		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
-		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
-		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
-		won.area_id = quest.area_id;
-		won.quest_id = quest.quest_id;
-		won.result_id = 1;
-		runCoroutine(NetworkUtility.sendRaidbossAreaNormalResultQuest(won));
+		winRaidAreaQuest();
 		Param.RaidBoss.RaidBossInfo boss = GP.Instance.NowRaidBossInfo;
 		Assert.NotNull(boss);
 		Assert.Equal(0, boss.boss_state);
@@ -362,15 +354,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		startLoaded("pvp-raid-finder");
 		runCoroutine(NetworkUtility.sendUserEntry(finder, null));
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
-		Param.Quest.QuestData quest;
-		Assert.True(GP.Instance.getQuestData(5001, out quest));
-		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
-		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
-		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
-		won.area_id = quest.area_id;
-		won.quest_id = quest.quest_id;
-		won.result_id = 1;
-		runCoroutine(NetworkUtility.sendRaidbossAreaNormalResultQuest(won));
+		winRaidAreaQuest();
 		int boss_id = GP.Instance.NowRaidBossInfo.raid_boss_unique_id;
 
 		startLoaded("pvp-raid-helper");
@@ -403,6 +387,20 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
 		Assert.Equal(0, GP.Instance.NowRaidBossInfos[0].boss_hp);
 		Assert.Single(GP.Instance.LastRaidBossBonus);
+	}
+
+	// The raid area's quest 5001 started and won, its point cleared, as the quest map sends them.
+	static void winRaidAreaQuest()
+	{
+		Param.Quest.QuestData quest;
+		Assert.True(GP.Instance.getQuestData(5001, out quest));
+		runCoroutine(NetworkUtility.sendRaidbossNormalQuestStart(quest.quest_id));
+		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Clear);
+		Param.Battle.InQuestResultData won = new Param.Battle.InQuestResultData();
+		won.area_id = quest.area_id;
+		won.quest_id = quest.quest_id;
+		won.result_id = 1;
+		runCoroutine(NetworkUtility.sendRaidbossAreaNormalResultQuest(won));
 	}
 
 	static Param.RaidBoss.RaidbossResultInData raidResult(Param.RaidBoss.RaidBossInfo boss, int damage, bool win)
