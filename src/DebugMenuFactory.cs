@@ -7,12 +7,6 @@ using UnityEngine;
 /// </summary>
 public class DebugMenuFactory : MonoBehaviour
 {
-	// Unity's click on a GUIElement.
-	void OnMouseUpAsButton()
-	{
-		open();
-	}
-
 	// A click as NGUI and the Player deliver it.
 	void OnClick()
 	{

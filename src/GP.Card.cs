@@ -324,12 +324,6 @@ public partial class GP
 		data.is_get_card = 1;
 	}
 
-	private bool isGetCard(int card_id)
-	{
-		Param.CardList.CardListData data = null;
-		return card_list_.TryGetValue(card_id, out data) && data.is_get_card == 1;
-	}
-
 	/// <summary>
 	/// Counts the got cards (card list and the cards held) per faction into the player's
 	/// complete_card_* and the completion rates.

@@ -43,7 +43,6 @@ namespace UnityEngine
 
 		internal static int s_frame;
 		internal static double s_time;
-		internal static double s_realtime;
 		internal static float s_timeScale = 1f;
 		internal static float s_deltaTime;
 		static bool s_inEndOfFrame;
@@ -71,7 +70,6 @@ namespace UnityEngine
 			s_frame++;
 			s_deltaTime = FrameSeconds * s_timeScale;
 			s_time += s_deltaTime;
-			s_realtime += FrameSeconds;
 
 			bool wasHeld = s_mouseHeld;
 			if (s_mouseFeed.Count > 0)
@@ -142,7 +140,6 @@ namespace UnityEngine
 			Resources.ClearCache();
 			s_frame = 0;
 			s_time = 0;
-			s_realtime = 0;
 			s_timeScale = 1f;
 			Random.seed = 1;		// a reset world draws the same random numbers each time
 			s_deltaTime = 0;

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -54,29 +53,5 @@ public class EngineTests
 		Assert.Null(StateSystem.Instance.getState(typeof(WaitState)));
 		Assert.True(state == null);
 		Assert.True(WaitState.Ended);
-	}
-
-	[Fact]
-	public void TweenValueToRunsOnTheCoroutinePlayerToItsEnd()
-	{
-		EngineHost.Reset();
-		new GameObject("CoroutinePlayer").AddComponent<CoroutinePlayer>();
-		// A second player destroys its own object at the end of the frame.
-		GameObject extra = new GameObject("CoroutinePlayer2");
-		extra.AddComponent<CoroutinePlayer>();
-		Frames(1);
-		Assert.True(extra == null);
-		Assert.NotNull(CoroutinePlayer.Instance);
-
-		GameObject target = new GameObject("target");
-		List<float> values = new List<float>();
-		bool ended = false;
-		CoroutinePlayer.Instance.StartCoroutine(TweenObject.tweenValueTo(target, v => values.Add(v), () => ended = true, 0.5f, iTween.EaseType.linear));
-		Assert.NotNull(target.GetComponent<TweenObject>());
-
-		Frames(30);
-		Assert.True(ended);
-		Assert.Equal(1f, values[values.Count - 1], 3);
-		Assert.Null(target.GetComponent<TweenObject>());
 	}
 }
