@@ -43,7 +43,9 @@ public class Menu_QuestLoginBonus : MonoBehaviour {
 			UILabel label = Libs.getChildComponent<UILabel>(item, "text");
 			if(label != null)
 			{
-				label.text = GP.Instance.getPresentTextTypeString(bonus.items[i].present_type, bonus.items[i].value);
+				Present_Item.eResourceType type = Present_Item.ItemBase.calcItemType(bonus.items[i].present_type, bonus.items[i].value);
+				UserCtrlCodeStore.Instance.setUserCtrlCode(0, bonus.items[i].value);
+				label.text = GP.getMsg(2401000 + (int)type) + " " + GP.getMsg(2410000 + (int)type);
 			}
 			Libs.SetActive(Libs.getChildGameObject(item, "got"), i < got_days);
 			Libs.SetActive(Libs.getChildGameObject(item, "today"), i == got_days - 1);
