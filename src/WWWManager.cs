@@ -61,7 +61,6 @@ public class WWWManager : Singleton<WWWManager>
 				webreq.Method = "POST";
 				webreq.ContentType = "application/x-www-form-urlencoded";
 				webreq.ContentLength = body.Length;
-				webreq.Timeout = (int)(TIMEOUT_SEC * 1000);
 				using (Stream s = webreq.GetRequestStream()) {
 					s.Write(body, 0, body.Length);
 				}
