@@ -308,7 +308,6 @@ public partial class GP
 		Param.Quest.QuestData quest = new Param.Quest.QuestData();
 		quest.quest_id = data.raidboss_id;
 		quest.point_id = data.point_id;
-		quest.area_id = (RaidBossUserInfo != null) ? RaidBossUserInfo.area_id : 0;
 		quest.quest_name_id = data.quest_name_id;
 		quest.caption_id = data.caption_id;
 		quest.use_cost = is_other ? data.other_use_cost : data.this_use_cost;

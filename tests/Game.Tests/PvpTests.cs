@@ -267,6 +267,25 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.LastRaidBossBonus[0].raid_boss_unique_id);
 	}
 
+	// The finder starts the found boss from its point on the raid area's map: raid_boss_quest_start
+	// (the server counts the challenge), not the raid area's normal quest start.
+	[Fact]
+	public void RaidBossFinderStartsTheBossFromItsPointOnTheMap()
+	{
+		startLoaded("pvp-raid-map");
+		runCoroutine(NetworkUtility.sendUserEntry("Map" + Guid.NewGuid().ToString("N").Substring(0, 6), null));
+		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, 0));
+		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		winRaidAreaQuest();
+		// The notice, the login bonus, the first area's opening and the raid's start, each with its navigator line.
+		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap next_collider", "wait 60",
+			"tap BTN_LoginBonusClose", "wait 60", "tap next_collider", "wait 60", "tap next_collider", "wait 60",
+			"tap switch_00", "wait 200", "tap point199/QuestPoint.Root(Clone)/Button", "wait 100", "tap BTN_Start");
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 5000));
+		Assert.Equal(1, GP.Instance.NowRaidBossInfo.challenge_count);
+	}
+
 	static void click(GameObject go)
 	{
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
