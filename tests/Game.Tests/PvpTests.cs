@@ -273,17 +273,16 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	public void RaidBossFinderStartsTheBossFromItsPointOnTheMap()
 	{
 		startLoaded("pvp-raid-map");
+		// No faction: not a ghost of the free battle test, and no navigator lines to close.
 		runCoroutine(NetworkUtility.sendUserEntry("Map" + Guid.NewGuid().ToString("N").Substring(0, 6), null));
-		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, 0));
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
 		winRaidAreaQuest();
-		// The notice, the login bonus, the first area's opening and the raid's start, each with its navigator line.
-		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap next_collider", "wait 60",
-			"tap BTN_LoginBonusClose", "wait 60", "tap next_collider", "wait 60", "tap next_collider", "wait 60",
+		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap BTN_LoginBonusClose", "wait 60",
 			"tap switch_00", "wait 200", "tap point199/QuestPoint.Root(Clone)/Button", "wait 100", "tap BTN_Start");
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 5000));
 		Assert.Equal(1, GP.Instance.NowRaidBossInfo.challenge_count);
+		QuestManager.NowSetupParam = null;	// the next test's quest map starts on the world map, as a new game does
 	}
 
 	static void click(GameObject go)
