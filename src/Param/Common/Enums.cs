@@ -203,12 +203,12 @@ namespace Param.Common {
 	}
 
 	/// <summary>
-	/// Battle result grades (ResultEvaluation.result_id), in the order of the result panels'
-	/// Menu_BattleResultBase.eJudge (01_marvelous to 06_nicetry).
+	/// Battle result grades (ResultEvaluation.result_id). Menu_FreeBattleResult shows 1 to 6 with
+	/// the objects 01_marvelous to 06_nicetry.
 	/// </summary>
 	public enum eBattleResultEvaluation
 	{
-		Marvelous,
+		Marvelous = 1,
 		Excellent,
 		Great,
 		Good,
