@@ -12,7 +12,7 @@ public class Menu_BattleResultBase : MonoBehaviour {
 	/// </summary>
 	public enum eJudge
 	{
-		Marvelous,
+		Marvelous = 1,
 		Excellent,
 		Great,
 		Good,
