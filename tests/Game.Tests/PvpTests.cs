@@ -267,6 +267,24 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.LastRaidBossBonus[0].raid_boss_unique_id);
 	}
 
+	// The finder starts the found boss from its point on the raid area's map: raid_boss_quest_start
+	// (the server counts the challenge), not the raid area's normal quest start.
+	[Fact]
+	public void RaidBossFinderStartsTheBossFromItsPointOnTheMap()
+	{
+		startLoaded("pvp-raid-map");
+		// No faction: not a ghost of the free battle test, and no navigator lines to close.
+		runCoroutine(NetworkUtility.sendUserEntry("Map" + Guid.NewGuid().ToString("N").Substring(0, 6), null));
+		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
+		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
+		winRaidAreaQuest();
+		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap BTN_LoginBonusClose", "wait 60",
+			"tap switch_00", "wait 200", "tap point199/QuestPoint.Root(Clone)/Button", "wait 100", "tap BTN_Start");
+		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 5000));
+		Assert.Equal(1, GP.Instance.NowRaidBossInfo.challenge_count);
+		QuestManager.NowSetupParam = null;	// the next test's quest map starts on the world map, as a new game does
+	}
+
 	static void click(GameObject go)
 	{
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
