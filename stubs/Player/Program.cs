@@ -169,6 +169,11 @@ public static class Commands
 		if (go == null) {
 			return;
 		}
+		// NGUI's raycast passes an object whose collider is off (a disabled button).
+		if (colliderOff(go)) {
+			Console.WriteLine("? " + name + " is off");
+			return;
+		}
 		Vector3 pos = screenPos(go);
 		EngineHost.SetMouse(true, pos);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -181,6 +186,17 @@ public static class Commands
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 		EngineHost.Frame();
+	}
+
+	// The object's own collider, switched off (read without asking a placeholder for one, which would add it).
+	static bool colliderOff(GameObject go)
+	{
+		foreach (Component c in go.GetComponents<Component>()) {
+			if (c is Collider && !((Collider)c).enabled) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -286,6 +302,9 @@ public static class Commands
 			if (c is UISlider) {
 				sb.Append(' ').Append(((UISlider)c).sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
+		}
+		if (colliderOff(t.gameObject)) {
+			sb.Append(" [off]");
 		}
 		sb.Append('\n');
 		foreach (Transform child in t) {

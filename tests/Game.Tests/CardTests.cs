@@ -77,8 +77,8 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		startLoaded(device, data);
 		play("tap BTN_NormalPlay");
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
-		if (phase == Tutorial.eMainPhase.End) {
-			// The information page, then the world map's navigator line.
+		if (phase == Tutorial.eMainPhase.End && GameObject.Find("BTN_close") != null) {
+			// The information page, then the world map's navigator line (the first visit of the run).
 			play("tap BTN_close", "tap next_collider");
 		}
 	}
@@ -394,13 +394,18 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(added, GP.Instance.PlayerData.getDeck((int)Param.Common.eDeckType.Coliseum).user_deck_card[1].user_card_id);
 	}
 
-	// Tutorial phase 6: the member change's Decide, turned back on by the changed member, sends
-	// the deck with the next step (Phase7).
+	// Tutorial phase 6 (entry and faction posted as the game posts them): the member change's Decide,
+	// turned back on by the changed member, sends the deck with the next step (Phase7).
 	[Fact]
 	public void TutorialDeckEditDecideSendsTheNextStep()
 	{
-		startOnQuestMap("tutorial6", Tutorial.eMainPhase.Phase6);
-		play("tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
+		startLoaded("tutorial6");
+		run(NetworkUtility.sendUserEntry("Cardy", null));
+		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)Tutorial.eMainPhase.Phase6));
+		// QuestManager loads the map bundle once per process into GP; a test before this one in the same
+		// process may have done so into a GP since reset (the map holds the phase's navigator line).
+		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		play("tap BTN_NormalPlay", "wait 200", "tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
 		tapCard(3);
 		play("tap BTN_OK");
 

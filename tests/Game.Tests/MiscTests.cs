@@ -32,7 +32,8 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(StartScene.RunIdle());
 	}
 
-	// A new player on the device, on the Quest scene.
+	// A new player on the device, its tutorial cleared as the game posts it and started again onto the
+	// Quest scene, whose menus are then on.
 	string register(string device, string name)
 	{
 		string data = Path.Combine(Path.GetTempPath(), "misctests-" + Guid.NewGuid().ToString("N"));
@@ -40,6 +41,13 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 		run("tap BTN_NormalPlay", "tap skip", "type Input_name " + name, "tap BTN_decide", "tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok");
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest, 600));
 		Assert.True(StartScene.RunIdle());
+		send(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
+		startAtTitle(device, data);
+		run("tap BTN_NormalPlay");
+		if (GameObject.Find("BTN_close") != null) {
+			// The information page, then the world map's navigator line (the first visit of the run).
+			run("tap BTN_close", "tap next_collider");
+		}
 		return data;
 	}
 
@@ -50,17 +58,17 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 		}
 	}
 
-	// Runs the routine on the ExCode scene's manager until it ends.
+	// Runs the routine until it ends.
 	static void send(IEnumerator routine)
 	{
 		bool done = false;
-		Singleton<ExCodeManager>.Instance.StartCoroutine(wrap(routine, () => done = true));
+		CoroutinePlayer.Instance.StartCoroutine(wrap(routine, () => done = true));
 		Assert.True(StartScene.RunUntil(() => done, 600));
 	}
 
 	static IEnumerator wrap(IEnumerator routine, Action done)
 	{
-		yield return Singleton<ExCodeManager>.Instance.StartCoroutine(routine);
+		yield return CoroutinePlayer.Instance.StartCoroutine(routine);
 		done();
 	}
 

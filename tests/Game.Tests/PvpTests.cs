@@ -286,9 +286,8 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));	// no faction: not a ghost of the free battle test
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
-		// The notice, the login bonus and its navigator lines, the first area's opening.
-		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap next_collider", "wait 60",
-			"tap BTN_LoginBonusClose", "wait 60", "tap next_collider", "wait 60");
+		// The notice and the login bonus.
+		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap BTN_LoginBonusClose", "wait 60");
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		player("tap BTN_PvP", "wait 100");
 		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
