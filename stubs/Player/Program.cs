@@ -159,6 +159,14 @@ public static class Commands
 	/// </summary>
 	public static void Tap(string name)
 	{
+		// No name: a touch on the screen's corner, where no object is.
+		if (name.Length == 0) {
+			EngineHost.SetMouse(true, Vector3.zero);
+			EngineHost.Frame();
+			EngineHost.SetMouse(false, Vector3.zero);
+			EngineHost.Frame();
+			return;
+		}
 		// A GUI button (the debug menu's) with that label drawn in the last frame: press it.
 		if (GameObject.Find(name) == null && EngineHost.GuiButtonDrawn(name)) {
 			EngineHost.PendingGuiClick = name;
