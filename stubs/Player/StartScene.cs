@@ -121,13 +121,17 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// True while the game is on its way somewhere: a request in flight, a scene change, or the
-	/// touch lock on.
+	/// True while the game is on its way somewhere: a request in flight, downloads running, a scene
+	/// change, or the touch lock on.
 	/// </summary>
 	public static bool IsBusy()
 	{
 		WWWManager mng = WWWManager.Instance;
 		if (mng != null && !mng.isDone()) {
+			return true;
+		}
+		ResourceManager res = ResourceManager.Instance;
+		if (res != null && res.IsDownloadNow) {
 			return true;
 		}
 		return SceneBase.IsTransitScene || !Input.enable;
