@@ -98,8 +98,7 @@ public static class StartScene
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		// A tool's own scene (the Player's --scene) holds the tool where the game's start scene holds Main.
-		if (tool_scene != null) {
-			ToolScene.Build(tool_scene);
+		if (tool_scene != null && ToolScene.Build(tool_scene)) {
 			return;
 		}
 		new GameObject("Main").AddComponent<Main>();

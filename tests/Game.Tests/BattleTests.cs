@@ -303,10 +303,10 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	public void BattleTestSceneStartsABattleAgainstTheChosenTestNPC()
 	{
 		EngineHost.Reset();
-		StartScene.Build("127.0.0.1:" + server_.Port, "battle-test-scene", Path.Combine(Path.GetTempPath(), "battletests-scene-" + Guid.NewGuid().ToString("N")));
+		// The Player's --scene Scene_BattleTest: the scene opens after the start scene's loading.
+		StartScene.Build("127.0.0.1:" + server_.Port, "battle-test-scene", Path.Combine(Path.GetTempPath(), "battletests-scene-" + Guid.NewGuid().ToString("N")), "Scene_BattleTest");
 		Main.startConnectCB();
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
-		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleTest, SceneBase.eFadeType.All));
 		Param.Quest.QuestNPC npc;
 		Assert.True(GP.Instance.getQuestNPC(10000001, out npc));
 		string label = MessageSystem.Instance.getMessage(npc.chara_name_id).drawMsgData;
