@@ -159,6 +159,14 @@ public static class Commands
 	/// </summary>
 	public static void Tap(string name)
 	{
+		// No name: a touch on the screen's corner, where no object is.
+		if (name.Length == 0) {
+			EngineHost.SetMouse(true, Vector3.zero);
+			EngineHost.Frame();
+			EngineHost.SetMouse(false, Vector3.zero);
+			EngineHost.Frame();
+			return;
+		}
 		// A GUI button (the debug menu's) with that label drawn in the last frame: press it.
 		if (GameObject.Find(name) == null && EngineHost.GuiButtonDrawn(name)) {
 			EngineHost.PendingGuiClick = name;
@@ -167,6 +175,11 @@ public static class Commands
 		}
 		GameObject go = (name.EndsWith("*") ? null : TapMissing.Find(name)) ?? find(name);
 		if (go == null) {
+			return;
+		}
+		// NGUI's raycast passes an object whose collider is off (a disabled button).
+		if (colliderOff(go)) {
+			Console.WriteLine("? " + name + " is off");
 			return;
 		}
 		Vector3 pos = screenPos(go);
@@ -181,6 +194,17 @@ public static class Commands
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 		EngineHost.Frame();
+	}
+
+	// The object's own collider, switched off (read without asking a placeholder for one, which would add it).
+	static bool colliderOff(GameObject go)
+	{
+		foreach (Component c in go.GetComponents<Component>()) {
+			if (c is Collider && !((Collider)c).enabled) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -286,6 +310,9 @@ public static class Commands
 			if (c is UISlider) {
 				sb.Append(' ').Append(((UISlider)c).sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
+		}
+		if (colliderOff(t.gameObject)) {
+			sb.Append(" [off]");
 		}
 		sb.Append('\n');
 		foreach (Transform child in t) {

@@ -98,8 +98,7 @@ public static class StartScene
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		// A tool's own scene (the Player's --scene) holds the tool where the game's start scene holds Main.
-		if (tool_scene != null) {
-			ToolScene.Build(tool_scene);
+		if (tool_scene != null && ToolScene.Build(tool_scene)) {
 			return;
 		}
 		new GameObject("Main").AddComponent<Main>();
@@ -121,13 +120,17 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// True while the game is on its way somewhere: a request in flight, a scene change, or the
-	/// touch lock on.
+	/// True while the game is on its way somewhere: a request in flight, downloads running, a scene
+	/// change, or the touch lock on.
 	/// </summary>
 	public static bool IsBusy()
 	{
 		WWWManager mng = WWWManager.Instance;
 		if (mng != null && !mng.isDone()) {
+			return true;
+		}
+		ResourceManager res = ResourceManager.Instance;
+		if (res != null && res.IsDownloadNow) {
 			return true;
 		}
 		return SceneBase.IsTransitScene || !Input.enable;
