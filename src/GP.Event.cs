@@ -137,7 +137,7 @@ public partial class GP
 	public string getDayEffectMsg(Param.Common.eDayEffect type)
 	{
 		Param.Day.DayEffect effect = getDayEffect(type);
-		UserCtrlCodeStore.Instance.setUserCtrlCode(0, (effect != null) ? Mathf.RoundToInt(effect.rate * 100.0f) : 0);
+		UserCtrlCodeStore.Instance.setUserCtrlCode(0, (effect != null) ? Mathf.RoundToInt(effect.rate) : 0);
 		return getMsg(MSG_DAY_EFFECT_BASE + (int)type);
 	}
 

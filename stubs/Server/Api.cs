@@ -1,7 +1,6 @@
 // Stand-in for the game server: the answer of each endpoint, computed from the request and the player's state.
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 
 namespace Server
 {
@@ -62,7 +61,6 @@ namespace Server
 	public partial class Api
 	{
 		const int MAINTENANCE_ERROR_ID = 7;
-		const int APPLI_VERSION_ERROR_ID = 70;
 		const int BAD_REQUEST_ERROR_ID = 100;     // a request the state can't satisfy
 		const int NOT_ENOUGH_ERROR_ID = 101;      // not enough MP, jewels, crystals or growth points
 		const int TRANSFER_ERROR_ID = 102;        // move_device_user: no user with that name and pass
@@ -79,9 +77,6 @@ namespace Server
 		Player last_player;
 		int next_user_id = 1001;
 
-		public readonly string Version;        // the version announced in appli_versions
-		readonly string game_version;          // the game's own AppliConstants.VERSION, when found
-
 		static readonly JsonSerializerOptions json_options = new JsonSerializerOptions { IncludeFields = true };
 
 		delegate void Handler(Player p, Dictionary<string, string> post, JsonObject resp);
@@ -91,36 +86,8 @@ namespace Server
 		{
 			this.settings = settings;
 			this.master = master;
-			game_version = findGameVersion(settings.DataRoot);
-			Version = settings.Version ?? game_version ?? "";
 			handlers = makeHandlers();
 			Player.LimitLevelOf = master.limitLevelOf;
-		}
-
-		/// <summary>
-		/// AppliConstants.VERSION is AppliVersion.getVersion(): read the string it returns from the
-		/// game's source next to the data root.
-		/// </summary>
-		static string findGameVersion(string data_root)
-		{
-			try
-			{
-				string src = Path.GetDirectoryName(Path.GetFullPath(data_root).TrimEnd('/', '\\'));
-				foreach (string file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories))
-				{
-					string text = File.ReadAllText(file);
-					if (!Regex.IsMatch(text, @"class\s+AppliVersion\b")) continue;
-					// A literal returned by getVersion itself, else a VERSION constant.
-					Match m = Regex.Match(text, @"getVersion\s*\(\s*\)\s*\{[^}""]*""([^""]*)""");
-					if (m.Success) return m.Groups[1].Value;
-					m = Regex.Match(text, @"VERSION\w*\s*=\s*""([^""]*)""");
-					if (m.Success) return m.Groups[1].Value;
-				}
-			}
-			catch (Exception)
-			{
-			}
-			return null;
 		}
 
 		public string answer(string api_name, Dictionary<string, string> post)
@@ -211,14 +178,9 @@ namespace Server
 
 			resp["access_token"] = p.token;
 			resp["user_id"] = p.user_id;
-			resp["appli_versions"] = new JsonArray(Version);
+			// The client compares its own version with these and answers error 70 itself when it is not among them.
+			resp["appli_versions"] = new JsonArray(settings.Version);
 			resp["guide_url"] = GUIDE_URL;
-			if (settings.Version != null && settings.Version != game_version)
-			{
-				resp["error_id"] = APPLI_VERSION_ERROR_ID;
-				resp["dialog_title"] = "Update";
-				resp["dialog_message"] = "A new version of the application is out.";
-			}
 			return p;
 		}
 

@@ -63,11 +63,12 @@ namespace Server
 		public const int PaySimple = 2;
 		public const int PayBox = 3;
 
+		// The box gacha first, with banner 1: tutorial Phase 5 highlights that banner and draws from it.
 		public static readonly GachaMst[] Gachas =
 		{
-			new GachaMst { gacha_id = 1, gacha_type = FreeSimple, consume = 10, assetbundle_id = 1, sub_assetbundle_id = 1, bulk_num = 10, bulk_consume = 100 },
+			new GachaMst { gacha_id = 3, gacha_type = PayBox, consume = 5, assetbundle_id = 1, sub_assetbundle_id = 1, bulk_num = 5, bulk_consume = 25 },
 			new GachaMst { gacha_id = 2, gacha_type = PaySimple, consume = 5, assetbundle_id = 2, sub_assetbundle_id = 2, bulk_num = 10, bulk_consume = 50 },
-			new GachaMst { gacha_id = 3, gacha_type = PayBox, consume = 5, assetbundle_id = 3, sub_assetbundle_id = 3, bulk_num = 1, bulk_consume = 5 },
+			new GachaMst { gacha_id = 1, gacha_type = FreeSimple, consume = 10, assetbundle_id = 3, sub_assetbundle_id = 3, bulk_num = 10, bulk_consume = 100 },
 		};
 
 		public static readonly CrystalShopItem[] CrystalShop =
@@ -118,6 +119,13 @@ namespace Server
 		public static readonly (int present_type, int value)[] LoginBonus =
 		{
 			(Prize.Ether, 200), (Prize.MP, 25), (Prize.Crystal, 20), (Prize.Ether, 500), (Prize.MP, 50), (Prize.Crystal, 50), (Prize.Jewel, 1),
+		};
+
+		// The day effects of each day of the week from Sunday (Param.Common.eDayEffect, rate in percent).
+		public static readonly (int effect, int rate)[][] DayEffects =
+		{
+			new[] { (2, 20), (1, 20) }, new[] { (2, 20) }, new[] { (1, 20) }, new[] { (7, 50) },
+			new[] { (8, 50) }, new[] { (3, 50), (4, 50) }, new[] { (5, 30), (6, 30) },
 		};
 
 		// Param.Common.eColiseumType: 0 is "not held", then Leag_1 and Leag_SP1; tickets of the same numbers.

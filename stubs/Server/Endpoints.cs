@@ -67,7 +67,7 @@ namespace Server
 				["remove_friend"] = (p, post, resp) => { p.friends.Remove(postInt(post, "friend_id")); },
 				["get_invite_info"] = getInviteInfo,
 				["input_invite_code"] = inputInviteCode,
-				["check_invite_gift"] = (p, post, resp) => { },
+				["check_invite_gift"] = getInviteInfo,
 				["get_item_code_list"] = getItemCodeList,
 				["input_item_code"] = inputItemCode,
 				["coliseum_matching"] = (p, post, resp) => matching(p, post, resp, "coliseum_"),
@@ -81,7 +81,7 @@ namespace Server
 				["raid_rescue_detail"] = (p, post, resp) => raidBossBlocks(raidBossById(post), resp),
 				["raid_boss_quest_start"] = raidBossQuestStart,
 				["raid_boss_quest_result"] = raidBossQuest,
-				["raid_get_bonus"] = (p, post, resp) => { },
+				["raid_get_bonus"] = raidGetBonus,
 				["debug_update"] = debugUpdate,
 			};
 		}
@@ -153,35 +153,27 @@ namespace Server
 			block(resp, Blk.Banner, new JsonObject { ["banner_id"] = 1, ["file_url"] = "http://127.0.0.1:" + settings.Port + "/banner/event1.png", ["url"] = "http://127.0.0.1/event1" });
 		}
 
+		// Today's effects from the server's day table.
 		void dayEffectBlock(JsonObject resp)
 		{
-			block(resp, Blk.DayEffect, new object[0]);
+			block(resp, Blk.DayEffect, Catalog.DayEffects[(int)DateTime.Now.DayOfWeek].Select(e => (object)new JsonObject { ["effect"] = e.effect, ["rate"] = e.rate }));
 		}
 
-		// The hit-and-blow damage table: the shipped rows when the master data has them, else a plain
-		// table for the quest (800000), free battle (900000) and coliseum (1) ids.
+		// The hit-and-blow damage table: the shipped rows.
 		void hbTableBlock(JsonObject resp)
 		{
-			List<JsonObject> rows = master.table("hit", "blow", "hit_facter", "blow_facter");
-			if (rows.Count > 0)
-			{
-				block(resp, Blk.HBTable, rows);
-				return;
-			}
-			List<object> made = new List<object>();
-			foreach (int id in new[] { 800000, 900000, 1 })
-			{
-				for (int hit = 0; hit <= 4; hit++)
-				{
-					for (int blow = 0; hit + blow <= 4; blow++)
-					{
-						made.Add(new JsonObject { ["id"] = id, ["hit"] = hit, ["blow"] = blow, ["hit_facter"] = 1.0 + 0.5 * hit, ["blow_facter"] = 1.0 + 0.25 * blow });
-					}
-				}
-			}
-			block(resp, Blk.HBTable, made);
+			block(resp, Blk.HBTable, master.table("hit", "blow", "hit_facter", "blow_facter"));
 		}
 
+
+		// The defeat bonus of the boss named, when the player hit it and it is defeated (paid to the presents at the defeat).
+		void raidGetBonus(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			RaidBoss b = raidBossById(post);
+			bool paid = b != null && b.boss_state == 1 && b.damages.ContainsKey(p.user_id);
+			block(resp, Blk.RaidBonus, paid ? new object[] { new JsonObject { ["raid_boss_unique_id"] = b.raid_boss_unique_id, ["present_type"] = Prize.Crystal, ["present_value"] = RAID_BOSS_BONUS_CRYSTAL } } : new object[0]);
+			userBlocks(p, resp);
+		}
 
 		// ---- user ----
 
@@ -448,7 +440,8 @@ namespace Server
 			foreach (int id in ints(post.GetValueOrDefault("present_id", ""), '|'))
 			{
 				UserPresent present = p.presents.FirstOrDefault(x => x.present_id == id);
-				if (present == null) continue;
+				// An MP present while MP is full stays in the box (message 2405010).
+				if (present == null || (present.present_type == Prize.MP && p.user_mp >= p.max_mp)) continue;
 				p.presents.Remove(present);
 				givePrize(p, present.present_type, present.present_value);
 				got.Add(present);

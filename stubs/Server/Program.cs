@@ -12,7 +12,7 @@ namespace Server
 	{
 		public int Port = 18800;
 		public bool Maintenance;
-		public string Version;       // null: the game's own version
+		public string Version = "1.0.0";   // the app version announced at sign-in
 		public string DataRoot;      // folder holding Master/*.json
 
 		public static Settings parse(string[] args)
@@ -70,7 +70,7 @@ namespace Server
 			certificate = makeCertificate();
 
 			Console.WriteLine("server listening on 127.0.0.1:" + settings.Port + " (http and https), data " + settings.DataRoot
-				+ ", " + master.TableCount + " master blocks, version " + api.Version + (settings.Maintenance ? ", maintenance" : ""));
+				+ ", " + master.TableCount + " master blocks, version " + settings.Version + (settings.Maintenance ? ", maintenance" : ""));
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();

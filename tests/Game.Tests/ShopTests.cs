@@ -58,7 +58,7 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		int cards = player.user_cards.Length;
 		int growth = player.growth_point;
 
-		tap("000_000_GachaListItem_01");
+		tap("002_002_GachaListItem_03");
 		Assert.Equal((int)SummonsManager.eState.Detail, summonsState);
 		tap("Button_1");
 		tap("Button_ok");
@@ -93,7 +93,7 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Param.Gacha.GachaMst box = GP.Instance.LastGachaList.First(g => g.gacha_type == (int)Param.Common.eGachaType.PayBox);
 		Assert.All(box.box_gacha_data, c => Assert.Equal(0, c.is_acquisition));
 
-		tap("002_002_GachaListItem_03");
+		tap("000_000_GachaListItem_01");
 		tap("Button_1");
 		tap("Button_ok");
 
@@ -106,7 +106,7 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		// The reset button of the box's card list, on its detail, refills the box (as the server says).
 		tap("Panel_skip(Clone)");
 		tap("BTN_OK");
-		tap("002_002_GachaListItem_03");
+		tap("000_000_GachaListItem_01");
 		tap("BTN_reset");
 		tap("Button_ok");
 		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendGetGachaList());
