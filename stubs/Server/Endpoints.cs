@@ -1,4 +1,7 @@
 // Stand-in for the game server: the endpoints of src/URL.cs, routed by the last path segment.
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Server
@@ -88,18 +91,70 @@ namespace Server
 
 		// ---- start ----
 
+		// The files of the download folder (by default the master tables), one pack each; data_version
+		// is the newest file's time, so a changed file changes it and is listed under a new update_time.
 		void downloadList(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
-			resp["data_version"] = 1;
-			block(resp, "download_list", new object[0]);
-			block(resp, "pack_list", new object[0]);
+			string[] files = downloadFiles();
+			resp["data_version"] = files.Length == 0 ? 0 : (int)files.Max(f => new DateTimeOffset(File.GetLastWriteTimeUtc(f)).ToUnixTimeSeconds());
+			block(resp, "download_list", files.Select(f => (object)downloadEntry(f)));
+			block(resp, "pack_list", files.Select(f => (object)new JsonObject { ["filename"] = Path.GetFileName(f), ["packname"] = Path.GetFileName(f), ["pack_order"] = 0 }));
 		}
 
-		// Nothing is ever listed for download; a pack asked for anyway has no contents here.
+		// A listed pack's address on this server (Program serves /download/NAME).
 		void getSignedUrl(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			string name = post.GetValueOrDefault("resource_name", "");
-			block(resp, Blk.SignedUrl, new JsonObject { ["resource_name"] = name, ["signed_url"] = "" });
+			if (!downloadFiles().Any(f => Path.GetFileName(f) == name))
+			{
+				error(resp, BAD_REQUEST_ERROR_ID, "No such resource.");
+				return;
+			}
+			block(resp, Blk.SignedUrl, new JsonObject { ["resource_name"] = name, ["signed_url"] = "http://127.0.0.1:" + settings.Port + "/download/" + Uri.EscapeDataString(name) });
+		}
+
+		string[] downloadFiles()
+		{
+			return Directory.Exists(settings.DownloadRoot) ? Directory.GetFiles(settings.DownloadRoot).OrderBy(f => f, StringComparer.Ordinal).ToArray() : new string[0];
+		}
+
+		// A file's list row: size and MD5 of the file, and its update time and key1 (made from its name
+		// and update time), with the size of its served form (ckf_size).
+		static JsonObject downloadEntry(string path)
+		{
+			string update_time = File.GetLastWriteTime(path).ToString("yyyy-MM-dd HH:mm:ss");
+			byte[] data = File.ReadAllBytes(path);
+			return new JsonObject
+			{
+				["filename"] = Path.GetFileName(path), ["size"] = data.Length, ["hash"] = Convert.ToHexStringLower(MD5.HashData(data)),
+				["ckf_size"] = encode(path).Length, ["key1"] = fileKey(path), ["update_time"] = update_time,
+			};
+		}
+
+		static string fileKey(string path)
+		{
+			return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(Path.GetFileName(path) + File.GetLastWriteTime(path).ToString("yyyy-MM-dd HH:mm:ss"))));
+		}
+
+		// The served form ResourceManager.saveFile reads: gzip, then AES-CBC under key1 (its UTF-8
+		// bytes as key, the first 16 as IV) with zero padding.
+		static byte[] encode(string path)
+		{
+			MemoryStream zipped = new MemoryStream();
+			using (GZipStream gz = new GZipStream(zipped, CompressionLevel.Optimal, true))
+			{
+				gz.Write(File.ReadAllBytes(path));
+			}
+			using System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create();
+			aes.Key = Encoding.UTF8.GetBytes(fileKey(path));
+			return aes.EncryptCbc(zipped.ToArray(), aes.Key.AsSpan(0, 16), PaddingMode.Zeros);
+		}
+
+		// The pack's bytes (its one file), null for a name not listed.
+		public byte[] downloadData(string name)
+		{
+			string path = downloadFiles().FirstOrDefault(f => Path.GetFileName(f) == name);
+			return path == null ? null : encode(path);
 		}
 
 		void gameStart(Player p, Dictionary<string, string> post, JsonObject resp)

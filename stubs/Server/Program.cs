@@ -14,6 +14,7 @@ namespace Server
 		public bool Maintenance;
 		public string Version = "1.0.0";   // the app version announced at sign-in
 		public string DataRoot;      // folder holding Master/*.json
+		public string DownloadRoot;  // the files listed for download (default DataRoot/Master)
 
 		public static Settings parse(string[] args)
 		{
@@ -26,6 +27,7 @@ namespace Server
 					case "--maintenance": s.Maintenance = true; break;
 					case "--version": s.Version = args[++i]; break;
 					case "--data-root": s.DataRoot = args[++i]; break;
+					case "--download-root": s.DownloadRoot = args[++i]; break;
 					default: throw new ArgumentException("unknown setting " + args[i]);
 				}
 			}
@@ -33,6 +35,7 @@ namespace Server
 			{
 				s.DataRoot = findDataRoot();
 			}
+			s.DownloadRoot ??= Path.Combine(s.DataRoot, "Master");
 			return s;
 		}
 
@@ -69,7 +72,7 @@ namespace Server
 			api = new Api(settings, master);
 			certificate = makeCertificate();
 
-			Console.WriteLine("server listening on 127.0.0.1:" + settings.Port + " (http and https), data " + settings.DataRoot
+			Console.WriteLine("server listening on 127.0.0.1:" + settings.Port + " (http and https), data " + settings.DataRoot + ", download " + settings.DownloadRoot
 				+ ", " + master.TableCount + " master blocks, version " + settings.Version + (settings.Maintenance ? ", maintenance" : ""));
 			while (true)
 			{
@@ -166,6 +169,19 @@ namespace Server
 				byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
 				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: " + png.Length + "\r\nConnection: close\r\n\r\n"));
 				stream.Write(png);
+				return;
+			}
+			if (path.StartsWith("/download/"))
+			{
+				// A pack at the address get_signed_url gave.
+				byte[] data;
+				lock (gate)
+				{
+					data = api.downloadData(WebUtility.UrlDecode(path.Substring("/download/".Length)));
+				}
+				stream.Write(Encoding.ASCII.GetBytes((data != null ? "HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream" : "HTTP/1.1 404 Not Found")
+					+ "\r\nContent-Length: " + (data?.Length ?? 0) + "\r\nConnection: close\r\n\r\n"));
+				if (data != null) stream.Write(data);
 				return;
 			}
 			int q = path.IndexOf('?');

@@ -12,6 +12,8 @@ using Xunit;
 public class NetServerFixture : IDisposable
 {
 	public readonly int Port;
+	// The files the server lists for download: empty, so a new device goes straight to the title.
+	public readonly string DownloadRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"))).FullName;
 	readonly Process server_;
 
 	public NetServerFixture()
@@ -22,7 +24,7 @@ public class NetServerFixture : IDisposable
 		l.Stop();
 
 		string dll = Path.Combine(RepoRoot(), "stubs", "Server", "bin", "Debug", "net10.0", "Server.dll");
-		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + dll + "\" --port " + Port);
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + dll + "\" --port " + Port + " --download-root \"" + DownloadRoot + "\"");
 		psi.UseShellExecute = false;
 		psi.RedirectStandardOutput = true;
 		psi.RedirectStandardError = true;
@@ -153,5 +155,68 @@ public class NetTests : IClassFixture<NetServerFixture>, IDisposable
 			}
 		}
 		throw new InvalidOperationException("no network error table");
+	}
+}
+
+/// <summary>
+/// The data download of a start (J02): the files the server lists, with the progress bar.
+/// </summary>
+public class DownloadTests : IClassFixture<NetServerFixture>, IDisposable
+{
+	readonly NetServerFixture server_;
+	readonly string data_ = Path.Combine(Path.GetTempPath(), "downloadtests-" + Guid.NewGuid().ToString("N"));
+
+	public DownloadTests(NetServerFixture server)
+	{
+		server_ = server;
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	// A start of the device on data_ to the title; the download's dialog and its closing touch are
+	// tapped when the server lists files to fetch. Returns the number of files fetched.
+	int startToTitle()
+	{
+		EngineHost.Reset();
+		StartScene.Build("127.0.0.1:" + server_.Port, "download-dev", data_);
+		Main.startConnectCB();
+		Assert.True(StartScene.RunUntil(() => GameObject.Find("BTN_close") != null || atTitle(), 3000));
+		int count = 0;
+		if (GameObject.Find("BTN_close") != null) {
+			count = ResourceManager.NowDownloadTotalCount;
+			Assert.True(Commands.Run("tap BTN_close"));
+			Assert.True(StartScene.RunUntil(() => GameObject.Find("next") != null, 3000));
+			Assert.Equal("100.0%", GameObject.Find("percentage").GetComponent<UILabel>().text);
+			Assert.True(Commands.Run("tap next"));
+		}
+		Assert.True(StartScene.RunUntil(atTitle, 3000));
+		return count;
+	}
+
+	static bool atTitle()
+	{
+		return SceneBase.NowScene is Scene_Title && SceneBase.NowScene != null;
+	}
+
+	[Fact]
+	public void FirstStartFetchesTheListedFilesThenOnlyAChangedOne()
+	{
+		File.WriteAllText(Path.Combine(server_.DownloadRoot, "a.json"), "{\"a\":1}");
+		File.WriteAllText(Path.Combine(server_.DownloadRoot, "b.txt"), "b");
+
+		Assert.Equal(2, startToTitle());
+		Assert.True(ResourceManager.Instance.loadLocal("a.json"));
+		Assert.Equal("{\"a\":1}", ResourceManager.data);
+		Assert.Equal(0, startToTitle());
+
+		string a = Path.Combine(server_.DownloadRoot, "a.json");
+		File.WriteAllText(a, "{\"a\":2}");
+		File.SetLastWriteTime(a, DateTime.Now.AddMinutes(1));
+		Assert.Equal(1, startToTitle());
+		Assert.True(ResourceManager.Instance.loadLocal("a.json"));
+		Assert.Equal("{\"a\":2}", ResourceManager.data);
 	}
 }
