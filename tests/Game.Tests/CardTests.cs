@@ -366,6 +366,34 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(ether + ethers, GP.Instance.PlayerData.growth_point);
 	}
 
+	// The main menu marks today's effect of the server's day table at the rate the table holds, a percent.
+	[Fact]
+	public void MainMenuShowsTodaysDayEffectAtItsRate()
+	{
+		startOnQuestMap("dayeffect", Tutorial.eMainPhase.End);
+
+		Param.Day.DayEffect[] today = GP.Instance.DayData.get_day_effect;
+		Assert.NotEmpty(today);
+		Assert.Contains(" " + today[0].rate + "%\"", Commands.Show());
+	}
+
+	// An MP present received while MP is full stays in the box, as its message says.
+	[Fact]
+	public void MPPresentStaysInTheBoxWhileMPIsFull()
+	{
+		startOnQuestMap("present-mp", Tutorial.eMainPhase.End);
+		run(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.MP, 25, 0, 0));
+		Param.User.User user = GP.Instance.PlayerData;
+		Assert.Equal(user.max_mp, user.user_mp);
+		int count = user.user_present.Length;
+		play("tap BTN_present");
+
+		string first = GameObject.Find("presentselect").transform.GetChild(0).name;
+		play("tap " + first + "/BNT_remuneration", "tap Button_ok");
+		Assert.Contains(GP.getMsg(2405010), Commands.Show());
+		Assert.Equal(count, GP.Instance.PlayerData.user_present.Length);
+	}
+
 	// The deck edit from the card popup: a member taken out and a new card put in its slot on
 	// the member change, the deck copied to the Coliseum deck, the free card made leader; Decide
 	// on the leader change sends the changed decks.

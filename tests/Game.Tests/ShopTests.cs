@@ -116,6 +116,44 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.All(box.box_gacha_data, c => Assert.Equal(0, c.is_acquisition));
 	}
 
+	// The box gacha's multi draw takes its bulk number of cards for its bulk price.
+	[Fact]
+	public void BoxMultiSummonDrawsItsBulkNumber()
+	{
+		enter(SceneBase.eScene.Summons, "shop-boxmulti");
+		Param.Gacha.GachaMst box = GP.Instance.LastGachaList.First(g => g.gacha_type == (int)Param.Common.eGachaType.PayBox);
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddJewel(box.bulk_consume));
+		StartScene.RunIdle();
+		int jewel = player.jewel;
+
+		tap("000_000_GachaListItem_01");
+		tap("Button_10");
+		tap("Button_ok");
+
+		Assert.True(box.bulk_num > 1);
+		Assert.Equal(box.bulk_num, GP.Instance.LastGachaResult.Length);
+		Assert.Equal(jewel - box.bulk_consume, player.jewel);
+	}
+
+	// A refusal (too few crystals) shows its error row's message and keeps the player in the shop.
+	[Fact]
+	public void CrystalShopRefusalShowsItsMessageAndStaysInTheShop()
+	{
+		enter(SceneBase.eScene.Shop, "shop-refused");
+		Param.Shop.CrystalShopItem goods = GP.Instance.CrystalShopItem[2];
+		for (int i = player.crystal / goods.price; i > 0; i--) {
+			tap("crystal_item_002");
+			tap("BTN_DetailSwap");
+			tap("BTN_close");
+		}
+		tap("crystal_item_002");
+		tap("BTN_DetailSwap");
+
+		Assert.Equal(GP.getMsg(207003), label("Panel_dialog2_nobutton", "text"));
+		tap("BTN_close");
+		Assert.IsType<Scene_Shop>(SceneBase.NowScene);
+	}
+
 	[Fact]
 	public void CrystalShopExchangeSpendsCrystalsForTheGoods()
 	{
