@@ -62,7 +62,7 @@ namespace Server
 	{
 		const int MAINTENANCE_ERROR_ID = 7;
 		const int BAD_REQUEST_ERROR_ID = 100;     // a request the state can't satisfy
-		const int NOT_ENOUGH_ERROR_ID = 101;      // not enough MP, jewels, crystals or growth points
+		const int NOT_ENOUGH_ERROR_ID = 101;      // not enough MP, jewels, crystals, growth points or tickets
 		const int TRANSFER_ERROR_ID = 102;        // move_device_user: no user with that name and pass
 		const int RECEIPT_UNKNOWN_ERROR_ID = 717005;  // send_receipt: nothing to credit; the client drops it
 		const string GUIDE_URL = "http://127.0.0.1/guide";
