@@ -64,6 +64,7 @@ namespace Server
 		const int BAD_REQUEST_ERROR_ID = 100;     // a request the state can't satisfy
 		const int NOT_ENOUGH_ERROR_ID = 101;      // not enough MP, jewels, crystals, growth points or tickets
 		const int TRANSFER_ERROR_ID = 102;        // move_device_user: no user with that name and pass
+		const int SESSION_ERROR_ID = 103;         // an access token the server doesn't know: sign in again
 		const int RECEIPT_UNKNOWN_ERROR_ID = 717005;  // send_receipt: nothing to credit; the client drops it
 		const string GUIDE_URL = "http://127.0.0.1/guide";
 
@@ -120,7 +121,7 @@ namespace Server
 				}
 				else if (p == null && api_name != "download_list" && api_name != "get_signed_url")
 				{
-					error(resp, BAD_REQUEST_ERROR_ID, "The session has ended; log in again.");
+					error(resp, SESSION_ERROR_ID, "The session has ended; log in again.");
 				}
 				else
 				{
