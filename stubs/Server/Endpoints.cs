@@ -1,4 +1,7 @@
 // Stand-in for the game server: the endpoints of src/URL.cs, routed by the last path segment.
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Server
@@ -67,7 +70,7 @@ namespace Server
 				["remove_friend"] = (p, post, resp) => { p.friends.Remove(postInt(post, "friend_id")); },
 				["get_invite_info"] = getInviteInfo,
 				["input_invite_code"] = inputInviteCode,
-				["check_invite_gift"] = (p, post, resp) => { },
+				["check_invite_gift"] = getInviteInfo,
 				["get_item_code_list"] = getItemCodeList,
 				["input_item_code"] = inputItemCode,
 				["coliseum_matching"] = (p, post, resp) => matching(p, post, resp, "coliseum_"),
@@ -81,25 +84,77 @@ namespace Server
 				["raid_rescue_detail"] = (p, post, resp) => raidBossBlocks(raidBossById(post), resp),
 				["raid_boss_quest_start"] = raidBossQuestStart,
 				["raid_boss_quest_result"] = raidBossQuest,
-				["raid_get_bonus"] = (p, post, resp) => { },
+				["raid_get_bonus"] = raidGetBonus,
 				["debug_update"] = debugUpdate,
 			};
 		}
 
 		// ---- start ----
 
+		// The files of the download folder (by default the master tables), one pack each; data_version
+		// is the newest file's time, so a changed file changes it and is listed under a new update_time.
 		void downloadList(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
-			resp["data_version"] = 1;
-			block(resp, "download_list", new object[0]);
-			block(resp, "pack_list", new object[0]);
+			string[] files = downloadFiles();
+			resp["data_version"] = files.Length == 0 ? 0 : (int)files.Max(f => new DateTimeOffset(File.GetLastWriteTimeUtc(f)).ToUnixTimeSeconds());
+			block(resp, "download_list", files.Select(f => (object)downloadEntry(f)));
+			block(resp, "pack_list", files.Select(f => (object)new JsonObject { ["filename"] = Path.GetFileName(f), ["packname"] = Path.GetFileName(f), ["pack_order"] = 0 }));
 		}
 
-		// Nothing is ever listed for download; a pack asked for anyway has no contents here.
+		// A listed pack's address on this server (Program serves /download/NAME).
 		void getSignedUrl(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			string name = post.GetValueOrDefault("resource_name", "");
-			block(resp, Blk.SignedUrl, new JsonObject { ["resource_name"] = name, ["signed_url"] = "" });
+			if (!downloadFiles().Any(f => Path.GetFileName(f) == name))
+			{
+				error(resp, BAD_REQUEST_ERROR_ID, "No such resource.");
+				return;
+			}
+			block(resp, Blk.SignedUrl, new JsonObject { ["resource_name"] = name, ["signed_url"] = "http://127.0.0.1:" + settings.Port + "/download/" + Uri.EscapeDataString(name) });
+		}
+
+		string[] downloadFiles()
+		{
+			return Directory.Exists(settings.DownloadRoot) ? Directory.GetFiles(settings.DownloadRoot).OrderBy(f => f, StringComparer.Ordinal).ToArray() : new string[0];
+		}
+
+		// A file's list row: size and MD5 of the file, and its update time and key1 (made from its name
+		// and update time), with the size of its served form (ckf_size).
+		static JsonObject downloadEntry(string path)
+		{
+			string update_time = File.GetLastWriteTime(path).ToString("yyyy-MM-dd HH:mm:ss");
+			byte[] data = File.ReadAllBytes(path);
+			return new JsonObject
+			{
+				["filename"] = Path.GetFileName(path), ["size"] = data.Length, ["hash"] = Convert.ToHexStringLower(MD5.HashData(data)),
+				["ckf_size"] = encode(path).Length, ["key1"] = fileKey(path), ["update_time"] = update_time,
+			};
+		}
+
+		static string fileKey(string path)
+		{
+			return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(Path.GetFileName(path) + File.GetLastWriteTime(path).ToString("yyyy-MM-dd HH:mm:ss"))));
+		}
+
+		// The served form ResourceManager.saveFile reads: gzip, then AES-CBC under key1 (its UTF-8
+		// bytes as key, the first 16 as IV) with zero padding.
+		static byte[] encode(string path)
+		{
+			MemoryStream zipped = new MemoryStream();
+			using (GZipStream gz = new GZipStream(zipped, CompressionLevel.Optimal, true))
+			{
+				gz.Write(File.ReadAllBytes(path));
+			}
+			using System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create();
+			aes.Key = Encoding.UTF8.GetBytes(fileKey(path));
+			return aes.EncryptCbc(zipped.ToArray(), aes.Key.AsSpan(0, 16), PaddingMode.Zeros);
+		}
+
+		// The pack's bytes (its one file), null for a name not listed.
+		public byte[] downloadData(string name)
+		{
+			string path = downloadFiles().FirstOrDefault(f => Path.GetFileName(f) == name);
+			return path == null ? null : encode(path);
 		}
 
 		void gameStart(Player p, Dictionary<string, string> post, JsonObject resp)
@@ -153,35 +208,27 @@ namespace Server
 			block(resp, Blk.Banner, new JsonObject { ["banner_id"] = 1, ["file_url"] = "http://127.0.0.1:" + settings.Port + "/banner/event1.png", ["url"] = "http://127.0.0.1/event1" });
 		}
 
+		// Today's effects from the server's day table.
 		void dayEffectBlock(JsonObject resp)
 		{
-			block(resp, Blk.DayEffect, new object[0]);
+			block(resp, Blk.DayEffect, Catalog.DayEffects[(int)DateTime.Now.DayOfWeek].Select(e => (object)new JsonObject { ["effect"] = e.effect, ["rate"] = e.rate }));
 		}
 
-		// The hit-and-blow damage table: the shipped rows when the master data has them, else a plain
-		// table for the quest (800000), free battle (900000) and coliseum (1) ids.
+		// The hit-and-blow damage table: the shipped rows.
 		void hbTableBlock(JsonObject resp)
 		{
-			List<JsonObject> rows = master.table("hit", "blow", "hit_facter", "blow_facter");
-			if (rows.Count > 0)
-			{
-				block(resp, Blk.HBTable, rows);
-				return;
-			}
-			List<object> made = new List<object>();
-			foreach (int id in new[] { 800000, 900000, 1 })
-			{
-				for (int hit = 0; hit <= 4; hit++)
-				{
-					for (int blow = 0; hit + blow <= 4; blow++)
-					{
-						made.Add(new JsonObject { ["id"] = id, ["hit"] = hit, ["blow"] = blow, ["hit_facter"] = 1.0 + 0.5 * hit, ["blow_facter"] = 1.0 + 0.25 * blow });
-					}
-				}
-			}
-			block(resp, Blk.HBTable, made);
+			block(resp, Blk.HBTable, master.table("hit", "blow", "hit_facter", "blow_facter"));
 		}
 
+
+		// The defeat bonus of the boss named, when the player hit it and it is defeated (paid to the presents at the defeat).
+		void raidGetBonus(Player p, Dictionary<string, string> post, JsonObject resp)
+		{
+			RaidBoss b = raidBossById(post);
+			bool paid = b != null && b.boss_state == 1 && b.damages.ContainsKey(p.user_id);
+			block(resp, Blk.RaidBonus, paid ? new object[] { new JsonObject { ["raid_boss_unique_id"] = b.raid_boss_unique_id, ["present_type"] = Prize.Crystal, ["present_value"] = RAID_BOSS_BONUS_CRYSTAL } } : new object[0]);
+			userBlocks(p, resp);
+		}
 
 		// ---- user ----
 
@@ -448,7 +495,8 @@ namespace Server
 			foreach (int id in ints(post.GetValueOrDefault("present_id", ""), '|'))
 			{
 				UserPresent present = p.presents.FirstOrDefault(x => x.present_id == id);
-				if (present == null) continue;
+				// An MP present while MP is full stays in the box (message 2405010).
+				if (present == null || (present.present_type == Prize.MP && p.user_mp >= p.max_mp)) continue;
 				p.presents.Remove(present);
 				givePrize(p, present.present_type, present.present_value);
 				got.Add(present);
