@@ -77,16 +77,6 @@ public class ScrollList : MonoBehaviour
 	/// </summary>
 	public GameObject Add(int prefab_idx, bool is_reposition = true)
 	{
-		// A list on a placeholder panel (Menu_Help_Top's) lacks the item prefab its prefab would
-		// serialize: a blank placeholder prefab stands for it.
-		if (ItemPrefab == null || ItemPrefab.Length <= prefab_idx)
-		{
-			System.Array.Resize(ref ItemPrefab, prefab_idx + 1);
-		}
-		if (ItemPrefab[prefab_idx] == null)
-		{
-			ItemPrefab[prefab_idx] = Resources.Load("Prefabs/NGUI/Item/" + name + "_item", typeof(GameObject)) as GameObject;
-		}
 		GameObject obj = Instantiate(ItemPrefab[prefab_idx]) as GameObject;
 		Transform t = obj.transform;
 		Grid.transform.bindTransform(t);

@@ -170,6 +170,32 @@ namespace UnityEngine
 			return s_objects.ToArray();
 		}
 
+		// The object whose behaviour is in Awake now.
+		static GameObject s_waking;
+
+		static void CallAwake(MonoBehaviour mb)
+		{
+			GameObject prev = s_waking;
+			s_waking = mb.m_gameObject;
+			try
+			{
+				mb.CallMessage("Awake");
+			}
+			finally
+			{
+				s_waking = prev;
+			}
+		}
+
+		// A panel prefab's script finds the objects of its own prefab by name as it wakes (GameObject.Find from a
+		// placeholder's Awake); on a placeholder such a child is made blank, as Transform.Find makes it.
+		internal static GameObject FindInWakingPlaceholder(string name)
+		{
+			if (s_waking == null || !s_waking.m_placeholder || s_waking.m_destroyed) return null;
+			Transform t = s_waking.transform.Find(name);
+			return t != null ? t.gameObject : null;
+		}
+
 		internal static void ComponentAdded(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;

@@ -76,6 +76,9 @@ namespace UnityEngine
 			return null;
 		}
 
+		// Set by LookupOrAdd for the one component it adds next, whose prefab fields are set before it wakes.
+		[ThreadStatic] static bool s_fillPrefabFields;
+
 		// On a placeholder a missing component is added: the type asked for, or for an abstract one (UITweener,
 		// Collider) its first concrete subclass by name in the same assembly.
 		Component LookupOrAdd(Type type)
@@ -83,7 +86,7 @@ namespace UnityEngine
 			Component c = Lookup(type);
 			if (c != null || !m_placeholder || m_destroyed) return c;
 			if (type.IsAbstract || type == typeof(Collider)) type = ConcreteSubclass(type);
-			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || !MadeOnDemand(type)) return null;
+			if (type == null || type.IsInterface || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || !PrefabHook.Instance.MadeOnDemand(type)) return null;
 			s_fillPrefabFields = true;
 			return AddComponent(type);
 		}
@@ -186,7 +189,7 @@ namespace UnityEngine
 			c.m_gameObject = this;
 			c.m_isAsset = m_isAsset;
 			m_components.Add(c);
-			if (s_fillPrefabFields) { s_fillPrefabFields = false; FillPrefabFields(c); }
+			if (s_fillPrefabFields) { s_fillPrefabFields = false; PrefabHook.Instance.Fill(c); }
 			EngineHost.ComponentAdded(c);
 			return c;
 		}

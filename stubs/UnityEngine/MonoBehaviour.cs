@@ -117,6 +117,10 @@ namespace UnityEngine
 		internal int m_readyFrame;
 		internal double m_until;
 		internal List<Coroutine> m_waiters;
+		// As in Unity, a coroutine is registered by name only once its first step (run inside StartCoroutine) has
+		// returned: StopCoroutine(name) called from that first step doesn't stop it (StaticUI.openPopupMenuRoutine
+		// calls closePopupMenu, which stops "openPopupMenuRoutine", before it waits for a choice).
+		internal bool m_starting;
 
 		internal const int WaitFrame = 0, WaitSeconds = 1, WaitEndOfFrame = 2, WaitCoroutine = 3;
 

@@ -43,6 +43,7 @@ namespace UnityEngine
 			string name = Path.GetFileName(path);
 			if (type == typeof(Object) || type == typeof(TextAsset))
 			{
+				PrefabHook.Instance.Loading(path);
 				string file = FindTextFile(path);
 				if (file != null)
 				{

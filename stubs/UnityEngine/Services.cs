@@ -192,7 +192,21 @@ namespace UnityEngine
 			Console.Out.WriteLine("AndroidJava " + m_className + "." + method + "(" + EngineHost.OneLine(sb.ToString()) + ")");
 		}
 
-		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
+		// The Nakamap SDK's chat views: none is shown here, so each closes as it opens, and the SDK sends
+		// the close observer's message (NakamapRegisterChatViewCloseObserver(object, method)) to that object.
+		static object[] s_chatViewCloseObserver;
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+			Log(methodName, args);
+			if (methodName == "NakamapRegisterChatViewCloseObserver") s_chatViewCloseObserver = args;
+			if (methodName == "NakamapUnregisterChatViewCloseObserver") s_chatViewCloseObserver = null;
+			if ((methodName == "NakamapChatView" || methodName.StartsWith("NakamapOpenChat")) && s_chatViewCloseObserver != null)
+			{
+				GameObject observer = GameObject.Find((string)s_chatViewCloseObserver[0]);
+				if (observer != null) observer.SendMessage((string)s_chatViewCloseObserver[1], "", SendMessageOptions.DontRequireReceiver);
+			}
+		}
 		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
 		public void Dispose() { }
 	}

@@ -133,7 +133,7 @@ namespace UnityEngine
 				Transform next = t.DirectChild(part);
 				if (next == null)
 				{
-					if (!t.m_gameObject.m_placeholder || t.m_gameObject.m_destroyed || !PlaceholderHolds(part)) return null;
+					if (!t.m_gameObject.m_placeholder || t.m_gameObject.m_destroyed || !PrefabHook.Instance.Holds(part)) return null;
 					next = t.MakePlaceholderChild(part);
 				}
 				t = next;
@@ -168,7 +168,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		Transform MakePlaceholderChild(string name)
+		internal Transform MakePlaceholderChild(string name)
 		{
 			GameObject go = new GameObject(name, m_isAsset);
 			go.m_placeholder = true;
@@ -176,8 +176,7 @@ namespace UnityEngine
 			Transform t = go.m_transform;
 			t.m_parent = this;
 			m_children.Add(t);
-			LayOutPlaceholder(t);
-			FillPlaceholder(t);
+			PrefabHook.Instance.ChildMade(t);
 			if (go.activeInHierarchy) EngineHost.ActivationChanged(go, true);
 			return t;
 		}

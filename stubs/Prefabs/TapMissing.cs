@@ -1,5 +1,7 @@
-// Stand-in for the host program (the Unity player): a tapped button that a prefab made for this code would hold.
+// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.battle.cs): a tapped button that a prefab
+// made for this code would hold, where the panel's handler names it.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +10,8 @@ using UnityEngine;
 /// (GetComponentsInChildren&lt;UIButton&gt; plus a switch on the button's name, as Scene_Title does)
 /// therefore lacks the buttons it never names, or holds them blank (BTN_modelchange, looked up only
 /// for its label). A prefab made for this code would hold them as buttons next to the buttons
-/// already registered, with the same message.
+/// already registered, with the same message, where the handler's own class holds the name (looks
+/// it up, or compares a clicked object's name with it).
 /// </summary>
 public static class TapMissing
 {
@@ -17,12 +20,12 @@ public static class TapMissing
 	/// UIButton and a UIButtonMessage carrying the same target, functionName and trigger as the
 	/// registered buttons, under the most recently made active placeholder object whose children hold
 	/// registered UIButtonMessages (failing that, one holding a registered one itself, as a blank panel
-	/// does). A blank placeholder of that name under such an object, without any UIButtonMessage, gets
-	/// the same two. Null when there is no such object.
+	/// does), whose handler's class holds the name. A blank placeholder of that name under such an
+	/// object, without any UIButtonMessage, gets the same two. Null when there is no such object.
 	/// </summary>
 	public static GameObject Find(string name)
 	{
-		GameObject[] placeholders = EngineHost.ActivePlaceholders();
+		GameObject[] placeholders = activePlaceholders();
 		GameObject go = GameObject.Find(name);
 		if (go != null) {
 			Transform parent = go.transform.parent;
@@ -30,7 +33,7 @@ public static class TapMissing
 			if (parent != null && System.Array.IndexOf(placeholders, go) >= 0 && System.Array.IndexOf(placeholders, parent.gameObject) >= 0 && ownMessage(go.transform, false) == null) {
 				registered = registeredMessage(parent);
 			}
-			if (registered != null) {
+			if (registered != null && holds(registered, name)) {
 				wire(go, registered);
 			}
 			return go;
@@ -39,7 +42,7 @@ public static class TapMissing
 		for (int pass = 0; pass < 2; pass++) {
 			for (int i = placeholders.Length - 1; i >= 0; i--) {
 				UIButtonMessage registered = pass == 0 ? childMessage(placeholders[i].transform) : ownMessage(placeholders[i].transform, true);
-				if (registered != null) {
+				if (registered != null && holds(registered, name)) {
 					go = placeholders[i].transform.Find(name).gameObject;
 					wire(go, registered);
 					return go;
@@ -47,6 +50,57 @@ public static class TapMissing
 			}
 		}
 		return null;
+	}
+
+	// The active placeholder objects of the scene, oldest first (the order they were made in).
+	static GameObject[] activePlaceholders()
+	{
+		List<GameObject> list = new List<GameObject>();
+		foreach (GameObject go in EngineHost.SceneObjects()) {
+			if (go.m_placeholder && go.activeInHierarchy) {
+				list.Add(go);
+			}
+		}
+		return list.ToArray();
+	}
+
+	// Whether the class of the message's handler (its method on the target, and the class's own
+	// coroutines and lambdas) holds the name as a string in its code.
+	static bool holds(UIButtonMessage registered, string name)
+	{
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		if (registered.target == null) {
+			return false;
+		}
+		foreach (MonoBehaviour mb in registered.target.GetComponents<MonoBehaviour>()) {
+			MethodInfo handler = mb.GetType().GetMethod(registered.functionName, all);
+			if (handler == null) {
+				continue;
+			}
+			List<System.Type> types = new List<System.Type>(handler.DeclaringType.GetNestedTypes(BindingFlags.NonPublic));
+			types.Add(handler.DeclaringType);
+			foreach (System.Type t in types) {
+				foreach (MethodBase m in System.Linq.Enumerable.Concat<MethodBase>(t.GetMethods(all | BindingFlags.DeclaredOnly), t.GetConstructors(all))) {
+					byte[] il = m.GetMethodBody() != null ? m.GetMethodBody().GetILAsByteArray() : new byte[0];
+					// ldstr (0x72) with a user-string token (0x70xxxxxx)
+					for (int i = 0; i + 4 < il.Length; i++) {
+						if (il[i] == 0x72 && il[i + 4] == 0x70 && stringAt(m.Module, System.BitConverter.ToInt32(il, i + 1)) == name) {
+							return true;
+						}
+					}
+				}
+			}
+		}
+		return false;
+	}
+
+	static string stringAt(Module module, int token)
+	{
+		try {
+			return module.ResolveString(token);
+		} catch (System.ArgumentException) {
+			return null;
+		}
 	}
 
 	static void wire(GameObject button, UIButtonMessage registered)
