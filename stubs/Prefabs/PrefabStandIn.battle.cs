@@ -68,6 +68,11 @@ public partial class PrefabStandIn : PrefabHook
 	{
 		string prefab;
 		GameObject go = (GameObject)Resources.Load("PrefabField/" + (s_prefabNames.TryGetValue(name, out prefab) ? name + "/" + prefab : name), typeof(GameObject));
+		// A quest point's prefab holds its button as the child "Button" (QuestPoint's "Button/mp/Label").
+		if (prefab == "QuestPoint")
+		{
+			go.transform.Find("Button").GetComponent<UIButton>();
+		}
 		// A damage popup's prefab for n digits (BattleDamagePopup.Prefabs[n-1]) holds a sprite per
 		// digit, named by the digit it shows ("num1".."numN").
 		const string popup = "BattleDamagePopup.Prefabs.";

@@ -185,9 +185,13 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		BattleManager.eEndCode end = BattleManager.eEndCode.Idle;
 		int placed_turn = -1;
 		int wait = 0;
+		// The turns log no exception (the placeholders hold the damage popup's digits and the buttons' tweens).
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
 		// The player's turns, with the Player's touches: AI01's guess from the player's own log,
 		// those three numbered points touched, then the attack button.
-		Assert.True(StartScene.RunUntil(() => {
+		bool ended = StartScene.RunUntil(() => {
 			if (SceneBase.NowScene is Scene_BattleResult) {
 				return true;
 			}
@@ -229,7 +233,10 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 				Commands.Tap("button_attack");
 			}
 			return false;
-		}, 30000));
+		}, 30000);
+		Console.SetOut(console);
+		Assert.True(ended);
+		Assert.DoesNotContain("Exception:", log.ToString());
 
 		// quest_result has answered: the result scene shows the evaluation and what was gained.
 		BattleResultManager.ResultData result = GP.Instance.BattleResult;

@@ -133,6 +133,23 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void LobiChatClosesSoItOpensAgain()
+	{
+		register("misc-lobi", "Fay");
+		run("tap BTN_Lobi");
+		Assert.False(Main.IsOpenLobi);
+	}
+
+	[Fact]
+	public void HelpTopicShowsItsSecondPage()
+	{
+		register("misc-help", "Gus");
+		run("tap BTN_Other", "tap BTN_help", "tap 0000_ScrollList.ItemPrefab.0", "tap 0001_help_List_Item_s");
+		string page2 = GP.getMsg(GP.Instance.getHelpDatas()[0].array_s_msg[1]);
+		Assert.Equal(page2, GameObject.Find("Panel_help_topic/window/message/drug/locator/Label").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void VolumesAreKeptInTheLocalSave()
 	{
 		string data = register("misc-option", "Eda");
