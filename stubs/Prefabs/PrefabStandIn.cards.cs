@@ -1,4 +1,4 @@
-// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.battle.cs): the card menus' prefabs (the
+// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.cs): the card menus' prefabs (the
 // card grid's and deck list's slots; a serialized prefab list's entry).
 public partial class PrefabStandIn
 {

@@ -1,4 +1,4 @@
-// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.battle.cs): what a prefab made for this code
+// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.cs): what a prefab made for this code
 // holds in the list slots the code reads by their children.
 public partial class PrefabStandIn
 {

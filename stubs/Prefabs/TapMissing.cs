@@ -1,4 +1,4 @@
-// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.battle.cs): a tapped button that a prefab
+// Stand-in for the game's prefabs, which can't be had (see PrefabStandIn.cs): a tapped button that a prefab
 // made for this code would hold, where the panel's handler names it.
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,7 +1,8 @@
 // Stand-in for the game's prefabs and asset bundles, which can't be had: what they would hold beyond the engine's
 // placeholder rules, consulted by the engine stand-in through its one hook (UnityEngine.PrefabHook). This file: a
-// component a placeholder prefab gets on demand has its prefab references set; the numbered children a prefab holds;
-// the battle field's points.
+// component a placeholder prefab gets on demand has its prefab references set (a quest point's and a damage popup's
+// prefabs with their children); the numbered children a prefab holds; the battle field's points and buttons' tweens;
+// the help windows' tweens.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
