@@ -68,13 +68,5 @@ namespace MiniJSON
 				throw new JsonReaderException("Unexpected token " + reader.TokenType);
 			}
 		}
-
-		/// <summary>
-		/// Writes dictionaries, lists, strings, numbers, booleans and null as JSON text.
-		/// </summary>
-		public static string Serialize(object obj)
-		{
-			return JsonConvert.SerializeObject(obj);
-		}
 	}
 }

@@ -71,8 +71,6 @@ namespace UnityEngine
 	{
 		Material m_material;
 
-		public bool enabled { get; set; } = true;
-
 		public Material material
 		{
 			get
@@ -109,15 +107,6 @@ namespace UnityEngine
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			mainTextureOffset = source.mainTextureOffset;
-			name = source.name;
 		}
 
 		public Shader shader { get; set; }

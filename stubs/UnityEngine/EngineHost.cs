@@ -513,17 +513,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in s_coroutines.ToArray())
-			{
-				if (c.m_owner == (object)owner && c.m_routine == routine)
-				{
-					c.m_stopped = true;
-					s_coroutines.Remove(c);
-				}
-			}
-		}
 	}
 }

@@ -217,27 +217,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = Broadcast(this, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static bool Broadcast(GameObject go, string methodName, object parameter)
-		{
-			bool received = go.Deliver(methodName, parameter);
-			foreach (Transform child in go.m_transform.m_children.ToArray())
-			{
-				if (Broadcast(child.m_gameObject, methodName, parameter)) received = true;
-			}
-			return received;
-		}
-
 		// Calls the method on every MonoBehaviour of this object (messages don't reach inactive objects).
 		bool Deliver(string methodName, object value)
 		{

@@ -335,7 +335,6 @@ namespace UnityEngine
 
 		internal Vector3 origin { get { return m_origin; } }
 		internal Vector3 direction { get { return m_direction; } }
-		internal Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 	}
 
 	public partial struct RaycastHit

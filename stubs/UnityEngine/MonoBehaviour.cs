@@ -85,16 +85,6 @@ namespace UnityEngine
 			EngineHost.StopCoroutines(this, methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineHost.StopCoroutine(this, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) EngineHost.StopCoroutine(this, routine.m_routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			EngineHost.StopCoroutines(this, null);

@@ -152,11 +152,6 @@ namespace UnityEngine
 			return new Object[0];
 		}
 
-		public Object Load(string name, Type type)
-		{
-			return null;
-		}
-
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			return new AssetBundleRequest();

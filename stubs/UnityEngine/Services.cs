@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)EngineHost.s_time; } }
 		public static float deltaTime { get { return EngineHost.s_deltaTime; } }
-		public static int frameCount { get { return EngineHost.s_frame; } }
 
 		public static float timeScale
 		{
