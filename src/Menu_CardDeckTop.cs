@@ -489,12 +489,12 @@ public class Menu_CardDeckTop : MonoBehaviour {
 			case eCheckBox.ColiseumSP :
 				return eDeckType.ColiseumSP;
 			case eCheckBox.FreeBattle :
+			case eCheckBox.FriendBattle :
 				return eDeckType.FreeBattle;
 			case eCheckBox.Quest :
 				return eDeckType.Quest;
 		}
 
-		// eCheckBox.FriendBattle has no case here and returns Invalid.
 		return eDeckType.Invalid;
 	}
 
