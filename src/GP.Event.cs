@@ -230,12 +230,12 @@ public partial class GP
 		{	user_record_ = records[0];	}
 	}
 
-	/// <summary> Block user_mission_data: the player's state of each mission. </summary>
+	/// <summary> Block user_mission_data: the player's state of each mission, paired with mission_datas_ by mission_id (Menu_Mission_Top sorts both in place). </summary>
 	public void setMisisonStateResponce(string response)
 	{
 		Param.Mission.UserMissionData[] states = null;
 		if (JsonParamBase.parce_basic(out states, response, "user_mission_data", false))
-		{	user_mission_datas_ = states;	}
+		{	user_mission_datas_ = System.Array.ConvertAll(mission_datas_, m => System.Array.Find(states, s => s.mission_id == m.mission_id));	}
 	}
 
 	/// <summary> How many missions are achieved with the reward not received yet. </summary>
