@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The summon buttons of a gacha: "Button_1" summons once and "Button_10" as many as the gacha's
-/// bulk allows; each shows its cost and is enabled while the user can pay it.
+/// bulk allows; each shows its cost. A tap the user can't pay for leads to SummonsManager.buyGacha's
+/// MP recovery or ruby purchase offer.
 /// </summary>
 public class Menu_Summons_Buttons : MonoBehaviour {
 
@@ -30,9 +31,8 @@ public class Menu_Summons_Buttons : MonoBehaviour {
 
 	public void setup(Param.User.User user, int gacha_id)
 	{
-		int ok_count = GP.Instance.getGachaOKCount(gacha_id);
-		setupButton(eBtn.one, gacha_id, false, ok_count);
-		setupButton(eBtn.max, gacha_id, true, ok_count);
+		setupButton(eBtn.one, gacha_id, false);
+		setupButton(eBtn.max, gacha_id, true);
 		UILabel have = Libs.getChildComponent<UILabel>(transform, "have_cost");
 		if(have != null)
 		{
@@ -41,7 +41,7 @@ public class Menu_Summons_Buttons : MonoBehaviour {
 		NGUILibs.updateAllWidgetNGUI(transform);
 	}
 
-	private void setupButton(eBtn btn, int gacha_id, bool is_multi, int ok_count)
+	private void setupButton(eBtn btn, int gacha_id, bool is_multi)
 	{
 		int count = 0;
 		int cost = 0;
@@ -57,7 +57,7 @@ public class Menu_Summons_Buttons : MonoBehaviour {
 		{
 			count_label.text = count.ToString();
 		}
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, count > 0 && ok_count >= count);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, count > 0);
 	}
 
 	private void onClickOne(GameObject obj)
