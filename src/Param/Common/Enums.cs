@@ -60,11 +60,12 @@ namespace Param.Common {
 	}
 
 	/// <summary>
-	/// Item kinds (UserItem.item_type): the four MP bottles made from MP presents. MAX means no item.
+	/// Item kinds (UserItem.item_type): the four MP bottles made from MP presents. MAX means no item;
+	/// 0, backing out of the MP dialog, is none of them.
 	/// </summary>
 	public enum eItemType
 	{
-		MP1,
+		MP1 = 1,
 		MP2,
 		MP3,
 		MP4,
