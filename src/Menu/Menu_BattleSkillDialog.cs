@@ -76,6 +76,7 @@ public class Menu_BattleSkillDialog : MonoBehaviour {
 			{
 				skill_name = GP.getMsg(skill.name_msg_id);
 				skill_text = GP.getMsg(skill.info_msg_id);
+				use_sp = skill.use_sp;
 			}
 		}
 		if(name_ != null)
