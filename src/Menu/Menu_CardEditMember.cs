@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// on a listed card puts it in the first free slot, or takes it out when it is a member;
 /// "BTN_AllRemove" empties the deck, "BTN_Auto" fills it with the strongest free cards and
 /// "BTN_MemberBack" returns to the deck list. Changes go into the user data and are sent when the card
-/// menu closes.
+/// menu closes; Decide and the way back wait until every slot holds a card.
 /// </summary>
 public class Menu_CardEditMember : MonoBehaviour {
 
@@ -79,16 +79,19 @@ public class Menu_CardEditMember : MonoBehaviour {
 	/// </summary>
 	private void onClickBottomBtn(int idx)
 	{
-		Menu_CardEditLeader.decide(StaticUI.eCardMenu.MemberChange, idx);
+		if(isFull())
+		{
+			Menu_CardEditLeader.decide(StaticUI.eCardMenu.MemberChange, idx);
+		}
 	}
 
 	/// <summary>
-	/// In tutorial phase 6 a changed member turns the bottom menu's OK (locked by the deck list)
-	/// back on, with the touch guide moved onto it.
+	/// In tutorial phase 6 a changed member, with every slot filled, turns the bottom menu's OK
+	/// (locked by the deck list) back on, with the touch guide moved onto it.
 	/// </summary>
 	private void guideTutorialDecide()
 	{
-		if(Tutorial.TutorialManager.getNowMainPhase() != Tutorial.eMainPhase.Phase6)
+		if(Tutorial.TutorialManager.getNowMainPhase() != Tutorial.eMainPhase.Phase6 || !isFull())
 		{
 			return;
 		}
@@ -103,6 +106,21 @@ public class Menu_CardEditMember : MonoBehaviour {
 	private Param.User.UserDeck getDeck()
 	{
 		return user_.getDeck((int)deck_type_);
+	}
+
+	/// <summary>
+	/// The deck list and the server read each slot as a card.
+	/// </summary>
+	private bool isFull()
+	{
+		foreach(Param.User.UserDeckCard itr in getDeck().user_deck_card)
+		{
+			if(user_.getCard(itr.user_card_id) == null)
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	private void onTapCard(CardMenu.CardData card)
@@ -203,7 +221,10 @@ public class Menu_CardEditMember : MonoBehaviour {
 
 	private void onClickBack(GameObject obj)
 	{
-		CoroutinePlayer.Instance.StartCoroutine(Menu_CardEditLeader.backToDeckList(StaticUI.eCardMenu.MemberChange, deck_type_));
+		if(isFull())
+		{
+			CoroutinePlayer.Instance.StartCoroutine(Menu_CardEditLeader.backToDeckList(StaticUI.eCardMenu.MemberChange, deck_type_));
+		}
 	}
 
 	private void updateMembers()
