@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// on cards of the same kind add or remove them as materials; a tap on the base clears all.
 /// "BTN_CombineOK" reports through OnClickButton.
 /// </summary>
-public class Menu_CardCombineMain : MonoBehaviour {
+public class Menu_CardCombineMain : Menu_CardPickBase {
 
 	public enum eBtn
 	{
@@ -38,12 +38,7 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		base_name_ = Libs.getChildComponent<UILabel>(t, "base_name");
 		material_num_ = Libs.getChildComponent<UILabel>(t, "material_num");
 		limit_lv_ = Libs.getChildComponent<UILabel>(t, "limit_lv");
-		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
-		{
-			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
-			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
-		}
-		updateView();
+		startPicking();
 	}
 
 	/// <summary>
@@ -72,21 +67,11 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		return GP.Instance.PlayerData.getCard(base_.user_card_id);
 	}
 
-	private void OnDestroy()
+	/// <summary>
+	/// Materials are used up, so a card in a deck is none.
+	/// </summary>
+	protected override bool pick(Param.User.UserCard uc)
 	{
-		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
-		{
-			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
-		}
-	}
-
-	private void onTapCard(CardMenu.CardData card)
-	{
-		Param.User.UserCard uc = card.user_card;
-		if(uc == null)
-		{
-			return;
-		}
 		if(base_ == null)
 		{
 			base_ = uc;
@@ -96,24 +81,11 @@ public class Menu_CardCombineMain : MonoBehaviour {
 			base_ = null;
 			materials_.Clear();
 		}
-		else if(uc.card_id == base_.card_id)
-		{
-			Param.User.UserCard found = materials_.Find(m => m.user_card_id == uc.user_card_id);
-			if(found != null)
-			{
-				materials_.Remove(found);
-			}
-			else
-			{
-				materials_.Add(uc);
-			}
-		}
 		else
 		{
-			return;
+			return uc.card_id == base_.card_id && toggle(materials_, uc, !isDeckCard(uc.user_card_id));
 		}
-		Sound.Instance.playSE(Sound.eSERoot.SE001);
-		updateView();
+		return true;
 	}
 
 	private void onClickOK(GameObject obj)
@@ -124,20 +96,11 @@ public class Menu_CardCombineMain : MonoBehaviour {
 		}
 	}
 
-	private void updateView()
+	protected override void updateView()
 	{
-		if(base_name_ != null)
-		{
-			base_name_.text = base_ != null ? GP.getCardName(base_.card_id) : string.Empty;
-		}
-		if(material_num_ != null)
-		{
-			material_num_.text = materials_.Count.ToString();
-		}
-		if(limit_lv_ != null)
-		{
-			limit_lv_.text = base_ != null ? (base_.limit_level + GP.Instance.calcCardCombineUpLV(materials_, base_)).ToString() : string.Empty;
-		}
+		setText(base_name_, base_ != null ? GP.getCardName(base_.card_id) : string.Empty);
+		setText(material_num_, materials_.Count.ToString());
+		setText(limit_lv_, base_ != null ? (base_.limit_level + GP.Instance.calcCardCombineUpLV(materials_, base_)).ToString() : string.Empty);
 		NGUILibs.setUIbuttonEnable(ok_.gameObject, base_ != null && materials_.Count > 0);
 	}
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// student; a tap on a chosen card takes it out again. "BTN_Instruction" reports through
 /// OnClickButton.
 /// </summary>
-public class Menu_CardInstruction : MonoBehaviour {
+public class Menu_CardInstruction : Menu_CardPickBase {
 
 	public enum eBtn
 	{
@@ -32,12 +32,7 @@ public class Menu_CardInstruction : MonoBehaviour {
 		NGUILibs.registerButtonMsgNGUI(button_.gameObject, gameObject, "onClickButton", UIButtonMessage.Trigger.OnClick);
 		instructer_name_ = Libs.getChildComponent<UILabel>(t, "instructer_name");
 		student_name_ = Libs.getChildComponent<UILabel>(t, "student_name");
-		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
-		{
-			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
-			StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
-		}
-		updateView();
+		startPicking();
 	}
 
 	public void getNowSelectCards(out Param.User.UserCard instructer, out Param.User.UserCard student)
@@ -46,21 +41,11 @@ public class Menu_CardInstruction : MonoBehaviour {
 		student = student_;
 	}
 
-	private void OnDestroy()
+	/// <summary>
+	/// The instructer is used up, so a card in a deck can't be one.
+	/// </summary>
+	protected override bool pick(Param.User.UserCard uc)
 	{
-		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
-		{
-			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
-		}
-	}
-
-	private void onTapCard(CardMenu.CardData card)
-	{
-		Param.User.UserCard uc = card.user_card;
-		if(uc == null)
-		{
-			return;
-		}
 		if(instructer_ != null && instructer_.user_card_id == uc.user_card_id)
 		{
 			instructer_ = null;
@@ -71,6 +56,10 @@ public class Menu_CardInstruction : MonoBehaviour {
 		}
 		else if(instructer_ == null)
 		{
+			if(isDeckCard(uc.user_card_id))
+			{
+				return false;
+			}
 			instructer_ = uc;
 		}
 		else if(student_ == null)
@@ -79,10 +68,9 @@ public class Menu_CardInstruction : MonoBehaviour {
 		}
 		else
 		{
-			return;
+			return false;
 		}
-		Sound.Instance.playSE(Sound.eSERoot.SE001);
-		updateView();
+		return true;
 	}
 
 	private void onClickButton(GameObject obj)
@@ -93,16 +81,10 @@ public class Menu_CardInstruction : MonoBehaviour {
 		}
 	}
 
-	private void updateView()
+	protected override void updateView()
 	{
-		if(instructer_name_ != null)
-		{
-			instructer_name_.text = instructer_ != null ? GP.getCardName(instructer_.card_id) : string.Empty;
-		}
-		if(student_name_ != null)
-		{
-			student_name_.text = student_ != null ? GP.getCardName(student_.card_id) : string.Empty;
-		}
+		setText(instructer_name_, instructer_ != null ? GP.getCardName(instructer_.card_id) : string.Empty);
+		setText(student_name_, student_ != null ? GP.getCardName(student_.card_id) : string.Empty);
 		NGUILibs.setUIbuttonEnable(button_.gameObject, instructer_ != null && student_ != null);
 	}
 }

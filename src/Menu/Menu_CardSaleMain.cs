@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Sale of cards: taps on cards of the user's list add or remove them from the sale, which
 /// shows the growth points it brings; "BTN_Sale" reports through OnClickButton.
 /// </summary>
-public class Menu_CardSaleMain : MonoBehaviour {
+public class Menu_CardSaleMain : Menu_CardPickBase {
 
 	public enum eBtn
 	{
@@ -35,8 +35,7 @@ public class Menu_CardSaleMain : MonoBehaviour {
 		price_ = Libs.getChildComponent<UILabel>(t, "sale_price");
 
 		yield return StartCoroutine(Singleton<StaticUI>.Instance.setupHaveCards(filter, sort));
-		StaticUI.Menu_CardCtrl.OnTapCB += onTapCard;
-		updateView();
+		startPicking();
 	}
 
 	/// <summary>
@@ -56,65 +55,12 @@ public class Menu_CardSaleMain : MonoBehaviour {
 		return ret;
 	}
 
-	private void OnDestroy()
+	/// <summary>
+	/// Favourite cards and cards in a deck are kept.
+	/// </summary>
+	protected override bool pick(Param.User.UserCard uc)
 	{
-		if(Singleton<StaticUI>.Instance != null && StaticUI.Menu_CardCtrl != null)
-		{
-			StaticUI.Menu_CardCtrl.OnTapCB -= onTapCard;
-		}
-	}
-
-	private void onTapCard(CardMenu.CardData card)
-	{
-		Param.User.UserCard uc = card.user_card;
-		if(uc == null)
-		{
-			return;
-		}
-		Param.User.UserCard found = sale_.Find(s => s.user_card_id == uc.user_card_id);
-		if(found != null)
-		{
-			sale_.Remove(found);
-		}
-		else
-		{
-			// Favourite cards and cards in a deck are kept.
-			if(uc.is_favorite != 0 || isDeckCard(uc.user_card_id))
-			{
-				return;
-			}
-			sale_.Add(uc);
-		}
-		Sound.Instance.playSE(Sound.eSERoot.SE001);
-		updateView();
-	}
-
-	private static bool isDeckCard(int user_card_id)
-	{
-		Param.User.User user = GP.Instance.PlayerData;
-		if(user.user_deck == null)
-		{
-			return false;
-		}
-		foreach(Param.User.UserDeck deck in user.user_deck)
-		{
-			if(deck == null)
-			{
-				continue;
-			}
-			if(deck.user_deck_leader_card_id == user_card_id)
-			{
-				return true;
-			}
-			foreach(Param.User.UserDeckCard itr in deck.user_deck_card)
-			{
-				if(itr.user_card_id == user_card_id)
-				{
-					return true;
-				}
-			}
-		}
-		return false;
+		return toggle(sale_, uc, uc.is_favorite == 0 && !isDeckCard(uc.user_card_id));
 	}
 
 	private void onClickSale(GameObject obj)
@@ -125,16 +71,10 @@ public class Menu_CardSaleMain : MonoBehaviour {
 		}
 	}
 
-	private void updateView()
+	protected override void updateView()
 	{
-		if(num_ != null)
-		{
-			num_.text = sale_.Count.ToString();
-		}
-		if(price_ != null)
-		{
-			price_.text = GP.Instance.calcCardSalePrice(sale_).ToString();
-		}
+		setText(num_, sale_.Count.ToString());
+		setText(price_, GP.Instance.calcCardSalePrice(sale_).ToString());
 		NGUILibs.setUIbuttonEnable(sale_btn_.gameObject, sale_.Count > 0);
 	}
 }
