@@ -185,6 +185,31 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(data.leader_skill, GP.Instance.PlayerData.getCard(1).getLeaderSkillID());
 	}
 
+	// A card in the decks is used up by neither combine (user card 1, the leader, as material of
+	// a free copy) nor instruction (as the instructer).
+	[Fact]
+	public void DeckCardsAreNotUsedUp()
+	{
+		startOnQuestMap("deckcards", Tutorial.eMainPhase.End, 1);
+		int copy = lastCard();
+		play("tap BTN_Card", "tap BTN_Combine");
+		closeHint();
+		tapCard(copy);
+		tapCard(1);
+		int base_id;
+		System.Collections.Generic.List<int> materials;
+		Singleton<CardManager>.Instance.Menu_CardCombine.getCombineData(out base_id, out materials);
+		Assert.Equal(copy, base_id);
+		Assert.Empty(materials);
+
+		play("tap BTN_OK", "tap BTN_Card", "tap BTN_skillinheritance");
+		closeHint();
+		tapCard(1);
+		Param.User.UserCard instructer, student;
+		Singleton<CardManager>.Instance.Menu_CardInstruction.getNowSelectCards(out instructer, out student);
+		Assert.Null(instructer);
+	}
+
 	static Param.User.UserCard card(int card_id, int exp, int limit_level, int lv)
 	{
 		Param.User.UserCard c = GP.Instance.createDefaultUserCard(card_id);
@@ -366,9 +391,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(ether + ethers, GP.Instance.PlayerData.growth_point);
 	}
 
-	// The deck edit from the card popup: a member taken out and a new card put in its slot on
-	// the member change, the deck copied to the Coliseum deck, the free card made leader; Decide
-	// on the leader change sends the changed decks.
+	// The deck edit from the card popup: a member taken out (Back waits for the empty slot) and a
+	// new card put in its slot on the member change, the deck copied to the Coliseum deck, the
+	// free card made leader; Decide on the leader change sends the changed decks.
 	[Fact]
 	public void DeckEditSendsTheChangedDeckOnDecide()
 	{
@@ -380,6 +405,8 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		play("tap BTN_memberchange");
 		int cost = GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1);
 		tapCard(3);
+		tap("BTN_MemberBack");
+		Assert.NotNull(Singleton<StaticUI>.Instance.CardMemberChange);
 		tapCard(added);
 		Assert.Equal(cost - 5 + 2, GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1));
 		play("tap BTN_MemberBack", "tap BTN_copy", "tap BTN_Copy_Coliseum", "tap BTN_leaderchange");
@@ -395,17 +422,19 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// Tutorial phase 6: the member change's Decide, turned back on by the changed member, sends
-	// the deck with the next step (Phase7).
+	// the deck with the next step (Phase7). The card added stands for Phase5's summoned one.
 	[Fact]
 	public void TutorialDeckEditDecideSendsTheNextStep()
 	{
-		startOnQuestMap("tutorial6", Tutorial.eMainPhase.Phase6);
+		startOnQuestMap("tutorial6", Tutorial.eMainPhase.Phase6, 7);
+		int added = lastCard();
 		play("tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
 		tapCard(3);
+		tapCard(added);
 		play("tap BTN_OK");
 
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		Assert.Equal(Tutorial.eMainPhase.Phase7, Tutorial.TutorialManager.getNowMainPhase());
-		Assert.Equal(0, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
+		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
 	}
 }
