@@ -26,14 +26,17 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 
 	// The start scene on a device of its own, run until Loading has loaded the master tables and
 	// game_start has given the player's data; then the Battle scene against the quest's NPC, run
-	// until the condition holds.
-	BattleManager startBattle(string device, BattleManager.eMode mode, Func<BattleManager, bool> until)
+	// until the condition holds; before, when given, runs between the two.
+	BattleManager startBattle(string device, BattleManager.eMode mode, Func<BattleManager, bool> until, Action before = null)
 	{
 		EngineHost.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "battletests-" + device + "-" + Guid.NewGuid().ToString("N"));
 		StartScene.Build("127.0.0.1:" + server_.Port, device, data);
 		Main.startConnectCB();
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene != null && GP.Instance.PlayerData != null && !GP.Instance.IsNowLoading, 3000));
+		if (before != null) {
+			before();
+		}
 
 		// As QuestManager sets up a quest battle.
 		BattleManager.BattleSetupParam = new BattleManager.SetupParam();
@@ -60,14 +63,14 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// A quest battle waiting for the player's first cards: the player won the order toss.
-	BattleManager startQuestAtPlayerTurn(string device)
+	BattleManager startQuestAtPlayerTurn(string device, Action before = null)
 	{
 		return startBattle(device, BattleManager.eMode.VS_Quest, m => {
 			if (m.NowState == (int)BattleManager.eState.VS) {
 				BattleManager.BattleSetupParam.player_order = BattleManager.eOrder.First;
 			}
 			return m.NowState == (int)BattleManager.eState.Attack && m.NowTurnCtrl == m.Ctrls[BattleManager.eUser.Player];
-		});
+		}, before);
 	}
 
 	static void run(IEnumerator routine)
@@ -154,28 +157,43 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
 		Assert.Equal(before + 10f, p.SkillParam.BoostFacterATK[red]);
 
-		// Action skill 1: red attack up by its third argument (20 %) for a turn.
-		BattleSkillManager.stackSkill(1, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
-		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
-		Assert.Equal(before + 30f, p.SkillParam.BoostFacterATK[red]);
-
-		// Player skill 1: draws a card from the deck.
+		// Player skill 1: draws a card from the deck; action and player skills take effect when used
+		// (Immediate; an action skill used from the hand: ASkillUsedFromTheHandTakesEffect).
 		int hand = p.Deck.now_hand_card.Count;
 		int deck = p.Deck.now_deck.Count;
 		BattleSkillManager.stackSkill(1, p.Deck.leader_card, BattleSkillManager.eSkillKind.Player, p);
-		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.Immediate, true));
 		Assert.Equal(hand + 1, p.Deck.now_hand_card.Count);
 		Assert.Equal(deck - 1, p.Deck.now_deck.Count);
+	}
 
-		// Action skill 8 poisons the rival: a tenth of its max HP at each attack end.
-		BattleSkillManager.stackSkill(8, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
-		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
-		BattleSkillParameter.Condition poison = e.SkillParam.Conditions.Find(c => c.ID == BattleSkillParameter.eCondition.Poison);
-		Assert.NotNull(poison);
-		Assert.InRange(poison.Value, e.Param.user_hp_max * 0.1f - 0.01f, e.Param.user_hp_max * 0.1f + 0.01f);
-		int hp = e.NowHP;
-		run(poison.attackEnd(e));
-		Assert.Equal(hp - (int)poison.Value, e.NowHP);
+	// A skill used as the player uses it, from the hand: Power Up (action skill 4 of card 4, open
+	// from level 1; a player past the tutorial, the quest deck's members all copies of card 4)
+	// pays its SP and raises this turn's damage by half.
+	[Fact]
+	public void ASkillUsedFromTheHandTakesEffect()
+	{
+		BattleManager m = startQuestAtPlayerTurn("battle-handskill", () => {
+			run(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
+			run(NetworkUtility.sendDebugAddCards(new[] { 4, 4, 4, 4, 4, 4, 4, 4, 4 }));
+			Param.User.User user = GP.Instance.PlayerData;
+			for (int i = 0; i < AppliConstants.DECK_CARD_NUM; i++) {
+				user.getDeck(1).user_deck_card[i].user_card_id = user.user_cards[user.user_cards.Length - 1 - i].user_card_id;
+			}
+		});
+		BattlePlayer p = m.Player;
+		List<BattleCard.Info> cards = new List<BattleCard.Info>(p.Deck.now_hand_card);
+		Calc.Battle.HitAndBlowParam hb = guess(new[] { 1, 2, 3 }, new[] { 4, 5, 6 }, cards);
+		int damage = Calc.Battle.calcDamage(p, m.Enemy, hb, BattleManager.BattleSetupParam.hb_table_id);
+		int sp = p.SP;
+
+		// The Player's lines (docs/jobs-battle.md): the hand is dealt, the card tapped, its skill run.
+		foreach (string line in new[] { "wait 100", "tap card_000/card_instance_*", "wait 60", "tap BTN_SkillRun" }) {
+			Assert.True(Commands.Run(line));
+		}
+
+		Assert.Equal(sp - 2, p.SP);
+		Assert.Equal(Mathf.CeilToInt(damage * 1.5f), Calc.Battle.calcDamage(p, m.Enemy, hb, BattleManager.BattleSetupParam.hb_table_id));
 	}
 
 	[Fact]
