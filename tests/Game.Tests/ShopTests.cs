@@ -85,6 +85,26 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(player.growth_point > growth);
 	}
 
+	// A free summon short of MP, with an MP bottle (an MP present of 25): the tap still reaches
+	// the offer, and the first bottle fills the MP for the summon.
+	[Fact]
+	public void FreeSummonShortOfMPIsPaidWithAnMPBottle()
+	{
+		enter(SceneBase.eScene.Summons, "shop-bottle");
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugSetMP(2));
+		StartScene.RunIdle();
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.MP, 25, 0, 0));
+		StartScene.RunIdle();
+
+		tap("000_000_GachaListItem_01");
+		tap("Button_1");
+		tap("BTN_MP1");
+		tap("Button_ok");
+
+		Assert.Equal((int)SummonsManager.eState.Product, summonsState);
+		Assert.Equal(2 + 25 - 10, player.user_mp);
+	}
+
 	[Fact]
 	public void BoxSummonTakesTheCardFromTheBoxAndResetRefillsIt()
 	{
