@@ -348,11 +348,14 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(10, item.MissionDrawValues);
 	}
 
-	// From the user popup: the cleared tutorial's mission is achieved; its reward is taken.
+	// From the user popup: the cleared tutorial's mission is achieved; its reward is taken. A card
+	// sold first achieves "Return 1 cards" too, which the list sorts before missions 2-4: after the
+	// claim each state still stands with its mission.
 	[Fact]
 	public void MissionRewardOfAnAchievedMissionIsReceived()
 	{
-		startOnQuestMap("mission", Tutorial.eMainPhase.End);
+		startOnQuestMap("mission", Tutorial.eMainPhase.End, 2);
+		run(NetworkUtility.sendSellUserCard(new System.Collections.Generic.List<int> { lastCard() }, GP.Instance.PlayerData));
 		play("tap BTN_User", "tap BTN_mission");
 		closeHint();
 		int achieved = GP.Instance.getMissionAchieveCount();
@@ -364,6 +367,7 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 
 		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == tutorial.mission_id).mission_clear_state);
 		Assert.Equal(achieved - 1, GP.Instance.getMissionAchieveCount());
+		Assert.Equal(Array.ConvertAll(GP.Instance.getMissionData(), x => x.mission_id), Array.ConvertAll(GP.Instance.getUserMissionData(), x => x.mission_id));
 	}
 
 	// From the top frame's present button: one present, then all.
