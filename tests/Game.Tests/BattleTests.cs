@@ -147,6 +147,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	public void SkillsOfEachFamilyResolveThroughTheSkillManager()
 	{
 		BattleManager m = startQuestAtPlayerTurn("battle-skills");
+		// The turn's start (its StartTurn skills) runs to its end first.
+		Assert.True(Commands.Run("wait 100"));
 		BattlePlayer p = m.Player;
 		BattleEnemy e = m.Enemy;
 		int red = (int)Param.Common.eFaction.Red;
@@ -157,14 +159,29 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.StartBattle, true));
 		Assert.Equal(before + 10f, p.SkillParam.BoostFacterATK[red]);
 
-		// Player skill 1: draws a card from the deck; action and player skills take effect when used
-		// (Immediate; an action skill used from the hand: ASkillUsedFromTheHandTakesEffect).
+		// Action skill 1: red attack up by its third argument (20 %) for a turn; action and player
+		// skills take effect when used (Immediate; one used from the hand: ASkillUsedFromTheHandTakesEffect).
+		BattleSkillManager.stackSkill(1, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.Immediate, true));
+		Assert.Equal(before + 30f, p.SkillParam.BoostFacterATK[red]);
+
+		// Player skill 1: draws a card from the deck.
 		int hand = p.Deck.now_hand_card.Count;
 		int deck = p.Deck.now_deck.Count;
 		BattleSkillManager.stackSkill(1, p.Deck.leader_card, BattleSkillManager.eSkillKind.Player, p);
 		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.Immediate, true));
 		Assert.Equal(hand + 1, p.Deck.now_hand_card.Count);
 		Assert.Equal(deck - 1, p.Deck.now_deck.Count);
+
+		// Action skill 8 poisons the rival: a tenth of its max HP at each attack end.
+		BattleSkillManager.stackSkill(8, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
+		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.Immediate, true));
+		BattleSkillParameter.Condition poison = e.SkillParam.Conditions.Find(c => c.ID == BattleSkillParameter.eCondition.Poison);
+		Assert.NotNull(poison);
+		Assert.InRange(poison.Value, e.Param.user_hp_max * 0.1f - 0.01f, e.Param.user_hp_max * 0.1f + 0.01f);
+		int hp = e.NowHP;
+		run(poison.attackEnd(e));
+		Assert.Equal(hp - (int)poison.Value, e.NowHP);
 	}
 
 	// A skill used as the player uses it, from the hand: Power Up (action skill 4 of card 4, open
