@@ -185,6 +185,31 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(data.leader_skill, GP.Instance.PlayerData.getCard(1).getLeaderSkillID());
 	}
 
+	// A card in the decks is used up by neither combine (user card 1, the leader, as material of
+	// a free copy) nor instruction (as the instructer).
+	[Fact]
+	public void DeckCardsAreNotUsedUp()
+	{
+		startOnQuestMap("deckcards", Tutorial.eMainPhase.End, 1);
+		int copy = lastCard();
+		play("tap BTN_Card", "tap BTN_Combine");
+		closeHint();
+		tapCard(copy);
+		tapCard(1);
+		int base_id;
+		System.Collections.Generic.List<int> materials;
+		Singleton<CardManager>.Instance.Menu_CardCombine.getCombineData(out base_id, out materials);
+		Assert.Equal(copy, base_id);
+		Assert.Empty(materials);
+
+		play("tap BTN_OK", "tap BTN_Card", "tap BTN_skillinheritance");
+		closeHint();
+		tapCard(1);
+		Param.User.UserCard instructer, student;
+		Singleton<CardManager>.Instance.Menu_CardInstruction.getNowSelectCards(out instructer, out student);
+		Assert.Null(instructer);
+	}
+
 	static Param.User.UserCard card(int card_id, int exp, int limit_level, int lv)
 	{
 		Param.User.UserCard c = GP.Instance.createDefaultUserCard(card_id);
@@ -323,11 +348,14 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(10, item.MissionDrawValues);
 	}
 
-	// From the user popup: the cleared tutorial's mission is achieved; its reward is taken.
+	// From the user popup: the cleared tutorial's mission is achieved; its reward is taken. A card
+	// sold first achieves "Return 1 cards" too, which the list sorts before missions 2-4: after the
+	// claim each state still stands with its mission.
 	[Fact]
 	public void MissionRewardOfAnAchievedMissionIsReceived()
 	{
-		startOnQuestMap("mission", Tutorial.eMainPhase.End);
+		startOnQuestMap("mission", Tutorial.eMainPhase.End, 2);
+		run(NetworkUtility.sendSellUserCard(new System.Collections.Generic.List<int> { lastCard() }, GP.Instance.PlayerData));
 		play("tap BTN_User", "tap BTN_mission");
 		closeHint();
 		int achieved = GP.Instance.getMissionAchieveCount();
@@ -339,6 +367,7 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 
 		Assert.Equal(2, Array.Find(GP.Instance.getUserMissionData(), x => x.mission_id == tutorial.mission_id).mission_clear_state);
 		Assert.Equal(achieved - 1, GP.Instance.getMissionAchieveCount());
+		Assert.Equal(Array.ConvertAll(GP.Instance.getMissionData(), x => x.mission_id), Array.ConvertAll(GP.Instance.getUserMissionData(), x => x.mission_id));
 	}
 
 	// From the top frame's present button: one present, then all.
@@ -394,9 +423,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(count, GP.Instance.PlayerData.user_present.Length);
 	}
 
-	// The deck edit from the card popup: a member taken out and a new card put in its slot on
-	// the member change, the deck copied to the Coliseum deck, the free card made leader; Decide
-	// on the leader change sends the changed decks.
+	// The deck edit from the card popup: a member taken out (Back waits for the empty slot) and a
+	// new card put in its slot on the member change, the deck copied to the Coliseum deck, the
+	// free card made leader; Decide on the leader change sends the changed decks.
 	[Fact]
 	public void DeckEditSendsTheChangedDeckOnDecide()
 	{
@@ -408,6 +437,8 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		play("tap BTN_memberchange");
 		int cost = GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1);
 		tapCard(3);
+		tap("BTN_MemberBack");
+		Assert.NotNull(Singleton<StaticUI>.Instance.CardMemberChange);
 		tapCard(added);
 		Assert.Equal(cost - 5 + 2, GP.Instance.getSumDeckCost(GP.Instance.PlayerData, 1));
 		play("tap BTN_MemberBack", "tap BTN_copy", "tap BTN_Copy_Coliseum", "tap BTN_leaderchange");
@@ -430,15 +461,19 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		startLoaded("tutorial6");
 		run(NetworkUtility.sendUserEntry("Cardy", null));
 		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)Tutorial.eMainPhase.Phase6));
+		// The card added stands for Phase5's summoned one.
+		run(NetworkUtility.sendDebugAddCards(new[] { 7 }));
 		// QuestManager loads the map bundle once per process into GP; a test before this one in the same
 		// process may have done so into a GP since reset (the map holds the phase's navigator line).
 		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		play("tap BTN_NormalPlay", "wait 200", "tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
+		int added = lastCard();
 		tapCard(3);
+		tapCard(added);
 		play("tap BTN_OK");
 
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		Assert.Equal(Tutorial.eMainPhase.Phase7, Tutorial.TutorialManager.getNowMainPhase());
-		Assert.Equal(0, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
+		Assert.Equal(added, GP.Instance.PlayerData.getDeck(1).user_deck_card[1].user_card_id);
 	}
 }
