@@ -73,7 +73,7 @@ namespace Server
 				["coliseum_matching"] = (p, post, resp) => matching(p, post, resp, "coliseum_"),
 				["free_matching"] = (p, post, resp) => matching(p, post, resp, "free_"),
 				["friend_matching"] = (p, post, resp) => matching(p, post, resp, "friend_"),
-				["raid_normal_quest_start"] = questStart,
+				["raid_normal_quest_start"] = raidNormalQuestStart,
 				["raid_normal_quest_result"] = raidNormalQuestResult,
 				["raid_rescue_num"] = (p, post, resp) => raidUserBlocks(p, resp),
 				["raid_get_data"] = (p, post, resp) => raidUserBlocks(p, resp),
@@ -309,15 +309,16 @@ namespace Server
 			who.record.TryGetValue("quest_count", out int quest_count);
 			who.record.TryGetValue("coliseum_count", out int coliseum_count);
 			who.record.TryGetValue("coliseum_special_count", out int coliseum_special_count);
+			ColiseumRecord normal = rankedRecord(who, Catalog.ColiseumTypes[0]), special = rankedRecord(who, Catalog.ColiseumTypes[1]);
 			block(resp, "user_info_data", new JsonObject
 			{
 				["user_id"] = who.user_id, ["entry_time"] = who.entry_time, ["login_bonus_days_total"] = who.login_days,
 				["user_name"] = who.user_name, ["faction"] = who.user_faction, ["user_level"] = who.user_level,
 				["user_hp_max"] = who.user_hp_max, ["user_invite_id"] = 0, ["user_exp"] = who.user_exp,
 				["total_growth_point"] = who.total_growth_point, ["user_comment"] = who.user_comment, ["quest_count"] = quest_count,
-				["friend_code"] = who.friend_code, ["coliseum_ranking"] = 0, ["coliseum_highest_ever_ranking"] = 0,
+				["friend_code"] = who.friend_code, ["coliseum_ranking"] = normal.ranking, ["coliseum_highest_ever_ranking"] = normal.highest_ranking,
 				["coliseum_count"] = coliseum_count, ["coliseum_win_count"] = who.coliseum_win[0],
-				["coliseum_special_ranking"] = 0, ["coliseum_special_highest_ever_ranking"] = 0,
+				["coliseum_special_ranking"] = special.ranking, ["coliseum_special_highest_ever_ranking"] = special.highest_ranking,
 				["coliseum_special_count"] = coliseum_special_count, ["coliseum_special_win_count"] = who.coliseum_win[1],
 				["clear_point_count"] = who.cleared_points.Count,
 			});
@@ -365,8 +366,10 @@ namespace Server
 			dayEffectBlock(resp);
 		}
 
-		// Growth points and exp for the quest; each stopped roulette index gives its bonus card; the
-		// point state (for the records) and the save blocks are kept.
+		// Growth points and exp for the quest: a win pays 50 x cost growth points and 10 x cost exp by
+		// the factors of its result_evaluation row (the result_id sent), a loss (an evaluation with no
+		// row: NiceTry) a fifth of that; each stopped roulette index gives its bonus card; the point
+		// state (for the records) and the save blocks are kept.
 		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			takeSaveData(p, post);
@@ -374,8 +377,10 @@ namespace Server
 			int quest_id = postInt(post, "quest_id", p.last_quest_id);
 			JsonObject quest = master.getQuest(quest_id);
 			int cost = Math.Max(1, Master.getInt(quest, "use_cost", 1));
-			int growth = 50 * cost;
-			int exp = 10 * cost;
+			int result_id = postInt(post, "result_id", -1);
+			JsonObject eval = master.table("result_id", "exp_facter", "powerup_pt_facter").FirstOrDefault(r => Master.getInt(r, "result_id", -1) == result_id);
+			int growth = eval != null ? (int)Math.Round(50 * cost * (double)eval["powerup_pt_facter"]) : 10 * cost;
+			int exp = eval != null ? (int)Math.Round(10 * cost * (double)eval["exp_facter"]) : 2 * cost;
 			p.growth_point += growth;
 			p.total_growth_point += growth;
 			p.addExp(exp);

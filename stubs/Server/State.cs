@@ -73,6 +73,7 @@ namespace Server
 		public int total_battle;
 		public int total_win;
 		[System.Text.Json.Serialization.JsonIgnore] public int now_lose_count;
+		[System.Text.Json.Serialization.JsonIgnore] public int highest_ranking;   // the best place reached (0: none yet)
 	}
 
 	public class Player
@@ -131,6 +132,7 @@ namespace Server
 		public HashSet<int> cleared_points = new HashSet<int>();
 		public Dictionary<int, ColiseumRecord> coliseum = new Dictionary<int, ColiseumRecord>();  // by coliseum type
 		public int last_coliseum_type;  // the coliseum type of the last matching entry
+		public HashSet<int> battled_friends = new HashSet<int>();  // friends fought (their first battle's MP paid)
 		public int invited_by;          // user id of the friend code entered
 		public SortedDictionary<int, int> item_codes_used = new SortedDictionary<int, int>();  // item code id -> times used
 		public bool presents_unsent;    // presents added since the user data last went out
