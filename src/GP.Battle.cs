@@ -152,10 +152,10 @@ public partial class GP
 		}
 		if (BattleUpdateData == null)
 		{	BattleUpdateData = new Param.Matching.BattleData[2];	}
-		Param.Matching.BattleData last = BattleUpdateData[0];
+		Param.Matching.BattleData last = BattleUpdateData[idx];
 		if (last != null && last.opponent_save_count == data.opponent_save_count && last.opponent_binary_data == data.opponent_binary_data)
 		{	return;	}
-		BattleUpdateData[0] = data;
+		BattleUpdateData[idx] = data;
 		IsBattleUpdate[idx] = true;
 		rival_update_time_[idx] = Time.time;
 	}

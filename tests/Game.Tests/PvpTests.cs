@@ -97,6 +97,60 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(prev_exp + FreeBattleManager.NowResultParam.get_exp, GP.Instance.PlayerData.user_exp);
 	}
 
+	// Two players searching a free battle at once are paired: each gets the other's user data and
+	// fights the other (FreeBattlePvP), not a ghost. The other is a second Player on its own device,
+	// its frames fed in real time (the search counts real seconds), entered as docs/jobs-pvp.md's newuser.
+	[Fact]
+	public void TwoPlayersSearchingAFreeBattleAtOnceFightEachOther()
+	{
+		string rival = "Live" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		string device = "pvp-" + rival, data = Path.Combine(Path.GetTempPath(), "pvptests-" + device);
+		System.Text.StringBuilder log = new System.Text.StringBuilder();
+		otherPlayer(device, data, log, "wait 60", "tap BTN_NormalPlay", "tap skip", "type Input_name " + rival, "tap BTN_decide",
+			"tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok", "wait 60", "quit").WaitForExit();
+		System.Net.WebClient web = new System.Net.WebClient();
+		web.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+		web.UploadString("http://127.0.0.1:" + server_.Port + "/api/set_tutorial_info", "device_id=" + device + "&tutorial_step=9&is_tutorial_clear=1");
+		System.Diagnostics.Process other = otherPlayer(device, data, log, "wait 30", "tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100",
+			"tap next_collider", "wait 60", "tap BTN_PvP", "wait 100", "tap BattleSelect_FreeBattle");
+		new System.Threading.Thread(() => { while (!other.HasExited) { other.StandardInput.WriteLine("wait 3"); System.Threading.Thread.Sleep(100); } }) { IsBackground = true }.Start();
+		try {
+			Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
+			for (int i = 0; i < 600 && !logged("free_matching_enter"); i++) System.Threading.Thread.Sleep(100);
+			Assert.True(logged("free_matching_enter"));
+
+			startLoaded("pvp-live-me");
+			CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
+			Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
+				&& Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
+			frames(5);
+			Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.FreeBattle);
+			Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
+			Assert.Equal(BattleManager.eMode.FreeBattlePvP, BattleManager.BattleSetupParam.mode);
+			Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
+			for (int i = 0; i < 300 && !logged("[scene]FreeBattle -> Battle"); i++) System.Threading.Thread.Sleep(100);
+			Assert.True(logged("[scene]FreeBattle -> Battle"));
+		}
+		finally {
+			other.Kill();
+		}
+	}
+
+	// A Player process on its own device, with these commands on its standard input; its output goes to log.
+	System.Diagnostics.Process otherPlayer(string device, string data, System.Text.StringBuilder log, params string[] commands)
+	{
+		string exe = Path.Combine(NetServerFixture.RepoRoot(), "stubs", "Player", "bin", "Debug", "net48", "Player.exe");
+		System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" --server 127.0.0.1:" + server_.Port + " --device " + device + " --data \"" + data + "\"");
+		psi.UseShellExecute = false;
+		psi.RedirectStandardInput = true;
+		psi.RedirectStandardOutput = true;
+		System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
+		p.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+		p.BeginOutputReadLine();
+		foreach (string c in commands) p.StandardInput.WriteLine(c);
+		return p;
+	}
+
 	// The battle debug menu's Win: the enemy emptied and the battle flagged to end won; then taps
 	// until the battle has left.
 	static void winBattle()
