@@ -309,6 +309,7 @@ namespace Server
 			who.record.TryGetValue("quest_count", out int quest_count);
 			who.record.TryGetValue("coliseum_count", out int coliseum_count);
 			who.record.TryGetValue("coliseum_special_count", out int coliseum_special_count);
+			// The coliseum places among the players (0, unranked, before a first coliseum battle).
 			ColiseumRecord normal = rankedRecord(who, Catalog.ColiseumTypes[0]), special = rankedRecord(who, Catalog.ColiseumTypes[1]);
 			block(resp, "user_info_data", new JsonObject
 			{
@@ -316,9 +317,9 @@ namespace Server
 				["user_name"] = who.user_name, ["faction"] = who.user_faction, ["user_level"] = who.user_level,
 				["user_hp_max"] = who.user_hp_max, ["user_invite_id"] = 0, ["user_exp"] = who.user_exp,
 				["total_growth_point"] = who.total_growth_point, ["user_comment"] = who.user_comment, ["quest_count"] = quest_count,
-				["friend_code"] = who.friend_code, ["coliseum_ranking"] = normal.ranking, ["coliseum_highest_ever_ranking"] = normal.highest_ranking,
+				["friend_code"] = who.friend_code, ["coliseum_ranking"] = normal.highest_ranking > 0 ? normal.ranking : 0, ["coliseum_highest_ever_ranking"] = normal.highest_ranking,
 				["coliseum_count"] = coliseum_count, ["coliseum_win_count"] = who.coliseum_win[0],
-				["coliseum_special_ranking"] = special.ranking, ["coliseum_special_highest_ever_ranking"] = special.highest_ranking,
+				["coliseum_special_ranking"] = special.highest_ranking > 0 ? special.ranking : 0, ["coliseum_special_highest_ever_ranking"] = special.highest_ranking,
 				["coliseum_special_count"] = coliseum_special_count, ["coliseum_special_win_count"] = who.coliseum_win[1],
 				["clear_point_count"] = who.cleared_points.Count,
 			});

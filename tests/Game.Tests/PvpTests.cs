@@ -177,6 +177,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendGetColiseumInfo());
 		Param.Coliseum.ColiseumData col = GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1);
 		Assert.NotNull(col);
+		Assert.NotEmpty(GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_SP1).coliseum_deck_rule);	// the special one's rule
 		Param.User.User user = GP.Instance.PlayerData;
 		Param.User.UserDeck deck = user.getDeck((int)Param.Common.eDeckType.Coliseum);
 		Assert.NotNull(deck);
@@ -357,6 +358,8 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+		// The rank is a place among the players by points: the only one with points is first.
+		Assert.Equal(1, GP.Instance.NowColiseumInfo.getUserData(Param.Common.eColiseumType.Leag_1).ranking);
 	}
 
 	// The Player's commands, each run until the game is idle.
@@ -383,6 +386,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendGetFriendList(0, 50));
 		Param.User.UserFriend friend = GP.Instance.LastFriendList.Single(f => f.user_name == rival);
 		Assert.True(friend.isFriend());
+		Assert.Equal(0, friend.is_already_battle);
 		UnityEngine.Object.Destroy(mng.gameObject);
 
 		FriendManager.NowSetupParam = new FriendManager.SetupParam();
@@ -396,6 +400,9 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		winBattle();
 		Assert.True(run(() => SceneBase.NowScene is Scene_Friend && !SceneBase.IsTransitScene, 20000));
 		Assert.False(Main.IsLastNetworkError);
+		// The first battle is recorded: the next offers no first-battle MP.
+		runCoroutine(NetworkUtility.sendGetFriendList(0, 50));
+		Assert.Equal(1, GP.Instance.LastFriendList.Single(f => f.user_name == rival).is_already_battle);
 	}
 
 	// The finder wins a raid area quest; a player who follows the finder sees the boss in the
