@@ -177,12 +177,15 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendGetColiseumInfo());
 		Param.Coliseum.ColiseumData col = GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1);
 		Assert.NotNull(col);
-		Assert.NotEmpty(GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_SP1).coliseum_deck_rule);	// the special one's rule
 		Param.User.User user = GP.Instance.PlayerData;
 		Param.User.UserDeck deck = user.getDeck((int)Param.Common.eDeckType.Coliseum);
 		Assert.NotNull(deck);
 		int card_id = user.getCard(deck.user_deck_card[0].user_card_id).card_id;
 		int cost = deck.user_deck_card.Sum(c => { Param.Card.CardData d; GP.Instance.getCardData(user.getCard(c.user_card_id).card_id, out d); return d.cost; });
+
+		// The coliseum's own rule (deck cost at most 40), kept by the starting deck.
+		Assert.Equal(15, col.coliseum_deck_rule.Single().deck_rule_type);
+		Assert.Equal(cost <= col.coliseum_deck_rule.Single().deck_rule_value, GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id));
 
 		Func<int, int, bool> judge = (type, value) => {
 			col.coliseum_deck_rule = new[] { new Param.Coliseum.ColiseumEnterJudgeData { deck_rule_type = type, deck_rule_value = value } };
@@ -448,6 +451,30 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
 		Assert.Equal(0, GP.Instance.NowRaidBossInfos[0].boss_hp);
 		Assert.Single(GP.Instance.LastRaidBossBonus);
+	}
+
+	// quest_result pays by the outcome: a won quest by its evaluation's factors (result_evaluation),
+	// a lost one (NiceTry, no row) less.
+	[Fact]
+	public void QuestResultPaysByTheResultEvaluation()
+	{
+		startLoaded("pvp-quest-pay");
+		Param.Quest.QuestData quest;
+		Assert.True(GP.Instance.getQuestData(1001, out quest));
+		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Show);
+		Func<Param.Common.eBattleResultEvaluation, int> pay = evaluation => {
+			int before = GP.Instance.PlayerData.growth_point;
+			runCoroutine(NetworkUtility.sendQuestStart(quest.quest_id, -1));
+			Param.Battle.InQuestResultData dat = new Param.Battle.InQuestResultData();
+			dat.area_id = quest.area_id;
+			dat.quest_id = quest.quest_id;
+			dat.result_id = (int)evaluation;
+			runCoroutine(NetworkUtility.sendQuestResult(dat));
+			return GP.Instance.PlayerData.growth_point - before;
+		};
+		int marvelous = pay(Param.Common.eBattleResultEvaluation.Marvelous), fine = pay(Param.Common.eBattleResultEvaluation.Fine);
+		int lost = pay(Param.Common.eBattleResultEvaluation.NiceTry);
+		Assert.True(marvelous > fine && fine > lost && lost > 0);
 	}
 
 	// The raid area's quest 5001 started and won, its point cleared, as the quest map sends them.
