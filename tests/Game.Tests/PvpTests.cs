@@ -97,6 +97,60 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(prev_exp + FreeBattleManager.NowResultParam.get_exp, GP.Instance.PlayerData.user_exp);
 	}
 
+	// Two players searching a free battle at once are paired: each gets the other's user data and
+	// fights the other (FreeBattlePvP), not a ghost. The other is a second Player on its own device,
+	// its frames fed in real time (the search counts real seconds), entered as docs/jobs-pvp.md's newuser.
+	[Fact]
+	public void TwoPlayersSearchingAFreeBattleAtOnceFightEachOther()
+	{
+		string rival = "Live" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		string device = "pvp-" + rival, data = Path.Combine(Path.GetTempPath(), "pvptests-" + device);
+		System.Text.StringBuilder log = new System.Text.StringBuilder();
+		otherPlayer(device, data, log, "wait 60", "tap BTN_NormalPlay", "tap skip", "type Input_name " + rival, "tap BTN_decide",
+			"tap Button_ok", "tap skip", "tap BTN_FactionOK", "tap Button_ok", "wait 60", "quit").WaitForExit();
+		System.Net.WebClient web = new System.Net.WebClient();
+		web.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+		web.UploadString("http://127.0.0.1:" + server_.Port + "/api/set_tutorial_info", "device_id=" + device + "&tutorial_step=9&is_tutorial_clear=1");
+		System.Diagnostics.Process other = otherPlayer(device, data, log, "wait 30", "tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100",
+			"tap next_collider", "wait 60", "tap BTN_PvP", "wait 100", "tap BattleSelect_FreeBattle");
+		new System.Threading.Thread(() => { while (!other.HasExited) { other.StandardInput.WriteLine("wait 3"); System.Threading.Thread.Sleep(100); } }) { IsBackground = true }.Start();
+		try {
+			Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
+			for (int i = 0; i < 600 && !logged("free_matching_enter"); i++) System.Threading.Thread.Sleep(100);
+			Assert.True(logged("free_matching_enter"));
+
+			startLoaded("pvp-live-me");
+			CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
+			Assert.True(run(() => Singleton<BattleSelectManager>.Instance != null && Singleton<BattleSelectManager>.Instance.Menu_Top != null
+				&& Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB != null && !SceneBase.IsTransitScene));
+			frames(5);
+			Singleton<BattleSelectManager>.Instance.Menu_Top.OnClickCB((int)Menu_BattleSelectTop.eBtn.FreeBattle);
+			Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
+			Assert.Equal(BattleManager.eMode.FreeBattlePvP, BattleManager.BattleSetupParam.mode);
+			Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
+			for (int i = 0; i < 300 && !logged("[scene]FreeBattle -> Battle"); i++) System.Threading.Thread.Sleep(100);
+			Assert.True(logged("[scene]FreeBattle -> Battle"));
+		}
+		finally {
+			other.Kill();
+		}
+	}
+
+	// A Player process on its own device, with these commands on its standard input; its output goes to log.
+	System.Diagnostics.Process otherPlayer(string device, string data, System.Text.StringBuilder log, params string[] commands)
+	{
+		string exe = Path.Combine(NetServerFixture.RepoRoot(), "stubs", "Player", "bin", "Debug", "net48", "Player.exe");
+		System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" --server 127.0.0.1:" + server_.Port + " --device " + device + " --data \"" + data + "\"");
+		psi.UseShellExecute = false;
+		psi.RedirectStandardInput = true;
+		psi.RedirectStandardOutput = true;
+		System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
+		p.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+		p.BeginOutputReadLine();
+		foreach (string c in commands) p.StandardInput.WriteLine(c);
+		return p;
+	}
+
 	// The battle debug menu's Win: the enemy emptied and the battle flagged to end won; then taps
 	// until the battle has left.
 	static void winBattle()
@@ -128,6 +182,10 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.NotNull(deck);
 		int card_id = user.getCard(deck.user_deck_card[0].user_card_id).card_id;
 		int cost = deck.user_deck_card.Sum(c => { Param.Card.CardData d; GP.Instance.getCardData(user.getCard(c.user_card_id).card_id, out d); return d.cost; });
+
+		// The coliseum's own rule (deck cost at most 40), kept by the starting deck.
+		Assert.Equal(15, col.coliseum_deck_rule.Single().deck_rule_type);
+		Assert.Equal(cost <= col.coliseum_deck_rule.Single().deck_rule_value, GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id));
 
 		Func<int, int, bool> judge = (type, value) => {
 			col.coliseum_deck_rule = new[] { new Param.Coliseum.ColiseumEnterJudgeData { deck_rule_type = type, deck_rule_value = value } };
@@ -320,6 +378,8 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+		// The rank is a place among the players by points: the only one with points is first.
+		Assert.Equal(1, GP.Instance.NowColiseumInfo.getUserData(Param.Common.eColiseumType.Leag_1).ranking);
 	}
 
 	// The Player's commands, each run until the game is idle.
@@ -346,6 +406,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendGetFriendList(0, 50));
 		Param.User.UserFriend friend = GP.Instance.LastFriendList.Single(f => f.user_name == rival);
 		Assert.True(friend.isFriend());
+		Assert.Equal(0, friend.is_already_battle);
 		UnityEngine.Object.Destroy(mng.gameObject);
 
 		FriendManager.NowSetupParam = new FriendManager.SetupParam();
@@ -359,6 +420,9 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		winBattle();
 		Assert.True(run(() => SceneBase.NowScene is Scene_Friend && !SceneBase.IsTransitScene, 20000));
 		Assert.False(Main.IsLastNetworkError);
+		// The first battle is recorded: the next offers no first-battle MP.
+		runCoroutine(NetworkUtility.sendGetFriendList(0, 50));
+		Assert.Equal(1, GP.Instance.LastFriendList.Single(f => f.user_name == rival).is_already_battle);
 	}
 
 	// The finder wins a raid area quest; a player who follows the finder sees the boss in the
@@ -404,6 +468,30 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
 		Assert.Equal(0, GP.Instance.NowRaidBossInfos[0].boss_hp);
 		Assert.Single(GP.Instance.LastRaidBossBonus);
+	}
+
+	// quest_result pays by the outcome: a won quest by its evaluation's factors (result_evaluation),
+	// a lost one (NiceTry, no row) less.
+	[Fact]
+	public void QuestResultPaysByTheResultEvaluation()
+	{
+		startLoaded("pvp-quest-pay");
+		Param.Quest.QuestData quest;
+		Assert.True(GP.Instance.getQuestData(1001, out quest));
+		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Show);
+		Func<Param.Common.eBattleResultEvaluation, int> pay = evaluation => {
+			int before = GP.Instance.PlayerData.growth_point;
+			runCoroutine(NetworkUtility.sendQuestStart(quest.quest_id, -1));
+			Param.Battle.InQuestResultData dat = new Param.Battle.InQuestResultData();
+			dat.area_id = quest.area_id;
+			dat.quest_id = quest.quest_id;
+			dat.result_id = (int)evaluation;
+			runCoroutine(NetworkUtility.sendQuestResult(dat));
+			return GP.Instance.PlayerData.growth_point - before;
+		};
+		int marvelous = pay(Param.Common.eBattleResultEvaluation.Marvelous), fine = pay(Param.Common.eBattleResultEvaluation.Fine);
+		int lost = pay(Param.Common.eBattleResultEvaluation.NiceTry);
+		Assert.True(marvelous > fine && fine > lost && lost > 0);
 	}
 
 	// The raid area's quest 5001 started and won, its point cleared, as the quest map sends them.
