@@ -96,7 +96,7 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddPresent((int)Param.Common.ePresentPrizeType.MP, 25, 0, 0));
 		StartScene.RunIdle();
 
-		tap("000_000_GachaListItem_01");
+		tap("002_002_GachaListItem_03");
 		tap("Button_1");
 		tap("BTN_MP1");
 		tap("Button_ok");
