@@ -77,9 +77,18 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		startLoaded(device, data);
 		play("tap BTN_NormalPlay");
 		Assert.True(StartScene.RunUntil(() => SceneBase.NowScene is Scene_Quest && !StartScene.IsBusy(), 600));
-		if (phase == Tutorial.eMainPhase.End && GameObject.Find("BTN_close") != null) {
-			// The information page, then the world map's navigator line (the first visit of the run).
-			play("tap BTN_close", "tap next_collider");
+		if (phase == Tutorial.eMainPhase.End) {
+			tapThrough();
+		}
+	}
+
+	// What the quest map shows on arrival, tapped while it shows: the information page (once a run), the
+	// login bonus and the navigator's lines (the world map's, the raid area's opening, the raid boss's).
+	static void tapThrough()
+	{
+		string shown;
+		for (int i = 0; i < 10 && (shown = Array.Find(new[] { "BTN_close", "BTN_LoginBonusClose", "next_collider" }, n => GameObject.Find(n) != null)) != null; i++) {
+			tap(shown);
 		}
 	}
 

@@ -44,9 +44,11 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 		send(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		startAtTitle(device, data);
 		run("tap BTN_NormalPlay");
-		if (GameObject.Find("BTN_close") != null) {
-			// The information page, then the world map's navigator line (the first visit of the run).
-			run("tap BTN_close", "tap next_collider");
+		// What the map shows on arrival, tapped while it shows: the information page (once a run), the login
+		// bonus and the navigator's lines (the world map's, the raid area's opening, the raid boss's).
+		string shown;
+		for (int i = 0; i < 10 && (shown = Array.Find(new[] { "BTN_close", "BTN_LoginBonusClose", "next_collider" }, n => GameObject.Find(n) != null)) != null; i++) {
+			run("tap " + shown);
 		}
 		return data;
 	}

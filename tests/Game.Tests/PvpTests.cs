@@ -278,8 +278,8 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
 		winRaidAreaQuest();
-		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap BTN_LoginBonusClose", "wait 60",
-			"tap switch_00", "wait 200", "tap point199/QuestPoint.Root(Clone)/Button", "wait 100", "tap BTN_Start");
+		toQuestMap();
+		player("tap switch_00", "wait 200", "tap point199/QuestPoint(Clone)/Button", "wait 100", "tap BTN_Start");
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 5000));
 		Assert.Equal(1, GP.Instance.NowRaidBossInfo.challenge_count);
 		QuestManager.NowSetupParam = null;	// the next test's quest map starts on the world map, as a new game does
@@ -304,8 +304,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));	// no faction: not a ghost of the free battle test
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
 		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
-		// The notice and the login bonus.
-		player("tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100", "tap BTN_LoginBonusClose", "wait 60");
+		toQuestMap();
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		player("tap BTN_PvP", "wait 100");
 		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
@@ -320,6 +319,17 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+	}
+
+	// From the title to the quest map, what it shows on arrival tapped while it shows: the notice (once a run)
+	// and the login bonus.
+	static void toQuestMap()
+	{
+		player("tap BTN_NormalPlay");
+		string shown;
+		for (int i = 0; i < 10 && (shown = Array.Find(new[] { "BTN_close", "BTN_LoginBonusClose" }, n => GameObject.Find(n) != null)) != null; i++) {
+			player("tap " + shown);
+		}
 	}
 
 	// The Player's commands, each run until the game is idle.
