@@ -135,18 +135,15 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(jewel - box.bulk_consume, player.jewel);
 	}
 
-	// A refusal (too few crystals) shows its error row's message and keeps the player in the shop.
+	// A refusal (too few crystals: spent elsewhere while the detail, its swap on, is open) shows its
+	// error row's message and keeps the player in the shop.
 	[Fact]
 	public void CrystalShopRefusalShowsItsMessageAndStaysInTheShop()
 	{
 		enter(SceneBase.eScene.Shop, "shop-refused");
-		Param.Shop.CrystalShopItem goods = GP.Instance.CrystalShopItem[2];
-		for (int i = player.crystal / goods.price; i > 0; i--) {
-			tap("crystal_item_002");
-			tap("BTN_DetailSwap");
-			tap("BTN_close");
-		}
 		tap("crystal_item_002");
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddCrystal(-player.crystal));
+		StartScene.RunIdle();
 		tap("BTN_DetailSwap");
 
 		Assert.Equal(GP.getMsg(207003), label("Panel_dialog2_nobutton", "text"));
