@@ -211,7 +211,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(copy, base_id);
 		Assert.Empty(materials);
 
-		play("tap BTN_OK", "tap BTN_Card", "tap BTN_skillinheritance");
+		play("tap BTN_OK");
+		tapThrough();
+		play("tap BTN_Card", "tap BTN_skillinheritance");
 		closeHint();
 		tapCard(1);
 		Param.User.UserCard instructer, student;
