@@ -112,7 +112,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		web.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
 		web.UploadString("http://127.0.0.1:" + server_.Port + "/api/set_tutorial_info", "device_id=" + device + "&tutorial_step=9&is_tutorial_clear=1");
 		System.Diagnostics.Process other = otherPlayer(device, data, log, "wait 30", "tap BTN_NormalPlay", "wait 200", "tap BTN_close", "wait 100",
-			"tap next_collider", "wait 60", "tap BTN_PvP", "wait 100", "tap BattleSelect_FreeBattle");
+			"tap next_collider", "wait 60", "tap next_collider", "wait 60", "tap next_collider", "wait 60", "tap BTN_PvP", "wait 100", "tap BattleSelect_FreeBattle");
 		new System.Threading.Thread(() => { while (!other.HasExited) { other.StandardInput.WriteLine("wait 3"); System.Threading.Thread.Sleep(100); } }) { IsBackground = true }.Start();
 		try {
 			Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
