@@ -428,8 +428,12 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		int count = user.user_present.Length;
 		play("tap BTN_present");
 
-		string first = GameObject.Find("presentselect").transform.GetChild(0).name;
-		play("tap " + first + "/BNT_remuneration", "tap Button_ok");
+		// The box may hold other gifts (their order varies): the MP present's row.
+		Transform list = GameObject.Find("presentselect").transform, mp = null;
+		for (int i = 0; i < list.childCount && mp == null; i++) {
+			mp = list.GetChild(i).Find("text/name").GetComponent<UILabel>().text == "MP" ? list.GetChild(i) : null;
+		}
+		play("tap " + mp.name + "/BNT_remuneration", "tap Button_ok");
 		Assert.Contains(GP.getMsg(2405010), Commands.Show());
 		Assert.Equal(count, GP.Instance.PlayerData.user_present.Length);
 	}
