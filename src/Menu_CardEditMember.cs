@@ -95,10 +95,19 @@ public class Menu_CardEditMember : MonoBehaviour {
 		{
 			return;
 		}
+		guideTutorialDecide(transform);
+	}
+
+	/// <summary>
+	/// Turns the bottom menu's OK, locked by a tutorial phase, back on, with the touch guide moved
+	/// onto it (also the phase 3 power-up's, once a card is chosen).
+	/// </summary>
+	public static void guideTutorialDecide(Transform parent)
+	{
 		StaticUI.Instance.MainMenu.setEnableButton(Menu_Main.eBtn.OK, true);
 		GameObject panel = new GameObject();
 		panel.transform.localPosition = Tutorial.TutorialManager.getTutorialMenuPos(Tutorial.eTutorialMenuPos.Decide);
-		Libs.bindTransform(transform, panel.transform);
+		Libs.bindTransform(parent, panel.transform);
 		Tutorial.TutorialManager.clearTutorialMenu();
 		Tutorial.TutorialManager.addTutorialMenu(Tutorial.eAnim.AnimTouch, panel.transform);
 	}

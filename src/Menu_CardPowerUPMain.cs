@@ -111,6 +111,10 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 			list_.Add(pu);
 		}
 		updateLabels();
+		if(Tutorial.TutorialManager.getNowMainPhase() == Tutorial.eMainPhase.Phase3)
+		{
+			Menu_CardEditMember.guideTutorialDecide(transform);
+		}
 	}
 
 	private void onClickReset(GameObject obj)
