@@ -468,6 +468,26 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(added, GP.Instance.PlayerData.getDeck((int)Param.Common.eDeckType.Coliseum).user_deck_card[1].user_card_id);
 	}
 
+	// Tutorial phase 3: the power-up's Decide, locked by the phase, comes back on with a card picked
+	// and sends the power-up with the next step (Phase4).
+	[Fact]
+	public void TutorialPowerUpDecideSendsTheNextStep()
+	{
+		startLoaded("tutorial3");
+		run(NetworkUtility.sendUserEntry("Cardy", null));
+		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)Tutorial.eMainPhase.Phase3));
+		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		play("tap BTN_NormalPlay", "wait 200");
+		tapThrough();
+		play("tap BTN_Card", "tap BTN_PowerUp", "wait 200");
+		tapThrough();
+		tapCard(1);
+		play("tap BTN_OK");
+
+		Assert.Equal(Tutorial.eMainPhase.Phase4, Tutorial.TutorialManager.getNowMainPhase());
+		Assert.Equal(2, GP.Instance.PlayerData.getCard(1).lv);
+	}
+
 	// Tutorial phase 6 (entry and faction posted as the game posts them): the member change's Decide,
 	// turned back on by the changed member, sends the deck with the next step (Phase7).
 	[Fact]
