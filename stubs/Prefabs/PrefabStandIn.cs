@@ -140,6 +140,11 @@ public partial class PrefabStandIn : PrefabHook
 				tw.enabled = false;
 			}
 		}
+		// The item code list's "no items" notice is off in its prefab; Menu_ExCodeItemTop only turns it on.
+		if (t.m_gameObject.name == "no_item" && t.m_parent.m_gameObject.name.StartsWith("Panel_itemcode_top"))
+		{
+			t.m_gameObject.SetActive(false);
+		}
 	}
 
 	// The battle field of a prefab made for this code: its numbered points, each the stick its
