@@ -121,13 +121,13 @@ public static class StartScene
 
 	/// <summary>
 	/// True while the game is on its way somewhere: a request in flight, downloads running, a scene
-	/// change, or the touch lock on. A live battle's polls (every second while MatchingSystem is up) are
+	/// change, or the touch lock on. A live battle's polls (every second, in the Battle scene) are
 	/// no errand: a person taps on meanwhile, as the turn's time runs.
 	/// </summary>
 	public static bool IsBusy()
 	{
 		WWWManager mng = WWWManager.Instance;
-		if (mng != null && !mng.isDone() && !(BattleManager.isPvP() && MatchingSystem.Instance != null)) {
+		if (mng != null && !mng.isDone() && !(SceneBase.NowScene is Scene_Battle && BattleManager.isPvP())) {
 			return true;
 		}
 		ResourceManager res = ResourceManager.Instance;
