@@ -92,6 +92,17 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		}
 	}
 
+	// A new player at the tutorial phase, its entry and faction posted as the game posts them. QuestManager
+	// loads the map bundle once per process into GP; a test before this one in the same process may have
+	// done so into a GP since reset (the map holds the phase's navigator line), so it loads it again.
+	void startAtTutorialPhase(string device, Tutorial.eMainPhase phase)
+	{
+		startLoaded(device);
+		run(NetworkUtility.sendUserEntry("Cardy", null));
+		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)phase));
+		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+	}
+
 	// The user card id of the card added last.
 	static int lastCard()
 	{
@@ -473,10 +484,7 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void TutorialPowerUpDecideSendsTheNextStep()
 	{
-		startLoaded("tutorial3");
-		run(NetworkUtility.sendUserEntry("Cardy", null));
-		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)Tutorial.eMainPhase.Phase3));
-		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		startAtTutorialPhase("tutorial3", Tutorial.eMainPhase.Phase3);
 		play("tap BTN_NormalPlay", "wait 200");
 		tapThrough();
 		play("tap BTN_Card", "tap BTN_PowerUp", "wait 200");
@@ -493,14 +501,9 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void TutorialDeckEditDecideSendsTheNextStep()
 	{
-		startLoaded("tutorial6");
-		run(NetworkUtility.sendUserEntry("Cardy", null));
-		run(NetworkUtility.sendSetFaction(Param.Common.eFaction.Red, (int)Tutorial.eMainPhase.Phase6));
+		startAtTutorialPhase("tutorial6", Tutorial.eMainPhase.Phase6);
 		// The card added stands for Phase5's summoned one.
 		run(NetworkUtility.sendDebugAddCards(new[] { 7 }));
-		// QuestManager loads the map bundle once per process into GP; a test before this one in the same
-		// process may have done so into a GP since reset (the map holds the phase's navigator line).
-		typeof(QuestManager).GetField("isLoadingStreamAssests_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		play("tap BTN_NormalPlay", "wait 200", "tap next_collider", "tap next_collider", "tap BTN_Card", "tap BTN_EditDeck", "tap next_collider", "tap next_collider", "tap BTN_memberchange", "tap next_collider", "tap next_collider");
 		int added = lastCard();
 		tapCard(3);
