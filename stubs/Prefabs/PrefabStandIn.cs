@@ -16,6 +16,11 @@ public partial class PrefabStandIn : PrefabHook
 	// prefabs, before it wakes.
 	public override void Fill(Component c)
 	{
+		// A skill effect's prefab holds its animation (PrefabStandIn.effects.cs).
+		if (c is BattleSkillEffectInfo)
+		{
+			c.gameObject.AddComponent<SkillEffectAnimation>();
+		}
 		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

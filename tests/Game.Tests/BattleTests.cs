@@ -184,24 +184,23 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(hp - (int)poison.Value, e.NowHP);
 	}
 
-	// A skill used as the player uses it, from the hand: Power Up (action skill 4 of card 4, open
-	// from level 1; a player past the tutorial, the quest deck's members all copies of card 4)
-	// pays its SP and raises this turn's damage by half.
+	// A skill used as the player uses it, from the hand: Heal Light (action skill 2 of card 7, open
+	// from level 1; a player past the tutorial, the quest deck's members all copies of card 7) pays
+	// its SP and, at its effect's heal event, recovers a tenth of the card's HP.
 	[Fact]
 	public void ASkillUsedFromTheHandTakesEffect()
 	{
 		BattleManager m = startQuestAtPlayerTurn("battle-handskill", () => {
 			run(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
-			run(NetworkUtility.sendDebugAddCards(new[] { 4, 4, 4, 4, 4, 4, 4, 4, 4 }));
+			run(NetworkUtility.sendDebugAddCards(new[] { 7, 7, 7, 7, 7, 7, 7, 7, 7 }));
 			Param.User.User user = GP.Instance.PlayerData;
 			for (int i = 0; i < AppliConstants.DECK_CARD_NUM; i++) {
 				user.getDeck(1).user_deck_card[i].user_card_id = user.user_cards[user.user_cards.Length - 1 - i].user_card_id;
 			}
 		});
 		BattlePlayer p = m.Player;
-		List<BattleCard.Info> cards = new List<BattleCard.Info>(p.Deck.now_hand_card);
-		Calc.Battle.HitAndBlowParam hb = guess(new[] { 1, 2, 3 }, new[] { 4, 5, 6 }, cards);
-		int damage = Calc.Battle.calcDamage(p, m.Enemy, hb, BattleManager.BattleSetupParam.hb_table_id);
+		p.addHP(-500);
+		int hp = p.NowHP;
 		int sp = p.SP;
 
 		// The Player's lines (docs/jobs-battle.md): the hand is dealt, the card tapped, its skill run.
@@ -210,7 +209,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		}
 
 		Assert.Equal(sp - 2, p.SP);
-		Assert.Equal(Mathf.CeilToInt(damage * 1.5f), Calc.Battle.calcDamage(p, m.Enemy, hb, BattleManager.BattleSetupParam.hb_table_id));
+		Assert.Equal(hp + Mathf.CeilToInt(GP.Instance.calcCardParam(7, 1, p.CardCompleteRateFactions).hp * 0.1f), p.NowHP);
 	}
 
 	[Fact]
