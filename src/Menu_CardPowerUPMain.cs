@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Power-up with growth points: each tap on a card of the user's list raises it one level,
 /// paying the exp it lacks for that level out of the player's growth points, up to its limit
-/// level. "BTN_PowerUpReset" clears the choice.
+/// level; on the power-up day the points cost less (getUseCost). "BTN_PowerUpReset" clears the
+/// choice.
 /// </summary>
 public class Menu_CardPowerUPMain : MonoBehaviour {
 
@@ -52,8 +53,8 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 			user_card_ids.Add(itr.card.user_card_id);
 			powerup_points.Add(itr.point);
 			is_overwrite_skills.Add(false);
-			total_use_point += itr.point;
 		}
+		total_use_point = getUseCost(getUsePoint());
 		return user_card_ids.Count > 0;
 	}
 
@@ -73,6 +74,16 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 			ret += itr.point;
 		}
 		return ret;
+	}
+
+	/// <summary>
+	/// The growth points that pay for the points put in: the day's power-up factor
+	/// (DayMst.getRate) in whole percent, rounded up.
+	/// </summary>
+	private int getUseCost(int point)
+	{
+		int percent = day_ != null ? Mathf.RoundToInt(day_.getRate(Param.Common.eDayEffect.Powerup) * 100) : 100;
+		return (point * percent + 99) / 100;
 	}
 
 	private void onTapCard(CardMenu.CardData card)
@@ -99,7 +110,7 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 		}
 		int need = GP.Instance.calcLvToEXP(pu.lv + 1, data.card_exp_data_id) - (pu.card.card_exp + pu.point);
 		need = Mathf.Max(need, 0);
-		if(getUsePoint() + need > user_.growth_point)
+		if(getUseCost(getUsePoint() + need) > user_.growth_point)
 		{
 			return;
 		}
@@ -127,11 +138,11 @@ public class Menu_CardPowerUPMain : MonoBehaviour {
 	{
 		if(have_point_ != null)
 		{
-			have_point_.text = (user_.growth_point - getUsePoint()).ToString();
+			have_point_.text = (user_.growth_point - getUseCost(getUsePoint())).ToString();
 		}
 		if(use_point_ != null)
 		{
-			use_point_.text = getUsePoint().ToString();
+			use_point_.text = getUseCost(getUsePoint()).ToString();
 		}
 	}
 }

@@ -121,8 +121,11 @@ namespace Server
 			(Prize.Ether, 200), (Prize.MP, 25), (Prize.Crystal, 20), (Prize.Ether, 500), (Prize.MP, 50), (Prize.Crystal, 50), (Prize.Jewel, 1),
 		};
 
-		// The day effects of each day of the week from Sunday, rate in percent (Param.Common.eDayEffect: 1 Combine,
-		// 2 Powerup, 3 FreeBattleEther, 4 FreeBattleExp, 5 DropCard, 6 DropLeaderCard, 7 QuestEther, 8 QuestExp).
+		// The day effects (Param.Common.eDayEffect).
+		public enum Day { Combine = 1, Powerup, FreeBattleEther, FreeBattleExp, DropCard, DropLeaderCard, QuestEther, QuestExp }
+
+		// The day effects of each day of the week from Sunday, rate in percent: a power-up's or a combine's cost
+		// goes down by it, growth points (ether), exp and drop chances go up by it.
 		public static readonly (int effect, int rate)[][] DayEffects =
 		{
 			new[] { (2, 20), (1, 20) }, new[] { (2, 20) }, new[] { (1, 20) }, new[] { (7, 50) },

@@ -211,7 +211,27 @@ namespace Server
 		// Today's effects from the server's day table.
 		void dayEffectBlock(JsonObject resp)
 		{
-			block(resp, Blk.DayEffect, Catalog.DayEffects[(int)DateTime.Now.DayOfWeek].Select(e => (object)new JsonObject { ["effect"] = e.effect, ["rate"] = e.rate }));
+			block(resp, Blk.DayEffect, todayEffects().Select(e => (object)new JsonObject { ["effect"] = e.effect, ["rate"] = e.rate }));
+		}
+
+		(int effect, int rate)[] todayEffects()
+		{
+			return Catalog.DayEffects[settings.Weekday >= 0 ? settings.Weekday : (int)DateTime.Now.DayOfWeek];
+		}
+
+		// Today's rate of an effect in percent; 0 on a day without it.
+		int dayRate(Catalog.Day effect)
+		{
+			return todayEffects().FirstOrDefault(e => e.effect == (int)effect).rate;
+		}
+
+		// A card request's cost on its effect's day: the "day" it sends ("bits|rate,rate", as DayMst.getArgs packs
+		// today's effects) must be today's row; the cost goes down by the rate, rounded up.
+		int dayCost(Dictionary<string, string> post, Catalog.Day effect, int cost)
+		{
+			(int effect, int rate)[] today = todayEffects();
+			string args = today.Aggregate(0, (bits, e) => bits | 1 << (e.effect & 31)) + "|" + string.Join(",", today.Select(e => e.rate));
+			return post.GetValueOrDefault("day") == args ? (cost * (100 - dayRate(effect)) + 99) / 100 : cost;
 		}
 
 		// The hit-and-blow damage table: the shipped rows.
@@ -417,7 +437,8 @@ namespace Server
 		// Growth points and exp for the quest: a win pays 50 x cost growth points and 10 x cost exp by
 		// the factors of its result_evaluation row (the result_id sent), a loss (an evaluation with no
 		// row: NiceTry) a fifth of that; each stopped roulette index gives its bonus card; the point
-		// state (for the records) and the save blocks are kept.
+		// state (for the records) and the save blocks are kept. Today's day effects raise the growth
+		// points, the exp and the drops.
 		void questResult(Player p, Dictionary<string, string> post, JsonObject resp)
 		{
 			takeSaveData(p, post);
@@ -429,6 +450,8 @@ namespace Server
 			JsonObject eval = master.table("result_id", "exp_facter", "powerup_pt_facter").FirstOrDefault(r => Master.getInt(r, "result_id", -1) == result_id);
 			int growth = eval != null ? (int)Math.Round(50 * cost * (double)eval["powerup_pt_facter"]) : 10 * cost;
 			int exp = eval != null ? (int)Math.Round(10 * cost * (double)eval["exp_facter"]) : 2 * cost;
+			growth = growth * (100 + dayRate(Catalog.Day.QuestEther)) / 100;
+			exp = exp * (100 + dayRate(Catalog.Day.QuestExp)) / 100;
 			p.growth_point += growth;
 			p.total_growth_point += growth;
 			p.addExp(exp);
@@ -450,10 +473,16 @@ namespace Server
 				if (p.quest_bonus == null || idx < 0 || idx >= p.quest_bonus.Count) continue;
 				UserCard c = p.addCard(p.quest_bonus[idx]);
 				drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
+				// The card drop effect: each drop comes twice with its rate's chance.
+				if (random.Next(100) < dayRate(Catalog.Day.DropCard))
+				{
+					c = p.addCard(p.quest_bonus[idx]);
+					drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
+				}
 			}
 			int is_get_leader = 0;
 			// The chance of the quest NPC's leader card, in 1/10000 (BattleManager).
-			int rate = postInt(post, "drop_leader_card_rate");
+			int rate = postInt(post, "drop_leader_card_rate") * (100 + dayRate(Catalog.Day.DropLeaderCard)) / 100;
 			if (rate > 0 && random.Next(10000) < rate)
 			{
 				int leader = Master.getInt(master.table("quest_id", "leader_card", "array_card_id").FirstOrDefault(r => Master.getInt(r, "quest_id") == quest_id), "leader_card");

@@ -15,6 +15,7 @@ namespace Server
 		public string Version = "1.0.0";   // the app version announced at sign-in
 		public string DataRoot;      // folder holding Master/*.json
 		public string DownloadRoot;  // the files listed for download (default DataRoot/Master)
+		public int Weekday = -1;     // the day table's row, 0 Sunday to 6 Saturday (default today's)
 
 		public static Settings parse(string[] args)
 		{
@@ -28,6 +29,7 @@ namespace Server
 					case "--version": s.Version = args[++i]; break;
 					case "--data-root": s.DataRoot = args[++i]; break;
 					case "--download-root": s.DownloadRoot = args[++i]; break;
+					case "--weekday": s.Weekday = int.Parse(args[++i]); break;
 					default: throw new ArgumentException("unknown setting " + args[i]);
 				}
 			}

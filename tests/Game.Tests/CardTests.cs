@@ -151,11 +151,13 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 
 		tapCard(1);
 		tapCard(1);
+		// Card 1 (exp column 0): level 3 needs 40 exp, paid in growth points 20% less on the server's
+		// Sunday (the power-up day), as shown and charged; back on the map.
+		Assert.Contains("use_point \"32\"", Commands.Show());
 		tap("BTN_OK");
 
-		// Card 1 (exp column 0): level 3 needs 40 exp, paid in growth points; back on the map.
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
-		Assert.Equal(gp - 40, GP.Instance.PlayerData.growth_point);
+		Assert.Equal(gp - 32, GP.Instance.PlayerData.growth_point);
 		Assert.Equal(40, GP.Instance.PlayerData.getCard(1).card_exp);
 		Assert.Equal(3, GP.Instance.PlayerData.getCard(1).lv);
 	}

@@ -12,7 +12,8 @@ using Xunit;
 public class NetServerFixture : IDisposable
 {
 	public readonly int Port;
-	// The files the server lists for download: empty, so a new device goes straight to the title.
+	// The files the server lists for download: empty, so a new device goes straight to the title. The
+	// day table's row is Sunday's (power-up and combine cost 20% less), whatever the date.
 	public readonly string DownloadRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"))).FullName;
 	readonly Process server_;
 
@@ -24,7 +25,7 @@ public class NetServerFixture : IDisposable
 		l.Stop();
 
 		string dll = Path.Combine(RepoRoot(), "stubs", "Server", "bin", "Debug", "net10.0", "Server.dll");
-		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + dll + "\" --port " + Port + " --download-root \"" + DownloadRoot + "\"");
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + dll + "\" --port " + Port + " --weekday 0 --download-root \"" + DownloadRoot + "\"");
 		psi.UseShellExecute = false;
 		psi.RedirectStandardOutput = true;
 		psi.RedirectStandardError = true;
