@@ -62,11 +62,14 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void FreeBattleMatchingStepsFromEntryToGhostBattleAndResult()
 	{
-		// Another stored player, whose deck the server makes the ghost of.
+		// Another stored player, whose deck the server makes the ghost of; its search stopped
+		// (closed at once) is paired with nobody.
 		string rival = "Ghost" + Guid.NewGuid().ToString("N").Substring(0, 6);
 		startLoaded("pvp-free-rival");
 		runCoroutine(NetworkUtility.sendUserEntry(rival, null));
 		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Blue, 0));
+		runCoroutine(NetworkUtility.sendFreeBattleMatchingEnter(Param.Matching.MatchingUserData.serializeUserData(GP.Instance.PlayerData, (int)Param.Common.eDeckType.FreeBattle, null)));
+		System.Threading.Thread.Sleep(6000);
 
 		startLoaded("pvp-free");
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
@@ -100,6 +103,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	// Two players searching a free battle at once are paired: each gets the other's user data and
 	// fights the other (FreeBattlePvP), not a ghost. The other is a second Player on its own device,
 	// its frames fed in real time (the search counts real seconds), entered as docs/jobs-pvp.md's newuser.
+	// Closed before its battle start, it leaves the wait for that start to run out: an NPC instead.
 	[Fact]
 	public void TwoPlayersSearchingAFreeBattleAtOnceFightEachOther()
 	{
@@ -130,9 +134,11 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 			Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
 			for (int i = 0; i < 300 && !logged("[scene]FreeBattle -> Battle"); i++) System.Threading.Thread.Sleep(100);
 			Assert.True(logged("[scene]FreeBattle -> Battle"));
+			other.Kill();
+			Assert.True(run(() => BattleManager.BattleSetupParam.mode == BattleManager.eMode.FreeBattleGhost, 20000));
 		}
 		finally {
-			other.Kill();
+			if (!other.HasExited) other.Kill();
 		}
 	}
 
