@@ -359,30 +359,32 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// The coliseum from the quest map, by the Player's taps: the PvP button, the coliseum banner,
-	// its detail's OK and the entry dialog; the entry (a ticket), the ghost after the search, the
-	// rival, the battle, and coliseum_result's screen.
+	// its detail's OK and the entry dialog; a search cancelled (no ticket), the entry, the ghost
+	// after the search, the rival, the battle, and coliseum_result's screen (a ticket).
 	[Fact]
 	public void ColiseumFromTheQuestMapTakesATicketFightsTheGhostAndShowsTheResult()
 	{
 		startLoaded("pvp-coliseum-run");
 		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));	// no faction: not a ghost of the free battle test
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
-		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
 		toQuestMap();
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		player("tap BTN_PvP", "wait 100");
 		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
 		player("tap Coliseum_TopBanner_01(Clone)", "wait 100");
 		Assert.Equal((int)ColiseumManager.eState.ColiseumDetail, Singleton<ColiseumManager>.Instance.NowState);
+		player("tap BTN_OK", "wait 60", "tap Button_ok", "tap BTN_Cancel");
+		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
 		player("tap BTN_OK", "wait 60", "tap Button_ok");
 
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
 		Assert.Equal(BattleManager.eMode.ColiseumGhost, BattleManager.BattleSetupParam.mode);
-		Assert.Equal(tickets - 1, GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type));
 		winBattle();
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+		StartScene.RunIdle();	// coliseum_result's answer
+		Assert.Equal(tickets - 1, GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type));
 		// The rank is a place among the players by points: the only one with points is first.
 		Assert.Equal(1, GP.Instance.NowColiseumInfo.getUserData(Param.Common.eColiseumType.Leag_1).ranking);
 	}
