@@ -12,7 +12,8 @@ using UnityEngine;
 ///   user_cards, user_deck, user_present, tickets, user_tutorial, user_item
 ///                    the User arrays, each replacing the one held
 ///   user_save_data   the server-synced save blocks (ACSaveDataUtil.parce into GP.AC)
-/// A response without a block keeps what the player had.
+/// A response without a block keeps what the player had, but for user_item, which a user_data row
+/// without it leaves to User.setup (made from the MP presents held).
 /// </summary>
 public partial class GP
 {
@@ -27,7 +28,7 @@ public partial class GP
 	public Param.Common.ExtendData ExtendData { get; private set; }
 
 	private static readonly string[] USER_ARRAY_BLOCKS = {
-		"user_cards", "user_deck", "user_present", "tickets", "user_tutorial", "user_item", "user_save_data",
+		"user_cards", "user_deck", "user_present", "tickets", "user_tutorial", "user_save_data",
 	};
 
 	/// <summary>

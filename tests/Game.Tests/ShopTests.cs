@@ -86,7 +86,8 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// A free summon short of MP, with an MP bottle (an MP present of 25): the tap still reaches
-	// the offer, and the first bottle fills the MP for the summon.
+	// the offer, and the first bottle fills the MP for the summon; used up, the next shortage
+	// offers the MP recovery.
 	[Fact]
 	public void FreeSummonShortOfMPIsPaidWithAnMPBottle()
 	{
@@ -103,6 +104,14 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 
 		Assert.Equal((int)SummonsManager.eState.Product, summonsState);
 		Assert.Equal(2 + 25 - 10, player.user_mp);
+
+		tap("Panel_skip(Clone)");
+		tap("BTN_OK");
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugSetMP(2));
+		StartScene.RunIdle();
+		tap("002_002_GachaListItem_03");
+		tap("Button_1");
+		Assert.Equal(GP.getMsg(1800022), label("Panel_dialog2_check", "text"));
 	}
 
 	[Fact]
