@@ -218,13 +218,14 @@ public class ASB_Gacha_BoxGachaList : GachaPartsBase {
 		{
 			case StaticUI.eDialogResultType.OK:
 			{
-				// The connecting overlay covers the reset request; the list is then reloaded from
-				// game data.
+				// The connecting overlay covers the reset request; the list and the summon buttons
+				// are then redrawn from game data.
 				FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, true);
 				yield return StartCoroutine(NetworkUtility.sendResetBoxGacha(Singleton<SummonsManager>.Instance.LastGachaID));
 				FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, false);
 
 				updateGachaList();
+				Singleton<SummonsManager>.Instance.Menu_SummonButtons.setup(GP.Instance.PlayerData, Singleton<SummonsManager>.Instance.LastGachaID);
 				
 				yield return StartCoroutine (
 					Singleton<StaticUI>.Instance.openCommonDialog (

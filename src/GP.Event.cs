@@ -328,8 +328,8 @@ public partial class GP
 	}
 
 	/// <summary>
-	/// The draws and cost of the next pull: one draw at consume, or a bulk pull (bulk_num draws,
-	/// at most the cards left in a box) at bulk_consume.
+	/// The draws and cost of the next pull: one draw at consume, or a bulk pull (bulk_num draws)
+	/// at bulk_consume; in a box at most the cards left, at consume each.
 	/// </summary>
 	public void calcGachaCost(int gacha_id, bool is_multi, ref int count, ref int cost)
 	{
@@ -342,16 +342,18 @@ public partial class GP
 		{
 			count = 1;
 			cost = data.consume;
-			return;
 		}
-		count = data.bulk_num;
-		cost = (data.bulk_consume > 0) ? data.bulk_consume : data.consume * data.bulk_num;
+		else
+		{
+			count = data.bulk_num;
+			cost = (data.bulk_consume > 0) ? data.bulk_consume : data.consume * data.bulk_num;
+		}
 		if (isBoxGacha(data))
 		{
 			int rest = getBoxRestNum(data);
 			if (rest < count)
 			{
-				count = Mathf.Max(rest, 1);
+				count = rest;
 				cost = data.consume * count;
 			}
 		}

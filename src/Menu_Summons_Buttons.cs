@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The summon buttons of a gacha: "Button_1" summons once and "Button_10" as many as the gacha's
 /// bulk allows; each shows its cost. A tap the user can't pay for leads to SummonsManager.buyGacha's
-/// MP recovery or ruby purchase offer.
+/// MP recovery or ruby purchase offer. The bulk button is on only while it draws more than one (a
+/// box near its end), Button_1 while a draw is left (an empty box until its reset).
 /// </summary>
 public class Menu_Summons_Buttons : MonoBehaviour {
 
@@ -57,7 +58,7 @@ public class Menu_Summons_Buttons : MonoBehaviour {
 		{
 			count_label.text = count.ToString();
 		}
-		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, count > 0);
+		NGUILibs.setUIbuttonEnable(buttons_[(int)btn].gameObject, count > (is_multi ? 1 : 0));
 	}
 
 	private void onClickOne(GameObject obj)

@@ -145,13 +145,14 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.All(box.box_gacha_data, c => Assert.Equal(0, c.is_acquisition));
 	}
 
-	// The box gacha's multi draw takes its bulk number of cards for its bulk price.
+	// The box gacha's multi draw takes its bulk number of cards for its bulk price. A second empties
+	// the box, whose summon buttons are then off until its reset.
 	[Fact]
 	public void BoxMultiSummonDrawsItsBulkNumber()
 	{
 		enter(SceneBase.eScene.Summons, "shop-boxmulti");
 		Param.Gacha.GachaMst box = GP.Instance.LastGachaList.First(g => g.gacha_type == (int)Param.Common.eGachaType.PayBox);
-		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddJewel(box.bulk_consume));
+		CoroutinePlayer.Instance.StartCoroutine(NetworkUtility.sendDebugAddJewel(2 * box.bulk_consume));
 		StartScene.RunIdle();
 		int jewel = player.jewel;
 
@@ -162,6 +163,20 @@ public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(box.bulk_num > 1);
 		Assert.Equal(box.bulk_num, GP.Instance.LastGachaResult.Length);
 		Assert.Equal(jewel - box.bulk_consume, player.jewel);
+
+		Func<string, bool> on = name => GameObject.Find(name).GetComponent<UIButton>().isEnabled;
+		tap("Panel_skip(Clone)");
+		tap("BTN_OK");
+		tap("000_000_GachaListItem_01");
+		tap("Button_10");
+		tap("Button_ok");
+		tap("Panel_skip(Clone)");
+		tap("BTN_OK");
+		tap("000_000_GachaListItem_01");
+		Assert.False(on("Button_1") || on("Button_10"));
+		tap("BTN_reset");
+		tap("Button_ok");
+		Assert.True(on("Button_1") && on("Button_10"));
 	}
 
 	// A refusal (too few crystals: spent elsewhere while the detail, its swap on, is open) shows its
