@@ -117,6 +117,7 @@ namespace Server
 				p = findPlayer(post);
 				if (!handlers.TryGetValue(api_name, out Handler h))
 				{
+					error(resp, BAD_REQUEST_ERROR_ID, "The request can't be handled.");
 					note = " unhandled";
 				}
 				else if (p == null && api_name != "download_list" && api_name != "get_signed_url")

@@ -136,8 +136,9 @@ namespace Server
 			return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(Path.GetFileName(path) + File.GetLastWriteTime(path).ToString("yyyy-MM-dd HH:mm:ss"))));
 		}
 
-		// The served form ResourceManager.saveFile reads: gzip, then AES-CBC under key1 (its UTF-8
-		// bytes as key, the first 16 as IV) with zero padding.
+		// The served form ResourceManager.saveFile reads: gzip (not for a name holding "unity3d", which
+		// it stores as it comes), then AES-CBC under key1 (its UTF-8 bytes as key, the first 16 as IV)
+		// with zero padding.
 		static byte[] encode(string path)
 		{
 			MemoryStream zipped = new MemoryStream();
@@ -147,7 +148,7 @@ namespace Server
 			}
 			using System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create();
 			aes.Key = Encoding.UTF8.GetBytes(fileKey(path));
-			return aes.EncryptCbc(zipped.ToArray(), aes.Key.AsSpan(0, 16), PaddingMode.Zeros);
+			return aes.EncryptCbc(Path.GetFileName(path).Contains("unity3d") ? File.ReadAllBytes(path) : zipped.ToArray(), aes.Key.AsSpan(0, 16), PaddingMode.Zeros);
 		}
 
 		// The pack's bytes (its one file), null for a name not listed.

@@ -206,8 +206,9 @@ public class DownloadTests : IClassFixture<NetServerFixture>, IDisposable
 	{
 		File.WriteAllText(Path.Combine(server_.DownloadRoot, "a.json"), "{\"a\":1}");
 		File.WriteAllText(Path.Combine(server_.DownloadRoot, "b.txt"), "b");
+		File.WriteAllText(Path.Combine(server_.DownloadRoot, "c.unity3d"), "c");	// a bundle, which isn't unzipped
 
-		Assert.Equal(2, startToTitle());
+		Assert.Equal(3, startToTitle());
 		Assert.True(ResourceManager.Instance.loadLocal("a.json"));
 		Assert.Equal("{\"a\":1}", ResourceManager.data);
 		Assert.Equal(0, startToTitle());
