@@ -62,11 +62,14 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	[Fact]
 	public void FreeBattleMatchingStepsFromEntryToGhostBattleAndResult()
 	{
-		// Another stored player, whose deck the server makes the ghost of.
+		// Another stored player, whose deck the server makes the ghost of; its search stopped
+		// (closed at once) is paired with nobody.
 		string rival = "Ghost" + Guid.NewGuid().ToString("N").Substring(0, 6);
 		startLoaded("pvp-free-rival");
 		runCoroutine(NetworkUtility.sendUserEntry(rival, null));
 		runCoroutine(NetworkUtility.sendSetFaction(Param.Common.eFaction.Blue, 0));
+		runCoroutine(NetworkUtility.sendFreeBattleMatchingEnter(Param.Matching.MatchingUserData.serializeUserData(GP.Instance.PlayerData, (int)Param.Common.eDeckType.FreeBattle, null)));
+		System.Threading.Thread.Sleep(6000);
 
 		startLoaded("pvp-free");
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.BattleSelect, SceneBase.eFadeType.All));
@@ -100,6 +103,7 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	// Two players searching a free battle at once are paired: each gets the other's user data and
 	// fights the other (FreeBattlePvP), not a ghost. The other is a second Player on its own device,
 	// its frames fed in real time (the search counts real seconds), entered as docs/jobs-pvp.md's newuser.
+	// Closed before its battle start, it leaves the wait for that start to run out: an NPC instead.
 	[Fact]
 	public void TwoPlayersSearchingAFreeBattleAtOnceFightEachOther()
 	{
@@ -130,9 +134,11 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 			Assert.Equal(rival, BattleManager.BattleSetupParam.enemy_user.user_name);
 			for (int i = 0; i < 300 && !logged("[scene]FreeBattle -> Battle"); i++) System.Threading.Thread.Sleep(100);
 			Assert.True(logged("[scene]FreeBattle -> Battle"));
+			other.Kill();
+			Assert.True(run(() => BattleManager.BattleSetupParam.mode == BattleManager.eMode.FreeBattleGhost, 20000));
 		}
 		finally {
-			other.Kill();
+			if (!other.HasExited) other.Kill();
 		}
 	}
 
@@ -353,30 +359,32 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	// The coliseum from the quest map, by the Player's taps: the PvP button, the coliseum banner,
-	// its detail's OK and the entry dialog; the entry (a ticket), the ghost after the search, the
-	// rival, the battle, and coliseum_result's screen.
+	// its detail's OK and the entry dialog; a search cancelled (no ticket), the entry, the ghost
+	// after the search, the rival, the battle, and coliseum_result's screen (a ticket).
 	[Fact]
 	public void ColiseumFromTheQuestMapTakesATicketFightsTheGhostAndShowsTheResult()
 	{
 		startLoaded("pvp-coliseum-run");
 		runCoroutine(NetworkUtility.sendUserEntry("Colin", null));	// no faction: not a ghost of the free battle test
 		runCoroutine(Tutorial.TutorialManager.setTutorialStep(Tutorial.eMainPhase.End));
-		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
 		toQuestMap();
 		Assert.IsType<Scene_Quest>(SceneBase.NowScene);
 		player("tap BTN_PvP", "wait 100");
 		int tickets = GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type);
 		player("tap Coliseum_TopBanner_01(Clone)", "wait 100");
 		Assert.Equal((int)ColiseumManager.eState.ColiseumDetail, Singleton<ColiseumManager>.Instance.NowState);
+		player("tap BTN_OK", "wait 60", "tap Button_ok", "tap BTN_Cancel");
+		GP.Instance.BattleCommon.matching_timeout_count = 1;	// seconds of search before the ghost
 		player("tap BTN_OK", "wait 60", "tap Button_ok");
 
 		Assert.True(run(() => SceneBase.NowScene is Scene_Battle, 20000));
 		Assert.Equal(BattleManager.eMode.ColiseumGhost, BattleManager.BattleSetupParam.mode);
-		Assert.Equal(tickets - 1, GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type));
 		winBattle();
 		Assert.True(run(() => SceneBase.NowScene is Scene_Coliseum && Singleton<ColiseumManager>.Instance != null
 			&& Singleton<ColiseumManager>.Instance.NowState == (int)ColiseumManager.eState.Result, 20000));
 		Assert.True(ColiseumManager.NowResultParam.IsWin);
+		StartScene.RunIdle();	// coliseum_result's answer
+		Assert.Equal(tickets - 1, GP.Instance.getColiseumTicketNum((Param.Common.eTicketType)GP.Instance.getColiseumData(Param.Common.eColiseumType.Leag_1).ticket_type));
 		// The rank is a place among the players by points: the only one with points is first.
 		Assert.Equal(1, GP.Instance.NowColiseumInfo.getUserData(Param.Common.eColiseumType.Leag_1).ranking);
 	}
