@@ -9,8 +9,6 @@ using UnityEngine;
 /// </summary>
 public partial class GP
 {
-	public const int QUEST_MAP_ASSET_ID = 20000;
-
 	private Dictionary<int, StreamAsset> stream_assets_ = new Dictionary<int, StreamAsset>();
 
 	/// <summary> The loaded bundle of the id, or null. </summary>

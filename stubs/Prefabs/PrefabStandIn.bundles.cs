@@ -7,6 +7,8 @@ using UnityEngine;
 public partial class PrefabStandIn
 {
 	const string TexSheet = "last_remove_asb_tex_params";
+	// The quest map's bundle, by the game's own id (QuestMap's private constant).
+	static readonly int QuestMapAssetId = (int)typeof(QuestMap).GetField("QUEST_MAP_ASSET_ID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
 	public override void Loading(string path)
 	{
@@ -22,7 +24,7 @@ public partial class PrefabStandIn
 			prefab.prefab.name = name;
 			asset.Prefabs[name] = prefab;
 		}
-		if (asset_id == GP.QUEST_MAP_ASSET_ID) fillPlaceholderQuestMap(asset);
+		if (asset_id == QuestMapAssetId) fillPlaceholderQuestMap(asset);
 	}
 
 	/// <summary>
@@ -71,7 +73,7 @@ public partial class PrefabStandIn
 	{
 		GP gp = GP.Instance;
 		List<string> ret = new List<string>();
-		if (asset_id == GP.QUEST_MAP_ASSET_ID)
+		if (asset_id == QuestMapAssetId)
 		{
 			ret.Add(ResourcesPath.ASB.QuestMap());
 			ret.Add(ResourcesPath.ASB.QuestMapArea());

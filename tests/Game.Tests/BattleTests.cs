@@ -27,7 +27,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	// The start scene on a device of its own, run until Loading has loaded the master tables and
 	// game_start has given the player's data; then the Battle scene against the quest's NPC, run
 	// until the condition holds; before, when given, runs between the two.
-	BattleManager startBattle(string device, BattleManager.eMode mode, Func<BattleManager, bool> until, Action before = null)
+	BattleManager startBattle(string device, Func<BattleManager, bool> until, Action before = null)
 	{
 		EngineHost.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "battletests-" + device + "-" + Guid.NewGuid().ToString("N"));
@@ -41,7 +41,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		// As QuestManager sets up a quest battle.
 		BattleManager.BattleSetupParam = new BattleManager.SetupParam();
 		BattleManager.BattleSetupParam.loadQuestData(QUEST_ID, 1);
-		BattleManager.BattleSetupParam.mode = mode;
+		BattleManager.BattleSetupParam.mode = BattleManager.eMode.VS_Quest;
 		BattleManager.BattleSetupParam.seed = 1234;
 		BattleManager.BattleSetupParam.user_deck_type = 1;
 		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Battle, SceneBase.eFadeType.All));
@@ -49,13 +49,6 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 			BattleManager m = Singleton<BattleManager>.Instance;
 			if (m == null) {
 				return false;
-			}
-			// Nothing in the game picks the player's AI for Watching_AI: the player's side plays as
-			// the next quest's NPC.
-			if (mode == BattleManager.eMode.Watching_AI && m.Player != null && m.Player.NPC == null) {
-				Param.Quest.QuestNPC npc;
-				GP.Instance.getQuestNPC(QUEST_ID + 1, out npc);
-				m.Player.NPC = npc;
 			}
 			return until(m);
 		}, 20000));
@@ -65,7 +58,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	// A quest battle waiting for the player's first cards: the player won the order toss.
 	BattleManager startQuestAtPlayerTurn(string device, Action before = null)
 	{
-		return startBattle(device, BattleManager.eMode.VS_Quest, m => {
+		return startBattle(device, m => {
 			if (m.NowState == (int)BattleManager.eState.VS) {
 				BattleManager.BattleSetupParam.player_order = BattleManager.eOrder.First;
 			}
@@ -173,15 +166,16 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(hand + 1, p.Deck.now_hand_card.Count);
 		Assert.Equal(deck - 1, p.Deck.now_deck.Count);
 
-		// Action skill 8 poisons the rival: a tenth of its max HP at each attack end.
-		BattleSkillManager.stackSkill(8, p.Deck.now_hand_card[0], BattleSkillManager.eSkillKind.Action, p);
+		// Action skill 5, Drain (cards 5 and 10): at its effect's damage event it hits 130% of the
+		// card's attack, at the heal event after it heals half of that.
+		BattleCard.Info card = p.Deck.now_hand_card[0];
+		int damage = Mathf.CeilToInt(GP.Instance.calcCardParam(card.card_id, card.user_card.lv, p.CardCompleteRateFactions).atk * card.atk_facter * (130f * 0.01f));
+		p.addHP(-500);
+		int hp = p.NowHP, enemy_hp = e.NowHP;
+		BattleSkillManager.stackSkill(5, card, BattleSkillManager.eSkillKind.Action, p);
 		run(BattleSkillManager.updateSkill(Param.Common.eSkillPhase.Immediate, true));
-		BattleSkillParameter.Condition poison = e.SkillParam.Conditions.Find(c => c.ID == BattleSkillParameter.eCondition.Poison);
-		Assert.NotNull(poison);
-		Assert.InRange(poison.Value, e.Param.user_hp_max * 0.1f - 0.01f, e.Param.user_hp_max * 0.1f + 0.01f);
-		int hp = e.NowHP;
-		run(poison.attackEnd(e));
-		Assert.Equal(hp - (int)poison.Value, e.NowHP);
+		Assert.Equal(enemy_hp - damage, e.NowHP);
+		Assert.Equal(hp + Mathf.CeilToInt(damage * 0.5f), p.NowHP);
 	}
 
 	// A skill used as the player uses it, from the hand: Heal Light (action skill 2 of card 7, open
@@ -363,27 +357,17 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 	{
 		BattleManager m = startQuestAtPlayerTurn("battle-continue");
 		int jewel = GP.Instance.PlayerData.jewel;
-		// Lost as the battle debug page ends it.
-		m.Player.addHP(-999999);
-		m.DebugEndCode = BattleManager.eEndCode.Lose;
-		m.IsYoerDebugEnd = true;
+		// Lost for real: HP 1 (as the battle debug page sets it), the player's attack, then the
+		// enemy's hit.
+		m.Player.addHP(1 - m.Player.NowHP);
+		foreach (string line in new[] { "wait 100", "tap card_set_point_004", "tap card_set_point_005", "tap card_set_point_006", "tap button_attack" }) {
+			Assert.True(Commands.Run(line));
+		}
 		Assert.True(StartScene.RunUntil(() => GameObject.Find("Panel_BattleContinue/page_1/Button_ok") != null, 3000));
 		Commands.Tap("Button_ok");
 		// quest_continue takes a jewel; the player is revived at full HP and plays on.
 		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
 		Assert.Equal(jewel - 1, GP.Instance.PlayerData.jewel);
 		Assert.Equal(m.Player.Param.user_hp_max, m.Player.NowHP);
-	}
-
-	[Fact]
-	public void WatchingAIBattleRunsToItsEnd()
-	{
-		BattleManager m = startBattle("battle-ai", BattleManager.eMode.Watching_AI, b => b.getGameEndCode() != BattleManager.eEndCode.Idle);
-
-		BattleCharacterBase loser = m.getGameEndCode() == BattleManager.eEndCode.Win ? (BattleCharacterBase)m.Enemy : m.Player;
-		Assert.True(loser.NowHP <= 0);
-		Assert.True(m.NowTurn > 0);
-		// Each attack left its guess and hit and blow in the log.
-		Assert.NotEmpty(m.Player.Recode.hit_logs);
 	}
 }

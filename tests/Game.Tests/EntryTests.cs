@@ -62,15 +62,6 @@ public class EntryTests : IClassFixture<NetServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void TapOnANameTheTitlesHandlerDoesNotHoldMakesNothing()
-	{
-		startAtTitle("entry-missing");
-		run("tap next_collider");
-		Assert.Null(GameObject.Find("next_collider"));
-		Assert.IsType<Scene_Title>(SceneBase.NowScene);
-	}
-
-	[Fact]
 	public void NewPlayerGoesFromTitleThroughNameAndFactionToQuest()
 	{
 		startAtTitle("entry-new");

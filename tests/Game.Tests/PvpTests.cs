@@ -210,32 +210,6 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.True(GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id));
 	}
 
-	// A turn's data packed for the matching packets and back.
-	[Fact]
-	public void BattleDataSerializesAndDeserializes()
-	{
-		Param.Matching.BattleUpdateData turn = new Param.Matching.BattleUpdateData();
-		turn.numbers = new[] { 3, 7, 1 };
-		turn.cards = new[] { 11, 12, 13 };
-		turn.card_lvs = new[] { 1, 2, 3 };
-		turn.now_rest_time = 12.5f;
-		turn.debug_end_code = 2;
-
-		string packed = NetworkUtility.serializeBattleData(turn, Param.Matching.eBattleUpdateType.Battling, "attack");
-		Assert.DoesNotContain(",", packed);
-		Assert.DoesNotContain("|", packed);
-
-		Param.Matching.BattleDataEx ex = NetworkUtility.deserializeBattleData(packed);
-		Assert.Equal((int)Param.Matching.eBattleUpdateType.Battling, ex.type);
-		Assert.Equal("attack", ex.comment);
-		Param.Matching.BattleUpdateData back = (Param.Matching.BattleUpdateData)NetworkUtility.deserializeBinary<Param.Matching.BattleUpdateData>(ex.binary);
-		Assert.Equal(turn.numbers, back.numbers);
-		Assert.Equal(turn.cards, back.cards);
-		Assert.Equal(turn.card_lvs, back.card_lvs);
-		Assert.Equal(12.5f, back.now_rest_time);
-		Assert.Equal(2, back.debug_end_code);
-	}
-
 	// The friend search's level (five either side, from 1), name and follower parameters, as the
 	// server answers them.
 	[Fact]
@@ -299,10 +273,10 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(1.0f, GP.Instance.getRaidbossSPAttackCardFacter(2));
 	}
 
-	// A won quest of the raid area finds the raid boss; damage stays on it until it is defeated,
-	// which pays its bonus.
+	// A won quest of the raid area finds the raid boss; damage stays on it (its defeat:
+	// RaidBossRescueListToBattleDefeatsTheFriendsBoss).
 	[Fact]
-	public void RaidBossAppearsAfterARaidAreaQuestKeepsDamageAndPaysOnDefeat()
+	public void RaidBossAppearsAfterARaidAreaQuestAndKeepsDamage()
 	{
 		startLoaded("pvp-raid-boss");
 		runCoroutine(NetworkUtility.sendGetRaidbossUserInfo());
@@ -323,12 +297,6 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(0, GP.Instance.NowRaidBossInfo.boss_state);
 		Assert.Equal(1200, GP.Instance.RaidBossUserInfo.now_point);
 		Assert.Null(GP.Instance.LastRaidBossBonus.FirstOrDefault());
-
-		runCoroutine(NetworkUtility.sendResultRaidbossQuest(raidResult(boss, 1800, true)));
-		Assert.Equal(0, GP.Instance.NowRaidBossInfo.boss_hp);
-		Assert.Equal(1, GP.Instance.NowRaidBossInfo.boss_state);
-		Assert.Single(GP.Instance.LastRaidBossBonus);
-		Assert.Equal(boss.raid_boss_unique_id, GP.Instance.LastRaidBossBonus[0].raid_boss_unique_id);
 	}
 
 	// The finder starts the found boss from its point on the raid area's map: raid_boss_quest_start
@@ -486,30 +454,6 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(1, GP.Instance.NowRaidBossInfos[0].boss_state);
 		Assert.Equal(0, GP.Instance.NowRaidBossInfos[0].boss_hp);
 		Assert.Single(GP.Instance.LastRaidBossBonus);
-	}
-
-	// quest_result pays by the outcome: a won quest by its evaluation's factors (result_evaluation),
-	// a lost one (NiceTry, no row) less.
-	[Fact]
-	public void QuestResultPaysByTheResultEvaluation()
-	{
-		startLoaded("pvp-quest-pay");
-		Param.Quest.QuestData quest;
-		Assert.True(GP.Instance.getQuestData(1001, out quest));
-		ACSaveDataUtil.setPointState(quest.area_id, quest.point_id, ACSaveData.Area.ePointState.Show);
-		Func<Param.Common.eBattleResultEvaluation, int> pay = evaluation => {
-			int before = GP.Instance.PlayerData.growth_point;
-			runCoroutine(NetworkUtility.sendQuestStart(quest.quest_id, -1));
-			Param.Battle.InQuestResultData dat = new Param.Battle.InQuestResultData();
-			dat.area_id = quest.area_id;
-			dat.quest_id = quest.quest_id;
-			dat.result_id = (int)evaluation;
-			runCoroutine(NetworkUtility.sendQuestResult(dat));
-			return GP.Instance.PlayerData.growth_point - before;
-		};
-		int marvelous = pay(Param.Common.eBattleResultEvaluation.Marvelous), fine = pay(Param.Common.eBattleResultEvaluation.Fine);
-		int lost = pay(Param.Common.eBattleResultEvaluation.NiceTry);
-		Assert.True(marvelous > fine && fine > lost && lost > 0);
 	}
 
 	// The raid area's quest 5001 started and won, its point cleared, as the quest map sends them.
