@@ -472,12 +472,10 @@ namespace Server
 			foreach (int idx in ints(post.GetValueOrDefault("bonus_index_list", ""), '|'))
 			{
 				if (p.quest_bonus == null || idx < 0 || idx >= p.quest_bonus.Count) continue;
-				UserCard c = p.addCard(p.quest_bonus[idx]);
-				drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
 				// The card drop effect: each drop comes twice with its rate's chance.
-				if (random.Next(100) < dayRate(Catalog.Day.DropCard))
+				for (int n = random.Next(100) < dayRate(Catalog.Day.DropCard) ? 2 : 1; n > 0; n--)
 				{
-					c = p.addCard(p.quest_bonus[idx]);
+					UserCard c = p.addCard(p.quest_bonus[idx]);
 					drops.Add(new JsonObject { ["card_id"] = c.card_id, ["user_card_id"] = c.user_card_id });
 				}
 			}
