@@ -10,6 +10,8 @@ public class BattleSkill_el_00003: BattleSkillBase {
         } else {
             Singleton<BattleManager>.Instance.PlayerOrder = BattleManager.eOrder.Later;
         }
+        // BattleManager.setup, after the VS presentation, takes the order from the set-up again.
+        BattleManager.BattleSetupParam.player_order = Singleton<BattleManager>.Instance.PlayerOrder;
         
         yield break;
     }

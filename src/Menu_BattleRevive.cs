@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The revival effect after a continue: shows the player's numbers again and plays the panel's
-/// tweens to their end.
+/// The revival effect after a continue: shows the player's numbers again, plays the panel's
+/// tweens to their end and redraws the player's gauges, filled by the continue.
 /// </summary>
 public class Menu_BattleRevive : MonoBehaviour {
 
@@ -25,5 +25,6 @@ public class Menu_BattleRevive : MonoBehaviour {
 
 		UITweener[] tweens = GetComponentsInChildren<UITweener>(true);
 		yield return StartCoroutine(NGUILibs.playTween(tweens, 0));
+		Singleton<BattleManager>.Instance.continueHeal();
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Limit break by combining: the first tapped card of the user's list is the base, further taps
-/// on cards of the same kind add or remove them as materials; a tap on the base clears all.
+/// on other cards out of a deck add or remove them as materials; a tap on the base clears all.
 /// "BTN_CombineOK" reports through OnClickButton.
 /// </summary>
 public class Menu_CardCombineMain : Menu_CardPickBase {
@@ -83,7 +83,7 @@ public class Menu_CardCombineMain : Menu_CardPickBase {
 		}
 		else
 		{
-			return uc.card_id == base_.card_id && toggle(materials_, uc, !isDeckCard(uc.user_card_id));
+			return toggle(materials_, uc, !isDeckCard(uc.user_card_id));
 		}
 		return true;
 	}

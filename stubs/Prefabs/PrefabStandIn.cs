@@ -1,7 +1,7 @@
 // Stand-in for the game's prefabs and asset bundles, which can't be had: what they would hold beyond the engine's
 // placeholder rules, consulted by the engine stand-in through its one hook (UnityEngine.PrefabHook). This file: a
 // component a placeholder prefab gets on demand has its prefab references set (a quest point's and a damage popup's
-// prefabs with their children); the numbered children a prefab holds; the battle field's points and buttons' tweens;
+// prefabs with their children); the numbered children a prefab holds; the battle field's points, buttons' and cards' tweens;
 // the help windows' tweens.
 using System;
 using System.Collections.Generic;
@@ -174,6 +174,21 @@ public partial class PrefabStandIn : PrefabHook
 				tw.tweenGroup = group;
 				tw.enabled = false;
 			}
+		}
+		// A battle card's Rocater holds the slides Menu_BattleMain.moveRestCard plays: out of
+		// sight (tween group Out) and back to its place (In).
+		if (name == "Rocater" && t.m_parent.m_gameObject.name.StartsWith("BattleCard"))
+		{
+			Vector3 away = new Vector3(0f, -4f, 0f);
+			TweenPosition out_ = t.m_gameObject.AddComponent<TweenPosition>();
+			out_.to = away;
+			out_.duration = 0.3f;
+			out_.enabled = false;
+			TweenPosition in_ = t.m_gameObject.AddComponent<TweenPosition>();
+			in_.from = away;
+			in_.tweenGroup = 1;
+			in_.duration = 0.3f;
+			in_.enabled = false;
 		}
 	}
 }

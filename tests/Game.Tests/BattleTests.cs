@@ -239,8 +239,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 				return false;
 			}
 			if (placed_turn != b.NowTurn) {
-				// The hand is dealt at the turn start.
-				if (b.Menu_BattleMain.CardParams == null || ++wait < 30) {
+				// The hand is dealt at the turn start, then the menu takes touches.
+				if (b.Menu_BattleMain.CardParams == null || !b.IsUpdateMainMenu || ++wait < 30) {
 					return false;
 				}
 				wait = 0;
@@ -315,6 +315,11 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		int[] enemy_numbers = m.Enemy.HitField.getSelectNumbers();
 		int hp = m.Player.NowHP;
 		int hand = m.Player.Deck.now_hand_card.Count;
+		// A skill's buff on the player (as Power Up's) is saved with the battle.
+		BattleSkillParameter.Buff buff = new BattleSkillParameter.Buff();
+		buff.boost_atk = 50f;
+		m.Player.SkillParam.addBuff(buff);
+		float boost = m.Player.SkillParam.BoostAllATK;
 		m.saveQuest(BattleManager.eQuestSaveTiming.Player_Attack_Start, null, true);
 		// The save is read back from the local save file, as after a restart.
 		GP.Instance.clearLocalSaveData();
@@ -332,6 +337,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(enemy_numbers, m.Enemy.HitField.getSelectNumbers());
 		Assert.Equal(hand, m.Player.Deck.now_hand_card.Count);
 		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
+		// The turn start rebuilt the effects from the buffs brought back.
+		Assert.Equal(boost, m.Player.SkillParam.BoostAllATK);
 	}
 
 	[Fact]

@@ -162,23 +162,26 @@ public class CardTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(3, GP.Instance.PlayerData.getCard(1).lv);
 	}
 
+	// A copy of the base (card 1) and a free card of another kind of the same rarity (card 4).
 	[Fact]
-	public void CombineRaisesTheBaseLimitLevelBySameCardMaterials()
+	public void CombineRaisesTheBaseLimitLevelByItsMaterials()
 	{
-		startOnQuestMap("combine", Tutorial.eMainPhase.End, 1, 1);
+		startOnQuestMap("combine", Tutorial.eMainPhase.End, 1, 4);
 		int m2 = lastCard(), m1 = m2 - 1;
 		int limit = GP.Instance.PlayerData.getCard(1).limit_level;
+		int up = AppliConstants.COMBINE_UP_LV_SAME + AppliConstants.COMBINE_UP_LV_OVER;
 		play("tap BTN_Card", "tap BTN_Combine");
 		closeHint();
 
 		tapCard(1);
 		tapCard(m1);
 		tapCard(m2);
+		Assert.Contains("limit_lv \"" + (limit + up) + "\"", Commands.Show());
 		tap("BTN_CombineOK");
 		tap("Button_ok");
 
 		Assert.Equal(GP.Instance.getCardDefaultLimitLV(1), limit);
-		Assert.Equal(limit + 2 * AppliConstants.COMBINE_UP_LV_SAME, GP.Instance.PlayerData.getCard(1).limit_level);
+		Assert.Equal(limit + up, GP.Instance.PlayerData.getCard(1).limit_level);
 		Assert.Null(GP.Instance.PlayerData.getCard(m1));
 		Assert.Null(GP.Instance.PlayerData.getCard(m2));
 		Assert.Equal(CardManager.eState.Combine, (CardManager.eState)Singleton<CardManager>.Instance.NowState);
