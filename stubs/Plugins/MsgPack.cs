@@ -45,6 +45,9 @@ namespace MsgPack
 		class FieldsFormatter<T> : IMessagePackFormatter<T>
 		{
 			const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+			// Found once for the class: a user's cards pass through here one by one at each copy.
+			static readonly FieldInfo[] written = Array.FindAll(typeof(T).GetFields(Fields), f => !f.IsNotSerialized && !f.IsDefined(typeof(CompilerGeneratedAttribute), false));
+			static readonly bool constructible = typeof(T).GetConstructor(Fields, null, Type.EmptyTypes, null) != null;
 
 			public void Serialize(ref MessagePackWriter writer, T value, MessagePackSerializerOptions options)
 			{
@@ -52,9 +55,8 @@ namespace MsgPack
 					writer.WriteNil();
 					return;
 				}
-				FieldInfo[] fields = Array.FindAll(typeof(T).GetFields(Fields), f => !f.IsNotSerialized && !f.IsDefined(typeof(CompilerGeneratedAttribute), false));
-				writer.WriteMapHeader(fields.Length);
-				foreach (FieldInfo f in fields) {
+				writer.WriteMapHeader(written.Length);
+				foreach (FieldInfo f in written) {
 					writer.Write(f.Name);
 					MessagePackSerializer.Serialize(f.FieldType, ref writer, f.GetValue(value), options);
 				}
@@ -65,7 +67,7 @@ namespace MsgPack
 				if (reader.TryReadNil()) {
 					return default(T);
 				}
-				object obj = (typeof(T).GetConstructor(Fields, null, Type.EmptyTypes, null) != null) ? Activator.CreateInstance(typeof(T), true) : FormatterServices.GetUninitializedObject(typeof(T));
+				object obj = constructible ? Activator.CreateInstance(typeof(T), true) : FormatterServices.GetUninitializedObject(typeof(T));
 				int n = reader.ReadMapHeader();
 				for (int i = 0; i < n; i++) {
 					FieldInfo f = typeof(T).GetField(reader.ReadString(), Fields);
