@@ -46,9 +46,9 @@ public class AspectRatioController : MonoBehaviour
 		float	screen_h	= (float)h;
 		float	aspect		= screen_w / screen_h;
 		float	bs_aspect	= ScreenSize.x / ScreenSize.y;
-		NowScreenAspect		= bs_aspect;
-		OrgScreenAspect		= aspect;
-		NowScreenSize		= ScreenSize;
+		NowScreenAspect		= aspect;
+		OrgScreenAspect		= bs_aspect;
+		NowScreenSize		= new Vector2( screen_w, screen_h );
 
 		// On a taller screen, keep the full width and letterbox top and bottom. Example: with an
 		// 800x480 base on a 480x480 screen, adjust_h = 480*480/800 = 288 and the offset is
