@@ -758,19 +758,20 @@ public abstract class BattleCharacterBase : MonoBehaviour
 		if( BattleManager.IsInvincible )
 			return;
 
+		int new_hp = NowHP;
 		if(hp < 0)
 		{
 			//ガードウォールの現在HPを減らす。
-			NowHP += guardDamage( -hp );
+			new_hp += guardDamage( -hp );
 		}
 		else
 		{
 			//HPを回復する。
-			NowHP += hp;
+			new_hp += hp;
 		}
 		
 		// HP always stays between 0 and the current max HP.
-		NowHP = Mathf.Clamp( NowHP, 0, Param.user_hp_max );
+		NowHP = Mathf.Clamp( new_hp, 0, Param.user_hp_max );
 	}
 	
 	/// <summary>
