@@ -26,7 +26,7 @@ public class BattleCtrl_NetworkPlayer : BattleCtrlBase
 		int		upd_code = 1;
 		// Index 1 is the battle update flag. It is cleared after the wait so the next turn waits
 		// again.
-		while(GP.Instance.IsBattleUpdate[upd_code]==false && this.action_==eAction.Wait)
+		while(GP.Instance.IsBattleUpdate[upd_code]==false && this.action_==eAction.Wait && this.is_error_==false)
 		{
 			// The timeouts are checked only after at least one update has been received.
 			if(Singleton<MatchingSystem>.Instance.NowUpdateCount>0)
