@@ -96,7 +96,7 @@ public class BattleDamagePopup : MonoBehaviour {
 		string val = value.ToString();
 		// Digits are counted from the left starting at 1, e.g. value 345 with digit 1 gives 3 and
 		// with digit 3 gives 5.
-		if ( digit-1 >= val.Length ) {
+		if ( digit < 1 || digit-1 >= val.Length ) {
 			Debug.LogWarning("桁数を超えています.");
 			return 0;
 		}
