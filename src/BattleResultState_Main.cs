@@ -330,6 +330,10 @@ public class BattleResultState_Main : StateBase
 
     IEnumerator retryQuest()
     {
+		if (BattleManager.BattleSetupParam.quest_data == null) {
+			runRoutine(eRoutine.Wait.ToString());
+			yield break;
+		}
 		int quest_id = BattleManager.BattleSetupParam.quest_data.quest_id;
 		Param.Quest.QuestData que=null;
 		GP.Instance.getQuestData(quest_id, out que);
