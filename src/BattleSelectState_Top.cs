@@ -237,10 +237,10 @@ public class BattleSelectState_Top : StateBase
 	
 	private System.Collections.IEnumerator routine_Reward()
 	{
-		// Without web info there is no reward page, and the routine ends without restarting Wait,
-		// so later clicks are not acted on.
+		// Without web info there is no reward page, and the routine goes back to waiting for clicks.
 		if( GP.Instance.NowColiseumInfo.coliseum_web == null )
 		{
+			base.runRoutine(eRoutine.Wait.ToString());
 			yield break;
 		}
 		
@@ -257,8 +257,9 @@ public class BattleSelectState_Top : StateBase
 			url = GP.Instance.NowColiseumInfo.coliseum_web.url;
 		}
 		
-		if( url == string.Empty )
+		if( string.IsNullOrEmpty( url ) )
 		{
+			base.runRoutine(eRoutine.Wait.ToString());
 			yield break;
 		}
 		
