@@ -135,7 +135,7 @@ public abstract class BattleSkillBase : MonoBehaviour
 	public static bool isUseLeaderSkillOK( Param.Skill.SkillData skill, BattleCharacterBase chara, BattleCard.Info card )
 	{
 		// Only the SP is checked here; unlike the action checks, IsNotUseSkill is not consulted.
-		return	chara.isUseOKSP( skill.use_sp ) &&
+		return	chara.isUseOKSP( getUseSP( skill, chara ) ) &&
 				!card.is_use_skill &&
 				GP.Instance.isOpenLeaderSkill( card.user_card );
 	}
