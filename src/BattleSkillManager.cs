@@ -361,6 +361,7 @@ public class BattleSkillManager {
             tmp2.Add(skill);
             tmp1.Add(effic);
         }
+        if (tmp2.Count <= 0) { return false; }
         
         StackCombo stacke_skill_combo = new StackCombo();
         stacke_skill_combo.combo_mst = info_;
@@ -646,7 +647,7 @@ public class BattleSkillManager {
                         saveQuest(update_phase, s);
                     }
                     //カットイン演出
-                    if (isCutinOKPhase(update_phase) && isCutinOKSkill(stack, update_phase)) {
+                    if (isCutinOKPhase(update_phase) && isCutinOKSkill(stack, update_phase) && s.Card != null) {
                         yield return CoroutinePlayer.Instance.StartCoroutine(playCutin(s.Chara, s.Card.card_id, s.Skill.name_msg_id, s.Skill.cutin_msg_id, update_phase));
                     }
                     //スキルの発動
@@ -699,9 +700,13 @@ public class BattleSkillManager {
             if (Singleton<BattleManager>.Instance.NowTurnCtrl != null) {
                 now_turn_chara = Singleton<BattleManager>.Instance.NowTurnCtrl.Chara;
             }
-            // now_turn_chara stays null when there is no turn controller, and this call then needs
-            // a character.
-            clearNowTurnUseSkillRecode(now_turn_chara.getUserType());
+            // now_turn_chara stays null when there is no turn controller, and then the records of
+            // every user are cleared.
+            if (now_turn_chara != null) {
+                clearNowTurnUseSkillRecode(now_turn_chara.getUserType());
+            } else if (use_skill_recode_turn != null) {
+                use_skill_recode_turn.Clear();
+            }
         }
 
         IsNowPlayingSkill = false;
