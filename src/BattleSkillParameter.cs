@@ -535,9 +535,9 @@ public class BattleSkillParameter
 				continue;
 			}
 			
-			// Two entries with the same turn count as a duplicate unless both boost_atk and
-			// is_not_damage differ. One matching field is enough to skip the add.
-			if((it.boost_atk != r.boost_atk) &&
+			// Two entries with the same turn count as a duplicate only when both boost_atk and
+			// is_not_damage match. One differing field is enough to allow the add.
+			if((it.boost_atk != r.boost_atk) ||
 				(it.is_not_damage != r.is_not_damage))
 			{
 				continue;
