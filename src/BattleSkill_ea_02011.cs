@@ -69,7 +69,7 @@ public class BattleSkill_ea_02011 : BattleSkillBase
 			Libs.SetActive(itr, false);
 		}
 		bool is_player = Singleton<BattleManager>.Instance.Player == Chara;
-		System.Collections.Generic.List<BattleCard.Info> prev_hand_cards = Chara.Deck.now_hand_card;
+		System.Collections.Generic.List<BattleCard.Info> prev_hand_cards = Chara.Deck.now_hand_card != null ? new System.Collections.Generic.List<BattleCard.Info>(Chara.Deck.now_hand_card) : null;
 		if (prev_hand_cards != null)
 		{
 			if (is_player)
