@@ -359,7 +359,7 @@ public abstract class BattleThinkBase
 		// 使用していいターン数(全体)
 		int num = skill_to + 1 - skill_from;
 		// 使用していいターン数(実使用ターン)/使用していいターン数(全体)
-		int par = Mathf.RoundToInt( dat.now_trun * (100.0f / num) );
+		int par = Mathf.RoundToInt( (tern - skill_from) * (100.0f / num) );
 		// サイコロ.
 		int randNum = random.Next(100) + 1;
 		// パーセンテージが大きければ使用.
