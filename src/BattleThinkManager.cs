@@ -122,6 +122,9 @@ public class BattleThinkManager
 	{
 		// Only the first DECK_CARD_NUM entries are searched. -1 means the card is not in the NPC
 		// list.
+		if (npc == null || npc.array_card_id == null) {
+			return -1;
+		}
 		int len = Mathf.Min(npc.array_card_id.Length, AppliConstants.DECK_CARD_NUM);
 		for (int i = 0; i < len; ++i)
 		{
