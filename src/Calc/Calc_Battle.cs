@@ -171,7 +171,7 @@ namespace Calc
 					+ temp_atk * atk_param.BoostFacterATK[ card_param.faction ] * 0.01f		////タイプ別加算
 					+ temp_atk * atk_param.BoostRaityATK[ card_param.rarity ] * 0.01f;		////レアリティ別加算
 				////タイプ別ガード
-				temp_atk -= temp_atk * atk_param.DamageGuardFacter[card_param.faction] * 0.01f;
+				temp_atk -= temp_atk * recv_param.DamageGuardFacter[card_param.faction] * 0.01f;
 
 				ret_damage += (int)temp_atk;
 			}

@@ -134,6 +134,24 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		guard.is_guard_hit = true;
 		recv.SkillParam.addBuff(guard);
 		Assert.Equal(Mathf.CeilToInt(base_damage * bf + base_damage), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 1, 3, 5 }, cards), table));
+
+		// A faction guard halves the cards of its factions on the side that holds it, the receiver;
+		// the attacker's own guard takes nothing from its attack.
+		BattleSkillParameter.Buff halve = new BattleSkillParameter.Buff();
+		halve.rest_turn = 1;
+		for (int i = 0; i < halve.damage_guard_facter.Length; i++) {
+			halve.damage_guard_facter[i] = 50f;
+		}
+		atk.SkillParam.addBuff(halve);
+		Assert.Equal(Mathf.CeilToInt(base_damage), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 4, 5, 6 }, cards), table));
+		recv.SkillParam.addBuff(halve);
+		float halved = 0;
+		for (int i = 0; i < 3; i++) {
+			Param.Card.CardData c = GP.Instance.calcCardParam(cards[i].card_id, cards[i].user_card.lv, atk.CardCompleteRateFactions);
+			float card_atk = c.atk * cards[i].atk_facter;
+			halved += (int)(card_atk - card_atk * 50f * 0.01f);
+		}
+		Assert.Equal(Mathf.CeilToInt((int)(halved * GP.Instance.BattleCommon.battle_damage_base_facter)), Calc.Battle.calcDamage(atk, recv, guess(code, new[] { 4, 5, 6 }, cards), table));
 	}
 
 	[Fact]
