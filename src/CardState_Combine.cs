@@ -148,7 +148,8 @@ public class CardState_Combine : CardState_Base
                 int now_ctrl_idx = 0;
                 // The warning lines below fill UserCtrlCodeStore slots 0 to 2 in order, with
                 // now_ctrl_idx as the next free slot.
-                if (Singleton<CardManager>.Instance.Menu_CardCombine.getCombineData(out base_card_id_, out combine_cards_)
+                bool has_combine_data = Singleton<CardManager>.Instance.Menu_CardCombine.getCombineData(out base_card_id_, out combine_cards_);
+                if (has_combine_data
                     )
                 {
                     if (Singleton<CardManager>.Instance.isExistsPowerupUnit(combine_cards_))
@@ -203,7 +204,7 @@ public class CardState_Combine : CardState_Base
                 switch (Singleton<StaticUI>.Instance.DialogResult)
                 {
                     case StaticUI.eDialogResultType.OK:
-                        runRoutine(eRoutine.Sending.ToString());
+                        runRoutine(has_combine_data ? eRoutine.Sending.ToString() : eRoutine.Main.ToString());
                         break;
                     case StaticUI.eDialogResultType.NG:
                         runRoutine(eRoutine.Main.ToString());
