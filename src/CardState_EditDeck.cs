@@ -86,13 +86,14 @@ public class CardState_EditDeck : StateBase
         yield return StartCoroutine(Singleton<CardManager>.Instance.Menu_EditDeck.setMode(
                     Menu_CardEditDeck.eMode.Leader, is_last_cancel_, false));
         is_last_cancel_ = false;
+        StaticUI.Menu_CardCtrl.IsUpdateOK = true;
 
         now_act_ = eAct.Idle;
         while (now_act_ == eAct.Idle)
         {
             yield return null;
         }
-        // Control updates are turned off after each choice. Routine_Start turns them back on.
+        // Control updates are turned off after each choice. Each edit routine turns them back on.
         StaticUI.Menu_CardCtrl.IsUpdateOK = false;
 
         switch (now_act_)
@@ -112,6 +113,7 @@ public class CardState_EditDeck : StateBase
         Singleton<StaticUI>.Instance.Setup(StaticUI.Type.CardEditDeck);
         yield return StartCoroutine(Singleton<CardManager>.Instance.Menu_EditDeck.setMode(
                     Menu_CardEditDeck.eMode.Deck, false, false));
+        StaticUI.Menu_CardCtrl.IsUpdateOK = true;
 
         now_act_ = eAct.Idle;
         while (now_act_ == eAct.Idle)
