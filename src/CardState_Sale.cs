@@ -203,6 +203,7 @@ public class CardState_Sale : CardState_Base
 		}
 
 		// After a successful sale, Start rebuilds the list without the sold cards.
+		StaticUI.Menu_CardCtrl.IsUpdateOK = true;
 		runRoutine(eRoutine.Start.ToString());
 		yield break;
 	}
