@@ -95,7 +95,7 @@ public class ColiseumManager : SceneManagerBase<ColiseumManager> {
 		IsTransitBattleSelect = false;
 		// If the arena's data no longer exists, setup stops and flags that battle select should be
 		// opened instead.
-		if(NowSetupParam != null && GP.Instance.getColiseumData(NowSetupParam.ColiseumType) == null)
+		if(NowSetupParam == null || GP.Instance.getColiseumData(NowSetupParam.ColiseumType) == null)
 		{
 			IsTransitBattleSelect = true;
 			yield break;
