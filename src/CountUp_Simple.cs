@@ -47,6 +47,7 @@ public class CountUp_Simple : MonoBehaviour
 		params_.one_count_time		= one_count_time;
 
 		// Started by name so that stop can end it by name.
+		StopCoroutine( "playInner" );
 		StartCoroutine( "playInner" );
 	}
 
