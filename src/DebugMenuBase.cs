@@ -154,14 +154,6 @@ public abstract class DebugMenuBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Vary up to an enum member (DebugMenuNetwork's last server that can be chosen).
-	/// </summary>
-	protected float Vary(int idx, float value, float step, float min, System.Enum max, bool loop = false)
-	{
-		return Vary(idx, value, step, min, System.Convert.ToSingle(max), loop);
-	}
-
-	/// <summary>
 	/// Any of the row's buttons flips the flag.
 	/// </summary>
 	protected bool VaryBool(int idx, bool value)

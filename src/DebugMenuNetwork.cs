@@ -85,7 +85,7 @@ public class DebugMenuNetwork : DebugMenuBase
 				// it cannot be chosen here.
 				URLObject.Instance.server_url_ = (URLObject.ServerURL)(int)Vary(
 					(int)Item.URL, (int)URLObject.Instance.server_url_
-					,1, 0, URLObject.ServerURL.AWS_Staging3);
+					,1, 0, (int)URLObject.ServerURL.AWS_Staging3);
 
 		}
 
