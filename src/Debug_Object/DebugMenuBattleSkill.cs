@@ -208,7 +208,7 @@ namespace Debug_Object
 			}
 
 
-			if (type_ == eType.Leader)
+			if (type_ == eType.Leader && GP.Instance != null)
 			{
 				// Choosing a leader ID forces it and turns the overwrite flag on only when the ID
 				// exists, so an unknown ID disables the override.
