@@ -194,12 +194,16 @@ public class Fade : MonoBehaviour {
 		Color now 		= col;
 		if(IsUseUITexture) {
 			// Already at the target colour: nothing to animate.
-			if(tex_.color == MMath.lerpColor(col, FadeColor, toAlpha_))
+			if(tex_.color == MMath.lerpColor(col, FadeColor, toAlpha_)) {
+				bFade_ = false;
 				yield break;
+			}
 		}
 		else {
-			if(fadeMaterial_.color == MMath.lerpColor(col, FadeColor, toAlpha_))
+			if(fadeMaterial_.color == MMath.lerpColor(col, FadeColor, toAlpha_)) {
+				bFade_ = false;
 				yield break;
+			}
 		}
 		
 		while(Time.time - startTime_ < fadeDuration_) {
