@@ -266,6 +266,7 @@ public class FriendState_Top : StateBase
 			{
 				Singleton<FriendManager>.Instance.Menu_Top.setMode( Menu_FriendTop.eMode.Follower_Top );
 				Singleton<FriendManager>.Instance.Menu_Top.setup( Singleton<FriendManager>.Instance.LastSearchFriendDatas, (Singleton<FriendManager>.Instance.getNowFriendNum()) );
+				runRoutine(eRoutine.FollowerTop.ToString());
 			}
 			break;
 
