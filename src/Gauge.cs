@@ -127,7 +127,7 @@ public class Gauge : MonoBehaviour
     // ゲージアニメを止める
     public void stopGaugeAnim()
     {
-        is_done = false;
+        is_done = true;
         // Also stops any play or playFillSprite running on this component, then snaps both
         // displays to the end value.
         StopAllCoroutines();
