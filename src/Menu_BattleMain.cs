@@ -1183,8 +1183,10 @@ public class Menu_BattleMain : MenuBase
 				if(!IsFieldCancelNG)
 				{
 					// 引く判定 collider を一時的にRayRecever レイヤーに設定する。 これで引くときのみ判定     
-					Physics.Raycast(ray, out hit, ray_receiver_layer_mask);
+					int cancel_layer = cancel_collider_.gameObject.layer;
 					cancel_collider_.gameObject.layer = ray_receiver_layer;
+					Physics.Raycast(ray, out hit, 10000f, ray_receiver_layer_mask);
+					cancel_collider_.gameObject.layer = cancel_layer;
 					if(hit.collider == cancel_collider_)
 					{
 						cancelCardOne();
