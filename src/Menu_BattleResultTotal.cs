@@ -337,8 +337,7 @@ public class Menu_BattleResultTotal : Menu_BattleResultBase
 
     /// <summary>
     /// Rebuilds the drop cards in their final state with no animation: animations are skipped and
-    /// particle objects removed. Unlike setup, nothing here checks idx against the number of
-    /// locators.
+    /// particle objects removed. As in setup, drops beyond the last locator are not shown.
     /// </summary>
     public void updateCards(List<QuestDropCard> drop_cards)
     {
@@ -347,6 +346,9 @@ public class Menu_BattleResultTotal : Menu_BattleResultBase
         get_cards_ = new List<DropCardData>();
         int idx = 0;
         foreach (var itr in drop_cards) {
+            if (get_card_rocaters_.Count <= idx) {
+                break;
+            }
             DropCardData data = createDropCardData(itr, idx);
             if (data == null) {
                 continue;
