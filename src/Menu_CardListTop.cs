@@ -1103,7 +1103,7 @@ public class Menu_CardListTop : MonoBehaviour
 
 						OnClickCardCB(card_id);
 					}
-					break;
+					return;
 				}
 				filter_card_array_index++;//配列の加算
 			}
