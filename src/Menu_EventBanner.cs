@@ -63,6 +63,7 @@ public class Menu_EventBanner : MonoBehaviour {
     List<Data> datas_;
     GameObject banner_prefab_;
     Banner now_;
+    Banner prev_;
     int now_tex_cnt_;
 
     // --------------------------------------
@@ -94,6 +95,10 @@ public class Menu_EventBanner : MonoBehaviour {
     }
 
     void OnEnable() {
+        if (prev_ != null) {
+            Destroy(prev_.obj);
+            prev_ = null;
+        }
         if (IsPlaying) {
             // Coroutines stop when the object is disabled, so rotation is restarted here if it was
             // playing.
@@ -161,6 +166,10 @@ public class Menu_EventBanner : MonoBehaviour {
             Destroy(now_.obj);
         }
         now_ = null;
+        if (prev_ != null) {
+            Destroy(prev_.obj);
+        }
+        prev_ = null;
     }
 
     Data getNextData() {
@@ -193,15 +202,17 @@ public class Menu_EventBanner : MonoBehaviour {
                     // The incoming tween starts at once while the outgoing one is awaited, so the
                     // two overlap.
                     StartCoroutine(swap.play(this, 0)); // 次のバナー開始
-                    if (now_ != null) {
-                        yield return StartCoroutine(now_.play(this, 1)); // 前のバナー終了待ち
-                        // stop() may have run during the wait and cleared now_, hence the second
+                    prev_ = now_;
+                    now_ = swap;
+                    if (prev_ != null) {
+                        yield return StartCoroutine(prev_.play(this, 1)); // 前のバナー終了待ち
+                        // stop() may have run during the wait and cleared prev_, hence the second
                         // check.
-                        if (now_ != null) {
-                            Destroy(now_.obj);
+                        if (prev_ != null) {
+                            Destroy(prev_.obj);
+                            prev_ = null;
                         }
                     }
-                    now_ = swap;
                 }
                 now_tex = tex;
                 start = now;
