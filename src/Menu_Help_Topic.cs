@@ -112,7 +112,7 @@ public class Menu_Help_Topic : MonoBehaviour
 		for(int i = 0; i < page_num; ++i)
 		{
 			// Slots with an id of 0 or below are skipped. After a gap, list positions no longer
-			// match data indexes, yet setPage uses the list position for array_s_msg.
+			// match data indexes, so setPage uses each page's stored idx for array_s_msg.
 			if(data.array_s_name[i] <= 0)
 			{
 				continue;
@@ -176,7 +176,7 @@ public class Menu_Help_Topic : MonoBehaviour
 		
 		setupCtrlCode();
 		
-		this.labels_[(int)eLabel.msg].text = GP.getMsg(this.data_.array_s_msg[page]);
+		this.labels_[(int)eLabel.msg].text = GP.getMsg(this.data_.array_s_msg[this.page_titles_[page].idx]);
 		this.topic_drag_.ResetPosition();
 		
 		if(this.NowPage != page && this.NowPage >= 0 && this.NowPage <= this.MaxPage)
