@@ -74,6 +74,7 @@ public class Menu_NaviChara : MonoBehaviour
     private	Param.NaviChara.NaviCharaEventData  naviCharaEventData;			// セーブに記録するイベントデータ
     private MessageObject               message_object;                     // メッセージオブジェクト
     private bool                        is_navi_event_end;                  // 会話終了フラグ
+    private bool                        is_navi_event_stop;                 // 再生中に停止要求されたか
     private int                         face_change_call_cnt;               // 表情変更メッセージ流れた回数
     private int                         chara_change_call_cnt;              // キャラ変更メッセージ流れた回数
     private MessageSystem.MessageData   message_data;                       // 現在のメッセージデータ
@@ -127,6 +128,11 @@ public class Menu_NaviChara : MonoBehaviour
     public void stopNaviCharaEvent()
     {
         this.is_navi_event_end = true;
+        // 再生中はplayNaviCharaEvent側で強制クローズする
+        if( this.IsPlyaing ) {
+            this.is_navi_event_stop = true;
+            return;
+        }
 
         bool chara_anim_skip = false;
         bool window_anim_skip = false;
@@ -152,6 +158,7 @@ public class Menu_NaviChara : MonoBehaviour
     {
         this.isCloseAnimCharaEnd = false;
         this.isCloseAnimWindowEnd = false;
+        this.is_navi_event_stop = false;
 
         this.event_id_ = event_id;
 
@@ -242,13 +249,19 @@ public class Menu_NaviChara : MonoBehaviour
 
         // is_navi_event_end is set by a tap after the message has finished, or by
         // stopNaviCharaEvent.
-        while( this.is_navi_event_end == false ) {
+        while( this.is_navi_event_end == false && this.is_navi_event_stop == false ) {
             yield return null;
         }
 
         bool chara_anim_skip = false;
         bool window_anim_skip = false;
-        this.closeCharaWindowCtrlFlg( ref chara_anim_skip, ref window_anim_skip, false );
+        this.closeCharaWindowCtrlFlg( ref chara_anim_skip, ref window_anim_skip, this.is_navi_event_stop );
+        if( this.is_navi_event_stop &&
+            ( this.event_type == NaviCharaEventManager.eEventType.LoginBonusSheetChange ||
+              this.event_type == NaviCharaEventManager.eEventType.LoginBonusGet ||
+              this.event_type == NaviCharaEventManager.eEventType.LoginBonusComplete ) ) {
+            window_anim_skip = true;
+        }
 
         yield return this.StartCoroutine( this.closeNaviCharaEvent( chara_anim_skip, window_anim_skip ) );
 
