@@ -323,6 +323,9 @@ public class Menu_Present_Top : MonoBehaviour
 		// Null entries are always dropped; for a non-All filter, a gift stays only when its
 		// predicate returns false.
 		var items = new List<Param.User.UserPresent>();
+		if(null == presents){
+			return items;
+		}
 
 		foreach(var present in presents)
 		{
