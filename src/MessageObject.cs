@@ -329,7 +329,7 @@ public class MessageObject
 					// label never shows half a tag.
 					if (msgData_.drawMsgData[nowDrawIndex] == '[')
 					{
-						while(true)
+						while(nowDrawIndex < msgData_.drawMsgData.Length)
 						{
 							// Each tag character also consumes one raw position so i stays in step
 							// with the code keys.
@@ -346,6 +346,8 @@ public class MessageObject
 								{	drawText_ += msgData_.drawMsgData[nowDrawIndex++];	 }
 							}
 						}
+						i--;
+						continue;
 					}
 				}
 
