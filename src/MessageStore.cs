@@ -83,8 +83,8 @@ public class MessageStore
 		// 情報が見つからなければ一度読み込み.
 		if (loadMessage(msgID) == true)
 		{	return cacheMessage_.TryGetValue(msgID, out message);	}
-		// Also returns true when loading fails, leaving message null; callers must test message.
-		return true;
+		// Returns false when loading fails, leaving message null.
+		return false;
 	}
 
 	/// <summary>
