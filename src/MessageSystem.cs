@@ -23,8 +23,9 @@ public class MessageSystem
 				if (g_Inst == null)
 				{
 					GameObject baseObject = Resources.Load(MessageSystemPath) as GameObject;
-					// The component lives on the loaded prefab asset, not a scene instance.
-					g_Inst = baseObject.GetComponent<MessageSystem>();
+					// The component lives on a scene instance of the loaded prefab.
+					GameObject instObject = GameObject.Instantiate(baseObject) as GameObject;
+					g_Inst = instObject.GetComponent<MessageSystem>();
 				}
 				
 				// Marks the found or loaded object to survive scene loads.

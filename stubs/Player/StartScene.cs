@@ -92,9 +92,6 @@ public static class StartScene
 			sound_system.bgm_clip.Add(new Sound.Data((AudioClip)Resources.Load("Sound/BGM/" + name, typeof(AudioClip))));
 		}
 		sound.SetActive(true);
-		// MessageSystem.Instance takes the scene's one first; the loaded prefab's would never wake
-		// (no Awake on an asset), leaving the navi character's messages undecoded and blank.
-		new GameObject("MessageSystem").AddComponent<MessageSystem>();
 		new GameObject("WWWManager").AddComponent<WWWManager>();
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		// A tool's own scene (the Player's --scene) holds the tool where the game's start scene holds Main.
