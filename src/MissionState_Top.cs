@@ -112,6 +112,7 @@ public class MissionState_Top : StateBase
 		if (Main.IsLastNetworkError)
 		{
 			Input.enable = true;
+			runRoutine(eRoutine.Wait.ToString());
 			yield break;
 		}
 		Input.enable = true;
