@@ -459,7 +459,7 @@ public class NetworkUtility
 
         Param.User.UserGetCard[] user_get_card = parceResponce<Param.User.UserGetCard>(response, "card_id_list");
 
-        if (infos[0] != null)
+        if (infos != null && infos.Length > 0 && infos[0] != null)
         {
             infos[0].card_id_list = user_get_card;
         }
@@ -2605,13 +2605,13 @@ public class NetworkUtility
     }
     
     /// <summary>
-    /// Returns null only when a list was parsed but came out empty. The item code result is taken
-    /// from the first entry.
+    /// Returns null when the result list is missing or empty, or when the item list was parsed but
+    /// came out empty. The item code result is taken from the first entry.
     /// </summary>
     public static Param.ExCode.ItemInput parceItemInput(string response)
     {
         Param.ExCode.Result[] result = parceResponce<Param.ExCode.Result>(response, "input_item_code");
-        if(result != null && result.Length <= 0)
+        if(result == null || result.Length <= 0)
         {
             return null;
         }
