@@ -454,9 +454,9 @@ public class QuestMap : MonoBehaviour
 			{	area.setShow( false );
 			}else
 			{	bool show = is_active;
-				// An area_state of 0 always hides the area. getArea must return a record for every
-				// area here.
-				if( ACSaveDataUtil.getArea( area.ID ).area_state == 0 )
+				// An area_state of 0 always hides the area, as does an area with no save record.
+				ACSaveData.Area s_area = ACSaveDataUtil.getArea( area.ID );
+				if( s_area == null || s_area.area_state == 0 )
 				{
 					show = false;
 				}
