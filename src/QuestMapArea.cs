@@ -205,7 +205,7 @@ public class QuestMapArea : MonoBehaviour {
 		}
 
 		var anims__ = root_t.GetComponentsInChildren<UISpriteAnimationEx>( true );
-		if( root_t != null )
+		if( anims__ != null && anims__.Length > 0 )
 		{
 			TypeAnimEX = anims__[0];
 		}
