@@ -411,6 +411,6 @@ public class QuestPoint : MonoBehaviour {
 
 
 		// 状態を戻しておく.
-		this.Data = GP.Instance.convertRaidbossToQuest( raidboss_id, true );
+		this.Data = GP.Instance.convertRaidbossToQuest( raidboss_id, false );
 	}
 }
