@@ -43,9 +43,9 @@ public class RaidbossContributionManager : MonoBehaviour
 
 			if (int_parsent > 0)
 			{
-				// The percent is taken modulo arg before scaling, e.g. 25 % 10 = 5, times
-				// bonus_facter 2 gives 10 points.
-				data.sum_point = Mathf.Floor(ratio.bonus_facter * (int_parsent % ratio.arg));
+				// The percent is divided by arg before scaling, e.g. 25 / 10 = 2, times
+				// bonus_facter 2 gives 4 points.
+				data.sum_point = Mathf.Floor(ratio.bonus_facter * (int_parsent / ratio.arg));
 			}
 			return data;
 		}

@@ -234,8 +234,8 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.False(found(Param.Common.eFriendSearchType.UserName, rival, true));	// not a follower
 	}
 
-	// The raid bonus points of each judge of the shipped bonus ratios (1: damage percent modulo 10
-	// times 2, 2: first three hits 5, 3: every third challenge 1, 4: boss defeated 20).
+	// The raid bonus points of each judge of the shipped bonus ratios (1: damage percent divided by
+	// 10 times 2, 2: first three hits 5, 3: every third challenge 1, 4: boss defeated 20).
 	[Fact]
 	public void RaidbossContributionJudgesSumTheirPoints()
 	{
@@ -244,11 +244,11 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		npc.hp = 1000;
 		RaidbossContributionManager.InData all = new RaidbossContributionManager.InData();
 		all.raidboss_npc = npc;
-		all.now_sum_damage = 250;	// 25 % -> 5 -> 10 points
+		all.now_sum_damage = 250;	// 25 % -> 2 -> 4 points
 		all.is_first_3hit = true;
 		all.now_battle_count = 3;
 		all.is_dead_boss = true;
-		Assert.Equal(10f + 5f + 1f + 20f, RaidbossContributionManager.calcResult(all).sum_point);
+		Assert.Equal(4f + 5f + 1f + 20f, RaidbossContributionManager.calcResult(all).sum_point);
 
 		RaidbossContributionManager.InData none = new RaidbossContributionManager.InData();
 		none.raidboss_npc = npc;
