@@ -1019,7 +1019,7 @@ public class ResourceManager : MonoBehaviour {
 	private static string createAssetBundlePath( string path ) {
 		int last_slash = path.LastIndexOf( "/" );
 		if( last_slash >= 0 ) {
-			path = path.Substring( last_slash );
+			path = path.Substring( last_slash + 1 );
 		}
 		return path + ".unity3d";
 	}
