@@ -115,6 +115,7 @@ public abstract class SceneBase : LoadObjectsHolder
 
 	private static bool isTransitScene_ = false;
 	private static SceneBase prev_scene_ = null; //前のシーンの実体
+	private static IEnumerator transit_ = null; //実行中の遷移処理
 	
 	//ロード中コールバック
 	public static Libs.SetBoolCB NowLoadingCB = null;
@@ -219,7 +220,8 @@ public abstract class SceneBase : LoadObjectsHolder
     	// so repeated requests for the same scene are dropped.
     	if(IsTransitScene == false && Next != scene) {
 			isTransitScene_ = true;
-			CoroutinePlayer.Instance.StartCoroutine(nextScene(scene, fade_type, isGC));
+			transit_ = nextScene(scene, fade_type, isGC);
+			CoroutinePlayer.Instance.StartCoroutine(transit_);
 			return true;
 		}
 		
@@ -242,6 +244,9 @@ public abstract class SceneBase : LoadObjectsHolder
     {
     	StateSystem.Instance.stopStateAll();
     	
+        if(IsTransitScene && transit_ != null) {
+            CoroutinePlayer.Instance.StopCoroutine(transit_);
+        }
         // A transition cut into mid-flight: the scene being left is ended and destroyed here
         // before the new transition begins.
         if(IsTransitScene && prev_scene_ != null) { //遷移中に割り込んできたら
@@ -258,7 +263,8 @@ public abstract class SceneBase : LoadObjectsHolder
 
         //ここから先はstartNextSceneと同じ流れーーーーーーー
         isTransitScene_ = true;
-        CoroutinePlayer.Instance.StartCoroutine(nextScene(scene, fade_type, isGC));
+        transit_ = nextScene(scene, fade_type, isGC);
+        CoroutinePlayer.Instance.StartCoroutine(transit_);
     }
 	
 	//シーンを次に移す処理

@@ -502,11 +502,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine = null)
 		{
 			foreach (Coroutine c in s_coroutines.ToArray())
 			{
-				if (c.m_owner == (object)owner && (methodName == null || c.m_methodName == methodName) && !(methodName != null && c.m_starting))
+				if (c.m_owner == (object)owner && (methodName == null || c.m_methodName == methodName) && !(methodName != null && c.m_starting)
+					&& (routine == null || c.m_routine == routine))
 				{
 					c.m_stopped = true;
 					s_coroutines.Remove(c);

@@ -89,6 +89,12 @@ namespace UnityEngine
 		{
 			EngineHost.StopCoroutines(this, null);
 		}
+
+		// Stops the coroutine of this behaviour that runs that enumerator.
+		public void StopCoroutine(IEnumerator routine)
+		{
+			EngineHost.StopCoroutines(this, null, routine);
+		}
 	}
 
 	public partial class YieldInstruction
