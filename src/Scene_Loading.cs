@@ -183,9 +183,9 @@ public class Scene_Loading : SceneBase {
 
 			int now_minute = 0;
 			// The +1 rounds up: 0 h 4 min 10 s gives 4 + 0 + 1 = 5 minutes.
-			now_minute = time_sec_wifi.Minutes + time_sec_wifi.Hours * 60 % 60 + 1;	// 切り上げ
+			now_minute = time_sec_wifi.Minutes + time_sec_wifi.Hours * 60 + 1;	// 切り上げ
 			UserCtrlCodeStore.Instance.setUserCtrlCode(1, now_minute);
-			now_minute = time_sec_3g.Minutes + time_sec_3g.Hours * 60 % 60 + 1;	// 切り上げ
+			now_minute = time_sec_3g.Minutes + time_sec_3g.Hours * 60 + 1;	// 切り上げ
 			UserCtrlCodeStore.Instance.setUserCtrlCode(2, now_minute);
 
 
