@@ -154,6 +154,7 @@ public class Sound : MonoBehaviour {
 	private AudioSource[] se_audio = new AudioSource[SE_SOURCE_NUM];
 	private float[] se_start_time = new float[SE_SOURCE_NUM];
 	private int bgm_audio_index = 0;
+	private Coroutine[] bgm_fade_coroutine = new Coroutine[BGM_SOURCE_NUM];
 	private static Sound instance;
 	#endregion
 
@@ -453,6 +454,11 @@ public class Sound : MonoBehaviour {
 		LastPlayingBGM = name;
 		// 次に再生すべきソースを選出
 		AudioSource source = bgm_audio[ bgm_audio_index];
+		if (bgm_fade_coroutine[ bgm_audio_index] != null) {
+			StopCoroutine( bgm_fade_coroutine[ bgm_audio_index]);
+			bgm_fade_coroutine[ bgm_audio_index] = null;
+		}
+		iTween.StopByName( gameObject, "BGMFade" + source.GetInstanceID());
 		source.time = 0.0f;
 		
 		// データ登録
@@ -522,16 +528,16 @@ public class Sound : MonoBehaviour {
 		if(isPlayingBGM()) {
 			
 			// 次に再生すべきソースを選出
-			StartCoroutine( stopBGMCoroutine( bgm_audio[ bgm_audio_index]));
+			bgm_fade_coroutine[ bgm_audio_index] = StartCoroutine( stopBGMCoroutine( bgm_audio[ bgm_audio_index]));
 			// With two sources the index alternates 0, 1, 0. A source handed to stopBGMCoroutine
-			// is stopped and its clip cleared once BGM_FADE_TIME has passed, whatever it plays by
-			// then.
+			// is stopped and its clip cleared once BGM_FADE_TIME has passed, unless playBGM
+			// starts on it first, which cancels the fade.
 			bgm_audio_index = ( bgm_audio_index + 1) % bgm_audio.Length;
 		}
 	}
 	IEnumerator stopBGMCoroutine(AudioSource source)
 	{
-		iTween.AudioTo(gameObject, iTween.Hash("audiosource", source, "volume", 0, "time", BGM_FADE_TIME));
+		iTween.AudioTo(gameObject, iTween.Hash("name", "BGMFade" + source.GetInstanceID(), "audiosource", source, "volume", 0, "time", BGM_FADE_TIME));
 		yield return new WaitForSeconds(BGM_FADE_TIME);
 		// A null clip marks the source as idle for isPlayingBGM.
 		source.clip = null;

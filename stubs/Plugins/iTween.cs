@@ -1,4 +1,4 @@
-// Stand-in for iTween: MoveTo, ScaleTo, ValueTo and AudioTo as the game calls them. Each adds an iTween component to the object; it moves the value over "time" seconds of game time, sends onupdate/oncomplete by name and removes itself at the end.
+// Stand-in for iTween: MoveTo, ScaleTo, ValueTo, AudioTo and StopByName as the game calls them. Each adds an iTween component to the object; it moves the value over "time" seconds of game time, sends onupdate/oncomplete by name and removes itself at the end.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -109,6 +109,21 @@ public class iTween : MonoBehaviour
 	public static void AudioTo(GameObject target, Hashtable args)
 	{
 		Launch(target, args, Kind.Audio);
+	}
+
+	/// <summary>
+	/// Stops the tweens on target that were given that "name".
+	/// </summary>
+	public static void StopByName(GameObject target, string name)
+	{
+		foreach (iTween tween in target.GetComponents<iTween>())
+		{
+			if (name == tween.args["name"] as string)
+			{
+				tween.enabled = false;
+				Destroy(tween);
+			}
+		}
 	}
 
 	static void Launch(GameObject target, Hashtable args, Kind kind)

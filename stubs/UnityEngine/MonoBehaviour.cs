@@ -95,6 +95,11 @@ namespace UnityEngine
 		{
 			EngineHost.StopCoroutines(this, null, routine);
 		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null) EngineHost.StopCoroutines(this, null, routine.m_routine);
+		}
 	}
 
 	public partial class YieldInstruction

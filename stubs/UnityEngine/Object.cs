@@ -53,6 +53,11 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
+		public int GetInstanceID()
+		{
+			return GetHashCode();
+		}
+
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
