@@ -285,6 +285,9 @@ public class SpriteNum : MonoBehaviour
 			Object.Destroy(sprites[i].gameObject);
 		}
 		sprites.Clear();
+		if (spriteWidget != null) {
+			spriteWidget.Clear();
+		}
 	}
 
 	// Infomation
