@@ -7,6 +7,7 @@ public abstract class StateBase : RoutineBase {
     
     #region アクション
     protected bool isActionEnd_;
+    private bool actionStarted_;
 
     protected abstract IEnumerator stateAction();
 
@@ -24,6 +25,7 @@ public abstract class StateBase : RoutineBase {
                 // Started by name so stopAction can stop it by name; an inactive object starts
                 // nothing.
                 base.StartCoroutine("stateAction");
+                actionStarted_ = true;
             }
         }
     }
@@ -37,6 +39,7 @@ public abstract class StateBase : RoutineBase {
                 if (Libs.GetActive(base.gameObject))
                 {
                     base.StopCoroutine("stateAction");
+                    actionStarted_ = false;
                 }
             }
         }
@@ -96,6 +99,6 @@ public abstract class StateBase : RoutineBase {
 	/// Pausing deactivates the object, which also stops its running coroutines.
 	/// </summary>
 	public void pause() { Libs.SetActiveSelf(base.gameObject, false); }
-    public void resume() { Libs.SetActiveSelf(base.gameObject, true); }
+    public void resume() { bool wasPaused = isPause(); Libs.SetActiveSelf(base.gameObject, true); if (wasPaused && actionStarted_ && !isActionEnd_) startAction(); }
     public bool isPause(){ return !Libs.GetActive(base.gameObject); }	
 }
