@@ -323,10 +323,10 @@ public class StaticUI : Singleton<StaticUI> {
 		MainMenu.setParts(Menu_Main.eParts.TopFrame, static_uis_[(int)eStaticUI.TopFrame].transform);
 		MainMenu.setParts(Menu_Main.eParts.MenuBar, static_uis_[(int)eStaticUI.MenuBar].transform);
 		MainMenu.setParts(Menu_Main.eParts.CommonUnderButtonUI, static_uis_[(int)eStaticUI.StaticBottomMenu].transform);
-		MainMenu.setParts(Menu_Main.eParts.RaidBossTop, static_uis_[(int)eStaticUI.RaidBoss_Top].transform);
 		// The raid-boss top frame is optional. updateRaidBossInfo does nothing when it is missing.
 		if (null != static_uis_[(int)eStaticUI.RaidBoss_Top])
 		{
+			MainMenu.setParts(Menu_Main.eParts.RaidBossTop, static_uis_[(int)eStaticUI.RaidBoss_Top].transform);
 			raid_boss_top_	= Libs.attachComponent<Menu_RaidBoss_Top>(static_uis_[(int)eStaticUI.RaidBoss_Top].gameObject);
 		}
 		MainMenu.setup();
@@ -620,6 +620,7 @@ public class StaticUI : Singleton<StaticUI> {
 		if (null != CardBig)
 		{
 			Destroy(CardBig.gameObject);
+			CardBig	= null;
 		}
 	}
 
