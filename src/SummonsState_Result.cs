@@ -44,6 +44,7 @@ public class SummonsState_Result : StateBase {
 	private Param.Gacha.GachaResult last_select_card_;
 	private int last_select_button_id_;
 	private bool[] is_sell_;
+	private bool[] is_sold_;
 	private bool is_multi_;
 	private bool is_exists_send_present_;
 
@@ -62,6 +63,7 @@ public class SummonsState_Result : StateBase {
 			// same length for as long as this state runs.
 			int len = GP.Instance.LastGachaResult.Length;
 			is_sell_ = new bool[len];
+			is_sold_ = new bool[len];
 			for (int i = 0; i < len; i++)
 			{
 				is_sell_[i] = false;
@@ -116,7 +118,7 @@ public class SummonsState_Result : StateBase {
 		int len = GP.Instance.LastGachaResult.Length;
 		for (int i = 0; i < len; i++)
 		{
-			if (this.is_sell_[i])
+			if (this.is_sell_[i] || this.is_sold_[i])
 			{
 				continue;
 			}
@@ -265,7 +267,7 @@ public class SummonsState_Result : StateBase {
 		// card drawn, one copy is marked per sale.
 		for (int i = 0; i < GP.Instance.LastGachaResult.Length; i++)
 		{
-			if (this.is_sell_[i] || GP.Instance.LastGachaResult[i].card_id != this.last_select_card_.card_id)
+			if (this.is_sell_[i] || this.is_sold_[i] || GP.Instance.LastGachaResult[i].card_id != this.last_select_card_.card_id)
 			{
 				continue;
 			}
@@ -407,6 +409,7 @@ public class SummonsState_Result : StateBase {
 					if (is_sell_[i])
 					{
 						is_sell_[i] = false;
+						is_sold_[i] = true;
 					}
 				}
 			}
