@@ -96,6 +96,7 @@ public class TextureRebinder : MonoBehaviour {
 				// This must be read before mainTexture is cleared on the next line.
 				bool tex_is_null = (tex.mainTexture == null);
 
+				Texture old_tex = tex.mainTexture;
 				tex.mainTexture = null;
 
 				// Without a dynamic material, the texture is loaded by the material's name onto
@@ -121,6 +122,9 @@ public class TextureRebinder : MonoBehaviour {
 					}
 				}
 
+				if (new_tex == null && !use_material) {
+					new_tex = old_tex;
+				}
 				if (new_tex != null) {
 					if (use_material) {
 						dynamicMaterial.mainTexture = new_tex;
