@@ -56,6 +56,10 @@ public class UserInfoState_Top : StateBase
         
         // userInfo stays null when the response produced no array.
         if(Singleton<UserInfoManager>.Instance.UserInfos != null) userInfo = Singleton<UserInfoManager>.Instance.UserInfos[0];
+        if (userInfo == null)
+        {
+            yield break;
+        }
         
         
         // UI setup.
