@@ -25,6 +25,7 @@ public class WWW2 : MonoBehaviour
 			// kept.
 			Texture2D _tex1 = new Texture2D(4, 4);
 			if (_tex1.LoadImage(this.data) == false) {
+				Destroy(_tex1);
 				_tex1 = null;
 				return null;
 			}
@@ -34,6 +35,7 @@ public class WWW2 : MonoBehaviour
 			Texture2D _tex = new Texture2D(_tex1.width, _tex1.height, TextureFormat.ARGB32, false);
 			_tex.SetPixels32(_tex1.GetPixels32());
 			_tex.Apply(false, true);
+			Destroy(_tex1);
 			_tex1 = null;
 
 			return _tex;
