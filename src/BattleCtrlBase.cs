@@ -168,7 +168,7 @@ public abstract class BattleCtrlBase : RoutineBase
 			{
 				yield break;
 			}	
-			if( Chara.isUseOKSP( cObj.use_sp)==false)
+			if( Chara.isUseOKSP( BattleSkillBase.getUseSP( cObj, Chara))==false)
 			{
 				yield break;
 			}
@@ -181,7 +181,7 @@ public abstract class BattleCtrlBase : RoutineBase
 			{
 				yield break;
 			}
-			if( Chara.isUseOKSP( sObj.use_sp)==false)
+			if( Chara.isUseOKSP( BattleSkillBase.getUseSP( sObj, Chara))==false)
 			{
 				yield break;
 			}
