@@ -138,7 +138,7 @@ public class Menu_UserInfo_Top : MonoBehaviour
         NGUILibs.setButtonEnableAll(buttons_[(int)btn].gameObject, bEnable);
     }
 
-    public void setFriendButtonMsg(bool is_friend, bool is_friend_full)
+    public void setFriendButtonMsg(bool is_friend, bool is_enable_friend_add)
     {
         if (buttons_[(int)eBtn.Friend] == null)
         {
@@ -159,8 +159,8 @@ public class Menu_UserInfo_Top : MonoBehaviour
         {
             l.text = GP.getMsg( 2900012 );
             // Only the not-yet-friend state changes the button's enabled state; it is enabled
-            // exactly when is_friend_full is true.
-            NGUILibs.setUIbuttonEnable(buttons_[(int)eBtn.Friend].gameObject, is_friend_full);
+            // exactly when the friend list has room.
+            NGUILibs.setUIbuttonEnable(buttons_[(int)eBtn.Friend].gameObject, is_enable_friend_add);
         }
     }
 
