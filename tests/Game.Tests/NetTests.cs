@@ -160,7 +160,7 @@ public class NetTests : IClassFixture<NetServerFixture>, IDisposable
 }
 
 /// <summary>
-/// The data download of a start (J02): the files the server lists, with the progress bar.
+/// The data download of a start: the files the server lists, with the progress bar.
 /// </summary>
 public class DownloadTests : IClassFixture<NetServerFixture>, IDisposable
 {

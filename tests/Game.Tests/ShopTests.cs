@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Summons (J20), crystal shop (J31) and jewel purchase (J32), through the game's states and taps.
+// Summons, crystal shop and jewel purchase, through the game's states and taps.
 public class ShopTests : IClassFixture<NetServerFixture>, IDisposable
 {
 	const string RECEIPT_13 = "{\"productId\":\"jewel13\",\"purchaseToken\":\"test-";
