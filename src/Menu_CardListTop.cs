@@ -32,8 +32,7 @@ public class Menu_CardListTop : MonoBehaviour
 		MAX,
 
 		/// <summary>
-		/// Left and Right restart at 0, so they share values with FactRed and FactBlue. These are
-		/// the indices of the page buttons in buttons_.
+		/// The indices of the page buttons in buttons_, from 0 again.
 		/// </summary>
 		Left = 0,
 		Right,
@@ -139,11 +138,9 @@ public class Menu_CardListTop : MonoBehaviour
 		GameObject buffObj = Resources.Load("Prefabs/NGUI/Item/user/user_cardlist_item") as GameObject;
 		list_.ItemPrefab[0] = buffObj;
 
-		// Index 0 is the left (previous) button and index 1 is the right (next) button, matching
-		// eBtn.Left and eBtn.Right.
-		buttons_ = new UIButton[2];
-		buttons_[0] = Libs.getChildComponent<UIButton>(this.transform, "page/BTN_l");
-		buttons_[1] = Libs.getChildComponent<UIButton>(this.transform, "page/BTN_r");
+		buttons_ = new UIButton[(int)eBtn.BtnMax];
+		buttons_[(int)eBtn.Left] = Libs.getChildComponent<UIButton>(this.transform, "page/BTN_l");
+		buttons_[(int)eBtn.Right] = Libs.getChildComponent<UIButton>(this.transform, "page/BTN_r");
 		NGUILibs.registerButtonAllMsgNGUI(buttons_, this.gameObject, "onClick");
 
 		// This must run before CardListSetup. Only this call fills the four info labels.
@@ -877,19 +874,17 @@ public class Menu_CardListTop : MonoBehaviour
 		if(buttons_ == null){return;}
 
 		//ページの左右移動
-		for(int i = 0 ; i < (int)eBtn.MAX ; i++)
+		for(int i = 0 ; i < (int)eBtn.BtnMax ; i++)
 		{
 			if(buttons_[i] == null){continue;}
 
 			if(buttons_[i].gameObject == obj)
 			{
-				// i is 0 for the left button and 1 for the right button. The cases use the FactRed
-				// and FactBlue names, whose values are 0 and 1. Presses during a page move are
-				// ignored.
+				// Presses during a page move are ignored.
 				switch(i)
 				{
-				case (int)eBtn.FactRed: if(!IsMovingPage){ StartCoroutine(movePage(-1)); }break;
-				case (int)eBtn.FactBlue: if(!IsMovingPage){ StartCoroutine(movePage(1)); }break;
+				case (int)eBtn.Left: if(!IsMovingPage){ StartCoroutine(movePage(-1)); }break;
+				case (int)eBtn.Right: if(!IsMovingPage){ StartCoroutine(movePage(1)); }break;
 				default:break;
 				}
 				return;
@@ -1041,12 +1036,12 @@ public class Menu_CardListTop : MonoBehaviour
 		nowPageLabel.text = (nowPage+1).ToString();
 		// The arrows are hidden only when there is a single page.
 		if(nowPage == 0 && maxPage == 0){ 
-			buttons_[0].gameObject.SetActive(false);
-			buttons_[1].gameObject.SetActive(false);
+			buttons_[(int)eBtn.Left].gameObject.SetActive(false);
+			buttons_[(int)eBtn.Right].gameObject.SetActive(false);
 		}
 		else{ 
-			buttons_[0].gameObject.SetActive(true);
-			buttons_[1].gameObject.SetActive(true);
+			buttons_[(int)eBtn.Left].gameObject.SetActive(true);
+			buttons_[(int)eBtn.Right].gameObject.SetActive(true);
 		}
 	}
 

@@ -208,22 +208,17 @@ public class Menu_Main : MonoBehaviour {
         Transform bottom2 = bottom_menus_[ (int)eBottomMenu.Button2 ];
         Transform raid_boss = parts_[ (int)eParts.RaidBossTop ];
 
-        // These slots are filled by number, not by eLabel name, so each number must match the
-        // eLabel order: 0 mp_now, 1 mp_max, 2 mpheal_time, 3 mpheal_caption, 4 time, 5 jewel, 6
-        // name, 7 exp_next, 8 exp_par, 9 have_unit. Reordering eLabel means renumbering these
-        // lines.
-        labels_[4] = Libs.getChildComponent<UILabel>( top, "time" );
-        labels_[5] = Libs.getChildComponent<UILabel>( top, "jewel" );
-        labels_[0] = Libs.getChildComponent<UILabel>( top, "mp_now" );
-        labels_[1] = Libs.getChildComponent<UILabel>( top, "mp_max" );
-        labels_[2] = Libs.getChildComponent<UILabel>( top, "mpheal_time" );
-        labels_[3] = Libs.getChildComponent<UILabel>( top, "mpheal_caption" );
-        labels_[6] = Libs.getChildComponent<UILabel>( top, "name" );
-        labels_[7] = Libs.getChildComponent<UILabel>( top, "exp_next" );
-        // Slot 8 is eLabel.exp_par, but the child it reads is named "nextexp". The slot follows
-        // the enum, not the child's name.
-        labels_[8] = Libs.getChildComponent<UILabel>( top, "nextexp" );
-        labels_[9] = Libs.getChildComponent<UILabel>( menu, "BTN_Card/unit/Label" );
+        labels_[ (int)eLabel.time ] = Libs.getChildComponent<UILabel>( top, "time" );
+        labels_[ (int)eLabel.jewel ] = Libs.getChildComponent<UILabel>( top, "jewel" );
+        labels_[ (int)eLabel.mp_now ] = Libs.getChildComponent<UILabel>( top, "mp_now" );
+        labels_[ (int)eLabel.mp_max ] = Libs.getChildComponent<UILabel>( top, "mp_max" );
+        labels_[ (int)eLabel.mpheal_time ] = Libs.getChildComponent<UILabel>( top, "mpheal_time" );
+        labels_[ (int)eLabel.mpheal_caption ] = Libs.getChildComponent<UILabel>( top, "mpheal_caption" );
+        labels_[ (int)eLabel.name ] = Libs.getChildComponent<UILabel>( top, "name" );
+        labels_[ (int)eLabel.exp_next ] = Libs.getChildComponent<UILabel>( top, "exp_next" );
+        // eLabel.exp_par reads the child named "nextexp".
+        labels_[ (int)eLabel.exp_par ] = Libs.getChildComponent<UILabel>( top, "nextexp" );
+        labels_[ (int)eLabel.have_unit ] = Libs.getChildComponent<UILabel>( menu, "BTN_Card/unit/Label" );
 
         labels_[ (int)eLabel.simple_under_button_ok ] = Libs.getChildComponent<UILabel>( bottom2, "BTN_OK" );
         labels_[ (int)eLabel.simple_under_button_ng ] = Libs.getChildComponent<UILabel>( bottom2, "BTN_Cancel" );

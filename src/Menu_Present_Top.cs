@@ -223,9 +223,9 @@ public class Menu_Present_Top : MonoBehaviour
 		if(this.now_presents_.Count <= 0){
 			Libs.SetActive(this.no_filter_, true);
 			setPage(0);
-			// Index 1 is eBtn.All, so the receive-all button is disabled when the filter matches
-			// nothing. max_page_ keeps its earlier value here.
-			this.buttons_[1].isEnabled = false;
+			// The receive-all button is disabled when the filter matches nothing. max_page_ keeps
+			// its earlier value here.
+			this.buttons_[(int)eBtn.All].isEnabled = false;
 		}else{
 
 			this.now_presents_.Sort(sort);
