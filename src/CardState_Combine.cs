@@ -149,8 +149,7 @@ public class CardState_Combine : CardState_Base
                 // The warning lines below fill UserCtrlCodeStore slots 0 to 2 in order, with
                 // now_ctrl_idx as the next free slot.
                 bool has_combine_data = Singleton<CardManager>.Instance.Menu_CardCombine.getCombineData(out base_card_id_, out combine_cards_);
-                if (has_combine_data
-                    )
+                if (has_combine_data)
                 {
                     if (Singleton<CardManager>.Instance.isExistsPowerupUnit(combine_cards_))
                     {

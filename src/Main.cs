@@ -623,7 +623,7 @@ public class Main : Singleton<Main>
 		{
 			// The lerp target is max_mp, so with last_start_mp_ 40, max_mp 100 and time
 			// 0.5 this gives 70; time runs from 0 to 1 over end_heal_sec_ seconds.
-			ud.user_mp = Mathf.FloorToInt( Mathf.Lerp(last_start_mp_,(float)ud.max_mp,time) );
+			ud.user_mp = Mathf.FloorToInt( Mathf.Lerp(last_start_mp_,ud.max_mp,time) );
 			if(ud.user_mp < ud.max_mp)
 			{
 				if(Singleton<StaticUI>.Instance != null){
