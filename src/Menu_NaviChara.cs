@@ -138,15 +138,6 @@ public class Menu_NaviChara : MonoBehaviour
         bool window_anim_skip = false;
         this.closeCharaWindowCtrlFlg( ref chara_anim_skip, ref window_anim_skip, true );
 
-
-        // Applied after the forced close so login bonus events still keep their window when
-        // stopped.
-        if( this.event_type == NaviCharaEventManager.eEventType.LoginBonusSheetChange ||
-            this.event_type == NaviCharaEventManager.eEventType.LoginBonusGet ||
-            this.event_type == NaviCharaEventManager.eEventType.LoginBonusComplete ) {
-            window_anim_skip = true;
-        }
-
         this.StartCoroutine( this.closeNaviCharaEvent( chara_anim_skip, window_anim_skip ) );
     }
 
@@ -256,12 +247,6 @@ public class Menu_NaviChara : MonoBehaviour
         bool chara_anim_skip = false;
         bool window_anim_skip = false;
         this.closeCharaWindowCtrlFlg( ref chara_anim_skip, ref window_anim_skip, this.is_navi_event_stop );
-        if( this.is_navi_event_stop &&
-            ( this.event_type == NaviCharaEventManager.eEventType.LoginBonusSheetChange ||
-              this.event_type == NaviCharaEventManager.eEventType.LoginBonusGet ||
-              this.event_type == NaviCharaEventManager.eEventType.LoginBonusComplete ) ) {
-            window_anim_skip = true;
-        }
 
         yield return this.StartCoroutine( this.closeNaviCharaEvent( chara_anim_skip, window_anim_skip ) );
 
@@ -295,18 +280,20 @@ public class Menu_NaviChara : MonoBehaviour
     {
         // Default events leave the character and window on screen; login bonus events keep only
         // the character.
+        bool is_login_bonus = ( event_type == NaviCharaEventManager.eEventType.LoginBonusSheetChange ||
+            event_type == NaviCharaEventManager.eEventType.LoginBonusGet ||
+            event_type == NaviCharaEventManager.eEventType.LoginBonusComplete );
         if( this.event_type == NaviCharaEventManager.eEventType.Default ) {
             chara_anim_skip = true;
             window_anim_skip = true;
-        } else if( event_type == NaviCharaEventManager.eEventType.LoginBonusSheetChange ||
-            event_type == NaviCharaEventManager.eEventType.LoginBonusGet ||
-            event_type == NaviCharaEventManager.eEventType.LoginBonusComplete ) {
+        } else if( is_login_bonus ) {
             chara_anim_skip = true;
         }
             
+        // A forced close still keeps a login bonus event's window.
         if( is_must_close_flg ) {
             chara_anim_skip = false;
-            window_anim_skip = false;
+            window_anim_skip = is_login_bonus;
         }
         if( this.IsNotCloseChara ) {
             chara_anim_skip = true;
