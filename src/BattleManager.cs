@@ -2812,7 +2812,7 @@ public partial class BattleManager : SceneManagerBase<BattleManager>
 		}
 		if (this.Enemy.GuardHP > 0)
 		{
-			this.Menu_BattleMain.setGuardWallHPPlayer(this.Enemy.GuardHP);
+			this.Menu_BattleMain.setGuardWallHPEnemy(this.Enemy.GuardHP);
 			Singleton<BattleManager>.Instance.Menu_BattleMain.checkDeckSPTween(true);
 		}
 

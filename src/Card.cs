@@ -53,8 +53,8 @@ public class Card : MonoBehaviour
     /// </summary>
     public virtual void copy(Card src)
     {
-        setTexture(src.Tex.mainTexture);
         Data = src.Data;
+        setTexture(src.Tex.mainTexture);
     }
 
     ///	カードを生成する

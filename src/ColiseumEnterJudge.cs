@@ -198,10 +198,12 @@ public class ColiseumEnterJudge : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// Adds up costs of cards with card data; cards without data count as 0.
+		/// Adds up costs of cards with card data; cards without data count as 0, and so does a
+		/// missing deck.
 		/// </summary>
 		private static int judge_get_sumcost(User user, int deck_id) {
 			UserDeck deck = user.getDeck(deck_id);
+			if (deck == null) return 0;
 			CardData card = null;
 			List<UserCard> import_cards = new List<UserCard>();
 			for (int i = 0; i < deck.user_deck_card.Length; i++) {

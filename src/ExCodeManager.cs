@@ -159,12 +159,13 @@ public class ExCodeManager : SceneManagerBase<ExCodeManager>
     //========================================================
     public IEnumerator sendInvite(string friend_id)
     {
+        InviteResult = null;
         yield return StartCoroutine(NetworkUtility.sendInvite(friend_id, sendInviteCB));
         yield break;
     }
     /// <summary>
-    /// Only the first entry is kept. A null or empty parse leaves any InviteResult from an earlier
-    /// send in place.
+    /// Only the first entry is kept. A null or empty parse leaves InviteResult null, as sendInvite
+    /// cleared it.
     /// </summary>
     private void sendInviteCB(object response)
     {

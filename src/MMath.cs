@@ -84,10 +84,10 @@ public class MMath
 	/// Each set bit among the low 16 becomes a decimal 1 at the same place: 5 (binary 101) gives
 	/// 101.
 	/// </summary>
-	public static int two2Ten(int twoVal) {
-		int ret = 0;
+	public static long two2Ten(int twoVal) {
+		long ret = 0;
 		for(int i = 0; i < 16; ++i) {
-			ret += ((twoVal&(1<<(i&31)))!=0) ? (int)Mathf.Pow(10, (float)i) : 0;
+			ret += ((twoVal&(1<<(i&31)))!=0) ? (long)System.Math.Pow(10, i) : 0;
 		}
 		return ret;
 	}

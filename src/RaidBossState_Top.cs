@@ -88,6 +88,7 @@ public class RaidBossState_Top : StateBase
 			if(!GP.Instance.IsExistsRaidBossArea ||
 			   Main.LastErrorType == Param.Common.eNetworkErrorType.SimpleDialog)
 			{
+				FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, false);
 				CoroutinePlayer.Instance.StartCoroutine(Singleton<StaticUI>.Instance.gotoWorldMapForce());
 				yield break;
 			}
@@ -102,6 +103,7 @@ public class RaidBossState_Top : StateBase
 			if(!GP.Instance.IsExistsRaidBossArea ||
 			   Main.LastErrorType == Param.Common.eNetworkErrorType.SimpleDialog)
 			{
+				FadeSystem.Instance.setShow(FadeSystem.eType.Connecting, false);
 				CoroutinePlayer.Instance.StartCoroutine(Singleton<StaticUI>.Instance.gotoWorldMapForce());
 				yield break;
 			}

@@ -1296,8 +1296,9 @@ NGUILibs.updateAllWidgetNGUI(transform);
 		GameObject	prefab	= popup_menus_[(int)type];
 		if (null == prefab) { yield break; }
 
-		// closePopupMenu also stops the coroutine named "openPopupMenuRoutine". When this routine
-		// was started by name through openPopupMenu, the call can end the running routine itself.
+		// closePopupMenu also stops the coroutine named "openPopupMenuRoutine": an earlier popup's,
+		// still waiting for a choice. This routine is still in its first step, which StartCoroutine
+		// runs before it registers the name, so it goes on.
 		closePopupMenu();
 		last_popup_menu_ = null;
 		IsOpenPopup		=	true;

@@ -338,6 +338,8 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		buff.boost_atk = 50f;
 		m.Player.SkillParam.addBuff(buff);
 		float boost = m.Player.SkillParam.BoostAllATK;
+		// The enemy's guard wall is saved too, and shown on the enemy's side.
+		m.Enemy.setGuardHP(30);
 		m.saveQuest(BattleManager.eQuestSaveTiming.Player_Attack_Start, null, true);
 		// The save is read back from the local save file, as after a restart.
 		GP.Instance.clearLocalSaveData();
@@ -354,6 +356,7 @@ public class BattleTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.Equal(hp, m.Player.NowHP);
 		Assert.Equal(enemy_numbers, m.Enemy.HitField.getSelectNumbers());
 		Assert.Equal(hand, m.Player.Deck.now_hand_card.Count);
+		Assert.Equal("30", Libs.getChildComponent<UILabel>(m.Menu_BattleMain.transform, "GuardWallHP_Enemy").text);
 		Assert.True(StartScene.RunUntil(() => m.NowState == (int)BattleManager.eState.Attack, 3000));
 		// The turn start rebuilt the effects from the buffs brought back.
 		Assert.Equal(boost, m.Player.SkillParam.BoostAllATK);

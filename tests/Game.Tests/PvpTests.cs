@@ -205,6 +205,11 @@ public class PvpTests : IClassFixture<NetServerFixture>, IDisposable
 		Assert.False(judge(15, cost - 1));
 		Assert.True(judge(16, cost));		// deck cost at least
 		Assert.False(judge(16, cost + 1));
+		// Without a coliseum deck the cost sum is 0.
+		Param.User.UserDeck[] decks = user.user_deck;
+		user.user_deck = decks.Where(d => d != deck).ToArray();
+		Assert.True(judge(15, 0));
+		user.user_deck = decks;
 
 		col.coliseum_deck_rule = new Param.Coliseum.ColiseumEnterJudgeData[0];
 		Assert.True(GP.Instance.isColiseumEnterOK(Param.Common.eColiseumType.Leag_1, GP.Instance.NowColiseumInfo.coliseum_id));
