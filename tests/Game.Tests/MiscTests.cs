@@ -87,7 +87,6 @@ public class MiscTests : IClassFixture<NetServerFixture>, IDisposable
 	static int invite(string code)
 	{
 		ExCodeManager mng = Singleton<ExCodeManager>.Instance;
-		mng.InviteResult = null;
 		send(mng.sendInvite(code));
 		return mng.InviteResult.api_result;
 	}
